@@ -1,0 +1,1144 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+namespace perceel
+{
+    public class Simulatie
+    {
+        /// <summary>
+        /// Updates the surface infiltration rate for one step and returns the infiltrated amount.
+        /// While water stands on the surface (Opp_brg &gt; 0), the rate decays toward Inf_min. Once
+        /// the surface is dry it recovers toward Inf_max and nothing infiltrates. An Inf_max of
+        /// zero switches the whole step off.
+        /// </summary>
+        public static void Opp_infiltratie(Voorziening vz_s, double delta_t, out double infiltratie)
+        {
+            infiltratie = 0.0;
+
+            if (vz_s.Inf_max != 0.0)
+            {
+                if (vz_s.Opp_brg > 0.0)
+                {
+                    // The previous rate has to be kept before overwriting it, because the amount
+                    // for this step uses the average of the old and the new rate.
+                    vz_s.Act_inf_v = vz_s.Act_inf;
+                    // Exponential decay toward Inf_min. For example, with Inf_min 10, Act_inf 50
+                    // and C_inf1 0.9 the new rate is 10 + 40 * 0.9 = 46.
+                    vz_s.Act_inf = vz_s.Inf_min + (vz_s.Act_inf_v - vz_s.Inf_min) * vz_s.C_inf1;
+                    // Trapezium rule over the step: with the rates 50 and 46 the mean is 48, and
+                    // that mean is scaled by delta_t / 60.
+                    infiltratie = (vz_s.Act_inf_v + vz_s.Act_inf) / 2.0 * delta_t / 60.0;
+                }
+                else
+                {
+                    // Recovery toward Inf_max while dry. The gap to Inf_max shrinks by the factor
+                    // C_inf2 each step.
+                    vz_s.Act_inf = vz_s.Inf_max - (vz_s.Inf_max - vz_s.Act_inf) * vz_s.C_inf2;
+                    // Snaps to Inf_max once within 0.01, so the rate does not creep toward the
+                    // limit forever.
+                    if (Math.Abs(vz_s.Act_inf - vz_s.Inf_max) < 0.01)
+                    {
+                        vz_s.Act_inf = vz_s.Inf_max;
+                    }
+                    infiltratie = 0.0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Caps the water standing on the surface at Afs_brg and turns the excess into runoff. If
+        /// Afs_c &gt; 0, only that fraction of the excess plus earlier held-back water leaves in
+        /// this step, and the rest is carried in Not_afs.
+        /// </summary>
+        public static void Afstroming(Voorziening vz_s, out double afstroming)
+        {
+            afstroming = 0.0;
+            double overschot = 0.0;
+            // Last step's held-back water is the input for this step, so it is copied before
+            // Not_afs is overwritten.
+            vz_s.Not_afs_v = vz_s.Not_afs;
+            if (vz_s.Opp_brg > vz_s.Afs_brg)
+            {
+                overschot = vz_s.Opp_brg - vz_s.Afs_brg;
+                vz_s.Opp_brg = vz_s.Afs_brg;
+            }
+            else
+            {
+                overschot = 0.0;
+            }
+            // Opp_afs adds up every excess, whether it runs off at once or is delayed.
+            vz_s.Opp_afs += overschot;
+            if (vz_s.Afs_c > 0.0)
+            {
+                // Example: excess 4, held back 2 and Afs_c 0.25 give a runoff of 1.5, which leaves
+                // 4.5 held back.
+                afstroming = (overschot + vz_s.Not_afs_v) * vz_s.Afs_c;
+                vz_s.Not_afs = vz_s.Not_afs_v + (overschot - afstroming);
+                // Tiny remainders are cleared so that Not_afs reaches exactly zero and does not
+                // shrink geometrically forever.
+                if (vz_s.Not_afs < 0.000001)
+                {
+                    vz_s.Not_afs = 0.0;
+                }
+            }
+            else
+            {
+                // With no delay factor, the whole excess runs off in the same step.
+                afstroming = overschot;
+            }
+        }
+
+        /// <summary>
+        /// Infiltration from a storage unit (ivz) into the soil for one step. The result is
+        /// returned as a volume in iQ_eff, and Act_vol is reduced by it. h_1 is the water height in
+        /// the unit. h_2 is the height in the coupled groundwater buffer, or the buffer's own
+        /// height when the unit itself has Infil -9. The branch taken depends on Infil (1/9
+        /// storage, -10 bottom only, -9 buffer) and on the shape code Elm_vrm.
+        /// </summary>
+        public static void Elm_infil_buis(Voorziening vz_s, List<Voorziening> Variant, int ivz, List<Tabel_vz_vol_opp> vol_opp_variant, double[,] Elm_vol_vz, double[,] Elm_vol_gvb, double delta_t, out double iQ_eff, out double h_1, out double h_2)
+        {
+            int idx = 0;
+            double opp_bodem = 0.0;
+            iQ_eff = 0.0;
+            double h_eff = 0.0;
+            double h_stap = 0.0;
+            h_1 = 0.0;
+            h_2 = 0.0;
+            double h_vz_NAP = 0.0;
+            double h_gvb = 0.0;
+            double q_inf = 0.0;
+            // Koppeling holds a 1-based index to the partner unit. A positive value points to the
+            // partner, and the partner points back with the negated 1-based index.
+            int ind_gvl = Variant[ivz].Koppeling - 1;
+            bool gekoppeld = false;
+            // A unit counts as coupled only when the link is mutual and the partner is a
+            // groundwater buffer (Infil -9).
+            if (ind_gvl > 0 && Variant[ind_gvl].Koppeling * -1 - 1 == ivz && Variant[ind_gvl].Infil == -9)
+            {
+                gekoppeld = true;
+            }
+
+            double opp_tabel = 0.0; double opp_gvb = 0.0; double opp_h = 0.0; double opp_hk = 0.0;
+            double opp_v = 0.0; double pf_tab = 0.0;
+            double pf_fct = 0.0; double opp_h_steps = 0.0; double opp_h2_step = 0.0; double opp_v_stp = 0.0;
+
+            if (gekoppeld)
+            {
+                h_2 = Variant[ind_gvl].Act_h_ref;
+                double h_gvb_ref = Variant[ind_gvl].Ref_niv + Variant[ind_gvl].Gvb_dikte;
+                // Buffer water level measured from the top of the buffer layer (Ref_niv +
+                // Gvb_dikte). Below that level it counts as zero.
+                h_gvb = h_2 - h_gvb_ref;
+                if (h_gvb <= 0.0) h_gvb = 0.0;
+                gekoppeld = true;
+                // Shape "9" is table driven. Here the wetted areas already under the buffer level
+                // are looked up, so they can later be subtracted from the unit's own wetted areas.
+                if (vz_s.Elm_vrm == "9")
+                {
+                    Tabel_vz_vol_opp tabel_vz_vol_opp = vol_opp_variant[ivz];
+                    int stap = 0;
+                    bool max_bereikt = false;
+                    // At or above the table top, the last row is used as is and no interpolation
+                    // is done.
+                    if (h_gvb >= tabel_vz_vol_opp.Hgt_max)
+                    {
+                        stap = tabel_vz_vol_opp.Aant_stap;
+                        max_bereikt = true;
+                    }
+                    else
+                    {
+                        // Linear search that relies on Hgt_stp ascending. It stops because h_gvb
+                        // is below Hgt_max in this branch.
+                        while (tabel_vz_vol_opp.Hgt_stp[stap] < h_gvb)
+                        {
+                            stap++;
+                        }
+                    }
+
+                    if (max_bereikt)
+                    {
+                        opp_h_steps = tabel_vz_vol_opp.Opp_h_stp[stap];
+                        opp_h2_step = tabel_vz_vol_opp.Opp_h2_stp[stap];
+                        opp_v_stp = tabel_vz_vol_opp.Opp_v_stp[stap];
+                        opp_gvb = opp_v_stp + opp_h2_step + opp_h_steps;
+                    }
+                    if (stap > 0 && !max_bereikt)
+                    {
+                        double h_lo = tabel_vz_vol_opp.Hgt_stp[stap - 1];
+                        double h_hi = tabel_vz_vol_opp.Hgt_stp[stap];
+                        double o_lo = tabel_vz_vol_opp.Opp_h_stp[stap - 1];
+                        double o_hi = tabel_vz_vol_opp.Opp_h_stp[stap];
+                        // Linear interpolation between the two rows that enclose h_gvb. The same
+                        // pattern repeats for pressure and for the other two area columns.
+                        opp_h_steps = o_lo + (o_hi - o_lo) / (h_hi - h_lo) * (h_gvb - h_lo);
+                        double p_lo = tabel_vz_vol_opp.Prs_stp[stap - 1];
+                        double p_hi = tabel_vz_vol_opp.Prs_stp[stap];
+                        pf_fct = p_lo + (p_hi - p_lo) / (h_hi - h_lo) * (h_gvb - h_lo);
+                        o_lo = tabel_vz_vol_opp.Opp_h2_stp[stap - 1];
+                        o_hi = tabel_vz_vol_opp.Opp_h2_stp[stap];
+                        opp_h2_step = o_lo + (o_hi - o_lo) / (h_hi - h_lo) * (h_gvb - h_lo);
+                        opp_gvb = opp_gvb + opp_h2_step + opp_h_steps;
+                        o_lo = tabel_vz_vol_opp.Opp_v_stp[stap - 1];
+                        o_hi = tabel_vz_vol_opp.Opp_v_stp[stap];
+                        opp_v_stp = o_lo + (o_hi - o_lo) / (h_hi - h_lo) * (h_gvb - h_lo);
+                        opp_gvb += opp_v_stp;
+                    }
+                    else if (stap == 0 && h_gvb > 0.0)
+                    {
+                        // Below the first table height the areas are taken as proportional to
+                        // height, between zero and row 1.
+                        opp_gvb = h_gvb / tabel_vz_vol_opp.Hgt_stp[1] * (tabel_vz_vol_opp.Opp_h_stp[1] + tabel_vz_vol_opp.Opp_h2_stp[1] + tabel_vz_vol_opp.Opp_v_stp[1]);
+                    }
+                    else
+                    {
+                        pf_fct = 0.0;
+                    }
+                }
+            }
+
+            // Buffers (Infil -9) get their height in their own branch further down, so here only
+            // storage units turn their volume into h_1.
+            if (vz_s.Infil != -9.0)
+            {
+                vz_s.Act_vol_vz = vz_s.Act_vol;
+                if (vz_s.Elm_vrm == "9")
+                {
+                    Tabel_vz_vol_opp tabel_vz_vol_opp2 = vol_opp_variant[ivz];
+                    int V_stap = 0;
+                    h_1 = vz_s.Act_h;
+                    // For table shapes the height and all areas follow from the current volume.
+                    // pf_tab is the pressure read from the table at that volume.
+                    Tab_comp(tabel_vz_vol_opp2, vz_s.Act_vol, out h_1, out h_vz_NAP, out opp_h, out opp_hk, out opp_v, out pf_tab, out V_stap);
+                    tabel_vz_vol_opp2.V_stap = V_stap;
+                }
+                else
+                {
+                    // For the other shapes Elm_vol_vz[ivz, k] is the volume at k percent of Elm_h,
+                    // for k = 0 to 100. The search limit is the smaller of In_net and that last
+                    // entry.
+                    double vol_max = vz_s.In_net;
+                    if (vz_s.In_net > Elm_vol_vz[ivz, 100])
+                    {
+                        vol_max = Elm_vol_vz[ivz, 100];
+                    }
+                    if (vz_s.Act_vol <= vol_max)
+                    {
+                        idx = 1;
+                        // Search for the first percent step whose volume reaches Act_vol. It
+                        // starts at 1, so idx stays at 1 or above.
+                        while (Elm_vol_vz[ivz, idx] < vz_s.Act_vol)
+                        {
+                            idx++;
+                        }
+                        if (idx > 0)
+                        {
+                            // Height is whole percent steps plus the linear fraction within the
+                            // step. For example, idx 3 with Elm_h 2 gives 0.04 plus up to 0.02.
+                            h_1 = (idx - 1) * 0.01 * vz_s.Elm_h;
+                            h_1 += 0.01 * vz_s.Elm_h * (vz_s.Act_vol - Elm_vol_vz[ivz, idx - 1]) / (Elm_vol_vz[ivz, idx] - Elm_vol_vz[ivz, idx - 1]);
+                        }
+                        else
+                        {
+                            h_1 = 0.0;
+                            vz_s.Act_vol_vz = 0.0;
+                        }
+                    }
+                    else
+                    {
+                        // A volume above the table is treated as completely full.
+                        h_1 = vz_s.Elm_h;
+                    }
+                }
+            }
+
+            h_eff = h_1;
+            if (gekoppeld)
+            {
+                // When coupled, only the water above the buffer level drives infiltration.
+                if (h_1 >= h_gvb)
+                {
+                    h_eff = h_1 - h_gvb;
+                }
+                else
+                {
+                    h_eff = 0.0;
+                }
+            }
+            // Wall calculations step through the height in 1 % slices of Elm_h.
+            h_stap = 0.01 * vz_s.Elm_h;
+            q_inf = 0.0;
+            iQ_eff = 0.0;
+            double n_stap = 0.0;
+            double ratio = 0.0;
+            double dvol = 0.0;
+            double fractie = 0.0;
+            double q_tot = 0.0;
+            double q_wand = 0.0;
+            // Infil 1 and 9 both use the storage unit formulas. Which formula applies depends on
+            // the shape.
+            if (vz_s.Infil == 1.0 || vz_s.Infil == 9.0)
+            {
+                switch (vz_s.Elm_vrm)
+                {
+                    case "0":
+                        {
+                            opp_bodem = vz_s.O_bodem;
+                            // First estimate: wall flow over the wetted perimeter plus bottom
+                            // flow, both taken at the full effective height.
+                            q_inf = h_eff * vz_s.Ku_hor * vz_s.Om_wand;
+                            q_inf += h_eff * opp_bodem * vz_s.Ku_vrt;
+                            iQ_eff = q_inf * delta_t;
+                            // Estimated drop in level during the step, spread over the bottom area
+                            // and the porosity. The flow is then recomputed at the mid-step level,
+                            // which stops the start-of-step level from overstating the loss.
+                            dvol = iQ_eff / (vz_s.Elm_por * vz_s.O_bodem);
+                            double h_mid = h_1 - dvol / 2.0;
+                            ratio = h_mid / h_stap;
+                            // Only whole 1 % slices count toward the wetted wall height.
+                            n_stap = Math.Floor(ratio);
+                            // Share of the wall above the buffer height h_2. When h_2 is 0, the
+                            // whole wall counts.
+                            fractie = (h_mid - h_2) / h_mid;
+                            q_wand = n_stap * fractie * h_stap * vz_s.Ku_hor * vz_s.Om_wand;
+                            q_tot = q_wand * delta_t;
+                            // Bottom flow here is applied without a height factor, unlike the
+                            // first estimate above.
+                            q_tot += opp_bodem * vz_s.Ku_vrt * delta_t;
+                            iQ_eff = q_tot;
+                            break;
+                        }
+                    case "2":
+                        {
+                            opp_bodem = vz_s.O_bodem;
+                            q_inf = h_eff * vz_s.Ku_hor * vz_s.Om_wand;
+                            q_inf += h_eff * opp_bodem * vz_s.Ku_vrt;
+                            iQ_eff = q_inf * delta_t;
+                            dvol = iQ_eff / (vz_s.Elm_por * vz_s.O_bodem);
+                            double h_mid = h_1 - dvol / 2.0;
+                            ratio = h_mid / h_stap;
+                            n_stap = Math.Floor(ratio);
+                            fractie = (h_mid - h_2) / h_mid;
+                            q_wand = n_stap * fractie * h_stap * vz_s.Ku_hor * vz_s.Om_wand;
+                            q_tot = (q_wand + opp_bodem * vz_s.Ku_vrt) * delta_t;
+                            iQ_eff = q_tot;
+                            break;
+                        }
+                    case "3":
+                        {
+                            // Shape "3" adds up the wall flow slice by slice. Its perimeter
+                            // changes with height along a curved cross-section of height Elm_h,
+                            // plus the two long sides.
+                            ratio = h_1 / h_stap;
+                            fractie = (h_1 - h_2) / h_1;
+                            n_stap = Math.Floor(ratio);
+                            int aant = Convert.ToInt32(n_stap);
+                            for (int i = 1; i <= aant; i++)
+                            {
+                                double h_i = i * h_stap;
+                                if (h_i < vz_s.Elm_h / 2.0)
+                                {
+                                    // 4 * sqrt(h * (H - h)) is twice the width of the profile at
+                                    // height h. For example, H 1 and h 0.5 give 2.
+                                    double omtrek = 4.0 * Math.Sqrt(h_i * (vz_s.Elm_h - h_i)) + 2.0 * vz_s.Elm_l;
+                                    q_wand += h_1 * 1.0 / aant * omtrek * vz_s.Ku_hor * fractie;
+                                }
+                                else
+                                {
+                                    double omtrek = 4.0 * Math.Sqrt(h_i * (vz_s.Elm_h - h_i)) + 2.0 * vz_s.Elm_l;
+                                    q_wand += h_1 * 1.0 / aant * omtrek * vz_s.Ku_hor * fractie;
+                                }
+                            }
+                            q_tot = (q_wand + fractie * opp_bodem * vz_s.Ku_vrt) * delta_t;
+                            iQ_eff = q_tot;
+                            break;
+                        }
+                    case "4":
+                        {
+                            ratio = h_1 / h_stap;
+                            fractie = (h_1 - h_2) / h_1;
+                            n_stap = Math.Floor(ratio);
+                            // Shape "4" has sloped sides. The width grows by 2 * h / Elm_talud,
+                            // and a zero slope adds no wall flow.
+                            int aant = Convert.ToInt32(n_stap);
+                            for (int j = 1; j <= aant; j++)
+                            {
+                                double h_j = j * h_stap;
+                                if (vz_s.Elm_talud > 0.0)
+                                {
+                                    double omtrek = 2.0 * (vz_s.Elm_b + 2.0 * (h_j / vz_s.Elm_talud)) + 2.0 * vz_s.Elm_l;
+                                    q_wand += h_1 * 1.0 / aant * omtrek * vz_s.Ku_hor * fractie;
+                                }
+                            }
+                            q_tot = (q_wand + fractie * opp_bodem * vz_s.Ku_vrt) * delta_t;
+                            iQ_eff = q_tot;
+                            break;
+                        }
+                    case "9":
+                        {
+                            double opp_verschil = 0.0;
+                            // "p" subtracts the area already under water on the buffer side from
+                            // the table area. "t" uses the table area left from the earlier table
+                            // lookup.
+                            if (vol_opp_variant[ivz].Prs_s_opp == "p")
+                            {
+                                opp_tabel = opp_v + opp_hk + opp_h;
+                                opp_gvb = opp_v_stp + opp_h2_step + opp_h_steps;
+                                opp_verschil = opp_tabel - opp_gvb;
+                            }
+                            else if (vol_opp_variant[ivz].Prs_s_opp == "t")
+                            {
+                                opp_verschil = opp_tabel;
+                            }
+                            double prs_verh = 0.0;
+                            double prs_fct = 1.0;
+                            if (opp_verschil > 0.0)
+                            {
+                                // Pressure difference per unit of area, divided by Prs_ref and
+                                // raised to Prs_exp. The resulting factor is kept at 1 or above,
+                                // so pressure can only add to the flow.
+                                prs_verh = (pf_tab - pf_fct) / opp_verschil;
+                                if (vol_opp_variant[ivz].Prs_ref == 0.0)
+                                {
+                                    // A zero Prs_ref gives a ratio of 1, so the factor becomes 1.
+                                    prs_verh = 1.0;
+                                }
+                                else
+                                {
+                                    prs_verh /= vol_opp_variant[ivz].Prs_ref;
+                                }
+                                if (prs_verh < 0.0)
+                                {
+                                    prs_verh = 0.0;
+                                }
+                                prs_fct = Math.Pow(prs_verh, vol_opp_variant[ivz].Prs_exp);
+                                if (prs_fct < 1.0) prs_fct = 1.0;
+                            }
+                            else
+                            {
+                                prs_fct = 1.0;
+                            }
+                            iQ_eff = 0.0;
+                            // Stored so the factor used this step can be read after the call.
+                            vol_opp_variant[ivz].Prs_fct = prs_fct;
+                            // Only wetted area above the buffer level infiltrates, and negative
+                            // differences count as zero.
+                            double d_opp_h = opp_h - opp_h_steps;
+                            double d_opp_hk = opp_hk - opp_h2_step;
+                            double d_opp_v = opp_v - opp_v_stp;
+                            if (d_opp_h < 0.0) d_opp_h = 0.0;
+                            if (d_opp_hk < 0.0) d_opp_hk = 0.0;
+                            if (d_opp_v < 0.0) d_opp_v = 0.0;
+                            q_inf = prs_fct * vz_s.Ku_hor * d_opp_h;
+                            q_inf += prs_fct * vz_s.Ku_hor2 * d_opp_hk;
+                            q_inf += prs_fct * vz_s.Ku_vrt * d_opp_v;
+                            iQ_eff = q_inf * delta_t;
+                            // With no effective head there is no infiltration, whatever the areas.
+                            if (h_eff == 0.0) iQ_eff = 0.0;
+                            break;
+                        }
+                }
+
+                int ind_kop = Variant[ivz].Koppeling - 1;
+                // Flow into the coupled unit cannot exceed its free room (In_net - Act_vol).
+                if (ind_kop >= 0 && iQ_eff >= Variant[ind_kop].In_net - Variant[ind_kop].Act_vol)
+                {
+                    iQ_eff = Variant[ind_kop].In_net - Variant[ind_kop].Act_vol;
+                }
+                double rest_vol = vz_s.Act_vol - iQ_eff;
+                // A unit cannot lose more than it holds, so the outflow is cut to the stored
+                // volume and the unit ends empty.
+                if (rest_vol < 0.0)
+                {
+                    iQ_eff = vz_s.Act_vol;
+                    rest_vol = 0.0;
+                }
+                vz_s.Act_vol = rest_vol;
+                vz_s.Act_vol_vz = vz_s.Act_vol;
+            }
+            else if (vz_s.Infil == -10.0)
+            {
+                // Infil -10 lets water out through the bottom only, at a rate proportional to the
+                // effective height.
+                iQ_eff = h_eff * vz_s.O_bodem * vz_s.Ku_vrt * delta_t;
+                double rest_vol = vz_s.Act_vol - iQ_eff;
+                if (rest_vol < 0.0)
+                {
+                    iQ_eff = vz_s.Act_vol;
+                    rest_vol = 0.0;
+                }
+                vz_s.Act_vol = rest_vol;
+                vz_s.Act_vol_vz = vz_s.Act_vol;
+            }
+            else if (vz_s.Infil == -9.0)
+            {
+                h_2 = 0.0;
+                // Above In_net the buffer is treated as full at In_net. Below it, the height comes
+                // from the Elm_vol_gvb percent table.
+                if (vz_s.Act_vol <= vz_s.In_net)
+                {
+                    vz_s.Act_vol_vz = vz_s.Act_vol;
+                    vz_s.Act_vol_gvb = vz_s.Act_vol;
+                    if (vz_s.Elm_vrm != "9")
+                    {
+                        idx = 1;
+                        bool einde = false;
+                        // The search stops at index 100 so it cannot run past the end of the
+                        // table. A volume beyond the table is clamped to the last entry.
+                        while (Elm_vol_gvb[ivz, idx] < vz_s.Act_vol_gvb && !einde)
+                        {
+                            idx++;
+                            if (idx == 100)
+                            {
+                                einde = true;
+                            }
+                        }
+                        if (einde)
+                        {
+                            vz_s.Act_vol_gvb = Elm_vol_gvb[ivz, 100];
+                            idx = 100;
+                        }
+                        if (idx > 0)
+                        {
+                            h_2 = (idx - 1) * 0.01 * vz_s.Elm_h;
+                            h_2 += 0.01 * vz_s.Elm_h * (vz_s.Act_vol_gvb - Elm_vol_gvb[ivz, idx - 1]) / (Elm_vol_gvb[ivz, idx] - Elm_vol_gvb[ivz, idx - 1]);
+                        }
+                        else
+                        {
+                            h_2 = 0.0;
+                            vz_s.Act_vol_vz = 0.0;
+                            vz_s.Act_vol_gvb = 0.0;
+                        }
+                    }
+                }
+                else
+                {
+                    vz_s.Act_vol_vz = vz_s.In_net;
+                    vz_s.Act_vol_gvb = vz_s.In_net;
+                }
+                switch (vz_s.Elm_vrm)
+                {
+                    case "0":
+                        opp_bodem = vz_s.O_bodem;
+                        // For buffers the bottom area and wall perimeter are the buffer's own
+                        // (_gvb) values.
+                        opp_bodem = vz_s.O_bodem_gvb;
+                        q_inf = h_2 * vz_s.Ku_hor * vz_s.Om_wand_gvb;
+                        q_inf += h_2 * opp_bodem * vz_s.Ku_vrt;
+                        iQ_eff = q_inf * delta_t;
+                        dvol = iQ_eff / (vz_s.Elm_por * vz_s.O_bodem);
+                        double h_mid = h_2 - dvol / 2.0;
+                        fractie = 1.0;
+                        // The wall is taken over its full height at the mid-step level, so fractie
+                        // is 1.
+                        q_wand = h_mid * fractie * vz_s.Ku_hor * vz_s.Om_wand_gvb;
+                        iQ_eff = (q_wand + opp_bodem * vz_s.Ku_vrt) * delta_t;
+                        break;
+                    case "1":
+                        {
+                            opp_bodem = vz_s.O_bodem_gvb;
+                            if (vz_s.Elm_talud > 0.0)
+                            {
+                                ratio = h_2 / h_stap;
+                                fractie = 1.0;
+                                n_stap = Math.Floor(ratio);
+                                int aant = Convert.ToInt32(n_stap);
+                                // Stepwise sloped wall as in shape "4", but with the full buffer
+                                // height h_2. It is only computed when a slope is given.
+                                for (int k = 1; k <= aant; k++)
+                                {
+                                    double h_k = k * h_stap;
+                                    double omtrek = 2.0 * (2.0 * h_k / vz_s.Elm_talud + vz_s.Elm_b + vz_s.Elm_l);
+                                    q_wand += h_2 * 1.0 / aant * omtrek * vz_s.Ku_hor * fractie;
+                                }
+                                iQ_eff = (q_wand + fractie * opp_bodem * vz_s.Ku_vrt) * delta_t;
+                            }
+                            break;
+                        }
+                    case "3":
+                        opp_bodem = vz_s.O_bodem;
+                        opp_bodem = vz_s.O_bodem_gvb;
+                        q_inf = h_2 * vz_s.Ku_hor * vz_s.Om_wand_gvb;
+                        q_inf += opp_bodem * vz_s.Ku_vrt;
+                        iQ_eff = q_inf * delta_t;
+                        break;
+                    case "9":
+                        {
+                            Tabel_vz_vol_opp tabel_vz_vol_opp3 = vol_opp_variant[ivz];
+                            int V_stap3 = 0;
+                            double a_h_gvb;
+                            double a_hk_gvb;
+                            double a_v_gvb;
+                            // The buffer height and areas come from the volume table. pf_fct
+                            // receives the table pressure but is not used in the flow here.
+                            Tab_comp(tabel_vz_vol_opp3, vz_s.Act_vol, out h_2, out h_vz_NAP, out a_h_gvb, out a_hk_gvb, out a_v_gvb, out pf_fct, out V_stap3);
+                            tabel_vz_vol_opp3.V_stap = V_stap3;
+                            q_inf = vz_s.Ku_hor * a_h_gvb;
+                            q_inf += vz_s.Ku_hor2 * a_hk_gvb;
+                            q_inf += vz_s.Ku_vrt * a_v_gvb;
+                            iQ_eff = q_inf * delta_t;
+                            break;
+                        }
+                }
+                double rest_vol = vz_s.Act_vol - iQ_eff;
+                if (rest_vol < 0.0)
+                {
+                    iQ_eff = vz_s.Act_vol;
+                    rest_vol = 0.0;
+                    // An emptied buffer also has its recorded heights set to zero.
+                    vz_s.H_vz = 0.0;
+                    vz_s.Act_h = 0.0;
+                }
+                vz_s.Act_vol = rest_vol;
+                vz_s.Act_vol_vz = vz_s.Act_vol;
+                vz_s.Act_vol_gvb = vz_s.Act_vol;
+            }
+        }
+
+        /// <summary>
+        /// Flow through a drain between two table-driven units for one step. The direction is fixed
+        /// by back: when false, flow goes from ivz_van to ivz_naar, and only if h_van &gt; h_naar.
+        /// When true, flow goes the other way, and only if h_naar &gt; h_van. Both heights are
+        /// looked up in the table of ivz_van.
+        /// </summary>
+        public static void Drl_h_tabel(List<Voorziening> Variant, int ind_gvl, int ivz_van, int ivz_naar, bool back, List<Tabel_vz_vol_opp> vol_opp_variant, double delta_t, out double iQ_eff, out double h_1, out double h_2)
+        {
+            iQ_eff = 0.0;
+            double dh = 0.0;
+            h_1 = 0.0;
+            h_2 = 0.0;
+            double q_drl = 0.0;
+            double opp_van = 0.0;
+            double opp_naar = 0.0;
+            double a_h_van = 0.0;
+            double a_hk_van = 0.0;
+            double a_v_van = 0.0;
+            double a_h_naar = 0.0;
+            double a_hk_naar = 0.0;
+            double a_v_naar = 0.0;
+            double pf_van = 0.0;
+            double pf_naar = 0.0;
+            Tabel_vz_vol_opp tabel_vz_vol_opp = vol_opp_variant[ivz_van];
+            int stap_van = 0;
+            double h_van = Variant[ivz_van].Act_h_ref;
+            Tab_comp_hgt(tabel_vz_vol_opp, h_van, out a_h_van, out a_hk_van, out a_v_van, out pf_van, out stap_van);
+            // h_1 and h_2 are still 0 here, so H_vz of both units is set to zero.
+            Variant[ivz_van].H_vz = h_1;
+            opp_van = a_h_van + a_hk_van + a_v_van;
+            int stap_naar = 0;
+            double h_naar = Variant[ivz_naar].Act_h_ref;
+            Tab_comp_hgt(tabel_vz_vol_opp, h_naar, out a_h_naar, out a_hk_naar, out a_v_naar, out pf_naar, out stap_naar);
+            Variant[ivz_naar].H_vz = h_2;
+            opp_naar = a_h_naar + a_hk_naar + a_v_naar;
+            dh = 0.0;
+            bool heen = false;
+            bool terug = false;
+            if (back)
+            {
+                if (h_naar > h_van)
+                {
+                    terug = true;
+                    dh = h_naar - h_van;
+                }
+            }
+            else if (h_van > h_naar)
+            {
+                heen = true;
+                dh = h_van - h_naar;
+            }
+            q_drl = 0.0;
+            iQ_eff = 0.0;
+            double opp_verschil = 0.0;
+            if (heen)
+            {
+                if (vol_opp_variant[ivz_van].Prs_s_opp == "p")
+                {
+                    opp_verschil = opp_van - opp_naar;
+                }
+                else if (vol_opp_variant[ivz_van].Prs_s_opp == "t")
+                {
+                    opp_verschil = opp_van;
+                }
+            }
+            if (terug)
+            {
+                if (vol_opp_variant[ivz_van].Prs_s_opp == "p")
+                {
+                    opp_verschil = opp_naar - opp_van;
+                }
+                else if (vol_opp_variant[ivz_van].Prs_s_opp == "t")
+                {
+                    opp_verschil = opp_naar;
+                }
+            }
+            double prs_verh = 0.0;
+            double prs_fct = 1.0;
+            if (opp_verschil > 0.0)
+            {
+                // The pressure difference always runs from the higher side to the lower one, so
+                // the ratio is positive for the active direction.
+                prs_verh = (pf_van - pf_naar) / opp_verschil;
+                if (terug)
+                {
+                    prs_verh = (pf_naar - pf_van) / opp_verschil;
+                }
+                prs_verh /= vol_opp_variant[ivz_van].Prs_ref;
+                if (prs_verh < 0.0)
+                {
+                    prs_verh = 0.0;
+                }
+                // Same pressure factor rule as for infiltration: at least 1.
+                prs_fct = Math.Pow(prs_verh, vol_opp_variant[ivz_van].Prs_exp);
+                if (prs_fct < 1.0) prs_fct = 1.0;
+            }
+            else
+            {
+                prs_fct = 1.0;
+            }
+            iQ_eff = 0.0;
+            vol_opp_variant[ivz_van].Prs_fct = prs_fct;
+            double d_opp_h = 0.0;
+            double d_opp_hk = 0.0;
+            double d_opp_v = 0.0;
+            // Only area wetted on the source side and not on the receiving side carries flow.
+            // Negative differences are cleared.
+            d_opp_h = a_h_van - a_h_naar;
+            d_opp_hk = a_hk_van - a_hk_naar;
+            d_opp_v = a_v_van - a_v_naar;
+            if (terug)
+            {
+                d_opp_h = a_h_naar - a_h_van;
+                d_opp_hk = a_hk_naar - a_hk_van;
+                d_opp_v = a_v_naar - a_v_van;
+            }
+            if (d_opp_h < 0.0) d_opp_h = 0.0;
+            if (d_opp_hk < 0.0) d_opp_hk = 0.0;
+            if (d_opp_v < 0.0) d_opp_v = 0.0;
+            q_drl = prs_fct * Variant[ivz_van].Ku_hor * d_opp_h;
+            // The second horizontal term is not multiplied by prs_fct.
+            q_drl += Variant[ivz_van].Ku_hor2 * d_opp_hk;
+            q_drl += prs_fct * Variant[ivz_van].Ku_vrt * d_opp_v;
+            iQ_eff = q_drl * delta_t;
+            // No head difference in the active direction means no flow.
+            if (dh <= 0.0) iQ_eff = 0.0;
+            double ruimte = 0.0;
+            if (heen)
+            {
+                // The transfer is capped first by the room left in the receiver and then by the
+                // source's volume. An empty source gives zero flow.
+                ruimte = Variant[ivz_naar].In_net - Variant[ivz_naar].Act_vol;
+                if (iQ_eff >= ruimte)
+                {
+                    iQ_eff = ruimte;
+                }
+                if (iQ_eff < Variant[ivz_van].Act_vol)
+                {
+                    Variant[ivz_van].Act_vol -= iQ_eff;
+                }
+                else
+                {
+                    iQ_eff = Variant[ivz_van].Act_vol;
+                    Variant[ivz_van].Act_vol = 0.0;
+                }
+            }
+            if (terug)
+            {
+                ruimte = Variant[ivz_van].In_net - Variant[ivz_van].Act_vol;
+                if (iQ_eff >= ruimte)
+                {
+                    iQ_eff = ruimte;
+                }
+                if (iQ_eff < Variant[ivz_naar].Act_vol)
+                {
+                    Variant[ivz_naar].Act_vol -= iQ_eff;
+                }
+                else
+                {
+                    iQ_eff = Variant[ivz_naar].Act_vol;
+                    Variant[ivz_naar].Act_vol = 0.0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Drain flow split per axis. Each axis gives area * conductivity * (dh / distance) *
+        /// delta_t. The drain number (1 to 3) chooses which set of distances applies, and an axis
+        /// with distance 0 carries no flow. The potential is height plus Act_prs.
+        /// </summary>
+        public static void Drl_xyz_tabel(List<Voorziening> Variant, int nummer_drl, int ivz_van, int ivz_naar, bool back, List<Tabel_vz_vol_opp> vol_opp_variant, double delta_t, out double iQ_x, out double iQ_y, out double iQ_z)
+        {
+            iQ_x = 0.0;
+            iQ_y = 0.0;
+            iQ_z = 0.0;
+            double dh = 0.0;
+            double pot_naar = 0.0;
+            double a_h = 0.0;
+            double a_hk = 0.0;
+            double a_v = 0.0;
+            double pot_van = 0.0;
+            Tabel_vz_vol_opp tabel_vz_vol_opp = vol_opp_variant[ivz_van];
+            int opp_hst_nr = 0;
+            double h_van = Variant[ivz_van].Act_h_ref;
+            double h_naar = Variant[ivz_naar].Act_h_ref;
+            // Only the areas are kept from this lookup, because pot_van is overwritten just below.
+            Tab_comp_hgt(tabel_vz_vol_opp, h_van, out a_h, out a_hk, out a_v, out pot_van, out opp_hst_nr);
+            dh = 0.0;
+            pot_van = h_van + Variant[ivz_van].Act_prs;
+            pot_naar = h_naar + Variant[ivz_naar].Act_prs;
+            if (back)
+            {
+                if (pot_naar > pot_van)
+                {
+                    dh = pot_naar - pot_van;
+                }
+            }
+            else if (pot_van > pot_naar)
+            {
+                dh = pot_van - pot_naar;
+            }
+            if (dh > 0.0)
+            {
+                switch (nummer_drl)
+                {
+                    case 1:
+                        // Example: a_h 2, Ku_x 0.5, dh 0.1, Drl_dx 1 and delta_t 10 give 2 * 0.5 *
+                        // 0.1 * 10 = 1.
+                        if (Variant[ivz_van].Drl_dx > 0.0) iQ_x = delta_t * a_h * Variant[ivz_van].Ku_x * (dh / Variant[ivz_van].Drl_dx);
+                        if (Variant[ivz_van].Drl_dy > 0.0) iQ_y = delta_t * a_hk * Variant[ivz_van].Ku_y * (dh / Variant[ivz_van].Drl_dy);
+                        if (Variant[ivz_van].Drl_dz > 0.0) iQ_z = delta_t * a_v * Variant[ivz_van].Ku_z * (dh / Variant[ivz_van].Drl_dz);
+                        break;
+                    case 2:
+                        if (Variant[ivz_van].Drl2_dx > 0.0) iQ_x = delta_t * a_h * Variant[ivz_van].Ku_x * (dh / Variant[ivz_van].Drl2_dx);
+                        if (Variant[ivz_van].Drl2_dy > 0.0) iQ_y = delta_t * a_hk * Variant[ivz_van].Ku_y * (dh / Variant[ivz_van].Drl2_dy);
+                        if (Variant[ivz_van].Drl2_dz > 0.0) iQ_z = delta_t * a_v * Variant[ivz_van].Ku_z * (dh / Variant[ivz_van].Drl2_dz);
+                        break;
+                    case 3:
+                        if (Variant[ivz_van].Drl3_dx > 0.0) iQ_x = delta_t * a_h * Variant[ivz_van].Ku_x * (dh / Variant[ivz_van].Drl3_dx);
+                        if (Variant[ivz_van].Drl3_dy > 0.0) iQ_y = delta_t * a_hk * Variant[ivz_van].Ku_y * (dh / Variant[ivz_van].Drl3_dy);
+                        if (Variant[ivz_van].Drl3_dz > 0.0) iQ_z = delta_t * a_v * Variant[ivz_van].Ku_z * (dh / Variant[ivz_van].Drl3_dz);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Controlled discharge. It only works when sturing is set and the volume is above Cap_brg,
+        /// removes at most Cap_q * delta_t, and never lowers the volume below Cap_brg. s_freq is 1
+        /// for a step with discharge.
+        /// </summary>
+        public static void Afvoer(Voorziening vz_s, double delta_t, bool sturing, out double s_afvoer, out int s_freq)
+        {
+            s_afvoer = 0.0;
+            s_freq = 0;
+            if (vz_s.Act_vol > 0.0 && sturing && vz_s.Act_vol > vz_s.Cap_brg)
+            {
+                s_afvoer = vz_s.Cap_q * delta_t;
+                if (s_afvoer < vz_s.Act_vol - vz_s.Cap_brg)
+                {
+                    vz_s.Act_vol = vz_s.Act_vol - s_afvoer;
+                }
+                else
+                {
+                    s_afvoer = vz_s.Act_vol - vz_s.Cap_brg;
+                    vz_s.Act_vol = vz_s.Cap_brg;
+                }
+                s_freq = 1;
+            }
+        }
+
+        /// <summary>
+        /// Volume-to-height lookup in a unit table. Heights and areas are interpolated linearly
+        /// between the two rows that enclose vol_vz, and stap is the lower row. At or above Vol_max
+        /// the last row is used.
+        /// </summary>
+        private static void Tab_hoogte(Tabel_vz_vol_opp opp_variant, int indx, double vol_vz, out double h_vz, out double h_vz_NAP, out double a_h, out int stap)
+        {
+            int idx = 0;
+            stap = 0;
+            h_vz = 0.0;
+            h_vz_NAP = 0.0;
+            a_h = 0.0;
+            if (vol_vz >= opp_variant.Vol_max)
+            {
+                stap = opp_variant.Aant_stap;
+                h_vz = opp_variant.Hgt_stp[stap];
+                a_h = opp_variant.Opp_h_stp[stap];
+            }
+            else
+            {
+                // Relies on Vol_stp ascending and ending at Vol_max, so the search stops.
+                while (opp_variant.Vol_stp[idx] < vol_vz)
+                {
+                    idx++;
+                }
+            }
+            // A volume at or below the first row (idx 0) leaves the height and area at 0.
+            if (idx > 0 && idx <= opp_variant.Aant_stap)
+            {
+                double h_lo = opp_variant.Hgt_stp[idx - 1];
+                double h_hi = opp_variant.Hgt_stp[idx];
+                double v_lo = opp_variant.Vol_stp[idx - 1];
+                double v_hi = opp_variant.Vol_stp[idx];
+                double ah_lo = opp_variant.Opp_h_stp[idx - 1];
+                double ah_hi = opp_variant.Opp_h_stp[idx];
+                h_vz = h_lo + (h_hi - h_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                a_h = ah_lo + (ah_hi - ah_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                stap = idx - 1;
+            }
+            // Adds the table's reference level to get the absolute height.
+            h_vz_NAP = h_vz + opp_variant.Ref_NAP;
+        }
+
+        /// <summary>
+        /// Same lookup as Tab_hoogte, but it also returns the second horizontal area, the bottom
+        /// area and the pressure.
+        /// </summary>
+        private static void Tab_comp(Tabel_vz_vol_opp opp_variant, double vol_vz, out double h_vz, out double h_vz_NAP, out double a_h, out double a_hk, out double a_v, out double pf, out int stap)
+        {
+            int idx = 0;
+            stap = 0;
+            h_vz = 0.0;
+            h_vz_NAP = 0.0;
+            a_h = 0.0;
+            a_hk = 0.0;
+            a_v = 0.0;
+            pf = 0.0;
+            if (vol_vz >= opp_variant.Vol_max)
+            {
+                stap = opp_variant.Aant_stap;
+                h_vz = opp_variant.Hgt_stp[stap];
+                a_h = opp_variant.Opp_h_stp[stap];
+                a_hk = opp_variant.Opp_h2_stp[stap];
+                a_v = opp_variant.Opp_v_stp[stap];
+            }
+            else
+            {
+                while (opp_variant.Vol_stp[idx] < vol_vz)
+                {
+                    idx++;
+                }
+            }
+            if (idx > 0 && idx <= opp_variant.Aant_stap)
+            {
+                double h_lo = opp_variant.Hgt_stp[idx - 1];
+                double h_hi = opp_variant.Hgt_stp[idx];
+                double v_lo = opp_variant.Vol_stp[idx - 1];
+                double v_hi = opp_variant.Vol_stp[idx];
+                double ah_lo = opp_variant.Opp_h_stp[idx - 1];
+                double ah_hi = opp_variant.Opp_h_stp[idx];
+                double ahk_lo = opp_variant.Opp_h2_stp[idx - 1];
+                double ahk_hi = opp_variant.Opp_h2_stp[idx];
+                double av_lo = opp_variant.Opp_v_stp[idx - 1];
+                double av_hi = opp_variant.Opp_v_stp[idx];
+                double pf_lo = opp_variant.Prs_stp[idx - 1];
+                double pf_hi = opp_variant.Prs_stp[idx];
+                h_vz = h_lo + (h_hi - h_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                a_h = ah_lo + (ah_hi - ah_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                a_hk = ahk_lo + (ahk_hi - ahk_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                a_v = av_lo + (av_hi - av_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                pf = pf_lo + (pf_hi - pf_lo) / (v_hi - v_lo) * (vol_vz - v_lo);
+                stap = idx - 1;
+            }
+            h_vz_NAP = h_vz + opp_variant.Ref_NAP;
+        }
+
+        /// <summary>
+        /// Height-to-area lookup on Hgt_stp_NAP. Because the search uses &lt;=, a height exactly on
+        /// a row is interpolated from that row upward. At or above the top row the last row is
+        /// used, with pf left at 0.
+        /// </summary>
+        private static void Tab_comp_hgt(Tabel_vz_vol_opp opp_variant, double h_vz_NAP, out double a_h, out double a_hk, out double a_v, out double pf, out int stap)
+        {
+            int idx = 0;
+            stap = 0;
+            a_h = 0.0;
+            a_hk = 0.0;
+            a_v = 0.0;
+            pf = 0.0;
+            if (h_vz_NAP >= opp_variant.Hgt_stp_NAP[opp_variant.Aant_stap])
+            {
+                stap = opp_variant.Aant_stap;
+                a_h = opp_variant.Opp_h_stp[stap];
+                a_hk = opp_variant.Opp_h2_stp[stap];
+                a_v = opp_variant.Opp_v_stp[stap];
+            }
+            else
+            {
+                while (opp_variant.Hgt_stp_NAP[idx] <= h_vz_NAP)
+                {
+                    idx++;
+                }
+            }
+            if (idx > 0 && idx <= opp_variant.Aant_stap)
+            {
+                double h_lo = opp_variant.Hgt_stp_NAP[idx - 1];
+                double h_hi = opp_variant.Hgt_stp_NAP[idx];
+                double ah_lo = opp_variant.Opp_h_stp[idx - 1];
+                double ah_hi = opp_variant.Opp_h_stp[idx];
+                double ahk_lo = opp_variant.Opp_h2_stp[idx - 1];
+                double ahk_hi = opp_variant.Opp_h2_stp[idx];
+                double av_lo = opp_variant.Opp_v_stp[idx - 1];
+                double av_hi = opp_variant.Opp_v_stp[idx];
+                double pf_lo = opp_variant.Prs_stp[idx - 1];
+                double pf_hi = opp_variant.Prs_stp[idx];
+                a_h = ah_lo + (ah_hi - ah_lo) / (h_hi - h_lo) * (h_vz_NAP - h_lo);
+                a_hk = ahk_lo + (ahk_hi - ahk_lo) / (h_hi - h_lo) * (h_vz_NAP - h_lo);
+                a_v = av_lo + (av_hi - av_lo) / (h_hi - h_lo) * (h_vz_NAP - h_lo);
+                pf = pf_lo + (pf_hi - pf_lo) / (h_hi - h_lo) * (h_vz_NAP - h_lo);
+                stap = idx - 1;
+            }
+        }
+
+        /// <summary>
+        /// Overflow above Cap_brg when sturing is set. A negative Cap_q means no rate limit, so all
+        /// the excess goes at once. Otherwise at most Cap_q * delta_t goes. The volume never drops
+        /// below Cap_brg, and s_freq_os is 1 only when something flowed.
+        /// </summary>
+        public static void Overloop(Voorziening vz_s, double delta_t, bool sturing, out double s_overstort, out int s_freq_os)
+        {
+            double overschot = 0.0;
+            s_overstort = 0.0;
+            s_freq_os = 0;
+            overschot = vz_s.Act_vol - vz_s.Cap_brg;
+            if (overschot < 0.0) overschot = 0.0;
+            if (overschot > 0.0 && sturing)
+            {
+                if (vz_s.Cap_q >= 0.0)
+                {
+                    s_overstort = vz_s.Cap_q * delta_t;
+                    if (s_overstort > overschot)
+                    {
+                        s_overstort = overschot;
+                    }
+                }
+                else
+                {
+                    s_overstort = overschot;
+                }
+                if (s_overstort < vz_s.Act_vol - vz_s.Cap_brg)
+                {
+                    vz_s.Act_vol = vz_s.Act_vol - s_overstort;
+                }
+                else
+                {
+                    s_overstort = vz_s.Act_vol - vz_s.Cap_brg;
+                    vz_s.Act_vol = vz_s.Cap_brg;
+                }
+                if (s_overstort > 0.0) s_freq_os = 1;
+            }
+        }
+
+        /// <summary>
+        /// Builds or reads the yearly table of hourly usage factors. If no r_deb_led_ini.xml
+        /// exists, one is written from the percentage profiles in Settings, divided by 100. Status
+        /// 1 builds one entry per day and writes it. Status 2 reads the table back. schrik selects
+        /// a leap year and a separate file.
+        /// </summary>
+        public static List<Debiet_t> Aanmaken_T_led(List<Debiet_t> dbt_t_variant, string result_dir, int status, bool schrik, int begin_dag)
+        {
+            List<Debiet_t_ini> list = new List<Debiet_t_ini>();
+            string text = result_dir + "r_deb_led_ini.xml";
+            bool flag_cnvrt;
+            bool flag_fd = false;
+            int aant_dagen;
+            if (!File.Exists(text))
+            {
+                list.Clear();
+                Debiet_t_ini item = new Debiet_t_ini
+                {
+                    F_uur = new double[24]
+                };
+                item.F_uur.Initialize();
+                for (int i = 0; i < 24; i++)
+                {
+                    item.F_uur[i] = Convert.ToDouble(Settings.verbruik_dag_std[i]) / 100.0;
+                }
+                item.F_dag = new double[7];
+                item.F_dag.Initialize();
+                for (int j = 0; j < 7; j++)
+                {
+                    item.F_dag[j] = Convert.ToDouble(Settings.verbruik_week_std[j]) / 100.0;
+                }
+                item.F_mnd = new double[12];
+                item.F_mnd.Initialize();
+                for (int k = 0; k < 12; k++)
+                {
+                    item.F_mnd[k] = Convert.ToDouble(Settings.verbruik_maand_std[k]) / 100.0;
+                }
+                list.Add(item);
+                flag_cnvrt = false;
+                Utilities.Fh_ini_deb_led(text, list, flag_cnvrt, flag_fd);
+            }
+            else
+            {
+                flag_cnvrt = true;
+                Utilities.Fh_ini_deb_led(text, list, flag_cnvrt, flag_fd);
+            }
+            aant_dagen = 366;
+            text = result_dir + "r_deb_led.xml";
+            if (schrik)
+            {
+                // The loop runs while l < aant_dagen, so 367 gives 366 days and 366 gives 365.
+                aant_dagen = 367;
+                // February is set to 29 for the run and put back to 28 at the end. dag_maand is
+                // shared state in Settings.
+                Settings.dag_maand[2] = 29;
+                text = result_dir + "r_deb_led_s.xml";
+            }
+            if (status == 1)
+            {
+                int maand = 0;
+                int dag_mnd = 0;
+                // begin_dag is 1-based. The first increment inside the loop makes it the day of
+                // the week for day 1, which wraps to 0 at 7.
+                int dag_week = begin_dag - 1;
+                dbt_t_variant.Clear();
+                for (int l = 1; l < aant_dagen; l++)
+                {
+                    Debiet_t item2 = new Debiet_t
+                    {
+                        F_tijd = new double[24]
+                    };
+                    dag_mnd++;
+                    dag_week++;
+                    // The month advances when the day number passes the length of the current
+                    // dag_maand entry. maand is then used 1-based, which is why F_mnd is read at
+                    // maand - 1.
+                    if (dag_mnd > Settings.dag_maand[maand])
+                    {
+                        maand++;
+                        dag_mnd = 1;
+                    }
+                    if (dag_week == 7)
+                    {
+                        dag_week = 0;
+                    }
+                    item2.N_dag_nr = l;
+                    item2.N_dag = dag_week;
+                    item2.N_dag_mnd = dag_mnd;
+                    for (int m = 0; m < 24; m++)
+                    {
+                        // Hourly factor times monthly factor. For example, 0.05 * 1.2 = 0.06.
+                        item2.F_tijd[m] = list[0].F_uur[m] * list[0].F_mnd[maand - 1];
+                    }
+                    dbt_t_variant.Add(item2);
+                }
+                flag_cnvrt = false;
+                Utilities.Fh_dbt_t(text, dbt_t_variant, flag_cnvrt, flag_fd);
+            }
+            if (status == 2)
+            {
+                dbt_t_variant.Clear();
+                flag_cnvrt = true;
+                Utilities.Fh_dbt_t(text, dbt_t_variant, flag_cnvrt, flag_fd);
+            }
+            if (schrik)
+            {
+                Settings.dag_maand[2] = 28;
+            }
+            return dbt_t_variant;
+        }
+
+    }
+
+}

@@ -1,0 +1,1169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+namespace perceel
+{
+    /// <summary>
+    /// Static helpers for date arithmetic on "yyyymmdd" strings, appending text files and reading
+    /// and writing the XML data files. All members are static.
+    /// </summary>
+    public class Utilities
+    {
+        /// <summary>
+        /// Returns a new Settings instance. The tables used below (naam_dag_jaartal, dag_maand and
+        /// the others) are static members of Settings and are not tied to this instance.
+        /// </summary>
+        public static Settings Initialize()
+        {
+            Settings settings = new Settings();
+            return settings;
+
+        }
+
+
+
+        /// <summary>
+        /// Counts the days from 1 January 1900 to the date "yyyymmdd", where 1 January 1900 gives
+        /// 0. The string needs at least 8 characters, or Substring throws. A non-numeric year
+        /// leaves jjjj at 0, and DaysInMonth then throws for year 0.
+        /// </summary>
+        public static void Aant_dgn_datum(string dat, out int dag_tel)
+        {
+            int jjjj = 0;
+            int mm = 0;
+            int dd = 0;
+            int j;
+            dag_tel = 0;
+            bool x;
+            string xx = "";
+            x = false;
+            xx = dat.Substring(0, 4);
+            x = int.TryParse(xx, out j);
+            if (x) jjjj = j;
+            x = false;
+            xx = dat.Substring(4, 2);
+            x = int.TryParse(xx, out j);
+            if (x) mm = j;
+            x = false;
+            xx = dat.Substring(6, 2);
+            x = int.TryParse(xx, out j);
+            if (x) dd = j;
+
+            // Each whole year adds 365, plus 1 when its offset from 1900 is divisible by 4, and
+            // 1900 itself counts as such a year. Example: "19010301" gives 366 + 31 + 28 + 0 =
+            // 425.
+            for (int i = 0; i < jjjj - 1900; i++)
+            {
+                dag_tel = dag_tel + 365;
+                if ((i) % 4 == 0)
+                {
+                    dag_tel++;
+                }
+            }
+            for (int i = 1; i < mm; i++)
+            {
+                // Month lengths come from the real calendar of the target year, so February
+                // follows DateTime rules here, not the %4 rule used for whole years.
+                dag_tel = dag_tel + DateTime.DaysInMonth(jjjj, i);
+            }
+            // Days are counted from 0, so the first day of a month adds nothing.
+            dag_tel = dag_tel + dd - 1;
+
+        }
+
+        /// <summary>
+        /// Finds the weekday of "yyyymmdd" and the day number within the year, counted from 1. Only
+        /// years starting with "19" or "20" are handled. Anything else, or a non-numeric year,
+        /// returns with dag_nr = -1, dag = "" and dag_tel = 0.
+        /// </summary>
+        public static void Dagvdweek(string dat, out int dag_tel, out string dag, out int dag_nr)
+        {
+            string xx = "";
+            bool x = false;
+            int toev_jj = 0;
+            int j, jaar_bijzonder, dag_bijzonder, j_mnd = 0, j_dag = 0;
+            int j_bs;
+            int toev_mnd_dag;
+            int volg_dag_maand, jaartal;
+            dag_tel = 0;
+            dag = "";
+            dag_nr = -1;
+            // The century comes from the first two characters and the year within the century from
+            // the next two.
+            if (dat.Substring(0, 2) == "19") toev_jj = 1900;
+            if (dat.Substring(0, 2) == "20") toev_jj = 2000;
+            if (toev_jj == 0) return;
+            xx = dat.Substring(2, 2);
+            x = int.TryParse(xx, out j);
+            if (x) j_bs = j; else return;
+            if (x)
+            {
+                x = false;
+                xx = dat.Substring(4, 2);
+                x = int.TryParse(xx, out j);
+                if (x) j_mnd = j;
+                if (x)
+                {
+                    x = false;
+                    xx = dat.Substring(6, 2);
+                    x = int.TryParse(xx, out j);
+                    if (x) j_dag = j;
+
+                }
+                else return;
+            }
+            else return; //aanroep is mislukt
+
+            jaartal = toev_jj + j_bs;
+            Boolean gevonden = false;
+
+            int dag_volgens_jaar;
+            int dag_datum = -1;
+            //jaartal waar begekend wordt, bevindt zich in Settings.naam_dag_jaartal
+            for (int i = 1; i < 21; i++)
+            {
+                // The gevonden flag keeps the first match, so later, larger entries do not move
+                // the reference.
+                if (Settings.naam_dag_jaartal[i] > jaartal && !gevonden)
+                {
+                    gevonden = true;
+                    dag_datum = i - 1;
+                    
+                }
+
+            }
+            if (!gevonden)
+                return;
+            jaar_bijzonder = Settings.naam_dag_jaartal[dag_datum];
+            dag_bijzonder = Settings.naam_dag_jaar[dag_datum];
+
+
+            // Steps the weekday of 1 January forward one year at a time, starting from the weekday
+            // stored for the reference year. Weekdays wrap at 7, back to 0.
+            if (jaartal > jaar_bijzonder) //afstand tot gevonden jaartal
+            {
+
+                jaar_bijzonder++;
+                while (!(jaar_bijzonder > jaartal))
+                {
+
+                    // When the year just passed is divisible by 4 it had 366 days, so 1 January
+                    // moves two weekdays instead of one. Example: from weekday 5 in year 2000 to
+                    // year 2001 gives 5 + 1 + 1 = 7, which wraps to 0.
+                    if ((jaar_bijzonder - 1) % 4 == 0)
+                    {
+                        dag_bijzonder++;
+                        if (dag_bijzonder == 7) dag_bijzonder = 0;
+                    }
+                    dag_bijzonder++;
+                    if (dag_bijzonder == 7) dag_bijzonder = 0;
+                    jaar_bijzonder++;
+                }
+            }
+
+
+            bool schrikkel = false;
+
+            int dag_evt;
+
+            // Leap years here follow the %4 rule only, which picks the leap-year table of month
+            // start offsets.
+            if (jaartal % 4 == 0) schrikkel = true;
+            if (schrikkel)
+            {
+
+                // The month index must be 1..12. Month 0 reads index -1 and throws. An offset
+                // added to a weekday stays below 14, so one subtraction of 7 is enough.
+                dag_evt = dag_bijzonder + Settings.begin_dag_maand_s[j_mnd - 1];
+                if (!(dag_evt < 7))
+                    dag_evt = dag_evt - 7;
+
+            }
+            else
+            {
+                dag_evt = dag_bijzonder + Settings.begin_dag_maand[j_mnd - 1];
+                if (!(dag_evt < 7))
+                    dag_evt = dag_evt -7;
+
+            }
+
+            toev_mnd_dag = dag_evt;
+
+            int i2 = 2;
+
+            if (j_dag == 1) volg_dag_maand = dag_evt;
+            else
+            {
+                // Adds (day - 1) weekdays, modulo 7, to the weekday of the first of the month.
+                // Example: first on weekday 3 and day 10 gives (3 + 9) mod 7 = 5.
+                while (i2 <= j_dag)
+                {
+                    toev_mnd_dag++;
+                    if (toev_mnd_dag == 7) toev_mnd_dag = 0;
+                    i2++;
+                }
+            }
+
+            dag_volgens_jaar = toev_mnd_dag;
+            dag_nr = dag_volgens_jaar;
+            // dag_nr is 0..6 and indexes Settings.naam_dag directly.
+            dag = Settings.naam_dag[dag_nr];
+
+            // Settings.dag_maand is indexed 1..12. This sum takes no leap day into account for any
+            // year.
+            for (int i = 1; i < j_mnd; i++)
+            {
+                dag_tel = dag_tel + Settings.dag_maand[i];
+            }
+            dag_tel = dag_tel + j_dag; //vanaf 1
+        }
+
+        /// <summary>
+        /// Returns the day after "yyyymmdd" in the same format. int.Parse throws on non-digit
+        /// parts. Years divisible by 4 give February 29 days. Examples: "20240228" gives
+        /// "20240229", and "20241231" gives "20250101".
+        /// </summary>
+        public static void Datum_plusdag(string dat, out string dag)
+        {
+            int jaar_plus = int.Parse(dat.Substring(0, 4));
+            int maand_plus = int.Parse(dat.Substring(4, 2));
+            int dag_plus = int.Parse(dat.Substring(6, 2));
+            // Settings.dag_maand holds month lengths at indices 1..12, so month 0 or 13 in the
+            // input fails here.
+            int aant_plus = Settings.dag_maand[maand_plus];
+            if ((jaar_plus % 4) == 0)
+            {
+                if (maand_plus == 2)
+                {
+                    aant_plus = 29;
+                }
+            }
+            dag_plus++;
+            int max_plus = dag_plus;
+
+            if (max_plus > aant_plus)
+            {
+                maand_plus++;
+                max_plus = 01;
+            }
+            // The month can only reach 13 after a roll-over from December, and this moves the date
+            // into January of the next year.
+            if (maand_plus == 13)
+            {
+                maand_plus = 1;
+                jaar_plus++;
+            }
+            dag = jaar_plus.ToString("0000") + maand_plus.ToString("00") + max_plus.ToString("00");
+
+
+        }
+
+
+        /// <summary>
+        /// Appends message as one line to fnm and creates the file if it does not exist. succes is
+        /// passed by value, so the assignments to it never reach the caller. I/O exceptions
+        /// propagate.
+        /// </summary>
+        public static void Fwritelog(string fnm, string message, bool succes) //alleen logbestand is al aanwezig
+        {
+
+                
+                succes = false;
+
+                if (File.Exists(fnm))
+                {
+                // append text to end of file
+                    StreamWriter Sw = File.AppendText(fnm);
+                    Sw.WriteLine(message);
+                    Sw.Close();
+                    succes = true;
+                }
+                else
+                {
+                // create the file - we need to write the file to have the file fnm as in the parameter
+                    StreamWriter Sw = File.CreateText(fnm);
+                    Sw.WriteLine(message);
+                    Sw.Close();
+                    succes = true;
+                }
+            
+
+
+
+
+
+        }
+
+
+        /// <summary>
+        /// Same behaviour as Fwritelog for the overflow file. succes is passed by value and is not
+        /// returned to the caller.
+        /// </summary>
+        public static void Fwrite_ovs(string fnm, string message, bool succes) //alleen ovs is al aanwezig
+        {
+
+            succes = false;
+
+            if (File.Exists(fnm))
+            {
+                // append text to end of file
+                StreamWriter Sw = File.AppendText(fnm);
+                Sw.WriteLine(message);
+                Sw.Close();
+                succes = true;
+            }
+            else
+            {
+                // create the file
+                StreamWriter Sw = File.CreateText(fnm);
+                Sw.WriteLine(message);
+                Sw.Close();
+                succes = true;
+            }
+        }
+
+        /// <summary>
+        /// Same behaviour as Fwritelog. succes is passed by value and is not returned to the
+        /// caller.
+        /// </summary>
+        public static void Fwrite_nsl(string fnm, string message, bool succes) //alleen controle is al aanwezig
+        {
+
+            succes = false;
+
+            if (File.Exists(fnm))
+            {
+                // append text to end of file
+                StreamWriter Sw = File.AppendText(fnm);
+                Sw.WriteLine(message);
+                Sw.Close();
+                succes = true;
+            }
+            else
+            {
+                // create the file
+                StreamWriter Sw = File.CreateText(fnm);
+                Sw.WriteLine(message);
+                Sw.Close();
+                succes = true;
+            }
+
+        }
+
+        /// <summary>
+        /// Same behaviour as Fwritelog for the check file. succes is passed by value and is not
+        /// returned to the caller.
+        /// </summary>
+        public static void Fwrite_controle(string fnm, string message, bool succes) //alleen controle is al aanwezig
+        {
+
+            succes = false;
+
+            if (File.Exists(fnm))
+            {
+                // append text to end of file
+                StreamWriter Sw = File.AppendText(fnm);
+                Sw.WriteLine(message);
+                Sw.Close();
+                succes = true;
+            }
+            else
+            {
+                // create the file
+                StreamWriter Sw = File.CreateText(fnm);
+                Sw.WriteLine(message);
+                Sw.Close();
+                succes = true;
+            }
+
+        }
+
+        /// <summary>
+        /// When lezen is true, it reads the rain steps from fnm and appends them to bui_variant, so
+        /// the list passed in is extended, not replaced. When lezen is false, it writes the list to
+        /// fnm. The same list is returned either way, and succes is not returned.
+        /// </summary>
+        public static List<Bui> F_h_bui(string fnm, List<Bui> bui_variant, bool lezen, bool succes)
+        {
+            string xx = "";
+            string xy = "";
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+                XmlElement root = xDoc.DocumentElement;
+                // Each step element holds a child element that is also named "Stap", so
+                // SelectSingleNode("Stap") is relative to the outer step element.
+                XmlNodeList nodes = root.SelectNodes("//Bui/Stap");
+                foreach (XmlNode node in nodes)
+                {
+                    Bui bui_h = new Bui();
+
+                    // A missing or unparsable value becomes 0 instead of aborting the whole file.
+                    try { bui_h.Stap = Convert.ToInt32(node.SelectSingleNode("Stap").InnerText); } catch { bui_h.Stap = 0; }
+                    try {
+                            xx = node.SelectSingleNode("Hoogte").InnerText;
+                            perceel.Perceel.Verv_puntkomma(xx, out xy, Settings.sep);
+                            bui_h.Hoogte = Convert.ToDouble(xy);
+                        } 
+                    catch { bui_h.Hoogte = 0.0; }
+                    bui_variant.Add(bui_h);
+                }
+                succes = true;
+            }
+            else
+            {
+
+                // FileMode.Create truncates an existing file.
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                w.WriteStartElement("Bui");
+                int i = 0;
+                foreach (Bui bui_h in bui_variant)
+                {
+                    w.WriteStartElement("Stap");
+                    // The "nr" attribute is the list position and is not read back on load.
+                    w.WriteAttributeString("nr", Convert.ToString(i));
+                    w.WriteElementString("Stap", bui_h.Stap.ToString("000000"));
+                    // Hoogte is written as a six-digit whole number, so fractions are rounded
+                    // away. Example: 12.6 is written as "000013".
+                    w.WriteElementString("Hoogte", bui_h.Hoogte.ToString("000000"));
+                    w.WriteEndElement();
+                    i++;
+                }
+
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                // Flush must come before fs.Close, or output still buffered in the XmlWriter is
+                // lost.
+                w.Flush();
+                fs.Close();
+                succes = true;
+
+            }
+            return bui_variant;
+
+        }
+
+
+        /// <summary>
+        /// Same layout as F_h_bui, with root "Lozing" and the value in "Volume", which is stored in
+        /// Bui.Hoogte. The volume is also written as a rounded six-digit whole number.
+        /// </summary>
+        public static List<Bui> F_h_lozing(string fnm, List<Bui> bui_variant, bool lezen, bool succes)
+        {
+            string xx = "";
+            string xy = "";
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Lozing/Stap");
+                foreach (XmlNode node in nodes)
+                {
+                    Bui bui_h = new Bui();
+
+                    try { bui_h.Stap = Convert.ToInt32(node.SelectSingleNode("Stap").InnerText); } catch { bui_h.Stap = 0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("Volume").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, Settings.sep);
+                        bui_h.Hoogte = Convert.ToDouble(xy);
+                    }
+                    catch { bui_h.Hoogte = 0.0; }
+                    bui_variant.Add(bui_h);
+                }
+                succes = true;
+            }
+            else
+            {
+
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                w.WriteStartElement("Lozing");
+                int i = 0;
+                foreach (Bui bui_h in bui_variant)
+                {
+                    w.WriteStartElement("Stap");
+                    w.WriteAttributeString("nr", Convert.ToString(i));
+                    w.WriteElementString("Stap", bui_h.Stap.ToString("000000"));
+                    w.WriteElementString("Volume", bui_h.Hoogte.ToString("000000"));
+                    w.WriteEndElement();
+                    i++;
+                }
+
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                w.Flush();
+                fs.Close();
+                succes = true;
+
+            }
+            return bui_variant;
+
+        }
+        /// <summary>
+        /// Reads or writes monthly evaporation. On read, the first entry added is always the root's
+        /// "factor" attribute, with Maand set to "factor", followed by one entry per month element.
+        /// </summary>
+        public static List<Verdamping> F_h_verdamping(string fnm, List<Verdamping> vdp_variant, bool lezen, bool succes)
+        {
+            succes = false;
+            if (lezen)
+            {
+                string maand;
+                string pos;
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Verdamping/Maand");
+                string gg = "";
+                gg = root.GetAttribute("factor");
+                Verdamping fac = new Verdamping();
+                fac.Maand = "factor";
+                fac.Hoogte = Convert.ToDouble(gg);
+                vdp_variant.Add(fac);
+                foreach (XmlNode node in nodes)
+                {
+                    Verdamping vdp_h = new Verdamping();
+
+                    try { vdp_h.Maand = Convert.ToString(node.SelectSingleNode("Maand").InnerText); } catch { vdp_h.Maand = "0"; }
+
+                    try
+                    {
+                        maand = node.SelectSingleNode("Hoogte").InnerText;
+                        perceel.Perceel.Verv_puntkomma(maand, out pos, Settings.sep);
+                        vdp_h.Hoogte = Convert.ToDouble(pos);
+                    }
+                    catch { vdp_h.Hoogte = 0.0; }
+                    vdp_variant.Add(vdp_h);
+                }
+                succes = true;
+            }
+            else
+            {
+
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                w.WriteStartElement("Verdamping");
+                // The factor is written from verd_mnd[0], but the month values come from
+                // verd_mnd_std[1..12]. Example: a factor of 7.4 is written as "007".
+                w.WriteAttributeString("factor", Settings.verd_mnd[0].ToString("000"));
+                string maand;
+                for (int i = 1; i < 13; i++)
+                {
+                    maand = Settings.naam_maand[i];
+                    w.WriteStartElement("Maand");
+                    w.WriteElementString("Maand", maand);
+                    w.WriteElementString("Hoogte", Settings.verd_mnd_std[i].ToString("000000"));
+                    w.WriteEndElement();
+                }
+
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                w.Flush();
+                fs.Close();
+                succes = true;
+
+
+                // After writing, the list receives 13 entries, indices 0..12 of naam_maand and
+                // verd_mnd_std, so entry 0 takes the place of the factor entry that a read would
+                // produce.
+                for (int i = 0; i < 13; i++)
+                {
+                    Verdamping vdp_h = new Verdamping();
+                    vdp_h.Maand = Settings.naam_maand[i];
+                    vdp_h.Hoogte = Settings.verd_mnd_std[i];
+                    vdp_variant.Add(vdp_h);
+                }
+            }
+            return vdp_variant;
+
+        }
+
+
+        /// <summary>
+        /// Reads or writes the level/discharge table. Written values use the invariant "." with six
+        /// decimals, and reading converts them back to the current culture's separator.
+        /// </summary>
+        public static List<Debiet_h> Fh_debiet_h(string fnm, List<Debiet_h> debiet_h_variant, bool lezen, bool succes)
+        {
+            string xx, xy;
+            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Debiet_h/Stap");
+                foreach (XmlNode node in nodes)
+                {
+                    Debiet_h debiet_h = new Debiet_h();
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_hoogte").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        debiet_h.F_hoogte = Convert.ToDouble(xy);
+                    }
+                    catch { debiet_h.F_hoogte = 0.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_debiet").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        debiet_h.F_Qh = Convert.ToDouble(xy);
+                    }
+                    catch { debiet_h.F_Qh = 0.0; }
+                    debiet_h_variant.Add(debiet_h);
+                }
+                succes = true;
+            }
+            else
+            {
+
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                w.WriteStartElement("Debiet_h");
+                int i = 0;
+                foreach (Debiet_h debiet_h in debiet_h_variant)
+                {
+                    w.WriteStartElement("Stap");
+                    w.WriteAttributeString("nr", Convert.ToString(i));
+                    w.WriteElementString("F_hoogte", debiet_h.F_hoogte.ToString("f6", System.Globalization.CultureInfo.InvariantCulture));
+                    w.WriteElementString("F_debiet", debiet_h.F_Qh.ToString("f6", System.Globalization.CultureInfo.InvariantCulture));
+                    w.WriteEndElement();
+                    i++;
+                }
+
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                w.Flush();
+                fs.Close();
+                succes = true;
+            }
+            return debiet_h_variant;
+
+        }
+
+
+
+
+        /// <summary>
+        /// Reads or writes the volume/level table together with its maxima. Vol_max is kept in
+        /// memory multiplied by vz_s.Fm3 and is divided by it again on write. Example: with Fm3 =
+        /// 1000, a file value of 2.5 gives Vol_max = 2500.
+        /// </summary>
+        public static List<Volume_h> Fh_volume(string fnm,  List<Volume_h> volume_h_variant, Voorziening vz_s, bool lezen, bool succes)
+        {
+            string xx,xy;
+            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            double vptx = 0.0;
+            double vptz = 0.0;
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Maxima");
+
+                // When there are several Maxima elements, the last one wins. With none, both
+                // maxima become 0. These reads have no try/catch, so a missing child throws.
+                foreach (XmlNode node in nodes)
+                {
+                    xx = node.SelectSingleNode("Vol_max").InnerText;
+                    perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                    vptx = Convert.ToDouble(xy);
+
+                    xx = node.SelectSingleNode("H_max").InnerText;
+                    perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                    vptz = Convert.ToDouble(xy);
+                }
+
+                vz_s.H_max = vptz;
+                vz_s.Vol_max = vptx * vz_s.Fm3;
+
+                XmlNodeList nodes2 = root.SelectNodes("//Volume_h/Stap");
+                foreach (XmlNode node in nodes2)
+                {
+                    Volume_h volume_h = new Volume_h();
+                    try
+                    {
+                        
+                        xx = node.SelectSingleNode("F_volume").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        volume_h.F_volume = Convert.ToDouble(xy);
+                    }
+                    catch { volume_h.F_volume = 0.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_hoogte").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        volume_h.F_Vh = Convert.ToDouble(xy);
+                    }
+                    catch { volume_h.F_Vh = 0.0; }
+                    volume_h_variant.Add(volume_h);
+                }
+                succes = true;
+            }
+            else
+            {
+
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                // Maxima and Volume_h are nested under this root. The descendant paths used on
+                // read ("//Maxima", "//Volume_h/Stap") still find them.
+                w.WriteStartElement("Volume_hoogte_relatie");
+                vptx = vz_s.Vol_max / vz_s.Fm3;
+                vptz = vz_s.H_max;
+                w.WriteStartElement("Maxima");
+                w.WriteElementString("Vol_max", vptx.ToString("f6", (System.Globalization.CultureInfo.InvariantCulture)));
+                w.WriteElementString("H_max", vptz.ToString("f6", (System.Globalization.CultureInfo.InvariantCulture)));
+                w.WriteEndElement();
+                w.WriteStartElement("Volume_h");
+                int i = 0;
+                foreach (Volume_h volume_h in volume_h_variant)
+                {
+                    w.WriteStartElement("Stap");
+                    w.WriteAttributeString("nr", Convert.ToString(i));
+                    w.WriteElementString("F_volume", volume_h.F_volume.ToString("f6", System.Globalization.CultureInfo.InvariantCulture));
+                    w.WriteElementString("F_hoogte", volume_h.F_Vh.ToString("f6", System.Globalization.CultureInfo.InvariantCulture));
+                    w.WriteEndElement();
+                    i++;
+                }
+
+                w.WriteEndElement();
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                w.Flush();
+                fs.Close();
+                succes = true;
+            }
+            return volume_h_variant;
+
+        }
+
+        /// <summary>
+        /// Read only. With lezen false, nothing is done and the list is returned unchanged. One
+        /// Tabel_vz_vol_opp built from the whole file is appended per call, and vrz_nr is not used.
+        /// </summary>
+        public static List<Tabel_vz_vol_opp> Fh_vol_opp(string fnm, int vrz_nr, List<Tabel_vz_vol_opp> h_vol_opp_tabel, Voorziening vz_s, bool lezen, bool succes)
+        {
+            string xx, xy;
+            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            int xx_aant;
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Maxima");
+
+                Tabel_vz_vol_opp inhoud_tabel = new Tabel_vz_vol_opp();
+
+                foreach (XmlNode node in nodes)
+                {
+                    // Missing maxima default to -1.0, which marks them as absent. The pressure
+                    // reference and exponent default to 1.0, and Ref_s_opp defaults to "p".
+                    try
+                    {
+                        xx = node.SelectSingleNode("H_max").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Hgt_max = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Hgt_max = -1.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("Vol_max").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Vol_max = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Vol_max = -1.0; }
+
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("Ref_p0").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Prs_ref = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Prs_ref = 1.0; }
+
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("Ref_p_exp").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Prs_exp = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Prs_exp = 1.0; }
+
+
+                    try
+                    {
+                        inhoud_tabel.Prs_s_opp = Convert.ToString(node.SelectSingleNode("Ref_s_opp").InnerText);
+                    }
+                    catch { inhoud_tabel.Prs_s_opp = "p"; }
+
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("Opp_hor_max").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Opp_h_max = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Opp_h_max = -1.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("Opp_hor2_max").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Opp_h2_max = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Opp_h2_max = -1.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("Opp_vrt_max").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Opp_v_max = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Opp_v_max = -1.0; }
+                }
+                //lees tabel
+                XmlNodeList nodes2 = root.SelectNodes("//Volume_h/Stap");
+                // All step arrays are sized to the number of step nodes, so each index ii is one
+                // row across every array.
+                xx_aant = nodes2.Count;
+
+                inhoud_tabel.Hgt_stp_NAP = new double[xx_aant];
+                inhoud_tabel.Hgt_stp = new double[xx_aant];
+                inhoud_tabel.Vol_stp = new double[xx_aant];
+                inhoud_tabel.Prs_stp = new double[xx_aant];
+                inhoud_tabel.Opp_v_stp = new double[xx_aant];
+                inhoud_tabel.Opp_h_stp = new double[xx_aant];
+                inhoud_tabel.Opp_h2_stp = new double[xx_aant];
+                int ii = -1;
+
+                foreach (XmlNode node in nodes2)
+                {
+                    ii++;
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_hoogte_NAP").InnerText;
+                        Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Hgt_stp_NAP[ii] = Convert.ToDouble(xy);
+                        // Ref_NAP is the NAP level of the first step. If the first step fails it
+                        // is -999, and any later failing step overwrites it with -99.
+                        if (ii == 0) inhoud_tabel.Ref_NAP = inhoud_tabel.Hgt_stp_NAP[0];
+                    }
+                    catch
+                    {
+                        if (ii == 0) { inhoud_tabel.Ref_NAP = -999.0; } else { inhoud_tabel.Ref_NAP = -99.0; }
+                    }
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_hoogte").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Hgt_stp[ii] = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Hgt_stp[ii] = 0.0; }
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_volume").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Vol_stp[ii] = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Vol_stp[ii] = 0.0; }
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_druk").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Prs_stp[ii] = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Prs_stp[ii] = 1.0; }
+
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_oppervlak_hor").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Opp_h_stp[ii] = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Opp_h_stp[ii] = 0.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_oppervlak_hor2").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Opp_h2_stp[ii] = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Opp_h2_stp[ii] = 0.0; }
+                    try
+                    {
+                        xx = node.SelectSingleNode("F_oppervlak_vrt").InnerText;
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        inhoud_tabel.Opp_v_stp[ii] = Convert.ToDouble(xy);
+                    }
+                    catch { inhoud_tabel.Opp_v_stp[ii] = 0.0; }
+                }
+                // Aant_stap is the last valid index, not the count. An empty table gives -1.
+                inhoud_tabel.Aant_stap = xx_aant - 1;
+                h_vol_opp_tabel.Add(inhoud_tabel);
+
+                succes = true;
+            }
+            return h_vol_opp_tabel;
+        }
+
+
+
+        /// <summary>
+        /// Reads or writes per-day flow rows with their hourly values held as attributes.
+        /// </summary>
+        public static List<Debiet_t> Fh_dbt_t(string fnm, List<Debiet_t> dbt_t_variant, bool lezen, bool succes)
+        {
+            string xx, xy;
+            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Dbt_led_t/Dag");
+                foreach (XmlNode node in nodes)
+                {
+                    Debiet_t dbt_t = new Debiet_t();
+                    try
+                    {
+                        XmlAttributeCollection attributelijst = node.Attributes;
+
+                        int aant_att = attributelijst.Count;
+                        XmlAttribute[] results = new XmlAttribute[aant_att];
+                        // Use the CopyTo method to copy the attributes 
+                        // into an array.
+                        int j = 0;
+                        
+                        attributelijst.CopyTo(results, j);
+                        // Attributes are taken by position. The first three are the day number,
+                        // the day of the month and the weekday, and every later one is an hourly
+                        // value. Fewer than three attributes gives a negative array size, and the
+                        // catch then adds the row with defaults.
+                        dbt_t.F_tijd = new double[aant_att - 3];
+
+                        dbt_t.N_dag_nr = Convert.ToInt32(results[0].Value);
+                        dbt_t.N_dag_mnd = Convert.ToInt32(results[1].Value);
+                        dbt_t.N_dag = Convert.ToInt32(results[2].Value);
+                        for (int i = 3; i < aant_att; i++)
+                        {
+                            xx = Convert.ToString(results[i].Value);
+                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            dbt_t.F_tijd[i-3] = Convert.ToDouble(xy);
+                        }
+                    }
+                    catch
+                    {
+                    }
+
+                    dbt_t_variant.Add(dbt_t);
+                }
+                succes = true;
+            }
+            else
+            {
+
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                w.WriteStartElement("Dbt_led_t");
+                foreach (Debiet_t dbt_t in dbt_t_variant)
+                {
+                    w.WriteStartElement("Dag");
+                    w.WriteAttributeString("nr", Convert.ToString(dbt_t.N_dag_nr));
+                    w.WriteAttributeString("dag_mnd", Convert.ToString(dbt_t.N_dag_mnd));
+                    // This attribute order must match the positions used on read.
+                    w.WriteAttributeString("dag_wk", Convert.ToString(dbt_t.N_dag));
+
+                    // Exactly 24 hourly values are written, so F_tijd must have at least 24
+                    // entries.
+                    for (int i = 0; i < 24; i++)
+                    {
+                        xx = "F_t_" + i.ToString("00");
+                        w.WriteAttributeString(xx, dbt_t.F_tijd[i].ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                    w.WriteEndElement();
+                }
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                w.Flush();
+                fs.Close();
+                succes = true;
+            }
+            return dbt_t_variant;
+
+        }
+
+        /// <summary>
+        /// Reads or writes flow cycles, each holding hour (Debiet_dag), weekday (Debiet_week) and
+        /// month (Debiet_maand) factors stored as attributes in document order.
+        /// </summary>
+        public static List<Debiet_t_ini> Fh_ini_deb_led(string fnm, List<Debiet_t_ini> ini_deb_variant, bool lezen, bool succes)
+        {
+            string xx, xy;
+            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            succes = false;
+            if (lezen)
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(fnm);
+
+                XmlElement root = xDoc.DocumentElement;
+                XmlNodeList nodes = root.SelectNodes("//Debiet_cycli/cyclus");
+                foreach (XmlNode node in nodes)
+                {
+                    Debiet_t_ini dbt_v = new Debiet_t_ini();
+                    int ij = 0;
+                    try
+                    {
+                        int j = Convert.ToInt16(node.SelectSingleNode("Debiet_dag").Attributes.Count);
+                        dbt_v.F_uur = new double[j];
+                        XmlAttributeCollection attributelijst = node.SelectSingleNode("Debiet_dag").Attributes;
+                        XmlAttribute[] results1 = new XmlAttribute[j];
+                        
+                        ij = 0;
+                        attributelijst.CopyTo(results1, ij);
+                        ij = 0;
+
+                        foreach (XmlAttribute i in results1)
+                        {
+                            xx = Convert.ToString(results1[ij].Value);
+                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            dbt_v.F_uur[ij] = Convert.ToDouble(xy);
+                            ij++;
+                        }
+                        // succes is set only from the Debiet_dag block, so it reflects the last
+                        // cycle read. It is passed by value and does not reach the caller.
+                        succes = true;
+                    }
+                    catch
+                    {
+                        succes = false;
+                    }
+
+                    // A failing week or month block leaves that array unset and does not stop the
+                    // cycle from being added.
+                    try
+                    {
+                       
+                        int j = Convert.ToInt16(node.SelectSingleNode("Debiet_week").Attributes.Count);
+                        dbt_v.F_dag = new double[j];
+                        XmlAttributeCollection attributelijst = node.SelectSingleNode("Debiet_week").Attributes;
+                        XmlAttribute[] results1 = new XmlAttribute[j];
+
+                        ij = 0;
+                        attributelijst.CopyTo(results1, ij);
+                        
+                        ij = 0;
+                        foreach (XmlAttribute i in results1)
+                        {
+                            xx = Convert.ToString(results1[ij].Value);
+                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            dbt_v.F_dag[ij] = Convert.ToDouble(xy);
+                            ij++;
+                        }
+                    }
+                    catch
+                    {
+                    }
+
+                    try
+                    {
+                        int j = Convert.ToInt16(node.SelectSingleNode("Debiet_maand").Attributes.Count);
+                        dbt_v.F_mnd = new double[j];
+                        XmlAttributeCollection attributelijst = node.SelectSingleNode("Debiet_maand").Attributes;
+                        XmlAttribute[] results1 = new XmlAttribute[j];
+
+                        ij = 0;
+                        attributelijst.CopyTo(results1, ij);
+                        
+                        ij = 0;
+                        foreach (XmlAttribute i in results1)
+                        {
+                            xx = Convert.ToString(results1[ij].Value);
+                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            dbt_v.F_mnd[ij] = Convert.ToDouble(xy);
+                            ij++;
+                        }
+                    }
+                    catch
+                    {
+                    }
+
+                    ini_deb_variant.Add(dbt_v);
+                }
+            }
+            else
+            {
+
+                FileStream fs = new FileStream(fnm, FileMode.Create);
+                XmlWriter w = XmlWriter.Create(fs);
+                w.WriteStartDocument();
+                w.WriteStartElement("Debiet_cycli");
+                foreach (Debiet_t_ini dbt_v in ini_deb_variant)
+                {
+                    w.WriteStartElement("cyclus");
+                    xx = "standaard";
+                    // The "jaar_" attribute is always "standaard" and is not read back.
+                    w.WriteAttributeString("jaar_", xx);
+                    w.WriteStartElement("Debiet_dag");
+
+                    // Writing requires F_uur with at least 24 entries, F_dag with at least 7 and
+                    // F_mnd with at least 12.
+                    for (int i = 0; i < 24; i++)
+                    {
+                        xx = "Uur_" + i.ToString("00");
+                        w.WriteAttributeString(xx, dbt_v.F_uur[i].ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                    w.WriteEndElement();
+                    w.WriteStartElement("Debiet_week");
+                    for (int i = 0; i < 7; i++)
+                    {
+                        xx = "Dag_" + i.ToString("00");
+                        w.WriteAttributeString(xx, dbt_v.F_dag[i].ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                    w.WriteEndElement();
+
+                    w.WriteStartElement("Debiet_maand");
+                    for (int i = 0; i < 12; i++)
+                    {
+                        xx = "Mnd_" + i.ToString("00");
+                        w.WriteAttributeString(xx, dbt_v.F_mnd[i].ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                    w.WriteEndElement();
+
+                    w.WriteEndElement();
+                }
+                w.WriteEndElement();
+                w.WriteEndDocument();
+                w.Flush();
+                fs.Close();
+            }
+            return ini_deb_variant;
+        }
+    }
+}

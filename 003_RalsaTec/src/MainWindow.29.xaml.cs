@@ -1,0 +1,1053 @@
+using MahApps.Metro.Controls;
+using Microsoft.Maps.MapControl.WPF;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
+using System.Windows.Navigation;
+
+namespace RalsaTec
+{
+    /// <summary>
+    /// Opbouw van het hoofdvenster: de onderdelen en hun gebeurtenissen.
+    /// </summary>
+    public partial class MainWindow
+    {
+        #region Onderdelen
+        /// <summary>
+        /// This field refers to the window itself and is set to this in InitializeComponent. It
+        /// lets code reach the window under the name RalsaTec.
+        /// </summary>
+        internal MainWindow RalsaTec;
+        internal Button Defaults;
+        internal Button Exporteer;
+        internal Button Animatie;
+        internal FlyoutsControl WindowFlyouts;
+        internal ToggleSwitch GeografischeWeergaveProjectenToggle;
+        internal ToggleSwitch GeografischeWeergaveProevenToggle;
+        internal TabControl InloopControl;
+        internal DataGrid InloopStandaardTabel;
+        internal TabItem InloopAangepast;
+        internal DataGrid InloopAangepastTabel;
+        internal Slider RegulierHoeveelheidSlider;
+        internal Slider ExtreemHoeveelheidSlider;
+        internal Slider AangepastHoeveelheidSlider;
+        internal Slider ReeksAantalSlider;
+        internal Slider ReeksVolumeSlider;
+        internal Slider FlyoutGroepenSlider;
+        internal TabControl DefaultsControl;
+        internal TabControl OnderdelenControl;
+        internal Flyout TabellenFlyout;
+        internal DataGrid OverzichtKolommenTabel;
+        internal DataGrid ResultaatKolommenTabel;
+        internal Flyout OverzichtGrootFlyout;
+        internal Flyout GebiedenGrootFlyout;
+        internal Flyout OppervlakGrootFlyout;
+        internal Flyout VoorzieningGroepGrootFlyout;
+        internal Flyout VoorzieningGrootFlyout;
+        internal Flyout VerloopGrootFlyout;
+        internal Flyout CumulatiefVerloopGrootFlyout;
+        internal Flyout WaterstandGrootFlyout;
+        internal Flyout WatervraagGrootFlyout;
+        internal Flyout LozingenGrootFlyout;
+        internal Canvas LozingenGrootCanvas;
+        internal Flyout MetingenGrootFlyout;
+        internal Canvas MetingenGrootCanvas;
+        internal TabControl Menu;
+        internal TabItem Rekentool;
+        internal Label WelkomStatus;
+        internal TextBlock WelkomBericht;
+        internal Label UpdateBericht;
+        internal Label VersieBericht;
+        internal Tile ProjectenTegel;
+        internal Tile InfoTegel;
+        internal Tile NeerslagreeksenTegel;
+        internal Tile VerdampingenTegel;
+        internal Tile BuienTegel;
+        internal Tile ProevenTegel;
+        internal TabItem Projecten;
+        internal TreeView ProjectenBoom;
+        internal GroupBox ProjectenScherm;
+        internal Map SimulatieKaart;
+        internal MapLayer SimulatieLaag;
+        internal Label SimulatieKaartOffline;
+        internal DataGrid SimulatieTabel;
+        internal TextBox Logboek;
+        internal Image ModelType;
+        internal TabItem Proeven;
+        internal TreeView ProevenBoom;
+        internal Map LocatieKaart;
+        internal MapLayer LocatieLaag;
+        internal Label LocatieKaartOffline;
+        internal TabControl LocatieControl;
+        internal TabItem ProefOverzicht;
+        internal Label OverzichtSysteemKaartLeeg;
+        internal ContentControl OverzichtSysteemKaartContent;
+        internal TabItem Lozingen;
+        internal TabControl LozingControl;
+        internal TabItem LozingOverzicht;
+        internal DataGrid LozingenTabel;
+        internal GroupBox DebietGroupBox;
+        internal Canvas DebietCanvas;
+        internal TabItem Metingen;
+        internal TabControl MeetpuntControl;
+        internal TabItem MeetpuntOverzicht;
+        internal DataGrid MeetpuntenTabel;
+        internal Label MeetpuntKaartLeeg;
+        internal ContentControl MeetpuntKaartContent;
+        internal Grid MetingSliderContainer;
+        internal Slider MetingSlider;
+        internal ScrollViewer MeetwaardenScrollViewer;
+        internal Canvas MeetwaardenCanvas;
+        internal TabControl FotoControl;
+        internal TabItem ProefLocatie;
+        internal Label SysteemKaartLeeg;
+        internal ContentControl SysteemKaartContent;
+        internal DataGrid SysteemTabel;
+        internal TabItem NeerslagReeksen;
+        internal TabControl NeerslagReeksenControl;
+        internal TabControl OnlineNeerslagReeksenControl;
+        internal TabItem Verdampingen;
+        internal TabControl VerdampingControl;
+        internal TabItem VerdampingToevoegen;
+        internal TabItem VerdampingenOverzicht;
+        internal DataGrid VerdampingenOverzichtTabel;
+        internal Canvas VerdampingCanvas;
+        internal TabItem Buien;
+        internal TabControl BuiTypeControl;
+        internal DataGrid AangepasteBuienTabel;
+        internal TabItem OnlineAangepasteBuien;
+        internal DataGrid OnlineBuiTabel;
+        internal Canvas OnlineBuiCanvas;
+        internal Map OnlineBuiMap;
+        internal Label OnlineBuiMapOffline;
+        internal TabControl RegulierBuiControl;
+        internal TabControl ExtreemBuiControl;
+        internal TabItem BuiAangepast;
+        internal TabControl AangepastBuiControl;
+        internal TabItem Simulatie;
+        internal TabControl AfvoerendOppervlak;
+        internal Grid SnelkeuzeOppervlakken;
+        internal Grid StandaardOppervlakken;
+        internal Grid AangepasteOppervlakken;
+        internal DataGrid VoorzieningenTabel;
+        internal SplitButton NeerslagReeksSet;
+        internal SplitButton NeerslagReeksCode;
+        internal SplitButton VerdampingsReeksCode;
+        internal Label AangepasteBuienAantal;
+        internal TabItem SimulatieDetail;
+        internal Grid OnderdeelControl;
+        internal GroupBox GegevensGroupBox;
+        internal MetroTabControl GegevensControl;
+        internal TabControl SimulatieDetailPaginaTab;
+        internal Canvas SchematiseringCanvas;
+        internal Grid OverzichtGrid;
+        internal Label LocatieLeeg;
+        internal ContentControl LocatieContent;
+        internal Label LocatieOffline;
+        internal SplitButton NeerslagReeksSetDetail;
+        internal SplitButton NeerslagReeksCodeDetail;
+        internal SplitButton VerdampingsReeksCodeDetail;
+        internal Label AangepasteBuienAantalDetail;
+        internal TabItem SimulatiePlattegrond;
+        internal Canvas NoordZuidCanvas;
+        internal Canvas OostWestCanvas;
+        internal SplitButton NeerslagReeksSetPlattegrond;
+        internal SplitButton NeerslagReeksCodePlattegrond;
+        internal SplitButton VerdampingsReeksCodePlattegrond;
+        internal Label AangepasteBuienAantalPlattegrond;
+        internal TabItem Waterbalans;
+        internal TabControl WaterbalansControl;
+        internal TabItem WaterbalansOverzicht;
+        internal DataGrid OverzichtTabel;
+        internal TabControl GrafiekenControl;
+        internal TabItem AbsoluutTab;
+        internal OverzichtGrafiek AbsoluutOverzicht;
+        internal TabItem ProcentueelTab;
+        internal OverzichtGrafiek ProcentueelOverzicht;
+        internal Grid TijdstipSliderGrid;
+        internal Grid SliderContainer;
+        internal Slider TijdstipSlider;
+        internal TabControl ReguliereBuienTabControl;
+        internal TabControl ExtremeBuienTabControl;
+        internal TabItem AangepasteBuienTab;
+        internal TabControl AangepasteBuienTabControl;
+        internal TabItem LozingTab;
+        internal TabControl LozingTabControl;
+        internal TabItem Stoffenbalans;
+        internal TabControl StoffenControl;
+        internal TabControl StoffenReguliereBuienTabControl;
+        internal TabControl StoffenExtremeBuienTabControl;
+        internal TabItem StoffenAangepasteBuienTab;
+        internal TabControl StoffenAangepasteBuienTabControl;
+        internal TabItem Info;
+        internal TabItem Voorwaarden;
+        internal CheckBox Mailing;
+        #endregion
+
+        #region Opbouw
+        /// <summary>Bouwt alle onderdelen van het hoofdvenster op en koppelt hun gebeurtenissen.</summary>
+        public void InitializeComponent()
+        {
+            // Het venster zelf
+            RalsaTec = this;
+            Name = "RalsaTec";
+            Loaded += WindowLoaded;
+            Closing += Afsluiten;
+            KeyDown += ControlHelpStart;
+            KeyUp += ControlHelpEind;
+            PreviewKeyDown += ResultaatHotkeys;
+            PreviewMouseDown += WindowsSluiten;
+
+            // Knoppen in de titelbalk
+            Defaults = Knop(OpenDefaultsFlyout);
+            Exporteer = Knop(ExportSelecteren);
+            Animatie = Knop(AnimatieAanmaken);
+            RightWindowCommands = new WindowCommands();
+            RightWindowCommands.Items.Add(Knop(OpenHotkeyFlyout));
+            RightWindowCommands.Items.Add(Knop(OpenInstellingenFlyout));
+            RightWindowCommands.Items.Add(Knop(OpenInloopFlyout));
+            RightWindowCommands.Items.Add(Defaults);
+            RightWindowCommands.Items.Add(Knop(OpenOnderdelenFlyout));
+            RightWindowCommands.Items.Add(Knop(OpenTabellenFlyout));
+            RightWindowCommands.Items.Add(Knop(OpenGrafiekenFlyout));
+            RightWindowCommands.Items.Add(Exporteer);
+            RightWindowCommands.Items.Add(Animatie);
+
+            FlyoutsOpbouwen();
+
+            Menu = new TabControl();
+            Menu.SelectionChanged += MenuItemChanged;
+            Content = Menu;
+
+            RekentoolOpbouwen();
+            ProjectenOpbouwen();
+            ProevenOpbouwen();
+            NeerslagReeksenOpbouwen();
+            VerdampingenOpbouwen();
+            BuienOpbouwen();
+            SimulatieOpbouwen();
+            SimulatieDetailOpbouwen();
+            SimulatiePlattegrondOpbouwen();
+            WaterbalansOpbouwen();
+            StoffenbalansOpbouwen();
+            InfoOpbouwen();
+            VoorwaardenOpbouwen();
+        }
+
+        private void FlyoutsOpbouwen()
+        {
+            // FlyoutsControl is created and assigned to Flyouts first, because GrootFlyout further
+            // down adds each large flyout to WindowFlyouts and would fail on a null collection. No
+            // GrootFlyout call may run before this line.
+            WindowFlyouts = new FlyoutsControl();
+            Flyouts = WindowFlyouts;
+
+            // Instellingen
+            GeografischeWeergaveProjectenToggle = new ToggleSwitch();
+            // Both toggles save through the same handler, which must read both values rather than
+            // only the sender's.
+            GeografischeWeergaveProjectenToggle.IsCheckedChanged += WeergaveParametersOpslaan;
+            GeografischeWeergaveProevenToggle = new ToggleSwitch();
+            GeografischeWeergaveProevenToggle.IsCheckedChanged += WeergaveParametersOpslaan;
+            var instellingen = Paneel(
+                Knop(SelecteerProjectenDirectory),
+                Knop(SelecteerProevenDirectory),
+                Knop(SelecteerRadarToolsDirectory),
+                GeografischeWeergaveProjectenToggle,
+                GeografischeWeergaveProevenToggle);
+            // These three text boxes save on every keystroke through one shared handler, in the
+            // order added.
+            for (int i = 0; i < 3; i++)
+                instellingen.Children.Add(Tekstvak(DoorsnedeParametersOpslaan));
+            WindowFlyouts.Items.Add(new Flyout { Content = instellingen });
+
+            // Inloop
+            InloopStandaardTabel = new DataGrid();
+            InloopAangepastTabel = new DataGrid();
+            // Only the custom table reacts to cell selection. The standard table has no handler.
+            InloopAangepastTabel.SelectedCellsChanged += InloopSelecteren;
+            InloopAangepast = new TabItem
+            {
+                Content = Paneel(
+                    InloopAangepastTabel,
+                    Paneel(
+                        Knop(OppervlakAangepastAanmaken),
+                        Knop(OppervlakAangepastImporteren),
+                        Knop(OppervlakAangepastKopieren),
+                        Knop(OppervlakAangepastWijzigen),
+                        Knop(OppervlakAangepastVerwijderen)))
+            };
+            InloopControl = Tabs(new TabItem { Content = InloopStandaardTabel }, InloopAangepast);
+            WindowFlyouts.Items.Add(new Flyout { Content = InloopControl });
+
+            // Schuifregelaars voor buien en resultaten
+            RegulierHoeveelheidSlider = Schuif(BuienSliderUpdaten);
+            ExtreemHoeveelheidSlider = Schuif(BuienSliderUpdaten);
+            AangepastHoeveelheidSlider = Schuif(BuienSliderUpdaten);
+            ReeksAantalSlider = Schuif(ResultatenSliderUpdaten);
+            ReeksVolumeSlider = Schuif(ResultatenSliderUpdaten);
+            FlyoutGroepenSlider = Schuif(ResultatenSliderUpdaten);
+            WindowFlyouts.Items.Add(new Flyout
+            {
+                Content = Paneel(
+                    RegulierHoeveelheidSlider,
+                    ExtreemHoeveelheidSlider,
+                    AangepastHoeveelheidSlider,
+                    ReeksAantalSlider,
+                    ReeksVolumeSlider,
+                    FlyoutGroepenSlider)
+            });
+
+            // Standaardwaarden
+            DefaultsControl = new TabControl();
+            var defaultsFlyout = new Flyout { Content = DefaultsControl };
+            // ClosingFinished is raised after the flyout has finished closing, so the handler runs
+            // once the flyout is out of view.
+            defaultsFlyout.ClosingFinished += DefaultsFlyoutSluiten;
+            WindowFlyouts.Items.Add(defaultsFlyout);
+
+            // Onderdelen
+            OnderdelenControl = new TabControl();
+            var onderdelenFlyout = new Flyout { Content = OnderdelenControl };
+            // As with the defaults flyout, this runs after the close has finished.
+            onderdelenFlyout.ClosingFinished += OnderdelenFlyoutSluiten;
+            WindowFlyouts.Items.Add(onderdelenFlyout);
+
+            // Tabellen
+            OverzichtKolommenTabel = new DataGrid();
+            // Both column tables share one handler, which must use the sender to know which table
+            // changed.
+            OverzichtKolommenTabel.SelectionChanged += KolommenTabelWijzigen;
+            ResultaatKolommenTabel = new DataGrid();
+            ResultaatKolommenTabel.SelectionChanged += KolommenTabelWijzigen;
+            // GrootFlyout already adds the table flyout to WindowFlyouts, so it must not be added
+            // a second time. It also gets the same key handler as the large views.
+            TabellenFlyout = GrootFlyout(Paneel(OverzichtKolommenTabel, ResultaatKolommenTabel));
+
+            // Grote weergaven
+            OverzichtGrootFlyout = GrootFlyout(null);
+            GebiedenGrootFlyout = GrootFlyout(null);
+            OppervlakGrootFlyout = GrootFlyout(null);
+            VoorzieningGroepGrootFlyout = GrootFlyout(null);
+            VoorzieningGrootFlyout = GrootFlyout(null);
+            VerloopGrootFlyout = GrootFlyout(null);
+            CumulatiefVerloopGrootFlyout = GrootFlyout(null);
+            WaterstandGrootFlyout = GrootFlyout(null);
+            WatervraagGrootFlyout = GrootFlyout(null);
+            // DebietGrafiekTekenen also draws DebietCanvas in the discharge tab. The handler is
+            // shared, so it must draw on the canvas that raised SizeChanged.
+            LozingenGrootCanvas = Tekenvlak(DebietGrafiekTekenen);
+            LozingenGrootFlyout = GrootFlyout(LozingenGrootCanvas);
+            // MeetwaardenGrafiekTekenen is shared with MeetwaardenCanvas in the same way, so it
+            // must work from the sender rather than from one fixed canvas.
+            MetingenGrootCanvas = Tekenvlak(MeetwaardenGrafiekTekenen);
+            MetingenGrootFlyout = GrootFlyout(MetingenGrootCanvas);
+        }
+
+        private void RekentoolOpbouwen()
+        {
+            WelkomStatus = new Label();
+            WelkomBericht = new TextBlock();
+            UpdateBericht = new Label();
+            VersieBericht = new Label();
+
+            var filterTegels = new WrapPanel();
+            // The twelve filter tiles share one click handler and are told apart only by sender or
+            // position.
+            for (int i = 0; i < 12; i++)
+                filterTegels.Children.Add(Tegel(FilterSelecteren));
+
+            // The six tool tiles all call SubtoolSelecteren, which must use the sender to pick the
+            // tab.
+            ProjectenTegel = Tegel(SubtoolSelecteren);
+            InfoTegel = Tegel(SubtoolSelecteren);
+            NeerslagreeksenTegel = Tegel(SubtoolSelecteren);
+            VerdampingenTegel = Tegel(SubtoolSelecteren);
+            BuienTegel = Tegel(SubtoolSelecteren);
+            ProevenTegel = Tegel(SubtoolSelecteren);
+
+            Rekentool = new TabItem
+            {
+                Content = Paneel(
+                    Knop(StartpaginaInfoOpenen),
+                    WelkomStatus,
+                    WelkomBericht,
+                    UpdateBericht,
+                    VersieBericht,
+                    filterTegels,
+                    Paneel(ProjectenTegel, InfoTegel, NeerslagreeksenTegel, VerdampingenTegel, BuienTegel, ProevenTegel))
+            };
+            Menu.Items.Add(Rekentool);
+        }
+
+        private void ProjectenOpbouwen()
+        {
+            var rekentoolTegels = new WrapPanel();
+            // The twelve tiles share RekentoolSelecteren in the same way.
+            for (int i = 0; i < 12; i++)
+                rekentoolTegels.Children.Add(Tegel(RekentoolSelecteren));
+
+            ProjectenBoom = new TreeView();
+            ProjectenBoom.SelectedItemChanged += ProjectSelecteren;
+
+            SimulatieLaag = new MapLayer();
+            SimulatieKaart = new Map();
+            // The layer is added as a child of the map, so markers go into SimulatieLaag rather
+            // than directly on the map.
+            SimulatieKaart.Children.Add(SimulatieLaag);
+            SimulatieKaartOffline = new Label();
+
+            SimulatieTabel = new DataGrid();
+            SimulatieTabel.SelectedCellsChanged += SimulatieSelecteren;
+
+            Logboek = new TextBox();
+            // The log is saved only when the box loses focus, so text typed just before the window
+            // closes is not saved by this handler.
+            Logboek.LostFocus += LogboekOpslaan;
+            ModelType = new Image();
+
+            ProjectenScherm = new GroupBox
+            {
+                Content = Paneel(
+                    SimulatieKaart,
+                    SimulatieKaartOffline,
+                    SimulatieTabel,
+                    Paneel(
+                        Knop(SimulatiesUitvoeren),
+                        Knop(SimulatiesExporteren),
+                        Knop(GebeurtenissenExporten),
+                        Knop(SimulatieAanmaken),
+                        Knop(SimulatieKopieren),
+                        Knop(SimulatieAanpassen),
+                        Knop(SimulatieVerwijderen),
+                        Knop(SimulatieOpenen)),
+                    Logboek,
+                    ModelType)
+            };
+
+            Projecten = new TabItem
+            {
+                Content = Paneel(
+                    rekentoolTegels,
+                    ProjectenBoom,
+                    Paneel(
+                        Knop(ProjectGroepAanmaken),
+                        Knop(ProjectAanmaken),
+                        Knop(ProjectWijzigen),
+                        Knop(ProjectVerwijderen)),
+                    ProjectenScherm,
+                    Knop(ProjectenInfoOpenen))
+            };
+            Menu.Items.Add(Projecten);
+        }
+
+        private void ProevenOpbouwen()
+        {
+            ProevenBoom = new TreeView();
+            ProevenBoom.SelectedItemChanged += ProefSelecteren;
+
+            LocatieLaag = new MapLayer();
+            LocatieKaart = new Map();
+            LocatieKaart.Children.Add(LocatieLaag);
+            LocatieKaartOffline = new Label();
+
+            // Overzicht van de proef
+            OverzichtSysteemKaartLeeg = new Label();
+            OverzichtSysteemKaartContent = new ContentControl();
+            ProefOverzicht = new TabItem { Content = Paneel(OverzichtSysteemKaartLeeg, OverzichtSysteemKaartContent) };
+
+            // Lozingen
+            LozingenTabel = new DataGrid();
+            // DataGrid is a Selector, so this SelectionChanged bubbles further up to
+            // LozingSelecteren, LocatieControlChanged and MenuItemChanged.
+            LozingenTabel.SelectionChanged += SelecteerLozingTabel;
+            DebietCanvas = Tekenvlak(DebietGrafiekTekenen);
+            DebietGroupBox = new GroupBox { Content = DebietCanvas };
+            LozingOverzicht = new TabItem
+            {
+                Content = Paneel(
+                    LozingenTabel,
+                    Paneel(Knop(LozingWijzigen), Knop(LozingVerwijderen)),
+                    DebietGroupBox)
+            };
+            LozingControl = Tabs(LozingOverzicht);
+            LozingControl.SelectionChanged += LozingSelecteren;
+            Lozingen = new TabItem
+            {
+                Content = Paneel(
+                    Paneel(Knop(LozingenOverzichtSelecteren), Knop(NieuweLozing)),
+                    LozingControl)
+            };
+
+            // Metingen
+            MeetpuntenTabel = new DataGrid();
+            // SourceUpdated is raised only for bindings that set NotifyOnSourceUpdated. Without
+            // that on the grid's bindings, this handler never runs.
+            MeetpuntenTabel.SourceUpdated += MeetpuntZichtbaarAanpassen;
+            MeetpuntKaartLeeg = new Label();
+            MeetpuntKaartContent = new ContentControl();
+
+            MetingSlider = new Slider();
+            // The slider's ValueChanged and the scroll viewer's ScrollChanged share
+            // MetingDatumAanpassen. Its parameter type must accept both kinds of event data, and
+            // it runs again when moving one control moves the other.
+            MetingSlider.ValueChanged += MetingDatumAanpassen;
+            MetingSliderContainer = new Grid();
+            MetingSliderContainer.Children.Add(MetingSlider);
+
+            MeetwaardenCanvas = Tekenvlak(MeetwaardenGrafiekTekenen);
+            // PreviewMouseMove tunnels, so this handler sees every mouse move over the canvas
+            // before its children do.
+            MeetwaardenCanvas.PreviewMouseMove += MeetwaardenHoverPoint;
+            MeetwaardenScrollViewer = new ScrollViewer { Content = MeetwaardenCanvas };
+            // Scrolling the values chart calls the same handler as the date slider.
+            MeetwaardenScrollViewer.ScrollChanged += MetingDatumAanpassen;
+
+            var locatieLogboek = new TextBox();
+            // This local log box is reachable only through the visual tree, because it has no
+            // field.
+            locatieLogboek.LostFocus += LocatieLogboekOpslaan;
+            FotoControl = new TabControl();
+
+            MeetpuntOverzicht = new TabItem
+            {
+                Content = Paneel(
+                    MeetpuntenTabel,
+                    MeetpuntKaartLeeg,
+                    MeetpuntKaartContent,
+                    Paneel(Knop(MeetpuntWijzigen), Knop(MeetpuntVerwijderen)),
+                    MetingSliderContainer,
+                    MeetwaardenScrollViewer,
+                    locatieLogboek,
+                    Knop(NieuweFotoGroep),
+                    FotoControl)
+            };
+            MeetpuntControl = Tabs(MeetpuntOverzicht);
+            Metingen = new TabItem
+            {
+                Content = Paneel(
+                    Paneel(Knop(MeetpuntenOverzichtSelecteren), Knop(NieuwMeetpunt)),
+                    MeetpuntControl)
+            };
+
+            // Locatie van de proef
+            SysteemKaartLeeg = new Label();
+            SysteemKaartContent = new ContentControl();
+            SysteemTabel = new DataGrid();
+            SysteemTabel.SelectedCellsChanged += SysteemSelecteren;
+            ProefLocatie = new TabItem
+            {
+                Content = Paneel(
+                    SysteemKaartLeeg,
+                    SysteemKaartContent,
+                    SysteemTabel,
+                    Paneel(
+                        Knop(SystemenUitvoeren),
+                        Knop(SysteemAanmaken),
+                        Knop(SysteemKopieren),
+                        Knop(SysteemAanpassen),
+                        Knop(SysteemVerwijderen),
+                        Knop(SysteemOpenen)))
+            };
+
+            // The tab order here fixes the index of each location tab.
+            LocatieControl = Tabs(ProefOverzicht, Lozingen, Metingen, ProefLocatie);
+            // The same applies here: LocatieControl changes, and DataGrid selections inside it,
+            // bubble up to the menu's handler.
+            LocatieControl.SelectionChanged += LocatieControlChanged;
+
+            Proeven = new TabItem
+            {
+                Content = Paneel(
+                    ProevenBoom,
+                    Paneel(
+                        Knop(LocatieGroepAanmaken),
+                        Knop(LocatieAanmaken),
+                        Knop(LocatieWijzigen),
+                        Knop(LocatieVerwijderen)),
+                    LocatieKaart,
+                    LocatieKaartOffline,
+                    LocatieControl,
+                    Knop(ProevenInfoOpenen))
+            };
+            Menu.Items.Add(Proeven);
+        }
+
+        private void NeerslagReeksenOpbouwen()
+        {
+            OnlineNeerslagReeksenControl = new TabControl();
+            NeerslagReeksenControl = Tabs(new TabItem
+            {
+                Content = Paneel(
+                    OnlineNeerslagReeksenControl,
+                    Paneel(
+                        Knop(OnlineNeerslagReeksenDownloaden),
+                        Knop(OnlineNeerslagReeksenSelecteren),
+                        Knop(OnlineNeerslagReeksenDeselecteren)))
+            });
+            // This selection change also bubbles up to MenuItemChanged on Menu. That handler must
+            // ignore events whose source is not Menu.
+            NeerslagReeksenControl.SelectionChanged += NeerslagReeksGroepSelecteren;
+
+            NeerslagReeksen = new TabItem
+            {
+                Content = Paneel(Knop(NeerslagreeksenInfoOpenen), NeerslagReeksenControl)
+            };
+            Menu.Items.Add(NeerslagReeksen);
+        }
+
+        private void VerdampingenOpbouwen()
+        {
+            VerdampingToevoegen = new TabItem();
+
+            VerdampingenOverzichtTabel = new DataGrid();
+            VerdampingenOverzichtTabel.SelectedCellsChanged += VerdampingSelecteren;
+            VerdampingCanvas = Tekenvlak(VerdampingGrafiekTekenen);
+            VerdampingenOverzicht = new TabItem
+            {
+                Content = Paneel(
+                    VerdampingenOverzichtTabel,
+                    Paneel(
+                        Knop(VerdampingenVerwijderen),
+                        Knop(VerdampingenSelecteren),
+                        Knop(VerdampingenDeselecteren)),
+                    VerdampingCanvas)
+            };
+
+            VerdampingControl = Tabs(VerdampingToevoegen, VerdampingenOverzicht);
+            // NieuweVerdamping runs on any selection change in this control, including selections
+            // in the overview table, which bubble up from inside the tab.
+            VerdampingControl.SelectionChanged += NieuweVerdamping;
+
+            Verdampingen = new TabItem { Content = VerdampingControl };
+            Menu.Items.Add(Verdampingen);
+        }
+
+        private void BuienOpbouwen()
+        {
+            // Aangepaste buien
+            AangepasteBuienTabel = new DataGrid();
+            var aangepasteBuien = new TabItem
+            {
+                Content = Paneel(
+                    AangepasteBuienTabel,
+                    Paneel(Knop(AangepasteBuiWijzigen), Knop(AangepasteBuiVerwijderen)))
+            };
+
+            // Online buien
+            OnlineBuiTabel = new DataGrid();
+            OnlineBuiTabel.SelectedCellsChanged += OnlineBuiSelecteren;
+            OnlineBuiCanvas = Tekenvlak(OnlineBuiGrafiekTekenen);
+            var buiGrafiek = new GroupBox { Content = OnlineBuiCanvas };
+            // The wheel handler sits on the group box, not on the canvas. MouseWheel bubbles, so
+            // scrolling over the chart or the box header both zoom.
+            buiGrafiek.MouseWheel += BuiGrafiekZoom;
+            OnlineBuiMap = new Map();
+            OnlineBuiMapOffline = new Label();
+            OnlineAangepasteBuien = new TabItem
+            {
+                Content = Paneel(
+                    OnlineBuiTabel,
+                    Paneel(
+                        Knop(OnlineBuienDownloaden),
+                        Knop(OnlineBuienSelecteren),
+                        Knop(OnlineBuienDeselecteren)),
+                    buiGrafiek,
+                    OnlineBuiMap,
+                    OnlineBuiMapOffline)
+            };
+
+            RegulierBuiControl = new TabControl();
+            ExtreemBuiControl = new TabControl();
+            AangepastBuiControl = new TabControl();
+            // NieuweBui runs on every tab switch in the custom-storm control, and also on
+            // selections bubbling up from inside it.
+            AangepastBuiControl.SelectionChanged += NieuweBui;
+            BuiAangepast = new TabItem { Content = AangepastBuiControl };
+
+            // The order of these five tabs sets their indexes in BuiTypeControl.
+            BuiTypeControl = Tabs(
+                aangepasteBuien,
+                OnlineAangepasteBuien,
+                new TabItem { Content = RegulierBuiControl },
+                new TabItem { Content = ExtreemBuiControl },
+                BuiAangepast);
+            // Selection changes from the tables and nested tab controls inside the storm tabs also
+            // bubble up to BuiTabSchakelen.
+            BuiTypeControl.SelectionChanged += BuiTabSchakelen;
+
+            Buien = new TabItem { Content = Paneel(BuiTypeControl, Knop(BuienInformatieOpenen)) };
+            Menu.Items.Add(Buien);
+        }
+
+        private void SimulatieOpbouwen()
+        {
+            SnelkeuzeOppervlakken = new Grid();
+            for (int i = 0; i < 5; i++)
+                SnelkeuzeOppervlakken.Children.Add(Tekstvak(SimulatieWijziging));
+
+            StandaardOppervlakken = new Grid();
+            for (int i = 0; i < 12; i++)
+                StandaardOppervlakken.Children.Add(Tekstvak(SimulatieWijziging));
+
+            AangepasteOppervlakken = new Grid();
+
+            AfvoerendOppervlak = Tabs(
+                new TabItem { Content = SnelkeuzeOppervlakken },
+                new TabItem { Content = StandaardOppervlakken },
+                new TabItem { Content = AangepasteOppervlakken });
+
+            VoorzieningenTabel = new DataGrid();
+            VoorzieningenTabel.SelectedCellsChanged += VoorzieningSelecteren;
+
+            // This is the first of three copies of the settings block. Each copy's selectors go
+            // into their own fields, and SimulatieWijziging receives changes from all three.
+            var instellingen = SimulatieInstellingen(out NeerslagReeksSet, out NeerslagReeksCode, out VerdampingsReeksCode, out AangepasteBuienAantal);
+
+            Simulatie = new TabItem
+            {
+                Content = Paneel(
+                    Knop(SimulatieInformatieOpenen),
+                    AfvoerendOppervlak,
+                    VoorzieningenTabel,
+                    Paneel(
+                        Knop(VoorzieningAanmaken),
+                        Knop(VoorzieningKopieren),
+                        Knop(VoorzieningWijzigen),
+                        Knop(VoorzieningVerwijderen)),
+                    instellingen)
+            };
+            // LostFocus is a bubbling routed event. It fires whenever any control inside the tab
+            // loses focus, not only when the tab itself is left.
+            Simulatie.LostFocus += SimulatieTabVerlaten;
+            Menu.Items.Add(Simulatie);
+        }
+
+        private void SimulatieDetailOpbouwen()
+        {
+            SchematiseringCanvas = Tekenvlak(SchematiseringTekenen);
+            SimulatieDetailPaginaTab = Tabs(new TabItem { Content = SchematiseringCanvas });
+
+            LocatieLeeg = new Label();
+            LocatieContent = new ContentControl();
+            LocatieOffline = new Label();
+            OverzichtGrid = new Grid();
+            OverzichtGrid.Children.Add(LocatieLeeg);
+            OverzichtGrid.Children.Add(LocatieContent);
+            OverzichtGrid.Children.Add(LocatieOffline);
+
+            GegevensControl = new MetroTabControl();
+            // The schematisation tab is added before the overview, so it comes first.
+            GegevensControl.Items.Add(new TabItem { Content = SimulatieDetailPaginaTab });
+            GegevensControl.Items.Add(new TabItem { Content = OverzichtGrid });
+            GegevensGroupBox = new GroupBox { Content = GegevensControl };
+
+            // This is the detail tab's own copy, with its own selector fields. Any value that must
+            // match across tabs has to be written to each copy.
+            var instellingen = SimulatieInstellingen(out NeerslagReeksSetDetail, out NeerslagReeksCodeDetail, out VerdampingsReeksCodeDetail, out AangepasteBuienAantalDetail);
+
+            OnderdeelControl = new Grid();
+            OnderdeelControl.Children.Add(Paneel(
+                GegevensGroupBox,
+                Knop(ProevenOverzichtOpenen),
+                Knop(ExporteerGegevens),
+                instellingen));
+
+            SimulatieDetail = new TabItem { Content = Paneel(Knop(SimulatieInformatieOpenen), OnderdeelControl) };
+            // This fires on child focus changes too, and shares its handler with the other two
+            // simulation tabs.
+            SimulatieDetail.LostFocus += SimulatieTabVerlaten;
+            Menu.Items.Add(SimulatieDetail);
+        }
+
+        private void SimulatiePlattegrondOpbouwen()
+        {
+            NoordZuidCanvas = Tekenvlak(NoordZuidDoorsnedeTekenen);
+            OostWestCanvas = Tekenvlak(OostWestDoorsnedeTekenen);
+
+            // This is the floor-plan tab's copy. Together with the two above there are three sets
+            // of selectors to keep in step.
+            var instellingen = SimulatieInstellingen(out NeerslagReeksSetPlattegrond, out NeerslagReeksCodePlattegrond, out VerdampingsReeksCodePlattegrond, out AangepasteBuienAantalPlattegrond);
+
+            SimulatiePlattegrond = new TabItem
+            {
+                Content = Paneel(
+                    Knop(SimulatieInformatieOpenen),
+                    NoordZuidCanvas,
+                    OostWestCanvas,
+                    Knop(ExporteerGegevens),
+                    instellingen)
+            };
+            // The same bubbling LostFocus handler is used here as on the other simulation tabs.
+            SimulatiePlattegrond.LostFocus += SimulatieTabVerlaten;
+            Menu.Items.Add(SimulatiePlattegrond);
+        }
+
+        private void WaterbalansOpbouwen()
+        {
+            OverzichtTabel = new DataGrid();
+
+            AbsoluutOverzicht = new OverzichtGrafiek();
+            AbsoluutTab = new TabItem { Content = AbsoluutOverzicht };
+            ProcentueelOverzicht = new OverzichtGrafiek();
+            ProcentueelTab = new TabItem { Content = ProcentueelOverzicht };
+            GrafiekenControl = Tabs(AbsoluutTab, ProcentueelTab);
+            // Because SelectionChanged bubbles, a chart tab change here also reaches
+            // ResultaatSelecteren on WaterbalansControl and MenuItemChanged on Menu.
+            GrafiekenControl.SelectionChanged += GrafiekenUpdaten;
+
+            TijdstipSlider = new Slider();
+            TijdstipSlider.ValueChanged += TijdstipAanpassen;
+            // Turning the wheel over the slider calls TijdstipScroll. That handler may also change
+            // Value, which then raises TijdstipAanpassen.
+            TijdstipSlider.MouseWheel += TijdstipScroll;
+            SliderContainer = new Grid();
+            SliderContainer.Children.Add(TijdstipSlider);
+            TijdstipSliderGrid = new Grid();
+            TijdstipSliderGrid.Children.Add(SliderContainer);
+
+            WaterbalansOverzicht = new TabItem
+            {
+                Content = Paneel(OverzichtTabel, GrafiekenControl, TijdstipSliderGrid, Knop(OverzichtInformatieOpenen))
+            };
+
+            ReguliereBuienTabControl = new TabControl();
+            // The inner tab controls share ResultaatSelecteren with the outer WaterbalansControl.
+            // A single selection change can reach it once here and again at the outer control.
+            ReguliereBuienTabControl.SelectionChanged += ResultaatSelecteren;
+            ExtremeBuienTabControl = new TabControl();
+            ExtremeBuienTabControl.SelectionChanged += ResultaatSelecteren;
+            AangepasteBuienTabControl = new TabControl();
+            AangepasteBuienTabControl.SelectionChanged += ResultaatSelecteren;
+            AangepasteBuienTab = new TabItem { Content = AangepasteBuienTabControl };
+            LozingTabControl = new TabControl();
+            LozingTabControl.SelectionChanged += ResultaatSelecteren;
+            LozingTab = new TabItem { Content = LozingTabControl };
+
+            // The order of these tabs sets their indexes. The overview comes first, at index 0.
+            WaterbalansControl = Tabs(
+                WaterbalansOverzicht,
+                new TabItem { Content = ReguliereBuienTabControl },
+                new TabItem { Content = ExtremeBuienTabControl },
+                AangepasteBuienTab,
+                LozingTab);
+            // SelectionChanged bubbles. Changes in the inner tab controls, in GrafiekenControl and
+            // in the overview table also reach this handler, so ResultaatSelecteren can run
+            // several times for one click.
+            WaterbalansControl.SelectionChanged += ResultaatSelecteren;
+
+            Waterbalans = new TabItem { Content = WaterbalansControl };
+            Menu.Items.Add(Waterbalans);
+        }
+
+        private void StoffenbalansOpbouwen()
+        {
+            StoffenReguliereBuienTabControl = new TabControl();
+            StoffenExtremeBuienTabControl = new TabControl();
+            StoffenAangepasteBuienTabControl = new TabControl();
+            StoffenAangepasteBuienTab = new TabItem { Content = StoffenAangepasteBuienTabControl };
+
+            StoffenControl = Tabs(
+                new TabItem { Content = StoffenReguliereBuienTabControl },
+                new TabItem { Content = StoffenExtremeBuienTabControl },
+                StoffenAangepasteBuienTab);
+
+            Stoffenbalans = new TabItem { Content = StoffenControl };
+            Menu.Items.Add(Stoffenbalans);
+        }
+
+        private void InfoOpbouwen()
+        {
+            // Three links open through SubHyperlinkOpenen and two through HyperlinkOpenen, in that
+            // order.
+            Info = new TabItem
+            {
+                Content = Paneel(
+                    Link(SubHyperlinkOpenen),
+                    Link(SubHyperlinkOpenen),
+                    Link(HyperlinkOpenen),
+                    Link(SubHyperlinkOpenen),
+                    Link(HyperlinkOpenen))
+            };
+            Menu.Items.Add(Info);
+        }
+
+        private void VoorwaardenOpbouwen()
+        {
+            var voorwaarden = new StackPanel();
+            // Five links go on top, then the mailing box, then accept and decline, in that order.
+            for (int i = 0; i < 5; i++)
+                voorwaarden.Children.Add(Link(HyperlinkOpenen));
+
+            Mailing = new CheckBox();
+            voorwaarden.Children.Add(Mailing);
+            voorwaarden.Children.Add(Knop(VoorwaardenAccepteren));
+            voorwaarden.Children.Add(Knop(VoorwaardenWeigeren));
+
+            Voorwaarden = new TabItem { Content = voorwaarden };
+            Menu.Items.Add(Voorwaarden);
+        }
+
+        /// <summary>Het blok met simulatie-instellingen dat op elk simulatietabblad terugkomt.</summary>
+        private StackPanel SimulatieInstellingen(out SplitButton neerslagReeksSet, out SplitButton neerslagReeksCode, out SplitButton verdampingsReeksCode, out Label aangepasteBuienAantal)
+        {
+            // This builds a new set of controls on every call, because one element cannot sit in
+            // two tabs. The three simulation tabs each get their own copy, and the out parameters
+            // return the controls that differ per copy.
+            var instellingen = Paneel(Knop(HulpVragen), Knop(SimulatieRekenen));
+
+            instellingen.Children.Add(Schakelaar());
+            neerslagReeksSet = Keuzeknop();
+            instellingen.Children.Add(neerslagReeksSet);
+
+            instellingen.Children.Add(Schakelaar());
+            neerslagReeksCode = Keuzeknop();
+            instellingen.Children.Add(neerslagReeksCode);
+
+            // The two date pickers share one handler, so that handler cannot tell from the event
+            // alone which date changed.
+            for (int i = 0; i < 2; i++)
+            {
+                var datum = new DatePicker();
+                datum.SelectedDateChanged += SimulatieWijziging;
+                instellingen.Children.Add(datum);
+            }
+
+            verdampingsReeksCode = Keuzeknop();
+            instellingen.Children.Add(verdampingsReeksCode);
+
+            // These four text boxes raise SimulatieWijziging on every keystroke, including input
+            // that is partly typed or empty.
+            for (int i = 0; i < 4; i++)
+                instellingen.Children.Add(Tekstvak(SimulatieWijziging));
+
+            // All 18 check boxes report both Checked and Unchecked to the same handler, so every
+            // toggle in either direction counts as a change.
+            for (int i = 0; i < 18; i++)
+            {
+                var vinkje = new CheckBox();
+                vinkje.Checked += SimulatieWijziging;
+                vinkje.Unchecked += SimulatieWijziging;
+                instellingen.Children.Add(vinkje);
+            }
+
+            aangepasteBuienAantal = new Label();
+            instellingen.Children.Add(aangepasteBuienAantal);
+            instellingen.Children.Add(Schakelaar());
+            instellingen.Children.Add(Knop(AangepasteBuienSelecteren));
+
+            return instellingen;
+        }
+        #endregion
+
+        #region Hulpmiddelen
+        /// <summary>
+        /// Children appear in the order given. A WPF element can have only one parent, so the same
+        /// instance must never be passed twice or placed in two panels. That is why every Knop call
+        /// creates a new button.
+        /// </summary>
+        private static StackPanel Paneel(params UIElement[] onderdelen)
+        {
+            var paneel = new StackPanel();
+            foreach (var onderdeel in onderdelen)
+                paneel.Children.Add(onderdeel);
+            return paneel;
+        }
+
+        private static TabControl Tabs(params TabItem[] tabs)
+        {
+            var tabControl = new TabControl();
+            foreach (var tab in tabs)
+                tabControl.Items.Add(tab);
+            return tabControl;
+        }
+
+        /// <summary>
+        /// Each call returns a new button with one click handler attached.
+        /// </summary>
+        private static Button Knop(RoutedEventHandler klik)
+        {
+            var knop = new Button();
+            knop.Click += klik;
+            return knop;
+        }
+
+        private static Tile Tegel(RoutedEventHandler klik)
+        {
+            var tegel = new Tile();
+            tegel.Click += klik;
+            return tegel;
+        }
+
+        private static Slider Schuif(RoutedPropertyChangedEventHandler<double> wijziging)
+        {
+            var schuif = new Slider();
+            schuif.ValueChanged += wijziging;
+            return schuif;
+        }
+
+        private static TextBox Tekstvak(TextChangedEventHandler wijziging)
+        {
+            var tekstvak = new TextBox();
+            tekstvak.TextChanged += wijziging;
+            return tekstvak;
+        }
+
+        /// <summary>
+        /// Drawing starts on SizeChanged, so the canvas is redrawn on the first layout and on every
+        /// resize.
+        /// </summary>
+        private static Canvas Tekenvlak(SizeChangedEventHandler tekenen)
+        {
+            var canvas = new Canvas();
+            canvas.SizeChanged += tekenen;
+            return canvas;
+        }
+
+        /// <summary>
+        /// The hyperlink is wrapped in a TextBlock because a Hyperlink is an inline element and
+        /// cannot be placed in a panel directly.
+        /// </summary>
+        private static TextBlock Link(RequestNavigateEventHandler openen)
+        {
+            var link = new Hyperlink();
+            link.RequestNavigate += openen;
+            var tekst = new TextBlock();
+            tekst.Inlines.Add(link);
+            return tekst;
+        }
+
+        /// <summary>
+        /// Both Checked and Unchecked report to SimulatieWijziging, so every switch counts as a
+        /// change.
+        /// </summary>
+        private ToggleSwitch Schakelaar()
+        {
+            var schakelaar = new ToggleSwitch();
+            schakelaar.Checked += SimulatieWijziging;
+            schakelaar.Unchecked += SimulatieWijziging;
+            return schakelaar;
+        }
+
+        private SplitButton Keuzeknop()
+        {
+            var keuzeknop = new SplitButton();
+            ((Selector)keuzeknop).SelectionChanged += SimulatieWijziging;
+            return keuzeknop;
+        }
+
+        /// <summary>
+        /// Every large flyout joins WindowFlyouts and closes through ZoomFlyOutDicht on a key
+        /// press. It therefore needs FlyoutsOpbouwen to have set WindowFlyouts first.
+        /// </summary>
+        private Flyout GrootFlyout(object inhoud)
+        {
+            var flyout = new Flyout { Content = inhoud };
+            flyout.PreviewKeyDown += ZoomFlyOutDicht;
+            WindowFlyouts.Items.Add(flyout);
+            return flyout;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows;
+using System.Windows.Controls;
+using MahApps.Metro.Controls;
+using Xceed.Wpf.Toolkit;
+
+namespace RalsaTec
+{
+    /// <summary>
+    /// Interaction logic for MeetwaardenImporteren.xaml
+    /// </summary>
+    public partial class MeetwaardenImporteren : MetroWindow
+    {
+        /// <summary>
+        /// Kept as unparsed text; Dagen, Uren and Minuten stay null until assigned.
+        /// </summary>
+        public string CorrectieFactor { get; set; }
+        public string Dagen { get; set; }
+        public string Uren { get; set; }
+        public string Minuten { get; set; }
+
+        public MeetwaardenImporteren()
+        {
+            this.InitializeComponent();
+            // Set after InitializeComponent, so the factor starts at "1".
+            CorrectieFactor = "1";
+        }
+
+        private void Importeren(object sender, RoutedEventArgs e)
+        {
+            // Setting DialogResult closes the window and ShowDialog returns this value; it throws
+            // unless opened with ShowDialog.
+            this.DialogResult = true;
+        }
+
+        private void Annuleren(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = false;
+        }
+    }
+}
