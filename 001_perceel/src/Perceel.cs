@@ -1,0 +1,16 @@
+namespace perceel
+{
+    /// <summary>
+    /// The engine's program class.
+    /// </summary>
+    public class Perceel
+    {
+        /// <summary>
+        /// Replaces a "." or "," in invoer by sep, the separator that Convert.ToDouble expects.
+        /// </summary>
+        public static void Verv_puntkomma(string invoer, out string uitvoer, string sep)
+        {
+            uitvoer = invoer.Replace(".", sep).Replace(",", sep);
+        }
+    }
+}
