@@ -1,4 +1,3 @@
-using RalsaTec.Helpers;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using System;

@@ -14,7 +14,6 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using MahApps.Metro.Controls;
-using RalsaTec.Windows;
 using Path = System.IO.Path;
 
 namespace RalsaTec {

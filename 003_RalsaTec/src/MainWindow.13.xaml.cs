@@ -1,5 +1,4 @@
 using Microsoft.Maps.MapControl.WPF;
-using RalsaTec.Annotations;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -14,8 +13,6 @@ namespace RalsaTec
     /// </summary>
     public partial class MainWindow : INotifyPropertyChanged
     {
-        public ViewModel ViewModel;
-
         #region personalised events
 
         /// <summary>

@@ -28,11 +28,6 @@ namespace RalsaTec
 {
     public partial class MainWindow : MetroWindow, INotifyPropertyChanged
     {
-        TabItem BuiToevoegen;
-        ProgressDialogController DownloadVoortgangsDialoog;
-
-        public static MainWindow Window;
-
         //NIEUWE AANGEPASTE BUITABS
         private void SelecteerExtremeBui(object sender, EventArgs e)
         {

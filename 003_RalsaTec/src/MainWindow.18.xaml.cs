@@ -25,56 +25,6 @@ namespace RalsaTec
 {
 	public partial class MainWindow : MetroWindow, INotifyPropertyChanged
 	{
-		private MahApps.Metro.Controls.Dialogs.ProgressDialogController VoortgangsDialoog;
-
-		public static MainWindow Window;
-
-		internal System.Windows.Controls.TabItem InloopAangepast;
-		internal System.Windows.Controls.TabControl Menu;
-		internal System.Windows.Controls.TabItem Rekentool;
-		internal MahApps.Metro.Controls.Tile ProjectenTegel;
-		internal MahApps.Metro.Controls.Tile InfoTegel;
-		internal MahApps.Metro.Controls.Tile NeerslagreeksenTegel;
-		internal MahApps.Metro.Controls.Tile VerdampingenTegel;
-		internal MahApps.Metro.Controls.Tile BuienTegel;
-		internal MahApps.Metro.Controls.Tile ProevenTegel;
-		internal System.Windows.Controls.TabItem Projecten;
-		internal System.Windows.Controls.TreeView ProjectenBoom;
-		internal System.Windows.Controls.Image ModelType;
-		internal System.Windows.Controls.TabItem Proeven;
-		internal System.Windows.Controls.TreeView ProevenBoom;
-		internal System.Windows.Controls.TabItem NeerslagReeksen;
-		internal System.Windows.Controls.TabItem Verdampingen;
-		internal System.Windows.Controls.DataGrid VerdampingenOverzichtTabel;
-		internal System.Windows.Controls.Canvas VerdampingCanvas;
-		internal System.Windows.Controls.TabItem Buien;
-		internal System.Windows.Controls.TabItem Simulatie;
-		internal System.Windows.Controls.Canvas NoordZuidCanvas;
-		internal System.Windows.Controls.Canvas OostWestCanvas;
-		internal System.Windows.Controls.TabItem Info;
-
-		//SimulatieView
-		public bool SimulatieActief = false;
-		//Overige
-		public bool WijzigingOverride = false;
-		public bool SimulatieOverride = false;
-		//Model
-		public ViewModel ViewModel;
-		//Simulatie Rekenen
-		private int TotaalSimulatieAantal = 0;
-		private Simulatie VoortgangSimulatie = null;
-		private ObservableCollection<Simulatie> Mislukt = new ObservableCollection<Simulatie>();
-
-		//Plattegrond
-		public Plattegrond Plattegrond;
-
-		//NeerslagReeks
-		private bool ReeksBerekening = false;
-		private ObservableCollection<Simulatie> ReeksSimulatieLijst = new ObservableCollection<Simulatie>();
-
-		// Gebeurtenissen
-		public ObservableCollection<Gebeurtenissen> GebeurtenissenWindows = new ObservableCollection<Gebeurtenissen>();
-
 		/// <summary>
 		/// Runs on a BackgroundWorker thread, so every touch of the tree views, windows and input
 		/// model goes through Dispatcher.Invoke. Each simulation either finishes or lands in

@@ -25,22 +25,6 @@ namespace RalsaTec
 {
 	public partial class MainWindow : MetroWindow, INotifyPropertyChanged
 	{
-		#region "Declaraties"
-		public static MainWindow Window;
-
-		#region "Standaard onderdelen"
-		private bool StandaardOnderdelenGewijzigd = false;
-		#endregion
-		#endregion
-
-		#region "Verslaglegging mbv plaatjes"
-		public ViewModel ViewModel;
-
-		#region "Plattegrond"
-		public Plattegrond Plattegrond;
-		#endregion
-		#endregion
-
 		#region "Subroutines"
 		#region "Standaard onderdelen"
 		private void StandaardOnderdelenOpslaan()

@@ -26,7 +26,7 @@ namespace RalsaTec {
     using System.Xml.Serialization;
     using Path = System.IO.Path;
 
-    public partial class MainWindow : MetroWindow, INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public partial class MainWindow : MetroWindow, INotifyPropertyChanged {
 
         #region MEETWAARDEGRAFIEK
         /// <summary>

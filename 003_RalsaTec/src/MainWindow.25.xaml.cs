@@ -19,20 +19,6 @@ namespace RalsaTec
 {
 	public partial class MainWindow : INotifyPropertyChanged
 	{
-		#region VELDEN
-		private ProgressDialogController OpenenVoortgangsDialoog;
-
-		public static MainWindow Window;
-
-		public bool SimulatieActief, WijzigingOverride, SimulatieOverride;
-
-		public ViewModel ViewModel;
-
-		private BackgroundWorker OpenThread;
-		
-		private bool SimulatieFout;
-		#endregion
-
 		#region EVENEMENTEN
 		private void LocatieVerwijderen(Object sender, RoutedEventArgs e)
 		{

@@ -15,7 +15,7 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace RalsaTec
 {
-    public partial class MainWindow : MetroWindow, INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
+    public partial class MainWindow : MetroWindow, INotifyPropertyChanged
     {
         #region Event Handlers
 

@@ -15,7 +15,7 @@ namespace RalsaTec
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : MetroWindow, INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MainWindow : MetroWindow, INotifyPropertyChanged
     {
         /// <summary>
         /// Rebuilds the error list from scratch on every call: resets the counter and replaces

@@ -14,11 +14,6 @@ namespace RalsaTec
     public partial class MainWindow
     {
         #region Onderdelen
-        /// <summary>
-        /// This field refers to the window itself and is set to this in InitializeComponent. It
-        /// lets code reach the window under the name RalsaTec.
-        /// </summary>
-        internal MainWindow RalsaTec;
         internal Button Defaults;
         internal Button Exporteer;
         internal Button Animatie;
@@ -190,7 +185,6 @@ namespace RalsaTec
         public void InitializeComponent()
         {
             // Het venster zelf
-            RalsaTec = this;
             Name = "RalsaTec";
             Loaded += WindowLoaded;
             Closing += Afsluiten;

@@ -25,7 +25,7 @@ using Point = System.Drawing.Point;
 
 namespace RalsaTec
 {
-    public partial class Plattegrond : MetroWindow, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+    public partial class Plattegrond : MetroWindow, INotifyPropertyChanged
     {
         #region OMLOOPLENGTE
         private void OverloopLengteBerekenen(Voorziening Oorsprong)

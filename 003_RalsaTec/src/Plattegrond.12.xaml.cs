@@ -22,7 +22,7 @@ namespace RalsaTec
     /// <summary>
     /// Interaction logic for Plattegrond.xaml
     /// </summary>
-    public partial class Plattegrond : MetroWindow, IComponentConnector, IStyleConnector, INotifyPropertyChanged
+    public partial class Plattegrond : MetroWindow, INotifyPropertyChanged
     {
         #region UI Thread
 

@@ -366,18 +366,39 @@ namespace RalsaTec
             return await MahApps.Metro.Controls.Dialogs.DialogManager.ShowProgressAsync(metroWindow, title, message, false, metroWindow.MetroDialogOptions);
         }
 
+        /// <summary>
+        /// Updates the progress bar from the worker's percentage, but only while the dialog is
+        /// still open.
+        /// </summary>
         private void ImportThreadUpdate(object sender, ProgressChangedEventArgs e)
         {
-            // ProgressPercentage runs from 0 to 100, while the dialog expects a fraction from 0 to
-            // 1. For example, 45 becomes 0.45.
-            VoortgangsDialoog.SetProgress(e.ProgressPercentage / 100d);
+            if (VoortgangsDialoog.IsOpen)
+            {
+                // ProgressPercentage runs from 0 to 100, while the dialog expects a fraction from 0 to
+                // 1. For example, 45 becomes 0.45.
+                VoortgangsDialoog.SetProgress(e.ProgressPercentage / 100d);
+            }
         }
 
+        /// <summary>
+        /// Closes the progress dialog and rebinds the window once the worker has ended.
+        /// </summary>
         private async void ImportThreadCompleet(object sender, RunWorkerCompletedEventArgs e)
         {
+            // The bar is set back to zero before closing, so a reopened dialog does not start at
+            // the previous value.
+            VoortgangsDialoog.SetProgress(0);
             // The progress dialog is closed first, so that the result message is not stacked
             // behind it.
             await VoortgangsDialoog.CloseAsync();
+            // The field is cleared so later progress events have no dialog to update.
+            VoortgangsDialoog = null;
+            Importeren = 0;
+            // The DataContext is set to null and then back to the view model. Setting the same
+            // instance again would not make WPF re-evaluate its bindings, so the imported data
+            // would not show.
+            DataContext = null;
+            DataContext = ViewModel;
             // On failure the workbook and Excel are closed and released here. On success this
             // handler leaves them as they are.
             if (e.Error != null)

@@ -23,8 +23,6 @@ namespace RalsaTec
     {
         #region VAR
 
-        private ViewModel ViewModel;
-
         private async void PlattegrondImporteren(object sender, RoutedEventArgs e)
         {
             var PlattegrondBestand = new OpenFileDialog()

@@ -15,13 +15,12 @@ using Path = System.IO.Path;
 
 namespace RalsaTec
 {
-    public partial class Plattegrond : MahApps.Metro.Controls.MetroWindow, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class Plattegrond : MahApps.Metro.Controls.MetroWindow, System.ComponentModel.INotifyPropertyChanged
     {
 		internal System.Windows.Controls.TabControl PlattegrondNiveauControl;
 		internal System.Windows.Controls.Canvas PlattegrondCanvas;
 		internal System.Windows.Controls.Canvas PlattegrondOndergrondsCanvas;
 		internal MahApps.Metro.Controls.MetroTabControl GegevensControlPlattegrond;
-        private ViewModel ViewModel;
         /// <summary>
         /// Window-level key handler: Ctrl+P takes a screenshot, the arrow keys move the selected
         /// groups on the active level, and Ctrl+V pastes a copy of the selection. It does nothing

@@ -1,5 +1,4 @@
 using NGif;
-using RalsaTec.Classes;
 using System;
 using System.ComponentModel;
 using System.Drawing.Imaging;

@@ -1,16 +1,4 @@
 #region Import 
-using MapTools;
-using NumberBox;
-using OxyPlot;
-using OxyPlot.Annotations;
-using OxyPlot.DMK;
-using OxyPlot.DMKanalyse;
-using OxyPlot.Series;
-using RalsaTec.classes;
-using RalsaTec.classes.Gieting;
-using RalsaTec.classes.Gumbel;
-using RalsaTec.classes.Stromingen;
-using RalsaTec.classes.Tijdreeks;
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;

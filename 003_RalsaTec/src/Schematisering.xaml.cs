@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Linq;
 using System.Windows.Shapes;
 using MahApps.Metro.Controls;
-using ViewModel;
 using System.Globalization;
 using System.Windows.Data;
 

@@ -1,5 +1,4 @@
 using MahApps.Metro.Controls;
-using RalsaTec.Converter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

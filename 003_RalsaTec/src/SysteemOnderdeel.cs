@@ -1,4 +1,3 @@
-using RalsaTec.Pagina.Stoffen;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
