@@ -141,7 +141,7 @@ namespace DalveNex
                     for (int jr = 1; jr < vz_aant; jr++)
                     {
                         // jr is a site index here. Site jr's day nodes are written, by position,
-                        // into row jr of the matching C_dag entry.
+                        // into row jr of the matching C_dag entry, with their daily mean.
                         oNode = nodes.Item(jr);
                         int ii = 0;
 
@@ -170,6 +170,7 @@ namespace DalveNex
                                     dum = System.Convert.ToString(attAttr[d].Value);
                                     Stat_init.Verv_puntkomma(dum, out cnvert, sep);
                                     C_dag[ii].F_tijd[jr, d - 2] = System.Convert.ToDouble(cnvert);
+                                    C_dag[ii].Dag_gem[jr] += C_dag[ii].F_tijd[jr, d - 2] / (count - 2);
                                 }
                             }
                             catch { }
@@ -195,7 +196,6 @@ namespace DalveNex
                 // dag_blst_vz holds one daily mean per day.
                 double[,] tijd_blst_vz = new double[vz_aant + 1, (tel_ * 24) + 1];
                 double[,] dag_blst_vz = new double[vz_aant + 1, tel_ + 1];
-                int bl_vz = 0;
                 int[] jrs = new int[150];
 
 
@@ -226,7 +226,7 @@ namespace DalveNex
 
                         for (int i = 0; i < 24; i++)
                         {
-                            tijd_blst_vz[vz, tot_tijd + i] = C.F_tijd[bl_vz, i];
+                            tijd_blst_vz[vz, tot_tijd + i] = C.F_tijd[vz, i];
                         }
 
                         dag_blst_vz[vz, k] = C.Dag_gem[vz];
@@ -1097,7 +1097,7 @@ namespace DalveNex
                                         // closed (geebd).
                                         if (geebd || first)
                                         {
-                                            for (int i3 = 0; i3 < dagtot; i3++)
+                                            for (int i3 = 0; i3 <= dagtot; i3++)
                                             {
                                                 Xs[i3] = 0;
                                             }
@@ -1380,7 +1380,7 @@ namespace DalveNex
                                         }
                                         if (geebd || first)
                                         {
-                                            for (int i3 = 0; i3 < dagtot; i3++)
+                                            for (int i3 = 0; i3 <= dagtot; i3++)
                                             {
                                                 Xs[i3] = 0;
                                             }
