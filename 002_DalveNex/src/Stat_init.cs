@@ -41,10 +41,12 @@ namespace DalveNex
             bool[] fontein_switch = new bool[12];
             for (int m = 0; m < 12; m++) fontein_switch[m] = m >= Getal(fontein, "mnd_aan", 0) && m <= Getal(fontein, "mnd_uit", 11);
 
-            // [0] is the number of thresholds, then each threshold's ZiektePercentage as a daily risk.
-            double[] ziekte_grens = new double[grenzen.Count + 1];
-            ziekte_grens[0] = grenzen.Count;
-            for (int g = 0; g < grenzen.Count; g++) ziekte_grens[g + 1] = Getal(grenzen[g], "@ziektepercentage", 0) / 100;
+            // [0] is the number of thresholds (Analyse_Stat takes 6), then each threshold's
+            // ZiektePercentage as a daily risk.
+            int aant_grens = Math.Min(grenzen.Count, 6);
+            double[] ziekte_grens = new double[aant_grens + 1];
+            ziekte_grens[0] = aant_grens;
+            for (int g = 0; g < aant_grens; g++) ziekte_grens[g + 1] = Getal(grenzen[g], "@ziektepercentage", 0) / 100;
 
             // Spray zone as the substance tab draws it: within elm_hoo times 3, 7 or 5 (led 0, 2,
             // other) the water is swallowed, beyond it inhaled, decaying from two factors less.
@@ -70,7 +72,7 @@ namespace DalveNex
                 double afstand = Getal(b, "@afstand", 0);
                 double opname = afstand < elm_hoo * eps_in ? Getal(b, "@inslikken", 0)
                     : 1.2E-10 * Getal(b, "@duur", 0) * 1E6 * Math.Exp(-0.05 * (afstand - elm_hoo * (eps_in - 2)));
-                for (int g = 0; g < grenzen.Count && g < 6; g++) grenswaarde[act, g] = Getal(grenzen[g], "@waarde", 0) / opname * 1E6;
+                for (int g = 0; g < aant_grens; g++) grenswaarde[act, g] = Getal(grenzen[g], "@waarde", 0) / opname * 1E6;
             }
 
             // Inactive exposures keep no thresholds, so Analyse_Stat skips them; it does not read
