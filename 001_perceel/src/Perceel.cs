@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
 namespace perceel
 {
     /// <summary>
@@ -5,6 +10,114 @@ namespace perceel
     /// </summary>
     public class Perceel
     {
+        /// <summary>
+        /// The start the program calls with { simulation folder, pipe name }. It runs every load that
+        /// gegevens.xml switches on and writes its balance into the simulation folder before it
+        /// returns. The pipe name is not used. An error is written to log_perceel.txt in the
+        /// simulation folder and thrown again, so that the caller marks the run as failed.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            string sim_dir = Path.GetFullPath(args[0]).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            try
+            {
+                Utilities.Initialize();
+                XmlDocument gegevens = new XmlDocument();
+                gegevens.Load(sim_dir + "gegevens.xml");
+                // The simulation folder sits in its project folder, and that one in the projects
+                // folder that holds _reeksen, _buien and _verdampingen. The program folder, with
+                // default/, is the folder the running program was started from.
+                string projecten_dir = Path.GetDirectoryName(Path.GetDirectoryName(sim_dir.TrimEnd(Path.DirectorySeparatorChar)));
+                string default_dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "default");
+                Belastingen_rekenen(gegevens, sim_dir, projecten_dir, default_dir);
+            }
+            catch (Exception ex)
+            {
+                Utilities.Fwritelog(sim_dir + "log_perceel.txt", DateTime.Now.ToString("yyyy MM dd HH:mm") + " " + ex, false);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Runs the rain series (r_balans.xml) when Neerslag_reeks_aan is set, and every active
+        /// storm: regular ones from default/regulier.xml (g_balans_s_NN.xml), extreme ones from
+        /// default/extreem.xml (g_balans_e_NN.xml) and, when Bui_aangepast is set, custom ones from
+        /// _buien/&lt;code&gt;.xml (g_balans_a_&lt;code&gt;.xml). A storm runs in steps of one
+        /// minute for Max_duur minutes, or longer when the storm itself lasts longer, with an
+        /// evaporation of Vdp_snelheid mm a day.
+        /// </summary>
+        private static void Belastingen_rekenen(XmlDocument gegevens, string sim_dir, string projecten_dir, string default_dir)
+        {
+            XmlElement reeks = (XmlElement)gegevens.SelectSingleNode("//gegevens/belasting/reeks");
+            if (reeks != null && reeks.GetAttribute("Neerslag_reeks_aan") == "True")
+            {
+                string map = Path.Combine(projecten_dir, "_reeksen", reeks.GetAttribute("Neerslag_reeks_set"));
+                string[] bestanden = Directory.GetFiles(map, reeks.GetAttribute("Neerslag_reeks") + ".r??");
+                if (bestanden.Length == 0)
+                {
+                    throw new FileNotFoundException("Neerslagreeks " + reeks.GetAttribute("Neerslag_reeks") + " ontbreekt in " + map);
+                }
+                List<Bui> stappen = Utilities.F_h_reeks(bestanden[0], reeks.GetAttribute("Datum_begin"), reeks.GetAttribute("Datum_eind"), new List<Bui>(), out DateTime begin, out int delta_t, out int aant_stap);
+                Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, aant_stap, delta_t, begin, Verdamping_dag(reeks.GetAttribute("Vdp_reeks"), projecten_dir, default_dir), "r_balans.xml");
+            }
+
+            XmlElement buien = (XmlElement)gegevens.SelectSingleNode("//gegevens/belasting/buien");
+            if (buien == null) return;
+            double[] vdp_dag = new double[13];
+            for (int m = 1; m < 13; m++) vdp_dag[m] = Utilities.Getal(buien.GetAttribute("Vdp_snelheid"));
+            foreach (XmlElement bui in buien.SelectNodes("regulier/bui | extreem/bui | aangepast/bui"))
+            {
+                string soort = bui.ParentNode.Name;
+                string code = bui.GetAttribute("code");
+                if (bui.GetAttribute("actief") != "True" || (soort == "aangepast" && buien.GetAttribute("Bui_aangepast") != "True")) continue;
+                List<Bui> stappen;
+                int duur;
+                string bestand;
+                if (soort == "aangepast")
+                {
+                    stappen = Utilities.F_h_belasting(Path.Combine(projecten_dir, "_buien", code + ".xml"), null, new List<Bui>(), out duur);
+                    bestand = "a_" + code;
+                }
+                else
+                {
+                    stappen = Utilities.F_h_belasting(Path.Combine(default_dir, soort + ".xml"), code, new List<Bui>(), out duur);
+                    bestand = (soort == "regulier" ? "s_" : "e_") + Convert.ToInt32(code).ToString("D2");
+                }
+                int aant_stap = Math.Max(duur, (int)Utilities.Getal(buien.GetAttribute("Max_duur")));
+                Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, aant_stap, 1.0, new DateTime(2000, 1, 1), vdp_dag, "g_balans_" + bestand + ".xml");
+            }
+        }
+
+        /// <summary>
+        /// Runs one load on a fresh, empty system read from gegevens.xml and writes its balance.
+        /// </summary>
+        private static void Belasting_rekenen(XmlDocument gegevens, string sim_dir, string default_dir, List<Bui> stappen, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, string fnm)
+        {
+            List<Voorziening> variant = Utilities.Fh_gegevens(gegevens, sim_dir, default_dir, new List<Voorziening>());
+            double[,] uitstroom = Simulatie.Rekenen(variant, stappen, aant_stap, delta_t, begin, vdp_dag);
+            Utilities.Fh_balans(sim_dir + fnm, variant, uitstroom);
+        }
+
+        /// <summary>
+        /// Evaporation in mm a day per month (indices 1..12), the month total times the factor over
+        /// the days of the month. Without a code the standard table of Settings is used; with one,
+        /// _verdampingen/&lt;code&gt;.xml in the projects folder, else default/verdamping/&lt;code&gt;.xml.
+        /// </summary>
+        private static double[] Verdamping_dag(string code, string projecten_dir, string default_dir)
+        {
+            Array.Copy(Settings.verd_mnd_std, Settings.verd_mnd, 13);
+            if (code != "")
+            {
+                string fnm = Path.Combine(projecten_dir, "_verdampingen", code + ".xml");
+                if (!File.Exists(fnm)) fnm = Path.Combine(default_dir, "verdamping", code + ".xml");
+                List<Verdamping> vdp_variant = Utilities.F_h_verdamping(fnm, new List<Verdamping>(), true, false);
+                for (int m = 0; m < 13 && m < vdp_variant.Count; m++) Settings.verd_mnd[m] = vdp_variant[m].Hoogte;
+            }
+            double[] vdp_dag = new double[13];
+            for (int m = 1; m < 13; m++) vdp_dag[m] = Settings.verd_mnd[m] * Settings.verd_mnd[0] / Settings.dag_maand[m];
+            return vdp_dag;
+        }
+
         /// <summary>
         /// Replaces a "." or "," in invoer by sep, the separator that Convert.ToDouble expects.
         /// </summary>

@@ -1139,6 +1139,204 @@ namespace perceel
             return dbt_t_variant;
         }
 
+        /// <summary>
+        /// Steps the system through aant_stap steps of delta_t minutes from begin. bui_variant
+        /// holds the wet steps in ascending order (Stap from 0, Hoogte in mm); vdp_dag the
+        /// evaporation in mm a day per month (indices 1..12). Each step handles the Voorziening
+        /// objects in list order, so a surface before its facility. Returns per object the volumes
+        /// (m3) that left through emptying 1, emptying 2 and the overflow; all other totals are
+        /// kept on the objects themselves.
+        /// </summary>
+        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag)
+        {
+            double[,] uitstroom = new double[Variant.Count, 3];
+            double[,] Elm_vol_vz = new double[Variant.Count, 101];
+            List<Tabel_vz_vol_opp> vol_opp_variant = new List<Tabel_vz_vol_opp>();
+            for (int ivz = 0; ivz < Variant.Count; ivz++)
+            {
+                Inrichten(Variant[ivz], ivz, Elm_vol_vz, delta_t);
+            }
+            int ib = 0;
+            for (int stap = 0; stap < aant_stap; stap++)
+            {
+                double neerslag = 0.0;
+                while (ib < bui_variant.Count && bui_variant[ib].Stap <= stap)
+                {
+                    neerslag += bui_variant[ib].Hoogte;
+                    ib++;
+                }
+                double verdamping = vdp_dag[begin.AddMinutes(stap * delta_t).Month] * delta_t / 1440.0;
+                for (int ivz = 0; ivz < Variant.Count; ivz++)
+                {
+                    Tijdstap(Variant, ivz, vol_opp_variant, Elm_vol_vz, neerslag, verdamping, delta_t, uitstroom);
+                }
+            }
+            return uitstroom;
+        }
+
+        /// <summary>
+        /// Turns the program's values into the units the step routines use and sets the
+        /// calculation flags; a surface is marked by Afstroming 1. A surface keeps mm: its runoff
+        /// factor (1/min) and infiltration decay and recovery (1/h) become factors per step. A
+        /// facility is a box of Elm_l by Elm_b (m)
+        /// and Elm_h (mm in the program, m here) with porosity Elm_por or, without these, a layer
+        /// of Brg_bak mm over Ref_opp; Elm_vol_vz holds its volume at each percent of its height.
+        /// Its conductivities go from mm/d to m/d, and it infiltrates when one is set and its
+        /// shape is 0, 2, 3 or 4.
+        /// </summary>
+        private static void Inrichten(Voorziening vz_s, int ivz, double[,] Elm_vol_vz, double delta_t)
+        {
+            if (vz_s.Afstroming == 1)
+            {
+                vz_s.Neerslag = 1;
+                vz_s.Verdamp = 1;
+                vz_s.Opp_infil = 1;
+                vz_s.Afs_c = 1.0 - Math.Exp(-vz_s.Afs_c * delta_t);
+                vz_s.C_inf1 = Math.Exp(-vz_s.Inf_af * delta_t / 60.0);
+                vz_s.C_inf2 = Math.Exp(-vz_s.Inf_her * delta_t / 60.0);
+                vz_s.Act_inf = vz_s.Inf_max;
+                return;
+            }
+            vz_s.Vulling = 1;
+            vz_s.Overloop = 1;
+            if (vz_s.Elm_l > 0.0 && vz_s.Elm_b > 0.0 && vz_s.Elm_h > 0.0)
+            {
+                vz_s.Elm_h /= 1000.0;
+                vz_s.O_bodem = vz_s.Elm_l * vz_s.Elm_b;
+                vz_s.Om_wand = 2.0 * (vz_s.Elm_l + vz_s.Elm_b);
+            }
+            else
+            {
+                vz_s.Elm_h = vz_s.Brg_bak / 1000.0;
+                vz_s.O_bodem = vz_s.Ref_opp;
+                vz_s.Elm_por = 1.0;
+            }
+            if (vz_s.Elm_por <= 0.0) vz_s.Elm_por = 1.0;
+            vz_s.In_bru = vz_s.O_bodem * vz_s.Elm_h;
+            vz_s.In_net = vz_s.In_bru * vz_s.Elm_por;
+            for (int k = 0; k <= 100; k++)
+            {
+                Elm_vol_vz[ivz, k] = vz_s.In_net * k / 100.0;
+            }
+            vz_s.Ku_vrt /= 1000.0;
+            vz_s.Ku_hor /= 1000.0;
+            if (vz_s.Elm_vrm == null) vz_s.Elm_vrm = "0";
+            if ((vz_s.Ku_vrt > 0.0 || vz_s.Ku_hor > 0.0) && vz_s.In_net > 0.0 && Array.IndexOf(new string[] { "0", "2", "3", "4" }, vz_s.Elm_vrm) >= 0)
+            {
+                vz_s.Infil = 1;
+            }
+            if (vz_s.Afv_opp > 0.0)
+            {
+                vz_s.Neerslag = 1;
+                vz_s.Verdamp = 1;
+            }
+        }
+
+        /// <summary>
+        /// One step of one object. Rain first fills the moisture store (Vocht_brg mm) and then
+        /// stands on a surface (Opp_brg, mm) or enters a facility (Act_vol, m3); evaporation takes
+        /// standing water before moisture. A surface then infiltrates and runs off to its
+        /// destination; a facility infiltrates, empties (Dbt_led, Dbt_led2 in mm/h over Ref_opp)
+        /// and overflows above In_net (at most Dbt_ovl mm/h when set). Totals in m3: Tot_in,
+        /// Atmosfeer, Bodem and, per destination, Bestemming_tot, Rwzi, Opp_water and Rest_tot.
+        /// </summary>
+        private static void Tijdstap(List<Voorziening> Variant, int ivz, List<Tabel_vz_vol_opp> vol_opp_variant, double[,] Elm_vol_vz, double neerslag, double verdamping, double delta_t, double[,] uitstroom)
+        {
+            Voorziening vz_s = Variant[ivz];
+            double fm3 = vz_s.Afv_opp / 1000.0;
+            bool voorziening = vz_s.Afstroming != 1;
+            if (vz_s.Neerslag == 1)
+            {
+                vz_s.Tot_in += neerslag * fm3;
+                double vocht = Math.Min(neerslag, vz_s.Vocht_brg - vz_s.Afs_vocht);
+                if (vocht < 0.0) vocht = 0.0;
+                vz_s.Afs_vocht += vocht;
+                if (voorziening) vz_s.Act_vol += (neerslag - vocht) * fm3; else vz_s.Opp_brg += neerslag - vocht;
+            }
+            if (vz_s.Verdamp == 1)
+            {
+                double vdp = verdamping * vz_s.Vdp_fct;
+                double vdp_water = Math.Min(vdp, voorziening ? vz_s.Act_vol / fm3 : vz_s.Opp_brg);
+                if (voorziening) vz_s.Act_vol -= vdp_water * fm3; else vz_s.Opp_brg -= vdp_water;
+                double vdp_vocht = Math.Min(vdp - vdp_water, vz_s.Afs_vocht);
+                vz_s.Afs_vocht -= vdp_vocht;
+                vz_s.Atmosfeer += (vdp_water + vdp_vocht) * fm3;
+            }
+            if (vz_s.Opp_infil == 1)
+            {
+                Opp_infiltratie(vz_s, delta_t, out double infiltratie);
+                infiltratie = Math.Min(infiltratie, vz_s.Opp_brg);
+                vz_s.Opp_brg -= infiltratie;
+                vz_s.Bodem += infiltratie * fm3;
+            }
+            if (vz_s.Afstroming == 1)
+            {
+                Afstroming(vz_s, out double afstroming);
+                Bestemming(Variant, vz_s, vz_s.Bst_ovl, vz_s.Bst_nr_o, afstroming * fm3);
+            }
+            // Elm_infil_buis works in days, with conductivities in m/d. An empty facility is
+            // skipped, as the routine divides by its water height.
+            if (vz_s.Infil == 1 && vz_s.Act_vol > 0.0)
+            {
+                Elm_infil_buis(vz_s, Variant, ivz, vol_opp_variant, Elm_vol_vz, Elm_vol_vz, delta_t / 1440.0, out double infiltratie, out double h_1, out double h_2);
+                vz_s.Bodem += infiltratie;
+            }
+            if (vz_s.Vulling == 1)
+            {
+                Ledigen(Variant, ivz, vz_s.Bst_led, vz_s.Bst_nr_a, vz_s.Dbt_led, delta_t, uitstroom, 0);
+                Ledigen(Variant, ivz, vz_s.Bst_led2, vz_s.Bst_nr_a2, vz_s.Dbt_led2, delta_t, uitstroom, 1);
+            }
+            if (vz_s.Overloop == 1)
+            {
+                vz_s.Cap_brg = vz_s.In_net;
+                vz_s.Cap_q = vz_s.Dbt_ovl > 0.0 ? vz_s.Dbt_ovl / 1000.0 * vz_s.Ref_opp / 60.0 : -1.0;
+                Overloop(vz_s, delta_t, true, out double overstort, out int freq_os);
+                uitstroom[ivz, 2] += overstort;
+                Bestemming(Variant, vz_s, vz_s.Bst_ovl, vz_s.Bst_nr_o, overstort);
+            }
+        }
+
+        /// <summary>
+        /// Empties facility ivz at dbt mm/h over its Ref_opp to destination bst (none when null)
+        /// and adds the volume to column kolom of uitstroom.
+        /// </summary>
+        private static void Ledigen(List<Voorziening> Variant, int ivz, string bst, int bst_nr, double dbt, double delta_t, double[,] uitstroom, int kolom)
+        {
+            if (bst == null) return;
+            Voorziening vz_s = Variant[ivz];
+            vz_s.Cap_brg = 0.0;
+            vz_s.Cap_q = dbt / 1000.0 * vz_s.Ref_opp / 60.0;
+            Afvoer(vz_s, delta_t, true, out double afvoer, out int freq);
+            uitstroom[ivz, kolom] += afvoer;
+            Bestemming(Variant, vz_s, bst, bst_nr, afvoer);
+        }
+
+        /// <summary>
+        /// Hands a volume (m3) on: into facility bst_nr of the list when that is 0 or more,
+        /// otherwise out of the system, to the sewer ("R"), to surface water ("O") or elsewhere.
+        /// </summary>
+        private static void Bestemming(List<Voorziening> Variant, Voorziening vz_s, string bst, int bst_nr, double volume)
+        {
+            if (bst_nr >= 0)
+            {
+                Variant[bst_nr].Act_vol += volume;
+                Variant[bst_nr].Tot_in += volume;
+                vz_s.Bestemming_tot += volume;
+            }
+            else if (bst == "R")
+            {
+                vz_s.Rwzi += volume;
+            }
+            else if (bst == "O")
+            {
+                vz_s.Opp_water += volume;
+            }
+            else
+            {
+                vz_s.Rest_tot += volume;
+            }
+        }
+
     }
 
 }

@@ -1165,5 +1165,292 @@ namespace perceel
             }
             return ini_deb_variant;
         }
+
+        /// <summary>
+        /// Reads a number as the program writes it ("." or ","); an empty text gives 0.
+        /// </summary>
+        public static double Getal(string tekst)
+        {
+            if (string.IsNullOrEmpty(tekst)) return 0.0;
+            Perceel.Verv_puntkomma(tekst, out string xy, Settings.sep);
+            return Convert.ToDouble(xy);
+        }
+
+        /// <summary>
+        /// Program parameter names whose Voorziening property has another name. Every other name
+        /// is the property's name with a small first letter (afv_opp is Afv_opp). led, led2 and ovl
+        /// hold the destination's position in the program's list of facilities.
+        /// </summary>
+        private static readonly Dictionary<string, string> param_namen = new Dictionary<string, string>
+        {
+            { "deb_led", "Dbt_led" }, { "deb_led2", "Dbt_led2" }, { "deb_ovl", "Dbt_ovl" },
+            { "elm_len", "Elm_l" }, { "elm_bre", "Elm_b" }, { "elm_hoo", "Elm_h" }, { "elm_tal", "Elm_talud" },
+            { "afs_fct", "Afs_c" }, { "opp_brg", "Afs_brg" }, { "inf_he", "Inf_her" },
+            { "led", "Bst_nr_a" }, { "led2", "Bst_nr_a2" }, { "ovl", "Bst_nr_o" }
+        };
+
+        /// <summary>
+        /// Copies the child elements of node (one per parameter) onto the matching properties of
+        /// vz_s. Names without a property, and empty or unparsable values, are left out.
+        /// </summary>
+        public static void Fh_parameters(XmlNode node, Voorziening vz_s)
+        {
+            foreach (XmlNode par in node.ChildNodes)
+            {
+                if (!param_namen.TryGetValue(par.Name, out string naam)) naam = char.ToUpper(par.Name[0]) + par.Name.Substring(1);
+                System.Reflection.PropertyInfo prop = typeof(Voorziening).GetProperty(naam);
+                if (prop == null || par.InnerText == "") continue;
+                try
+                {
+                    object waarde = par.InnerText;
+                    if (prop.PropertyType == typeof(double)) waarde = Getal(par.InnerText);
+                    if (prop.PropertyType == typeof(int)) waarde = (int)Getal(par.InnerText);
+                    if (prop.PropertyType == typeof(bool)) waarde = Convert.ToBoolean(par.InnerText);
+                    prop.SetValue(vz_s, waarde, null);
+                }
+                catch { }
+            }
+        }
+
+        /// <summary>
+        /// Reads the surfaces and facilities of gegevens.xml into variant, numbered (E_nr, from 1)
+        /// as the program numbers its result nodes: per active facility its surfaces with an area,
+        /// first the regular and standard ones, then the adjusted ones, and then the facility. A
+        /// surface belongs to the facility at position "voorziening" in the program's list, or to
+        /// every facility when that is -1 or missing; with no active facility the -1 surfaces are
+        /// numbered alone and run off out of the system. Destinations become list indices.
+        /// </summary>
+        public static List<Voorziening> Fh_gegevens(XmlDocument gegevens, string sim_dir, string default_dir, List<Voorziening> variant)
+        {
+            XmlNodeList opp_nodes = gegevens.SelectNodes("//gegevens/afvoerend_oppervlak/oppervlak | //gegevens/afvoerend_oppervlak/standaard/oppervlak | //gegevens/afvoerend_oppervlak/aangepast/oppervlak");
+            XmlNodeList vrz_nodes = gegevens.SelectNodes("//gegevens/voorzieningen/voorziening");
+            int[] positie = new int[vrz_nodes.Count];
+            for (int i = 0; i < vrz_nodes.Count; i++)
+            {
+                XmlElement node = (XmlElement)vrz_nodes[i];
+                positie[i] = -1;
+                if (node.GetAttribute("actief") != "True") continue;
+                Oppervlakken_toevoegen(opp_nodes, i, sim_dir, default_dir, variant);
+                Voorziening vz_s = new Voorziening { Omschrijving = node.GetAttribute("omschrijving") };
+                if (node.HasAttribute("groep")) vz_s.Groep = node.GetAttribute("groep");
+                Fh_parameters(node, vz_s);
+                positie[i] = variant.Count;
+                variant.Add(vz_s);
+            }
+            if (variant.Count == 0)
+            {
+                Oppervlakken_toevoegen(opp_nodes, -1, sim_dir, default_dir, variant);
+            }
+            for (int i = 0; i < vrz_nodes.Count; i++)
+            {
+                if (positie[i] < 0) continue;
+                Voorziening vz_s = variant[positie[i]];
+                string bst = vz_s.Bst_led;
+                vz_s.Bst_nr_a = Doel(ref bst, vz_s.Bst_nr_a, i, positie);
+                vz_s.Bst_led = bst;
+                bst = vz_s.Bst_led2;
+                vz_s.Bst_nr_a2 = Doel(ref bst, vz_s.Bst_nr_a2, i, positie);
+                vz_s.Bst_led2 = bst;
+                bst = vz_s.Bst_ovl;
+                vz_s.Bst_nr_o = Doel(ref bst, vz_s.Bst_nr_o, i, positie);
+                vz_s.Bst_ovl = bst;
+            }
+            for (int i = 0; i < variant.Count; i++)
+            {
+                variant[i].E_nr = i + 1;
+            }
+            return variant;
+        }
+
+        /// <summary>
+        /// A destination "E" or "K" with the program's facility position nr gives that facility's
+        /// list index, or -1 when it is not active; its own position means no outlet, and clears
+        /// bst. Any other code ("R", "O") leaves the system: -1.
+        /// </summary>
+        private static int Doel(ref string bst, int nr, int eigen, int[] positie)
+        {
+            if (bst != "E" && bst != "K") return -1;
+            if (nr == eigen)
+            {
+                bst = null;
+                return -1;
+            }
+            return nr >= 0 && nr < positie.Length ? positie[nr] : -1;
+        }
+
+        /// <summary>
+        /// Adds the surfaces with an area that belong to facility position vrz (or to every
+        /// facility) and sends their runoff to the next list entry, the facility; with vrz -1 it
+        /// goes out of the system. Regular surfaces carry their own parameters; standard ones take
+        /// them from default/inloop.xml and adjusted ones from inloop.xml in the simulation
+        /// folder, the element whose "oppervlak afstroming" equals the description.
+        /// </summary>
+        private static void Oppervlakken_toevoegen(XmlNodeList opp_nodes, int vrz, string sim_dir, string default_dir, List<Voorziening> variant)
+        {
+            int eerste = variant.Count;
+            foreach (XmlElement node in opp_nodes)
+            {
+                int opp_vrz = node.HasAttribute("voorziening") ? Convert.ToInt32(node.GetAttribute("voorziening")) : -1;
+                if (opp_vrz != vrz && opp_vrz != -1) continue;
+                Voorziening opp = new Voorziening { Omschrijving = node.GetAttribute("omschrijving"), Afstroming = 1, Bst_ovl = vrz < 0 ? "O" : "E" };
+                string soort = node.ParentNode.Name;
+                if (soort == "afvoerend_oppervlak")
+                {
+                    Fh_parameters(node, opp);
+                }
+                else
+                {
+                    string fnm = soort == "standaard" ? Path.Combine(default_dir, "inloop.xml") : sim_dir + "inloop.xml";
+                    XmlDocument xDoc = new XmlDocument();
+                    xDoc.Load(fnm);
+                    XmlElement inloop = null;
+                    foreach (XmlElement element in xDoc.SelectNodes("//inloop/element"))
+                    {
+                        if (element.GetAttribute("oppervlak") + " " + element.GetAttribute("afstroming") == opp.Omschrijving) inloop = element;
+                    }
+                    if (inloop == null) throw new InvalidDataException("Oppervlak " + opp.Omschrijving + " ontbreekt in " + fnm);
+                    Fh_parameters(inloop, opp);
+                    opp.Afv_opp = Getal(node.GetAttribute("grootte"));
+                    opp.Ref_opp = opp.Afv_opp;
+                }
+                if (opp.Afv_opp > 0.0) variant.Add(opp);
+            }
+            for (int i = eerste; i < variant.Count; i++)
+            {
+                variant[i].Bst_nr_o = vrz < 0 ? -1 : variant.Count;
+            }
+        }
+
+        /// <summary>
+        /// Reads one storm as the program keeps it: a "bui" element with "belasting" rows whose
+        /// "tijd" is the end of the row in minutes and "neerslag" its rain in hundredths of a mm.
+        /// With a code, the storm is the "buien/bui" whose "code" has that number (regulier.xml,
+        /// extreem.xml); without, the file's only "bui" (a custom storm). The rain of a row is
+        /// spread evenly over its minutes and added as one Bui per wet minute (Stap from 0,
+        /// Hoogte in mm); duur is the storm's last time.
+        /// </summary>
+        public static List<Bui> F_h_belasting(string fnm, string code, List<Bui> bui_variant, out int duur)
+        {
+            XmlDocument xDoc = new XmlDocument();
+            xDoc.Load(fnm);
+            XmlNode bui = code == null ? xDoc.SelectSingleNode("//bui") : null;
+            if (code != null)
+            {
+                foreach (XmlElement node in xDoc.SelectNodes("//buien/bui"))
+                {
+                    if (Convert.ToInt32(node.GetAttribute("code")) == Convert.ToInt32(code)) bui = node;
+                }
+            }
+            if (bui == null) throw new InvalidDataException("Bui " + code + " ontbreekt in " + fnm);
+            duur = 0;
+            foreach (XmlElement rij in bui.SelectNodes("belasting"))
+            {
+                int tijd = Convert.ToInt32(rij.GetAttribute("tijd"));
+                double hoogte = Getal(rij.GetAttribute("neerslag")) / 100.0;
+                // A row whose time does not pass the previous one adds its rain to the last minute.
+                int van = tijd > duur ? duur : Math.Max(duur - 1, 0);
+                int aant = Math.Max(tijd - duur, 1);
+                for (int m = 0; m < aant && hoogte > 0.0; m++)
+                {
+                    bui_variant.Add(new Bui { Stap = van + m, Hoogte = hoogte / aant });
+                }
+                duur = Math.Max(tijd, duur);
+            }
+            return bui_variant;
+        }
+
+        /// <summary>
+        /// Reads a rain series file (.r05, .r10, .r15 or .r60: the step in minutes). The header's
+        /// fields split on "*" hold the divisor of the values (field 2) and the start date
+        /// yyyyMMdd (end of field 3); the rest is values split on white space: a positive value
+        /// is the rain of one step, 0 a dry step and -n that many dry steps. Only the steps from
+        /// datum_begin to datum_eind ("yyyy MM dd", both days included, when given) are kept:
+        /// one Bui per wet step, Stap counted from begin, Hoogte in mm.
+        /// </summary>
+        public static List<Bui> F_h_reeks(string fnm, string datum_begin, string datum_eind, List<Bui> bui_variant, out DateTime begin, out int delta_t, out int aant_stap)
+        {
+            delta_t = Convert.ToInt32(Path.GetExtension(fnm).Substring(2));
+            string kop;
+            string romp;
+            using (StreamReader sr = new StreamReader(fnm))
+            {
+                kop = sr.ReadLine();
+                romp = sr.ReadToEnd();
+            }
+            string[] velden = kop.Replace(" ", "").Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
+            double factor = Getal(velden[2]);
+            DateTime start = DateTime.ParseExact(velden[3].Substring(velden[3].Length - 8), "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+            int eerste = 0;
+            int laatste = int.MaxValue;
+            if (DateTime.TryParseExact(datum_begin, "yyyy MM dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime datum))
+            {
+                eerste = Math.Max(0, (int)((datum - start).TotalMinutes / delta_t));
+            }
+            if (DateTime.TryParseExact(datum_eind, "yyyy MM dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out datum))
+            {
+                laatste = (int)((datum.AddDays(1) - start).TotalMinutes / delta_t);
+            }
+            int stap = 0;
+            foreach (string woord in romp.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+            {
+                double waarde = Getal(woord);
+                if (waarde < 0.0)
+                {
+                    stap += (int)-waarde;
+                    continue;
+                }
+                if (waarde > 0.0 && stap >= eerste && stap < laatste) bui_variant.Add(new Bui { Stap = stap - eerste, Hoogte = waarde / factor });
+                stap++;
+            }
+            aant_stap = Math.Max(Math.Min(stap, laatste) - eerste, 0);
+            begin = start.AddMinutes((double)eerste * delta_t);
+            return bui_variant;
+        }
+
+        /// <summary>
+        /// Writes the water balance (m3) as the program reads it: Resultaat/Voorziening @nr with
+        /// Omschrijving, Groep when set, the Inl. values of a surface or the Vrz. values of a
+        /// facility, and Bal.dif, what came in less all that is accounted for.
+        /// </summary>
+        public static void Fh_balans(string fnm, List<Voorziening> variant, double[,] uitstroom)
+        {
+            FileStream fs = new FileStream(fnm, FileMode.Create);
+            XmlWriter w = XmlWriter.Create(fs, new XmlWriterSettings { Indent = true });
+            w.WriteStartDocument();
+            w.WriteStartElement("Resultaat");
+            for (int i = 0; i < variant.Count; i++)
+            {
+                Voorziening vz_s = variant[i];
+                double fm3 = vz_s.Afv_opp / 1000.0;
+                string[] namen;
+                double[] waarden;
+                if (vz_s.Afstroming == 1)
+                {
+                    namen = new string[] { "Inl.nsl", "Inl.vcht", "Inl.vdp", "Inl.inf", "Inl.brg", "Inl.ovl" };
+                    waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, (vz_s.Opp_brg + vz_s.Not_afs) * fm3, vz_s.Bestemming_tot + vz_s.Rwzi + vz_s.Opp_water + vz_s.Rest_tot };
+                }
+                else
+                {
+                    namen = new string[] { "Vrz.in", "Vrz.vcht", "Vrz.vdp", "Vrz.inf", "Vrz.led1", "Vrz.led2", "Vrz.brg_sys", "Vrz.ovl" };
+                    waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, uitstroom[i, 0], uitstroom[i, 1], vz_s.Act_vol, uitstroom[i, 2] };
+                }
+                w.WriteStartElement("Voorziening");
+                w.WriteAttributeString("nr", vz_s.E_nr.ToString());
+                w.WriteElementString("Omschrijving", vz_s.Omschrijving);
+                if (vz_s.Groep != null) w.WriteElementString("Groep", vz_s.Groep);
+                double verschil = waarden[0];
+                for (int j = 0; j < namen.Length; j++)
+                {
+                    w.WriteElementString(namen[j], waarden[j].ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture));
+                    if (j > 0) verschil -= waarden[j];
+                }
+                w.WriteElementString("Bal.dif", verschil.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture));
+                w.WriteEndElement();
+            }
+            w.WriteEndElement();
+            w.WriteEndDocument();
+            w.Flush();
+            fs.Close();
+        }
     }
 }
