@@ -132,6 +132,7 @@ namespace RalsaTec
         }
 
         public string Naam { get; set; }
+        public string Code { get; set; }
         public string Omschrijving { get; set; }
         public bool Voorziening { get; set; }
         public bool Neerslag { get; set; }

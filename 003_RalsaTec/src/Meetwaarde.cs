@@ -11,6 +11,7 @@ namespace RalsaTec
         private DateTime _datum;
         private double _waterstand;
         private double _waterstandNAP;
+        private string _event;
 
         public DateTime Datum
         {
@@ -55,6 +56,23 @@ namespace RalsaTec
             {
                 _waterstandNAP = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("WaterstandNAP"));
+            }
+        }
+
+        /// <summary>
+        /// The event mark of the reading; "S" marks the start of a discharge.
+        /// </summary>
+        public string Event
+        {
+            get
+            {
+                return _event;
+            }
+
+            set
+            {
+                _event = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Event"));
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;

@@ -1,6 +1,7 @@
 using MahApps.Metro.Converters;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace RalsaTec
@@ -20,6 +21,26 @@ namespace RalsaTec
         public int Rij { get; set; }
 
         public int Kolom { get; set; }
+
+        /// <summary>
+        /// The group the cell belongs to, what it shows and which way its elements stand.
+        /// </summary>
+        public VoorzieningGroep Groep { get; set; }
+
+        public RechthoekTypes RechthoekType { get; set; }
+
+        public Orientation RechthoekPlaatsing { get; set; }
+
+        /// <summary>
+        /// The same flag as Selectie.
+        /// </summary>
+        public bool Geselecteerd
+        {
+            get
+            {
+                return Selectie;
+            }
+        }
 
         //Eigenschappen waarvan het scherm op veranderingen moet wachten
         public bool Selectie

@@ -39,7 +39,7 @@ namespace RalsaTec
                 Meetpunt tempMeetpunt;
                 // Matching on the measuring point name ignores case. If no point matches, no
                 // readings are selected and the list stays empty.
-                tempMeetpunt = ViewModel.Static.Instellingen.ActieveProject.Meetpunten.Where(p => String.Equals(p.Naam, ((Meetvak)InvoerWaarden.MeetvakCbx.SelectedItem).Meetpunt, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                tempMeetpunt = ViewModel.Static.Instellingen.ActieveProject.Meetpunten.Where(p => String.Equals(p.Code, ((Meetvak)InvoerWaarden.MeetvakCbx.SelectedItem).Meetpunt, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                 Doorlatendheden.Clear();
                 ObservableCollection<Meetwaarde> Meetwaarden = new ObservableCollection<Meetwaarde>();
                 if (tempMeetpunt != null)
@@ -52,7 +52,7 @@ namespace RalsaTec
                     // With no discharges, or none named as the current input, the window runs from
                     // the chosen start date to the simulation start plus its duration in minutes.
                     // A duration that does not parse leaves zero minutes.
-                    if ((ViewModel.Static.Instellingen.ActieveProject.Lozingen.Count.Equals(0)) || (ViewModel.Static.Instellingen.ActieveProject.Lozingen.Where(l => l.Naam == InvoerWaarden.Lozing).Count().Equals(0)))
+                    if ((ViewModel.Static.Instellingen.ActieveProject.Lozingen.Count.Equals(0)) || (ViewModel.Static.Instellingen.ActieveProject.Lozingen.Where(l => l.Code == InvoerWaarden.Lozing).Count().Equals(0)))
                     {
                         EindDatum = ViewModel.Static.Instellingen.ActieveSimulatie.DatumBegin.AddMinutes(SimulatieDuur);
                         Meetwaarden = new ObservableCollection<Meetwaarde>(tempMeetpunt.Meetwaarden.Where(m => DateTime.Compare(m.Datum, InvoerWaarden.StartDatum) >= 0 && DateTime.Compare(m.Datum, EindDatum) <= 0));
@@ -102,7 +102,7 @@ namespace RalsaTec
                     }
                 }
                 Voorziening tempVoorziening;
-                tempVoorziening = ViewModel.Input.Voorzieningen.Where(t => String.Equals(t.Naam, ((VoorzieningType)InvoerWaarden.InspectieputCbx.SelectedItem).Naam, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                tempVoorziening = ViewModel.Input.Voorzieningen.Where(t => String.Equals(t.Omschrijving, ((VoorzieningType)InvoerWaarden.InspectieputCbx.SelectedItem).Naam, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                 double tempMaximum = 0;
                 double BuisNiveauLaag = 0;
                 // The loop checks the "NeerwaartsHoogte" parameter once per pit. Index 0 seeds

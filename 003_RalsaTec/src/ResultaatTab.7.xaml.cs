@@ -105,7 +105,7 @@ namespace RalsaTec
                                 // Keeps only the readings that fall within the last segment
                                 // starting on or after the discharge start. Readings inside every
                                 // other segment are removed.
-                                Segment SegmentLaatsteLoos = Meetpunt.Segmenten.Where(_Segment => _Segment.Begin >= Lozing.Data.FirstOrDefault().Datum).LastOrDefault();
+                                Segment SegmentLaatsteLoos = Meetpunt.Segmenten.Where(_Segment => _Segment.StartDatum >= Lozing.Data.FirstOrDefault().Datum).LastOrDefault();
 
                                 if (SegmentLaatsteLoos != null)
                                 {
@@ -116,7 +116,7 @@ namespace RalsaTec
                                             // The matches are copied into a separate collection
                                             // first, because removing from Meetwaarden while
                                             // enumerating it would throw.
-                                            ObservableCollection<Meetwaarde> Meetwaarden2 = new ObservableCollection<Meetwaarde>(Meetwaarden.Where(_Meetwaarde => _Meetwaarde.Datum >= Segment.Begin && _Meetwaarde.Datum <= Segment.Eind));
+                                            ObservableCollection<Meetwaarde> Meetwaarden2 = new ObservableCollection<Meetwaarde>(Meetwaarden.Where(_Meetwaarde => _Meetwaarde.Datum >= Segment.StartDatum && _Meetwaarde.Datum <= Segment.EindDatum));
 
                                             foreach (Meetwaarde Meetwaarde in Meetwaarden2)
                                             {
@@ -130,7 +130,7 @@ namespace RalsaTec
                     }
                 }
 
-                Voorziening Voorziening = ViewModel.Input.Voorzieningen.FirstOrDefault(_Voorziening => _Voorziening.IsActief.Equals(true));
+                Voorziening Voorziening = ViewModel.Input.Voorzieningen.FirstOrDefault(_Voorziening => _Voorziening.Actief.Equals(true));
                 double BuisNiveauLaag = 0;
                 double BuisNiveauHoog = 0;
 

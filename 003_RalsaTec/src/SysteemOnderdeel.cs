@@ -43,6 +43,7 @@ namespace RalsaTec
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Selectie"));
 			}
 		}
+	  public string Code { get; set; }
 	  public bool Snelkeuze { get; set; }
 	  public bool Inloop { get; set; }
 	  public bool Zichtbaar { get; set; }

@@ -15,6 +15,7 @@ namespace RalsaTec
     public string Omschrijving { get; set; }
     public string DefaultOmschrijving { get; set; }
     public string Code { get; set; }
+    public string ParameterCode { get; set; }
     public string Eenheid { get; set; }
     public string BeginWaarde
     {

@@ -41,6 +41,22 @@ namespace RalsaTec
             }
         }
 
+        /// <summary>
+        /// The component groups and kinds of the active rekentool, and the facilities of the
+        /// input, as the floor plan looks them up; null while no tool or input is set.
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<SysteemOnderdeelGroep> SysteemOnderdeelGroepen => Static?.Instellingen?.ActieveRekentool?.SysteemOnderdeelGroepen;
+
+        public System.Collections.Generic.IEnumerable<SysteemOnderdeelSoort> SysteemOnderdeelSoorten =>
+            SysteemOnderdeelGroepen == null ? null : System.Linq.Enumerable.SelectMany(SysteemOnderdeelGroepen, Groep => Groep.SysteemOnderdeelSoorten);
+
+        public System.Collections.ObjectModel.ObservableCollection<Voorziening> PlattegrondVoorzieningen => Input?.Voorzieningen;
+
+        /// <summary>
+        /// Whether the control group with the helpers is shown on the floor plan.
+        /// </summary>
+        public bool ToonHulpGroep { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Windows.Controls;
 
 namespace RalsaTec
 {
@@ -30,6 +31,41 @@ namespace RalsaTec
       }
     }
     public double AfkoppelPercentage { get; set; }
+    /// <summary>
+    /// The same group as Groep, under the name the floor plan uses.
+    /// </summary>
+    public VoorzieningGroep VoorzieningGroep
+    {
+      get { return Groep; }
+      set { Groep = value; }
+    }
+    /// <summary>
+    /// The input (Input) and output (Output) element of its group on the floor plan.
+    /// </summary>
+    public bool Input { get; set; }
+    public bool Output { get; set; }
+    public VoorzieningTypes VoorzieningType { get; set; }
+    public Plattegrond Plattegrond { get; set; }
+    public PlattegrondRechthoek Rechthoek { get; set; }
+    public PlattegrondRechthoek PlattegrondRechthoek
+    {
+      get { return Rechthoek; }
+      set { Rechthoek = value; }
+    }
+    public SysteemOnderdeelGroep SysteemOnderdeelGroep { get; set; }
+    public SysteemOnderdeelSoort SysteemOnderdeelSoort { get; set; }
+    /// <summary>
+    /// The element number of the element this one is drawn under, or -1.
+    /// </summary>
+    public int ParentElementNummer { get; set; }
+    public Orientation ElementPlaatsing { get; set; }
+    /// <summary>
+    /// Heights and positions in floor-plan drawing units.
+    /// </summary>
+    public double ApparatuurHoogte { get; set; }
+    public double RechthoekHoogte { get; set; }
+    public double OppervlakteLocatieX { get; set; }
+    public double OppervlakteLocatieY { get; set; }
     public ObservableCollection<Voorziening> LedigingBestemmingen
     {
       get { return _ledigingBestemmingen; }

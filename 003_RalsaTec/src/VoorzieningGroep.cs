@@ -1,5 +1,7 @@
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Windows;
 
 namespace RalsaTec
 {
@@ -23,6 +25,7 @@ namespace RalsaTec
         private double _alpha = 0;
         private ObservableCollection<DoorsnedePunt> _punten = new ObservableCollection<DoorsnedePunt>();
         private ObservableCollection<PlattegrondRechthoek> _rechthoeken = new ObservableCollection<PlattegrondRechthoek>();
+        private ObservableCollection<Voorziening> _voorzieningen = new ObservableCollection<Voorziening>();
 
         /// <summary>
         /// Groep, Soort and Variant are plain and null until set. Changing them does not notify the
@@ -121,6 +124,41 @@ namespace RalsaTec
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Rechthoeken"));
             }
         }
+
+        /// <summary>
+        /// The elements of the group as the floor-plan import builds them.
+        /// </summary>
+        public ObservableCollection<Voorziening> Voorzieningen
+        {
+            get
+            {
+                return _voorzieningen;
+            }
+            set
+            {
+                _voorzieningen = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Voorzieningen"));
+            }
+        }
+
+        /// <summary>
+        /// The same component group as Groep, under the name the floor plan uses.
+        /// </summary>
+        public SysteemOnderdeelGroep SysteemOnderdeelGroep
+        {
+            get { return Groep; }
+            set { Groep = value; }
+        }
+        public string Code { get; set; }
+        public DateTime Gemaakt { get; set; }
+        public DateTime Gewijzigd { get; set; }
+        public Plattegrond Plattegrond { get; set; }
+        /// <summary>
+        /// Shown when the group stands on more than one floor plan; MeerPlattegrondInvoer then
+        /// holds its positions as "x,y" ("-1,-1" for none).
+        /// </summary>
+        public Visibility MeerderePlattegronden { get; set; }
+        public string MeerPlattegrondInvoer { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
     }
