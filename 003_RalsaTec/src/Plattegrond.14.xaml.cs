@@ -170,7 +170,7 @@ namespace RalsaTec
 										new Parameter()
 										{
 											Naam = Bestemmingen[n],
-											Type = Parameter.ParameterTypen.ComboBox,
+											Type = ParameterTypen.ComboBox,
 											Waarde = "nvt",
 											Keuzes = "nvt|0:zonder voorkeur|1:laagste voorkeur|2:middelste voorkeur|3:hoogste voorkeur",
 											Actief=false

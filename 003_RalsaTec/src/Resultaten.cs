@@ -5,7 +5,7 @@ namespace RalsaTec
 {
     /// <summary>
     /// The results of one run of a simulation: the series (code "n", files "r"), a storm or a
-    /// discharge. Som, OpenbaarSom and ParticulierSom are null until a balance file is read.
+    /// discharge. Som, OpenbaarSom and ParticulierSom are null until its result files are read.
     /// </summary>
     public class Resultaten : INotifyPropertyChanged
     {
@@ -31,7 +31,8 @@ namespace RalsaTec
         }
 
         /// <summary>
-        /// The code in the result file names, such as "r", "s_05" or "a_<code>".
+        /// The code in the result file names, such as "r", "s_05", or "a_" and the code of a custom
+        /// storm.
         /// </summary>
         public string BestandCode
         {

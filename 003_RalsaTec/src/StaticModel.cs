@@ -5,8 +5,9 @@ namespace RalsaTec
 {
     /// <summary>
     /// The data that stays the same while simulations are opened and closed: settings, rekentools,
-    /// storms, projects, locations and the lists read at start. Every collection starts empty, so
-    /// callers can add to it at once.
+    /// storms, projects, locations and the lists read at start. The collections start empty, so
+    /// callers can add to them at once; only the measuring-point positions and the skipped folder
+    /// names are fixed lists.
     /// </summary>
     public class StaticModel : INotifyPropertyChanged
     {
