@@ -1,11 +1,6 @@
 #region Import 
 using MapTools;
 using NumberBox;
-using OxyPlot;
-using OxyPlot.Annotations;
-using OxyPlot.DMK;
-using OxyPlot.DMKanalyse;
-using OxyPlot.Series;
 using RalsaTec.classes;
 using RalsaTec.classes.Gieting;
 using RalsaTec.classes.Gumbel;
