@@ -61,8 +61,8 @@ namespace MahApps.Metro.Controls
         }
 
         /// <summary>
-        /// Border and adorner layer as in Window's own template; inside, a grid with the window
-        /// commands in the top row and the content in the second, the flyouts over the content.
+        /// Border and adorner layer as in Window's own template; inside, the window commands docked
+        /// at the top right and, below them, the content with the flyouts over it.
         /// </summary>
         private static ControlTemplate MaakSjabloon()
         {
@@ -71,23 +71,19 @@ namespace MahApps.Metro.Controls
             rand.SetValue(Border.BorderBrushProperty, new TemplateBindingExtension(BorderBrushProperty));
             rand.SetValue(Border.BorderThicknessProperty, new TemplateBindingExtension(BorderThicknessProperty));
             var laag = new FrameworkElementFactory(typeof(AdornerDecorator));
-            var raster = new FrameworkElementFactory(typeof(Grid));
-            var boven = new FrameworkElementFactory(typeof(RowDefinition));
-            boven.SetValue(RowDefinition.HeightProperty, GridLength.Auto);
-            raster.AppendChild(boven);
-            raster.AppendChild(new FrameworkElementFactory(typeof(RowDefinition)));
+            var paneel = new FrameworkElementFactory(typeof(DockPanel));
             var commandos = new FrameworkElementFactory(typeof(ContentPresenter));
             commandos.SetValue(ContentPresenter.ContentProperty, new TemplateBindingExtension(RightWindowCommandsProperty));
+            commandos.SetValue(DockPanel.DockProperty, Dock.Top);
             commandos.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Right);
-            raster.AppendChild(commandos);
-            var inhoud = new FrameworkElementFactory(typeof(ContentPresenter));
-            inhoud.SetValue(Grid.RowProperty, 1);
-            raster.AppendChild(inhoud);
+            paneel.AppendChild(commandos);
+            var raster = new FrameworkElementFactory(typeof(Grid));
+            raster.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
             var flyouts = new FrameworkElementFactory(typeof(ContentPresenter));
             flyouts.SetValue(ContentPresenter.ContentProperty, new TemplateBindingExtension(FlyoutsProperty));
-            flyouts.SetValue(Grid.RowProperty, 1);
             raster.AppendChild(flyouts);
-            laag.AppendChild(raster);
+            paneel.AppendChild(raster);
+            laag.AppendChild(paneel);
             rand.AppendChild(laag);
             return new ControlTemplate(typeof(MetroWindow)) { VisualTree = rand };
         }
