@@ -624,7 +624,7 @@ namespace RalsaTec
 
         #region Dialog functions
 
-        public async Task<MessageDialogResult> ShowMessage(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<MessageDialogResult> ShowMessage(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             MetroWindow metroWindow = this;
             metroWindow.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;
@@ -648,7 +648,7 @@ namespace RalsaTec
             return await DialogManager.ShowLoginAsync(this, title, message, new LoginDialogSettings { ColorScheme = base.MetroDialogOptions.ColorScheme, ShouldHideUsername = true });
         }
 
-        public async Task<ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             MetroWindow metroWindow = this;
             metroWindow.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;
