@@ -34,6 +34,11 @@ namespace RalsaTec
             Stoffen = new ObservableCollection<Stof>();
             Blootstellingen = new ObservableCollection<Blootstelling>();
             Verontreinigingen = new ObservableCollection<Verontreiniging>();
+            Simulaties = new ObservableCollection<Simulatie>();
+            Groepen = new ObservableCollection<Groep>();
+            Lozingen = new ObservableCollection<Lozing>();
+            Hulpmiddelen = new ObservableCollection<Hulpmiddel>();
+            SneltramStations = new ObservableCollection<string>();
 
             // Double is given the text "0" here, not a number. These defaults are stored as
             // strings and have to be parsed wherever they are used as numbers.
@@ -322,6 +327,23 @@ namespace RalsaTec
         public ObservableCollection<Blootstelling> Blootstellingen { get; set; }
 
         public ObservableCollection<Verontreiniging> Verontreinigingen { get; set; }
+
+        public ObservableCollection<Simulatie> Simulaties { get; set; }
+
+        public ObservableCollection<Groep> Groepen { get; set; }
+
+        public ObservableCollection<Lozing> Lozingen { get; set; }
+
+        /// <summary>
+        /// The quantity labels of the discharge's input and output, null until a discharge is shown.
+        /// </summary>
+        public string LozingDebietInvoerString { get; set; }
+
+        public string LozingDebietUitvoerString { get; set; }
+
+        public ObservableCollection<Hulpmiddel> Hulpmiddelen { get; set; }
+
+        public ObservableCollection<string> SneltramStations { get; set; }
 
         public ObservableCollection<Parameter> BodemParameters { get; set; }
 

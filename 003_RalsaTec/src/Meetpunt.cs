@@ -32,6 +32,10 @@ namespace RalsaTec
         private ObservableCollection<Segment> _segmenten = new ObservableCollection<Segment>();
         private ObservableCollection<Meetwaarde> _meetwaarden = new ObservableCollection<Meetwaarde>();
         private bool _zichtbaar = true;
+        /// <summary>
+        /// Like Zichtbaar, a point starts active.
+        /// </summary>
+        private bool _actief = true;
         public string Code
         {
             get
@@ -164,6 +168,19 @@ namespace RalsaTec
             {
                 _zichtbaar = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Zichtbaar"));
+            }
+        }
+        public bool Actief
+        {
+            get
+            {
+                return _actief;
+            }
+
+            set
+            {
+                _actief = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Actief"));
             }
         }
 

@@ -256,7 +256,7 @@ namespace RalsaTec
                         }
 
                         // Te tonen resultaattijdstip bepalen
-                        ResultaatTijdVerloop VoorzieningResultaatTijdVerloop = VoorzieningResultaat.TijdVerloop[Tijdstip];
+                        Resultaat VoorzieningResultaatTijdVerloop = VoorzieningResultaat.TijdVerloop[Tijdstip];
 
                         // Som van vochtbergingscapaciteit en systeemberging ophalen
                         double BrgSysVrz = 0;

@@ -172,9 +172,9 @@ namespace RalsaTec
                                         foreach (Voorziening Voorziening in this.ViewModel.Input.Voorzieningen.Where(x => x.Groep.Equals(SelectieOudElement)))
                                         {
                                             // For each piece of equipment in the original group,
-                                            // the new group's equipment of the same Type receives
+                                            // the new group's equipment of the same VoorzieningType receives
                                             // its settings.
-                                            Voorziening OudeVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.Type == Voorziening.Type).FirstOrDefault();
+                                            Voorziening OudeVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.VoorzieningType == Voorziening.VoorzieningType).FirstOrDefault();
                                             if (OudeVoorziening != null)
                                             {
                                                 foreach (Parameter Para in Voorziening.Parameters)
@@ -227,7 +227,7 @@ namespace RalsaTec
                                         VoorzieningGroep NieuweVoorzieningGroep = this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Omschrijving.Equals(SelectieOudElement.Omschrijving + " kopie")).FirstOrDefault();
                                         foreach (Voorziening Voorziening in this.ViewModel.Input.Voorzieningen.Where(x => x.Groep.Equals(SelectieOudElement)))
                                         {
-                                            Voorziening OudeVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.Type == Voorziening.Type).FirstOrDefault();
+                                            Voorziening OudeVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.VoorzieningType == Voorziening.VoorzieningType).FirstOrDefault();
                                             if (OudeVoorziening != null)
                                             {
                                                 foreach (Parameter Para in Voorziening.Parameters)

@@ -23,6 +23,17 @@ namespace RalsaTec
     private ResultaatKolommen _resultaatKolommen = new ResultaatKolommen();
     private ResultaatGrafieken _resultaatGrafieken = new ResultaatGrafieken();
     private GegevensKolommen _gegevensKolommen = new GegevensKolommen();
+    private RaportTabel _raportInkomendePerUurTabel = new RaportTabel();
+    private RaportTabel _raportInkomendePerUurMetLoostijdenTabel = new RaportTabel();
+    private RaportTabel _raportUitgaandeRCPCPerUurTabel = new RaportTabel();
+
+    /// <summary>
+    /// Values of Type: the land-use tools, whose groups and kinds get a colour in a colour scheme.
+    /// </summary>
+    public static class Soort
+    {
+      public const int Grondgebruik = 2;
+    }
 
     public string Naam { get; set; }
     public string Code { get; set; }
@@ -88,6 +99,39 @@ namespace RalsaTec
       {
         _gegevensKolommen = value;
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("GegevensKolommen"));
+      }
+    }
+
+    /// <summary>
+    /// The report tables, updated whenever the floor plan's groups are replaced.
+    /// </summary>
+    public RaportTabel RaportInkomendePerUurTabel
+    {
+      get { return _raportInkomendePerUurTabel; }
+      set
+      {
+        _raportInkomendePerUurTabel = value;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("RaportInkomendePerUurTabel"));
+      }
+    }
+
+    public RaportTabel RaportInkomendePerUurMetLoostijdenTabel
+    {
+      get { return _raportInkomendePerUurMetLoostijdenTabel; }
+      set
+      {
+        _raportInkomendePerUurMetLoostijdenTabel = value;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("RaportInkomendePerUurMetLoostijdenTabel"));
+      }
+    }
+
+    public RaportTabel RaportUitgaandeRCPCPerUurTabel
+    {
+      get { return _raportUitgaandeRCPCPerUurTabel; }
+      set
+      {
+        _raportUitgaandeRCPCPerUurTabel = value;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("RaportUitgaandeRCPCPerUurTabel"));
       }
     }
 

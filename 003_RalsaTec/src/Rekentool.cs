@@ -25,6 +25,7 @@ namespace RalsaTec
         private Rekentool _actieveRekentool;
         private Project _actieveProject;
         private Simulatie _actieveSimulatie;
+        private Stad _actieveStad;
         private bool _help;
         private bool _projectGeselecteerd;
         private bool _locatieGeselecteerd;
@@ -184,6 +185,16 @@ namespace RalsaTec
             {
                 _actieveSimulatie = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ActieveSimulatie"));
+            }
+        }
+
+        public Stad ActieveStad
+        {
+            get => _actieveStad;
+            set
+            {
+                _actieveStad = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ActieveStad"));
             }
         }
 
@@ -792,6 +803,7 @@ namespace RalsaTec
         private ObservableCollection<Meetpunt> _meetpunten;
         private string _logboek;
         private ObservableCollection<FotoGroep> _fotoGroepen;
+        private ObservableCollection<Database> _databases;
 
         /// <summary>
         /// De naam van het Rekentool project
@@ -944,6 +956,19 @@ namespace RalsaTec
         }
 
         /// <summary>
+        /// De databases van het project
+        /// </summary>
+        public ObservableCollection<Database> Databases
+        {
+            get => _databases;
+            set
+            {
+                _databases = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Databases"));
+            }
+        }
+
+        /// <summary>
         /// Het notitieblok
         /// </summary>
         public string Logboek
@@ -1009,6 +1034,7 @@ namespace RalsaTec
             _meetpunten = new ObservableCollection<Meetpunt>();
             _logboek = string.Empty;
             _fotoGroepen = new ObservableCollection<FotoGroep>();
+            _databases = new ObservableCollection<Database>();
         }
         #endregion
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 
@@ -29,6 +30,7 @@ namespace RalsaTec
         private DateTime? _datumSimulatie;
         private DateTime _datumBegin;
         private string _duur;
+        private Dictionary<string, Parameter> _rekentoolInstellingen = new Dictionary<string, Parameter>();
 
         public string Naam
         {
@@ -238,6 +240,20 @@ namespace RalsaTec
             {
                 _duur = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Duur"));
+            }
+        }
+
+        /// <summary>
+        /// The settings of the simulation's rekentool by their code, such as "P0" for the project
+        /// path.
+        /// </summary>
+        public Dictionary<string, Parameter> RekentoolInstellingen
+        {
+            get { return _rekentoolInstellingen; }
+            set
+            {
+                _rekentoolInstellingen = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("RekentoolInstellingen"));
             }
         }
 

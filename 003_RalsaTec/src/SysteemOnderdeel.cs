@@ -125,6 +125,10 @@ namespace RalsaTec
 		public ObservableCollection<SysteemOnderdeelParameter> SysteemOnderdeelParameters { get; set; }
 		public ObservableCollection<Stof> Stoffen { get; set; }
     public ObservableCollection<SchematiseringIndicator> Indicatoren { get; set; }
+    /// <summary>
+    /// The component's inputs, each naming the facility parameter that holds it by its GUID.
+    /// </summary>
+    public ObservableCollection<SysteemOnderdeelInput> Input { get; set; }
 
     public event PropertyChangedEventHandler PropertyChanged;
 
@@ -187,6 +191,7 @@ namespace RalsaTec
       PutParameters = new ObservableCollection<SysteemOnderdeelParameter>();
 			Oppervlakken = new ObservableCollection<SysteemOnderdeel>();
 			Stoffen = new ObservableCollection<Stof>();
+      Input = new ObservableCollection<SysteemOnderdeelInput>();
       // OverloopModel and BestemmingModel start as empty strings, but DoorlaatModel starts as
       // null.
       OverloopModel = string.Empty;

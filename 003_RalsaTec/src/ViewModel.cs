@@ -18,7 +18,11 @@ namespace RalsaTec
     public class ViewModel : INotifyPropertyChanged
     {
         private InputModel _input;
+        private InputModel _output;
         private StaticModel _static;
+        private InputSettingsMijlpaal _inputSettingsMijlpaal = new InputSettingsMijlpaal();
+        private ProjectSettings _projectSettings = new ProjectSettings();
+        private System.Collections.ObjectModel.ObservableCollection<Resultaten> _berekeningen = new System.Collections.ObjectModel.ObservableCollection<Resultaten>();
 
         public InputModel Input
         {
@@ -31,6 +35,19 @@ namespace RalsaTec
             }
         }
 
+        /// <summary>
+        /// The state read back after a run; like Input it is replaced whole.
+        /// </summary>
+        public InputModel Output
+        {
+            get => _output;
+            set
+            {
+                _output = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Output"));
+            }
+        }
+
         public StaticModel Static
         {
             get => _static;
@@ -38,6 +55,39 @@ namespace RalsaTec
             {
                 _static = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Static"));
+            }
+        }
+
+        public InputSettingsMijlpaal InputSettingsMijlpaal
+        {
+            get => _inputSettingsMijlpaal;
+            set
+            {
+                _inputSettingsMijlpaal = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("InputSettingsMijlpaal"));
+            }
+        }
+
+        public ProjectSettings ProjectSettings
+        {
+            get => _projectSettings;
+            set
+            {
+                _projectSettings = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ProjectSettings"));
+            }
+        }
+
+        /// <summary>
+        /// The calculation results of the current floor plan; emptied when a new plan is imported.
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<Resultaten> Berekeningen
+        {
+            get => _berekeningen;
+            set
+            {
+                _berekeningen = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Berekeningen"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 
 namespace RalsaTec
@@ -139,6 +140,34 @@ namespace RalsaTec
                 _voorzieningen = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Voorzieningen"));
             }
+        }
+
+        /// <summary>
+        /// The group's first facility, and its second one, which is null when the group holds
+        /// only one.
+        /// </summary>
+        public Voorziening VoorzieningPrimair
+        {
+            get
+            {
+                return _voorzieningen.FirstOrDefault();
+            }
+        }
+        public Voorziening VoorzieningSecundair
+        {
+            get
+            {
+                return _voorzieningen.Skip(1).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// The group's facilities as text, separated by ", "; for a group of one facility this is
+        /// that facility's own ToString().
+        /// </summary>
+        public string VoorzieningenToString()
+        {
+            return string.Join(", ", _voorzieningen);
         }
 
         /// <summary>
