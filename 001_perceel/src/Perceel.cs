@@ -39,12 +39,12 @@ namespace perceel
         }
 
         /// <summary>
-        /// Runs the rain series (r_balans.xml) when Neerslag_reeks_aan is set, and every active
-        /// storm: regular ones from default/regulier.xml (g_balans_s_NN.xml), extreme ones from
-        /// default/extreem.xml (g_balans_e_NN.xml) and, when Bui_aangepast is set, custom ones from
-        /// _buien/&lt;code&gt;.xml (g_balans_a_&lt;code&gt;.xml). A storm runs in steps of one
-        /// minute for Max_duur minutes, or longer when the storm itself lasts longer, with an
-        /// evaporation of Vdp_snelheid mm a day.
+        /// Runs the rain series (code r) when Neerslag_reeks_aan is set, and every active storm:
+        /// regular ones from default/regulier.xml (code s_NN), extreme ones from
+        /// default/extreem.xml (e_NN) and, when Bui_aangepast is set, custom ones from
+        /// _buien/&lt;code&gt;.xml (a_&lt;code&gt;). A storm runs in steps of one minute for
+        /// Max_duur minutes, or longer when the storm itself lasts longer, with an evaporation of
+        /// Vdp_snelheid mm a day.
         /// </summary>
         private static void Belastingen_rekenen(XmlDocument gegevens, string sim_dir, string projecten_dir, string default_dir)
         {
@@ -58,7 +58,8 @@ namespace perceel
                     throw new FileNotFoundException("Neerslagreeks " + reeks.GetAttribute("Neerslag_reeks") + " ontbreekt in " + map);
                 }
                 List<Bui> stappen = Utilities.F_h_reeks(bestanden[0], reeks.GetAttribute("Datum_begin"), reeks.GetAttribute("Datum_eind"), new List<Bui>(), out DateTime begin, out int delta_t, out int aant_stap);
-                Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, aant_stap, delta_t, begin, Verdamping_dag(reeks.GetAttribute("Vdp_reeks"), projecten_dir, default_dir), "r_balans.xml");
+                double[] pauze = { Utilities.Getal(reeks.GetAttribute("Overloop_pauze")), Utilities.Getal(reeks.GetAttribute("Neerslag_pauze")) };
+                Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, aant_stap, delta_t, begin, Verdamping_dag(reeks.GetAttribute("Vdp_reeks"), projecten_dir, default_dir), "r", pauze);
             }
 
             XmlElement buien = (XmlElement)gegevens.SelectSingleNode("//gegevens/belasting/buien");
@@ -84,18 +85,62 @@ namespace perceel
                     bestand = (soort == "regulier" ? "s_" : "e_") + Convert.ToInt32(code).ToString("D2");
                 }
                 int aant_stap = Math.Max(duur, (int)Utilities.Getal(buien.GetAttribute("Max_duur")));
-                Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, aant_stap, 1.0, new DateTime(2000, 1, 1), vdp_dag, "g_balans_" + bestand + ".xml");
+                Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, aant_stap, 1.0, new DateTime(2000, 1, 1), vdp_dag, bestand, null);
             }
         }
 
         /// <summary>
-        /// Runs one load on a fresh, empty system read from gegevens.xml and writes its balance.
+        /// Runs one load on a fresh, empty system read from gegevens.xml and writes its results.
+        /// When a facility has Dbt_rel, the usage table of the year of begin is written first
+        /// (r_deb_led_ini.xml when missing, r_deb_led.xml or r_deb_led_s.xml) and paces its
+        /// emptying 1. The rain series (code r) writes r_balans.xml, its relations and their
+        /// volumes (cntr_rel_r00.xml, cntr_rel_vol_r00.xml) and its overflow and level events
+        /// (r_ovl_sys.xml, r_niv_sys.xml), separated by pauze (Overloop_pauze, Neerslag_pauze in
+        /// minutes). A storm writes g_balans_, g_hoogte_ and g_debiet_&lt;code&gt;.xml, the last
+        /// two at its start and after each step, and its relations cntr_rel_&lt;code&gt;.xml.
         /// </summary>
-        private static void Belasting_rekenen(XmlDocument gegevens, string sim_dir, string default_dir, List<Bui> stappen, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, string fnm)
+        private static void Belasting_rekenen(XmlDocument gegevens, string sim_dir, string default_dir, List<Bui> stappen, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, string code, double[] pauze)
         {
             List<Voorziening> variant = Utilities.Fh_gegevens(gegevens, sim_dir, default_dir, new List<Voorziening>());
-            double[,] uitstroom = Simulatie.Rekenen(variant, stappen, aant_stap, delta_t, begin, vdp_dag);
-            Utilities.Fh_balans(sim_dir + fnm, variant, uitstroom);
+            List<Debiet_t> dbt_t_variant = null;
+            if (variant.Exists(vz_s => vz_s.Dbt_rel != 0))
+            {
+                Utilities.Dagvdweek(begin.ToString("yyyy") + "0101", out int dag_tel, out string dag, out int dag_nr);
+                dbt_t_variant = Simulatie.Aanmaken_T_led(new List<Debiet_t>(), sim_dir, 1, DateTime.IsLeapYear(begin.Year), dag_nr + 1);
+            }
+            double[,] uitstroom;
+            if (code == "r")
+            {
+                Vul_sys_act[] act = new Vul_sys_act[variant.Count];
+                List<double>[] reeksen = new List<double>[variant.Count + 1];
+                for (int i = 0; i < reeksen.Length; i++) reeksen[i] = new List<double>();
+                for (int i = 0; i < act.Length; i++) act[i] = new Vul_sys_act();
+                List<Neerslag> buien = new List<Neerslag>();
+                List<Overstortingen> ovs_variant = new List<Overstortingen>();
+                List<Vul_sys_geb> niv_variant = new List<Vul_sys_geb>();
+                uitstroom = Simulatie.Rekenen(variant, stappen, aant_stap, delta_t, begin, vdp_dag, dbt_t_variant,
+                    (stap, neerslag, uit) => Simulatie.Gebeurtenissen_stap(variant, stap, neerslag, uit, delta_t, begin, pauze, act, buien, ovs_variant, niv_variant, reeksen));
+                Utilities.Fh_balans(sim_dir + "r_balans.xml", variant, uitstroom);
+                Utilities.Fh_relaties(sim_dir + "cntr_rel_r00.xml", variant);
+                Utilities.Fh_relatie_vol(sim_dir + "cntr_rel_vol_r00.xml", variant, uitstroom);
+                Utilities.Fh_overstortingen(sim_dir + "r_ovl_sys.xml", variant, ovs_variant, buien);
+                Utilities.Fh_nivo(sim_dir + "r_niv_sys.xml", variant, niv_variant, begin, delta_t);
+                return;
+            }
+            using (XmlWriter hoogte = Utilities.Fh_openen(sim_dir + "g_hoogte_" + code + ".xml", "Resultaat"))
+            using (XmlWriter debiet = Utilities.Fh_openen(sim_dir + "g_debiet_" + code + ".xml", "Resultaat_debiet"))
+            {
+                double[,] vorig = new double[variant.Count, 3];
+                Utilities.Fh_hoogte_stap(hoogte, variant, vorig, 0.0);
+                Utilities.Fh_debiet_stap(debiet, variant, vorig, vorig, 0.0);
+                uitstroom = Simulatie.Rekenen(variant, stappen, aant_stap, delta_t, begin, vdp_dag, dbt_t_variant, (stap, neerslag, uit) =>
+                {
+                    Utilities.Fh_hoogte_stap(hoogte, variant, uit, (stap + 1) * delta_t);
+                    Utilities.Fh_debiet_stap(debiet, variant, uit, vorig, (stap + 1) * delta_t);
+                });
+            }
+            Utilities.Fh_balans(sim_dir + "g_balans_" + code + ".xml", variant, uitstroom);
+            Utilities.Fh_relaties(sim_dir + "cntr_rel_" + code + ".xml", variant);
         }
 
         /// <summary>

@@ -1145,9 +1145,13 @@ namespace perceel
         /// evaporation in mm a day per month (indices 1..12). Each step handles the Voorziening
         /// objects in list order, so a surface before its facility. Returns per object the volumes
         /// (m3) that left through emptying 1, emptying 2 and the overflow; all other totals are
-        /// kept on the objects themselves.
+        /// kept on the objects themselves. With a usage table (dbt_t_variant, one Debiet_t a day
+        /// of the year) emptying 1 of a facility with Dbt_rel runs at Dbt_led times 24 times the
+        /// factor of the hour, so that a day empties Dbt_led * 24 times the month factor.
+        /// na_stap, when given, is called after each step with the step, its rain (mm) and the
+        /// outflow so far.
         /// </summary>
-        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag)
+        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, List<Debiet_t> dbt_t_variant = null, Action<int, double, double[,]> na_stap = null)
         {
             double[,] uitstroom = new double[Variant.Count, 3];
             double[,] Elm_vol_vz = new double[Variant.Count, 101];
@@ -1165,11 +1169,14 @@ namespace perceel
                     neerslag += bui_variant[ib].Hoogte;
                     ib++;
                 }
-                double verdamping = vdp_dag[begin.AddMinutes(stap * delta_t).Month] * delta_t / 1440.0;
+                DateTime tijd = begin.AddMinutes(stap * delta_t);
+                double verdamping = vdp_dag[tijd.Month] * delta_t / 1440.0;
+                double led_fct = dbt_t_variant == null ? 1.0 : 24.0 * dbt_t_variant[Math.Min(tijd.DayOfYear, dbt_t_variant.Count) - 1].F_tijd[tijd.Hour];
                 for (int ivz = 0; ivz < Variant.Count; ivz++)
                 {
-                    Tijdstap(Variant, ivz, vol_opp_variant, Elm_vol_vz, neerslag, verdamping, delta_t, uitstroom);
+                    Tijdstap(Variant, ivz, vol_opp_variant, Elm_vol_vz, neerslag, verdamping, delta_t, uitstroom, led_fct);
                 }
+                na_stap?.Invoke(stap, neerslag, uitstroom);
             }
             return uitstroom;
         }
@@ -1239,8 +1246,9 @@ namespace perceel
         /// destination; a facility infiltrates, empties (Dbt_led, Dbt_led2 in mm/h over Ref_opp)
         /// and overflows above In_net (at most Dbt_ovl mm/h when set). Totals in m3: Tot_in,
         /// Atmosfeer, Bodem and, per destination, Bestemming_tot, Rwzi, Opp_water and Rest_tot.
+        /// led_fct scales emptying 1 of a facility with Dbt_rel.
         /// </summary>
-        private static void Tijdstap(List<Voorziening> Variant, int ivz, List<Tabel_vz_vol_opp> vol_opp_variant, double[,] Elm_vol_vz, double neerslag, double verdamping, double delta_t, double[,] uitstroom)
+        private static void Tijdstap(List<Voorziening> Variant, int ivz, List<Tabel_vz_vol_opp> vol_opp_variant, double[,] Elm_vol_vz, double neerslag, double verdamping, double delta_t, double[,] uitstroom, double led_fct)
         {
             Voorziening vz_s = Variant[ivz];
             double fm3 = vz_s.Afv_opp / 1000.0;
@@ -1283,7 +1291,7 @@ namespace perceel
             }
             if (vz_s.Vulling == 1)
             {
-                Ledigen(Variant, ivz, vz_s.Bst_led, vz_s.Bst_nr_a, vz_s.Dbt_led, delta_t, uitstroom, 0);
+                Ledigen(Variant, ivz, vz_s.Bst_led, vz_s.Bst_nr_a, vz_s.Dbt_rel != 0 ? vz_s.Dbt_led * led_fct : vz_s.Dbt_led, delta_t, uitstroom, 0);
                 Ledigen(Variant, ivz, vz_s.Bst_led2, vz_s.Bst_nr_a2, vz_s.Dbt_led2, delta_t, uitstroom, 1);
             }
             if (vz_s.Overloop == 1)
@@ -1337,6 +1345,119 @@ namespace perceel
             }
         }
 
+
+        /// <summary>
+        /// Keeps the events of a rain series after step stap (rain neerslag mm, outflow so far
+        /// uitstroom). act holds per list entry the fill (Vul_brg) and the overflow so far
+        /// (Vul_opp, m3) after the previous step. A wet step opens a rain event (Neerslag), unless
+        /// the dry time since the last wet step is shorter than pauze[1] (Neerslag_pauze,
+        /// minutes); an overflowing step of a facility opens an overflow event (Overstortingen)
+        /// unless the time since its last overflowing step is shorter than pauze[0]
+        /// (Overloop_pauze), and a step that ends above the facility's top (Act_vol above In_net)
+        /// opens a level event (Vul_sys_geb) by the same rule. Events are numbered per facility
+        /// from 1 and refer to the last rain event begun at or before their first step, whose
+        /// fill at its start is Vul_ref. Durations are minutes: net the steps that count, gross
+        /// first to last; D_wos counts the steps above the top, D_last those above the top plus
+        /// Brg_wos mm over Ref_opp. reeksen holds the steps of the open events, [0] the rain and
+        /// [1 + index] the overflow of each list entry, for the peaks: the largest rain in 1, 2
+        /// and 4 steps and the largest overflow in 15, 30 and 60 minutes.
+        /// </summary>
+        public static void Gebeurtenissen_stap(List<Voorziening> Variant, int stap, double neerslag, double[,] uitstroom, double delta_t, DateTime begin, double[] pauze, Vul_sys_act[] act, List<Neerslag> buien, List<Overstortingen> ovs_variant, List<Vul_sys_geb> niv_variant, List<double>[] reeksen)
+        {
+            string datum = begin.AddMinutes(stap * delta_t).ToString("yyyyMMdd");
+            Neerslag bui = buien.Count > 0 ? buien[buien.Count - 1] : null;
+            if (neerslag > 0.0)
+            {
+                if (bui == null || Nieuw(bui.Vak_bui, bui.Bui_duur_bruto, stap, delta_t, pauze[1]))
+                {
+                    bui = new Neerslag { Bui_nr = buien.Count + 1, Dat_bui = datum, Vak_bui = stap, Vul_bui_0 = new double[Variant.Count] };
+                    for (int i = 0; i < Variant.Count; i++) bui.Vul_bui_0[i] = act[i].Vul_brg;
+                    buien.Add(bui);
+                    reeksen[0].Clear();
+                }
+                Reeks_stap(reeksen[0], stap - bui.Vak_bui, neerslag);
+                bui.Vol_bui += neerslag;
+                bui.Bui_duur_netto += (int)delta_t;
+                bui.Bui_duur_bruto = (stap - bui.Vak_bui + 1) * (int)delta_t;
+                bui.Max_bui_15 = Math.Max(bui.Max_bui_15, Venster(reeksen[0], 1));
+                bui.Max_bui_30 = Math.Max(bui.Max_bui_30, Venster(reeksen[0], 2));
+                bui.Max_bui_60 = Math.Max(bui.Max_bui_60, Venster(reeksen[0], 4));
+            }
+            for (int i = 0; i < Variant.Count; i++)
+            {
+                Voorziening vz_s = Variant[i];
+                double overstort = uitstroom[i, 2] - act[i].Vul_opp;
+                act[i].Vul_opp = uitstroom[i, 2];
+                act[i].Vul_brg = vz_s.Act_vol;
+                if (vz_s.Afstroming == 1) continue;
+                bool boven = vz_s.Act_vol > vz_s.In_net;
+                bool last = vz_s.Act_vol > vz_s.In_net + vz_s.Brg_wos / 1000.0 * vz_s.Ref_opp;
+                if (overstort > 0.0)
+                {
+                    Overstortingen ovs = ovs_variant.FindLast(o => o.Ov_nr == vz_s.E_nr);
+                    if (ovs == null || Nieuw(ovs.Ov_vak, ovs.Ov_duur_bruto, stap, delta_t, pauze[0]))
+                    {
+                        ovs = new Overstortingen { Ov_nr = vz_s.E_nr, Ov_frq = ovs == null ? 1 : ovs.Ov_frq + 1, Ov_dat = datum, Ov_time = begin.AddMinutes(stap * delta_t).ToString("HH:mm"), Ov_vak = stap, Ov_nsl_ref = buien.Count, Ov_vulling_ref = bui == null ? act[i].Vul_brg : bui.Vul_bui_0[i] };
+                        ovs_variant.Add(ovs);
+                        reeksen[1 + i].Clear();
+                    }
+                    Reeks_stap(reeksen[1 + i], stap - ovs.Ov_vak, overstort);
+                    ovs.Ov_vol += overstort;
+                    ovs.Ov_duur_netto += (int)delta_t;
+                    ovs.Ov_duur_bruto = (stap - ovs.Ov_vak + 1) * (int)delta_t;
+                    ovs.Ov_max15 = Math.Max(ovs.Ov_max15, Venster(reeksen[1 + i], Math.Max(1, (int)(15.0 / delta_t))));
+                    ovs.Ov_max30 = Math.Max(ovs.Ov_max30, Venster(reeksen[1 + i], Math.Max(1, (int)(30.0 / delta_t))));
+                    ovs.Ov_max60 = Math.Max(ovs.Ov_max60, Venster(reeksen[1 + i], Math.Max(1, (int)(60.0 / delta_t))));
+                    ovs.Ov_vul_max = Math.Max(ovs.Ov_vul_max, vz_s.Act_vol);
+                    if (boven) ovs.Ov_duur_wos += delta_t;
+                    if (last) ovs.Ov_duur_last += delta_t;
+                }
+                if (boven)
+                {
+                    Vul_sys_geb niv = niv_variant.FindLast(n => n.Vz_nr == vz_s.E_nr);
+                    if (niv == null || Nieuw(niv.Vul_vak, niv.Vul_duur_bruto, stap, delta_t, pauze[0]))
+                    {
+                        niv = new Vul_sys_geb { Vz_nr = vz_s.E_nr, Vul_frq = niv == null ? 1 : niv.Vul_frq + 1, Vul_dat = datum, Vul_vak = stap, Vul_nsl_nr = buien.Count };
+                        niv_variant.Add(niv);
+                    }
+                    niv.Vul_duur_netto += (int)delta_t;
+                    niv.Vul_duur_bruto = (stap - niv.Vul_vak + 1) * (int)delta_t;
+                    niv.Vul_wos_duur += (int)delta_t;
+                    if (last) niv.Vul_lst_duur += (int)delta_t;
+                    niv.Vul_max = Math.Max(niv.Vul_max, vz_s.Act_vol);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when an event that began at step vak and lasted duur_bruto minutes has been
+        /// quiet for at least pauze minutes before step stap, and for at least one step.
+        /// </summary>
+        private static bool Nieuw(int vak, int duur_bruto, int stap, double delta_t, double pauze)
+        {
+            double stil = (stap - vak) * delta_t - duur_bruto;
+            return stil > 0.0 && stil >= pauze;
+        }
+
+        /// <summary>
+        /// Sets the value of the step at position positie of an event, the steps between the last
+        /// one and it counting 0.
+        /// </summary>
+        private static void Reeks_stap(List<double> reeks, int positie, double waarde)
+        {
+            while (reeks.Count < positie) reeks.Add(0.0);
+            reeks.Add(waarde);
+        }
+
+        /// <summary>
+        /// The sum of the last n values of reeks.
+        /// </summary>
+        private static double Venster(List<double> reeks, int n)
+        {
+            double som = 0.0;
+            for (int k = Math.Max(0, reeks.Count - n); k < reeks.Count; k++) som += reeks[k];
+            return som;
+        }
     }
 
 }

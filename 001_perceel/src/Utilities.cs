@@ -1421,36 +1421,262 @@ namespace perceel
             for (int i = 0; i < variant.Count; i++)
             {
                 Voorziening vz_s = variant[i];
-                double fm3 = vz_s.Afv_opp / 1000.0;
-                string[] namen;
-                double[] waarden;
-                if (vz_s.Afstroming == 1)
-                {
-                    namen = new string[] { "Inl.nsl", "Inl.vcht", "Inl.vdp", "Inl.inf", "Inl.brg", "Inl.ovl" };
-                    waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, (vz_s.Opp_brg + vz_s.Not_afs) * fm3, vz_s.Bestemming_tot + vz_s.Rwzi + vz_s.Opp_water + vz_s.Rest_tot };
-                }
-                else
-                {
-                    namen = new string[] { "Vrz.in", "Vrz.vcht", "Vrz.vdp", "Vrz.inf", "Vrz.led1", "Vrz.led2", "Vrz.brg_sys", "Vrz.ovl" };
-                    waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, uitstroom[i, 0], uitstroom[i, 1], vz_s.Act_vol, uitstroom[i, 2] };
-                }
+                Balans_waarden(vz_s, uitstroom, i, out string[] namen, out double[] waarden);
                 w.WriteStartElement("Voorziening");
                 w.WriteAttributeString("nr", vz_s.E_nr.ToString());
                 w.WriteElementString("Omschrijving", vz_s.Omschrijving);
                 if (vz_s.Groep != null) w.WriteElementString("Groep", vz_s.Groep);
-                double verschil = waarden[0];
                 for (int j = 0; j < namen.Length; j++)
                 {
-                    w.WriteElementString(namen[j], waarden[j].ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture));
-                    if (j > 0) verschil -= waarden[j];
+                    w.WriteElementString(namen[j], Tekst(waarden[j]));
                 }
-                w.WriteElementString("Bal.dif", verschil.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture));
                 w.WriteEndElement();
             }
             w.WriteEndElement();
             w.WriteEndDocument();
             w.Flush();
             fs.Close();
+        }
+
+        /// <summary>
+        /// The balance names and values (m3) of list entry i so far: the Inl. values of a surface
+        /// or the Vrz. values of a facility, and last Bal.dif, what came in less all that is
+        /// accounted for.
+        /// </summary>
+        private static void Balans_waarden(Voorziening vz_s, double[,] uitstroom, int i, out string[] namen, out double[] waarden)
+        {
+            double fm3 = vz_s.Afv_opp / 1000.0;
+            if (vz_s.Afstroming == 1)
+            {
+                namen = new string[] { "Inl.nsl", "Inl.vcht", "Inl.vdp", "Inl.inf", "Inl.brg", "Inl.ovl", "Bal.dif" };
+                waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, (vz_s.Opp_brg + vz_s.Not_afs) * fm3, vz_s.Bestemming_tot + vz_s.Rwzi + vz_s.Opp_water + vz_s.Rest_tot, 0.0 };
+            }
+            else
+            {
+                namen = new string[] { "Vrz.in", "Vrz.vcht", "Vrz.vdp", "Vrz.inf", "Vrz.led1", "Vrz.led2", "Vrz.brg_sys", "Vrz.ovl", "Bal.dif" };
+                waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, uitstroom[i, 0], uitstroom[i, 1], vz_s.Act_vol, uitstroom[i, 2], 0.0 };
+            }
+            int dif = waarden.Length - 1;
+            waarden[dif] = waarden[0];
+            for (int j = 1; j < dif; j++)
+            {
+                waarden[dif] -= waarden[j];
+            }
+        }
+
+        /// <summary>
+        /// A number as the program reads result files: invariant, four decimals.
+        /// </summary>
+        private static string Tekst(double waarde)
+        {
+            return waarde.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Opens a result file that is written step by step, with its root element. Disposing the
+        /// writer closes the root and the file.
+        /// </summary>
+        public static XmlWriter Fh_openen(string fnm, string wortel)
+        {
+            XmlWriter w = XmlWriter.Create(fnm, new XmlWriterSettings { Indent = true });
+            w.WriteStartDocument();
+            w.WriteStartElement(wortel);
+            return w;
+        }
+
+        /// <summary>
+        /// Writes the state after minuten minutes of a storm as the program reads it from
+        /// g_hoogte_&lt;code&gt;.xml: a Tijdstap whose first attribute is the time in seconds (the
+        /// program divides it by 60 for the minute), with per list entry a Voorziening @nr whose
+        /// attributes hold the balance values (m3) so far.
+        /// </summary>
+        public static void Fh_hoogte_stap(XmlWriter w, List<Voorziening> variant, double[,] uitstroom, double minuten)
+        {
+            w.WriteStartElement("Tijdstap");
+            w.WriteAttributeString("tijd", Convert.ToInt64(minuten * 60.0).ToString());
+            for (int i = 0; i < variant.Count; i++)
+            {
+                Balans_waarden(variant[i], uitstroom, i, out string[] namen, out double[] waarden);
+                w.WriteStartElement("Voorziening");
+                w.WriteAttributeString("nr", variant[i].E_nr.ToString());
+                for (int j = 0; j < namen.Length; j++)
+                {
+                    w.WriteAttributeString(namen[j], Tekst(waarden[j]));
+                }
+                w.WriteEndElement();
+            }
+            w.WriteEndElement();
+        }
+
+        /// <summary>
+        /// The relations of a run: per facility its emptying 1 and 2 when they have a destination,
+        /// and its overflow, as { list index, column of uitstroom }. Their number is the position
+        /// from 1, their type the column plus 1 (1 emptying 1, 2 emptying 2, 3 overflow).
+        /// </summary>
+        private static List<int[]> Relaties(List<Voorziening> variant)
+        {
+            List<int[]> relaties = new List<int[]>();
+            for (int i = 0; i < variant.Count; i++)
+            {
+                if (variant[i].Afstroming == 1) continue;
+                if (variant[i].Bst_led != null) relaties.Add(new int[] { i, 0 });
+                if (variant[i].Bst_led2 != null) relaties.Add(new int[] { i, 1 });
+                relaties.Add(new int[] { i, 2 });
+            }
+            return relaties;
+        }
+
+        /// <summary>
+        /// Writes the flow over each relation after minuten minutes, as the program reads it from
+        /// g_debiet_&lt;code&gt;.xml: a Tijdstap with per relation a Relatie_ @nr_rel, @dbt_act the
+        /// volume (m3) of the last step and @dbt_vol the volume so far. vorig holds the outflow
+        /// of the previous call and is updated.
+        /// </summary>
+        public static void Fh_debiet_stap(XmlWriter w, List<Voorziening> variant, double[,] uitstroom, double[,] vorig, double minuten)
+        {
+            w.WriteStartElement("Tijdstap");
+            w.WriteAttributeString("tijd", Convert.ToInt64(minuten * 60.0).ToString());
+            List<int[]> relaties = Relaties(variant);
+            for (int r = 0; r < relaties.Count; r++)
+            {
+                int i = relaties[r][0];
+                int k = relaties[r][1];
+                w.WriteStartElement("Relatie_");
+                w.WriteAttributeString("nr_rel", (r + 1).ToString());
+                w.WriteAttributeString("dbt_act", Tekst(uitstroom[i, k] - vorig[i, k]));
+                w.WriteAttributeString("dbt_vol", Tekst(uitstroom[i, k]));
+                w.WriteEndElement();
+                vorig[i, k] = uitstroom[i, k];
+            }
+            w.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Writes the relations (cntr_rel_*.xml) as the program reads them: Relaties/Gegevens_
+        /// with @Rel_nr, @Rel_van and @Rel_naar (result numbers E_nr; -1 out of the system),
+        /// @Rel_type, and @Rel_interactie 99, which the program takes as a relation the engine
+        /// reports, and @Rel_drl 0 (no drain).
+        /// </summary>
+        public static void Fh_relaties(string fnm, List<Voorziening> variant)
+        {
+            using (XmlWriter w = Fh_openen(fnm, "Relaties"))
+            {
+                List<int[]> relaties = Relaties(variant);
+                for (int r = 0; r < relaties.Count; r++)
+                {
+                    Voorziening vz_s = variant[relaties[r][0]];
+                    int[] doel = { vz_s.Bst_nr_a, vz_s.Bst_nr_a2, vz_s.Bst_nr_o };
+                    int naar = doel[relaties[r][1]];
+                    w.WriteStartElement("Gegevens_");
+                    w.WriteAttributeString("Rel_nr", (r + 1).ToString());
+                    w.WriteAttributeString("Rel_van", vz_s.E_nr.ToString());
+                    w.WriteAttributeString("Rel_naar", (naar >= 0 ? variant[naar].E_nr : -1).ToString());
+                    w.WriteAttributeString("Rel_type", (relaties[r][1] + 1).ToString());
+                    w.WriteAttributeString("Rel_interactie", "99");
+                    w.WriteAttributeString("Rel_drl", "0");
+                    w.WriteEndElement();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the volume (m3) over each relation of a rain series (cntr_rel_vol_r00.xml):
+        /// Resultaten/Relatie @nr with Rel_vol.
+        /// </summary>
+        public static void Fh_relatie_vol(string fnm, List<Voorziening> variant, double[,] uitstroom)
+        {
+            using (XmlWriter w = Fh_openen(fnm, "Resultaten"))
+            {
+                List<int[]> relaties = Relaties(variant);
+                for (int r = 0; r < relaties.Count; r++)
+                {
+                    w.WriteStartElement("Relatie");
+                    w.WriteAttributeString("nr", (r + 1).ToString());
+                    w.WriteElementString("Rel_vol", Tekst(uitstroom[relaties[r][0], relaties[r][1]]));
+                    w.WriteEndElement();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the overflow events of a rain series (r_ovl_sys.xml) as the program reads them:
+        /// per facility an Overstortingen/Overstort_ @Nr_vz (its E_nr, three digits) with one
+        /// element per event, in the order of O_frq, whose attributes hold O_frq (the event's
+        /// number), O_vol and the peaks O_M15, O_M30, O_M60 (m3), the reference rain N_ref_vol
+        /// and its peaks N_ref_M1dT, N_ref_M2dT, N_ref_M4dT (m3 over Ref_opp), O_dat (yyyyMMdd),
+        /// the durations O_dnt, O_dbr, N_ref_Dnt, N_ref_Dbr, D_wos, D_last (minutes), Vul_ref
+        /// (m3 at the start of the reference rain), O_time (HH:mm) and V_max (largest fill, m3).
+        /// </summary>
+        public static void Fh_overstortingen(string fnm, List<Voorziening> variant, List<Overstortingen> ovs_variant, List<Neerslag> buien)
+        {
+            using (XmlWriter w = Fh_openen(fnm, "Overstortingen"))
+            {
+                foreach (Voorziening vz_s in variant)
+                {
+                    if (vz_s.Afstroming == 1) continue;
+                    double fm3 = vz_s.Ref_opp / 1000.0;
+                    w.WriteStartElement("Overstort_");
+                    w.WriteAttributeString("Nr_vz", vz_s.E_nr.ToString("D3"));
+                    foreach (Overstortingen ovs in ovs_variant.FindAll(o => o.Ov_nr == vz_s.E_nr))
+                    {
+                        Neerslag bui = ovs.Ov_nsl_ref > 0 ? buien[ovs.Ov_nsl_ref - 1] : new Neerslag();
+                        w.WriteStartElement("Overstorting");
+                        w.WriteAttributeString("O_frq", ovs.Ov_frq.ToString());
+                        w.WriteAttributeString("O_vol", Tekst(ovs.Ov_vol));
+                        w.WriteAttributeString("O_M15", Tekst(ovs.Ov_max15));
+                        w.WriteAttributeString("O_M30", Tekst(ovs.Ov_max30));
+                        w.WriteAttributeString("O_M60", Tekst(ovs.Ov_max60));
+                        w.WriteAttributeString("N_ref_vol", Tekst(bui.Vol_bui * fm3));
+                        w.WriteAttributeString("N_ref_M1dT", Tekst(bui.Max_bui_15 * fm3));
+                        w.WriteAttributeString("N_ref_M2dT", Tekst(bui.Max_bui_30 * fm3));
+                        w.WriteAttributeString("N_ref_M4dT", Tekst(bui.Max_bui_60 * fm3));
+                        w.WriteAttributeString("O_dat", ovs.Ov_dat);
+                        w.WriteAttributeString("O_dnt", ovs.Ov_duur_netto.ToString());
+                        w.WriteAttributeString("O_dbr", ovs.Ov_duur_bruto.ToString());
+                        w.WriteAttributeString("N_ref_Dnt", bui.Bui_duur_netto.ToString());
+                        w.WriteAttributeString("N_ref_Dbr", bui.Bui_duur_bruto.ToString());
+                        w.WriteAttributeString("Vul_ref", Tekst(ovs.Ov_vulling_ref));
+                        w.WriteAttributeString("D_wos", Tekst(ovs.Ov_duur_wos));
+                        w.WriteAttributeString("D_last", Tekst(ovs.Ov_duur_last));
+                        w.WriteAttributeString("O_time", ovs.Ov_time);
+                        w.WriteAttributeString("V_max", Tekst(ovs.Ov_vul_max));
+                        w.WriteEndElement();
+                    }
+                    w.WriteEndElement();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the level events of a rain series (r_niv_sys.xml) as the program reads them:
+        /// per facility a Nivo_overschrijdingen/Nivo_ @Nr_vrz (its E_nr, three digits) with one
+        /// element per event, in the order of N_frq, whose attributes hold N_frq (the event's
+        /// number), N_dat (yyyyMMdd), the durations N_dnt and N_dbr (minutes), N_time (HH:mm,
+        /// from the first step after begin) and V_max (largest fill, m3).
+        /// </summary>
+        public static void Fh_nivo(string fnm, List<Voorziening> variant, List<Vul_sys_geb> niv_variant, DateTime begin, double delta_t)
+        {
+            using (XmlWriter w = Fh_openen(fnm, "Nivo_overschrijdingen"))
+            {
+                foreach (Voorziening vz_s in variant)
+                {
+                    if (vz_s.Afstroming == 1) continue;
+                    w.WriteStartElement("Nivo_");
+                    w.WriteAttributeString("Nr_vrz", vz_s.E_nr.ToString("D3"));
+                    foreach (Vul_sys_geb niv in niv_variant.FindAll(n => n.Vz_nr == vz_s.E_nr))
+                    {
+                        w.WriteStartElement("Overschrijding");
+                        w.WriteAttributeString("N_frq", niv.Vul_frq.ToString());
+                        w.WriteAttributeString("N_dat", niv.Vul_dat);
+                        w.WriteAttributeString("N_dnt", niv.Vul_duur_netto.ToString());
+                        w.WriteAttributeString("N_dbr", niv.Vul_duur_bruto.ToString());
+                        w.WriteAttributeString("N_time", begin.AddMinutes(niv.Vul_vak * delta_t).ToString("HH:mm"));
+                        w.WriteAttributeString("V_max", Tekst(niv.Vul_max));
+                        w.WriteEndElement();
+                    }
+                    w.WriteEndElement();
+                }
+            }
         }
     }
 }
