@@ -11,21 +11,27 @@ namespace Tests
     /// Runs perceel.Perceel.Main on simulation folders written into a temporary projects folder
     /// (projects/project/simulation), as the WPF program leaves them.
     /// </summary>
-    public class EngineStartTests
+    public class EngineStartTests : IDisposable
     {
         // A custom storm of 10 mm in 10 minutes, run for an hour without evaporation.
         private const string Bui = "<bui naam=\"test\"><belasting tijd=\"10\" neerslag=\"1000\" /></bui>";
         private const string Belasting = "<belasting><reeks Neerslag_reeks_aan=\"False\" /><buien Vdp_snelheid=\"0\" Max_duur=\"60\" Bui_aangepast=\"True\"><regulier /><extreem /><aangepast><bui code=\"test\" actief=\"True\" /></aangepast></buien></belasting>";
 
-        private static string Simulatie(string oppervlakken, string voorzieningen, string bui = Bui)
+        private readonly string projecten = Path.Combine(Path.GetTempPath(), "perceel_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
         {
-            string projecten = Path.Combine(Path.GetTempPath(), "perceel_" + Guid.NewGuid().ToString("N"));
+            Directory.Delete(projecten, true);
+        }
+
+        private string Simulatie(string oppervlakken, string voorzieningen, string bui = Bui, string belasting = Belasting)
+        {
             string sim = Path.Combine(projecten, "project", "simulatie");
             Directory.CreateDirectory(sim);
             Directory.CreateDirectory(Path.Combine(projecten, "_buien"));
             if (bui != null) File.WriteAllText(Path.Combine(projecten, "_buien", "test.xml"), bui);
             File.WriteAllText(Path.Combine(sim, "inloop.xml"), "<inloop><element afstroming=\"vlak\" oppervlak=\"tuin\"><opp_brg>0</opp_brg></element></inloop>");
-            File.WriteAllText(Path.Combine(sim, "gegevens.xml"), "<gegevens><afvoerend_oppervlak>" + oppervlakken + "</afvoerend_oppervlak><voorzieningen>" + voorzieningen + "</voorzieningen>" + Belasting + "</gegevens>");
+            File.WriteAllText(Path.Combine(sim, "gegevens.xml"), "<gegevens><afvoerend_oppervlak>" + oppervlakken + "</afvoerend_oppervlak><voorzieningen>" + voorzieningen + "</voorzieningen>" + belasting + "</gegevens>");
             return sim;
         }
 
@@ -91,6 +97,121 @@ namespace Tests
             Assert.Throws<FileNotFoundException>(() => perceel.Perceel.Main(new[] { sim, "" }));
             Assert.Contains("test.xml", File.ReadAllText(Path.Combine(sim, "log_perceel.txt")));
             Assert.False(File.Exists(Path.Combine(sim, "g_balans_a_test.xml")));
+        }
+
+        private static XmlDocument Lees(string sim, string naam)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(sim, naam));
+            return doc;
+        }
+
+        private static double Getal(XmlNode node, string naam)
+        {
+            return double.Parse(node.Attributes[naam].Value, CultureInfo.InvariantCulture);
+        }
+
+        // A tank of 5 mm over 100 m2 (0.5 m3) fed by 100 m2 of roof, overflowing out of the system.
+        private const string Dak = "<oppervlak omschrijving=\"dak\"><afv_opp>100</afv_opp></oppervlak>";
+        private const string Ton = "<voorziening omschrijving=\"ton\" actief=\"True\"><ref_opp>100</ref_opp><brg_bak>5</brg_bak><bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>";
+
+        [Fact]
+        public void Main_schrijft_het_verloop_van_een_bui_per_minuut()
+        {
+            string sim = Simulatie(Dak, Ton);
+            perceel.Perceel.Main(new[] { sim, "" });
+            XmlNodeList stappen = Lees(sim, "g_hoogte_a_test.xml").SelectNodes("//Resultaat//Tijdstap");
+            // The start and 60 minutes; the first attribute is the time in seconds.
+            Assert.Equal(61, stappen.Count);
+            Assert.Equal("600", stappen[10].Attributes[0].Value);
+            // 1 mm a minute on 100 m2 fills the tank (0.5 m3) in 5 minutes; at minute 10 the rest
+            // has overflowed.
+            XmlNode ton = stappen[10].SelectSingleNode("Voorziening[@nr='2']");
+            Assert.Equal(1.0, Getal(ton, "Vrz.in"), 4);
+            Assert.Equal(0.5, Getal(ton, "Vrz.brg_sys"), 4);
+            Assert.Equal(0.5, Getal(ton, "Vrz.ovl"), 4);
+            Assert.Equal(0.3, Getal(stappen[3].SelectSingleNode("Voorziening[@nr='2']"), "Vrz.brg_sys"), 4);
+        }
+
+        [Fact]
+        public void Main_schrijft_de_relaties_en_hun_debiet_per_stap()
+        {
+            string sim = Simulatie(Oppervlakken, Voorzieningen);
+            perceel.Perceel.Main(new[] { sim, "" });
+            // The tank (node 2) empties out of the system and overflows into the krat (node 5),
+            // which overflows out of the system.
+            Assert.Equal(new[] { "1 2 -1 1", "2 2 5 3", "3 5 -1 3" },
+                Lees(sim, "cntr_rel_a_test.xml").SelectNodes("//Relaties//Gegevens_").Cast<XmlElement>().Select(n =>
+                    n.GetAttribute("Rel_nr") + " " + n.GetAttribute("Rel_van") + " " + n.GetAttribute("Rel_naar") + " " + n.GetAttribute("Rel_type")));
+            XmlNodeList stappen = Lees(sim, "g_debiet_a_test.xml").SelectNodes("//Resultaat_debiet//Tijdstap");
+            Assert.Equal(61, stappen.Count);
+            // Emptying: 3 mm/h over 100 m2 is 0.005 m3 a minute, 0.3 m3 in the hour.
+            Assert.Equal(0.005, Getal(stappen[30].SelectSingleNode("Relatie_[@nr_rel='1']"), "dbt_act"), 4);
+            Assert.Equal(0.3, Getal(stappen[60].SelectSingleNode("Relatie_[@nr_rel='1']"), "dbt_vol"), 4);
+            Assert.Equal(Waarde(Balans(sim), 2, "Vrz.ovl"), Getal(stappen[60].SelectSingleNode("Relatie_[@nr_rel='2']"), "dbt_vol"), 4);
+        }
+
+        // Runs a 15-minute series of 1 June 2023 (values in tenths of mm) without evaporation;
+        // overflow events part after 60 quiet minutes, rain events after 30 dry minutes.
+        private string Reeks(string voorzieningen, string waarden)
+        {
+            string sim = Simulatie("", voorzieningen, null, "<belasting><reeks Neerslag_reeks_aan=\"True\" Neerslag_reeks_set=\"test\" Neerslag_reeks=\"reeks\" Vdp_reeks=\"nul\" Overloop_pauze=\"60\" Neerslag_pauze=\"30\" /></belasting>");
+            Directory.CreateDirectory(Path.Combine(projecten, "_reeksen", "test"));
+            Directory.CreateDirectory(Path.Combine(projecten, "_verdampingen"));
+            File.WriteAllText(Path.Combine(projecten, "_reeksen", "test", "reeks.r15"), "test*1*10*20230601*20230601\n" + waarden);
+            File.WriteAllText(Path.Combine(projecten, "_verdampingen", "nul.xml"), "<Verdamping factor=\"0\" />");
+            perceel.Perceel.Main(new[] { sim, "" });
+            return sim;
+        }
+
+        // The same tank, now catching the rain on its own 100 m2.
+        private const string Bak = "<voorziening omschrijving=\"ton\" actief=\"True\"><afv_opp>100</afv_opp><ref_opp>100</ref_opp><brg_bak>5</brg_bak>{0}<bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>";
+
+        [Fact]
+        public void Main_scheidt_overstortingen_en_buien_met_de_pauzes()
+        {
+            // 10 mm at 01:00, 3 mm at 02:00 (45 dry minutes later) and 2 mm at 05:00.
+            string sim = Reeks(string.Format(Bak, ""), "-4 100 -3 30 -11 20 -76");
+            XmlNodeList ovs = Lees(sim, "r_ovl_sys.xml").SelectNodes("//Overstortingen//Overstort_[@Nr_vz=001]/*");
+            // The overflows of 01:00 and 02:00 (0.5 + 0.3 m3) are one event, 05:00 is the next.
+            Assert.Equal(new[] { 1.0, 2.0 }, ovs.Cast<XmlNode>().Select(n => Getal(n, "O_frq")));
+            Assert.Equal(0.8, Getal(ovs[0], "O_vol"), 4);
+            Assert.Equal("20230601 01:00", ovs[0].Attributes["O_dat"].Value + " " + ovs[0].Attributes["O_time"].Value);
+            Assert.Equal(30.0, Getal(ovs[0], "O_dnt"));
+            Assert.Equal(75.0, Getal(ovs[0], "O_dbr"));
+            // The rain of 02:00 is a rain event of its own: the reference rain is 10 mm on 100 m2.
+            Assert.Equal(1.0, Getal(ovs[0], "N_ref_vol"), 4);
+            Assert.Equal(0.2, Getal(ovs[1], "O_vol"), 4);
+            Assert.Equal("05:00", ovs[1].Attributes["O_time"].Value);
+            // The tank was full before the 05:00 rain.
+            Assert.Equal(0.5, Getal(ovs[1], "Vul_ref"), 4);
+            Assert.Equal("1.0000", Lees(sim, "cntr_rel_vol_r00.xml").SelectSingleNode("//Resultaten//Relatie[@nr='1']/Rel_vol").InnerText);
+        }
+
+        [Fact]
+        public void Main_schrijft_de_niveauoverschrijdingen_van_een_reeks()
+        {
+            // Overflow at most 20 mm/h over 100 m2 (0.5 m3 a step): 20 mm at 01:00 lifts the tank
+            // to 1.5 m3 after that step and 1.0 m3 after the next, above its 0.5 m3.
+            string sim = Reeks(string.Format(Bak, "<deb_ovl>20</deb_ovl>"), "-4 200 -91");
+            XmlNode niv = Lees(sim, "r_niv_sys.xml").SelectSingleNode("//Nivo_overschrijdingen//Nivo_[@Nr_vrz=001]/*");
+            Assert.Equal("1 20230601 01:00", niv.Attributes["N_frq"].Value + " " + niv.Attributes["N_dat"].Value + " " + niv.Attributes["N_time"].Value);
+            Assert.Equal(30.0, Getal(niv, "N_dnt"));
+            Assert.Equal(1.5, Getal(niv, "V_max"), 4);
+            XmlNode ovs = Lees(sim, "r_ovl_sys.xml").SelectSingleNode("//Overstortingen//Overstort_[@Nr_vz=001]/*");
+            Assert.Equal(1.5, Getal(ovs, "O_vol"), 4);
+            Assert.Equal(30.0, Getal(ovs, "D_wos"));
+        }
+
+        [Fact]
+        public void Main_ledigt_met_Dbt_rel_volgens_het_verbruikspatroon()
+        {
+            // The storm runs on 1 January 2000 (a leap year) from 00:00: the hour's factor is 1 %
+            // of the day times 90 % for January, so the tank empties 3 mm/h * 24 * 0.009 over 100 m2.
+            string sim = Simulatie(Dak, "<voorziening omschrijving=\"ton\" actief=\"True\"><ref_opp>100</ref_opp><brg_bak>5</brg_bak><deb_led>3</deb_led><dbt_rel>1</dbt_rel><bst_led>R</bst_led><led>-1</led><bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>");
+            Assert.Equal(0.0648, Waarde(Balans(sim), 2, "Vrz.led1"), 4);
+            Assert.Equal(366, Lees(sim, "r_deb_led_s.xml").SelectNodes("//Dbt_led_t/Dag").Count);
+            Assert.True(File.Exists(Path.Combine(sim, "r_deb_led_ini.xml")));
         }
     }
 }
