@@ -105,8 +105,8 @@ namespace perceel
             List<Debiet_t> dbt_t_variant = null;
             if (variant.Exists(vz_s => vz_s.Dbt_rel != 0))
             {
-                Utilities.Dagvdweek(begin.ToString("yyyy") + "0101", out int dag_tel, out string dag, out int dag_nr);
-                dbt_t_variant = Simulatie.Aanmaken_T_led(new List<Debiet_t>(), sim_dir, 1, DateTime.IsLeapYear(begin.Year), dag_nr + 1);
+                Utilities.Dagvdweek(begin.Year + "0101", out int dag_tel, out string dag, out int dag_nr);
+                dbt_t_variant = Simulatie.Aanmaken_T_led(new List<Debiet_t>(), sim_dir, 1, DateTime.IsLeapYear(begin.Year), dag_nr);
             }
             double[,] uitstroom;
             if (code == "r")

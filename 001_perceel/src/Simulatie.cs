@@ -1364,7 +1364,8 @@ namespace perceel
         /// </summary>
         public static void Gebeurtenissen_stap(List<Voorziening> Variant, int stap, double neerslag, double[,] uitstroom, double delta_t, DateTime begin, double[] pauze, Vul_sys_act[] act, List<Neerslag> buien, List<Overstortingen> ovs_variant, List<Vul_sys_geb> niv_variant, List<double>[] reeksen)
         {
-            string datum = begin.AddMinutes(stap * delta_t).ToString("yyyyMMdd");
+            DateTime tijd = begin.AddMinutes(stap * delta_t);
+            string datum = tijd.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             Neerslag bui = buien.Count > 0 ? buien[buien.Count - 1] : null;
             if (neerslag > 0.0)
             {
@@ -1397,7 +1398,7 @@ namespace perceel
                     Overstortingen ovs = ovs_variant.FindLast(o => o.Ov_nr == vz_s.E_nr);
                     if (ovs == null || Nieuw(ovs.Ov_vak, ovs.Ov_duur_bruto, stap, delta_t, pauze[0]))
                     {
-                        ovs = new Overstortingen { Ov_nr = vz_s.E_nr, Ov_frq = ovs == null ? 1 : ovs.Ov_frq + 1, Ov_dat = datum, Ov_time = begin.AddMinutes(stap * delta_t).ToString("HH:mm"), Ov_vak = stap, Ov_nsl_ref = buien.Count, Ov_vulling_ref = bui == null ? act[i].Vul_brg : bui.Vul_bui_0[i] };
+                        ovs = new Overstortingen { Ov_nr = vz_s.E_nr, Ov_frq = ovs == null ? 1 : ovs.Ov_frq + 1, Ov_dat = datum, Ov_time = tijd.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture), Ov_vak = stap, Ov_nsl_ref = buien.Count, Ov_vulling_ref = bui == null ? act[i].Vul_brg : bui.Vul_bui_0[i] };
                         ovs_variant.Add(ovs);
                         reeksen[1 + i].Clear();
                     }

@@ -1670,7 +1670,7 @@ namespace perceel
                         w.WriteAttributeString("N_dat", niv.Vul_dat);
                         w.WriteAttributeString("N_dnt", niv.Vul_duur_netto.ToString());
                         w.WriteAttributeString("N_dbr", niv.Vul_duur_bruto.ToString());
-                        w.WriteAttributeString("N_time", begin.AddMinutes(niv.Vul_vak * delta_t).ToString("HH:mm"));
+                        w.WriteAttributeString("N_time", begin.AddMinutes(niv.Vul_vak * delta_t).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
                         w.WriteAttributeString("V_max", Tekst(niv.Vul_max));
                         w.WriteEndElement();
                     }
