@@ -5,6 +5,10 @@ using System.Linq;
 using System.Xml;
 using Xunit;
 
+// The engine keeps its calendar in static Settings tables, and a leap-year usage table sets
+// February to 29 days while it is built: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
@@ -206,11 +210,12 @@ namespace Tests
         [Fact]
         public void Main_ledigt_met_Dbt_rel_volgens_het_verbruikspatroon()
         {
-            // The storm runs on 1 January 2000 (a leap year) from 00:00: the hour's factor is 1 %
-            // of the day times 90 % for January, so the tank empties 3 mm/h * 24 * 0.009 over 100 m2.
-            string sim = Simulatie(Dak, "<voorziening omschrijving=\"ton\" actief=\"True\"><ref_opp>100</ref_opp><brg_bak>5</brg_bak><deb_led>3</deb_led><dbt_rel>1</dbt_rel><bst_led>R</bst_led><led>-1</led><bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>");
-            Assert.Equal(0.0648, Waarde(Balans(sim), 2, "Vrz.led1"), 4);
-            Assert.Equal(366, Lees(sim, "r_deb_led_s.xml").SelectNodes("//Dbt_led_t/Dag").Count);
+            // One hour from 1 June 2023 00:00, 10 mm in the first step: the hour's factor is 1 %
+            // of the day times 110 % for June, so the tank empties 3 mm/h * 24 * 0.011 over 100 m2.
+            string sim = Reeks(string.Format(Bak, "<deb_led>3</deb_led><dbt_rel>1</dbt_rel><bst_led>R</bst_led><led>-1</led>"), "100 -3");
+            XmlDocument balans = Lees(sim, "r_balans.xml");
+            Assert.Equal("0.0792", balans.SelectSingleNode("//Resultaat//Voorziening[@nr='1']/Vrz.led1").InnerText);
+            Assert.Equal(365, Lees(sim, "r_deb_led.xml").SelectNodes("//Dbt_led_t/Dag").Count);
             Assert.True(File.Exists(Path.Combine(sim, "r_deb_led_ini.xml")));
         }
     }
