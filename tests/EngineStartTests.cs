@@ -218,5 +218,31 @@ namespace Tests
             Assert.Equal(365, Lees(sim, "r_deb_led.xml").SelectNodes("//Dbt_led_t/Dag").Count);
             Assert.True(File.Exists(Path.Combine(sim, "r_deb_led_ini.xml")));
         }
+
+        [Fact]
+        public void Main_voert_water_door_een_drain_en_schrijft_de_hoogtetabellen()
+        {
+            // Two boxes of 2 x 1 x 1 m on NAP 0 that take no water into the soil (shape 1); the
+            // roof's 1 m3 fills the first to 0.5 m, whose 2 m2 of long wall above the empty second
+            // one passes 1.44 m/d: at most 0.002 m3 a minute, less as the levels draw together.
+            const string Put = "<voorziening omschrijving=\"{0}\" actief=\"True\"><elm_len>2</elm_len><elm_bre>1</elm_bre><elm_hoo>1000</elm_hoo><elm_vrm>1</elm_vrm><bod_niv>0</bod_niv><ku_hor>1440</ku_hor>{1}<bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>";
+            string sim = Simulatie("<oppervlak omschrijving=\"dak\" voorziening=\"0\"><afv_opp>100</afv_opp></oppervlak>",
+                string.Format(Put, "put", "<bst_drl>E</bst_drl><drl>1</drl>") + string.Format(Put, "krat", ""));
+            XmlNodeList nodes = Balans(sim);
+            double drain = Waarde(nodes, 2, "Vrz.drl1");
+            Assert.InRange(drain, 0.09, 0.12);
+            Assert.Equal(drain, Waarde(nodes, 2, "Vrz.drl"), 4);
+            Assert.Equal(drain, Waarde(nodes, 3, "Vrz.in"), 4);
+            Assert.Equal(1.0 - drain, Waarde(nodes, 2, "Vrz.brg_sys"), 4);
+            Assert.Equal(0.0, Waarde(nodes, 2, "Bal.dif"), 4);
+            XmlNode relatie = Lees(sim, "cntr_rel_a_test.xml").SelectSingleNode("//Relaties//Gegevens_[@Rel_type='6']");
+            Assert.Equal("2 3 99", relatie.Attributes["Rel_van"].Value + " " + relatie.Attributes["Rel_naar"].Value + " " + relatie.Attributes["Rel_drl"].Value);
+            perceel.Tabel_vz_vol_opp tabel = perceel.Utilities.Fh_vol_opp(Path.Combine(sim, "cntr_hgt_003.xml"), 0, new System.Collections.Generic.List<perceel.Tabel_vz_vol_opp>(), new perceel.Voorziening(), true, false)[0];
+            Assert.Equal(100, tabel.Aant_stap);
+            Assert.Equal(2.0, tabel.Vol_max, 6);
+            Assert.Equal(0.5, tabel.Hgt_stp_NAP[50], 6);
+            Assert.Equal(2.0, tabel.Opp_h_stp[50], 6);
+            Assert.Equal(2.0, tabel.Opp_v_stp[50], 6);
+        }
     }
 }

@@ -98,6 +98,7 @@ namespace perceel
         /// (r_ovl_sys.xml, r_niv_sys.xml), separated by pauze (Overloop_pauze, Neerslag_pauze in
         /// minutes). A storm writes g_balans_, g_hoogte_ and g_debiet_&lt;code&gt;.xml, the last
         /// two at its start and after each step, and its relations cntr_rel_&lt;code&gt;.xml.
+        /// Every load writes the height tables of the facilities.
         /// </summary>
         private static void Belasting_rekenen(XmlDocument gegevens, string sim_dir, string default_dir, List<Bui> stappen, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, string code, double[] pauze)
         {
@@ -109,6 +110,7 @@ namespace perceel
                 dbt_t_variant = Simulatie.Aanmaken_T_led(new List<Debiet_t>(), sim_dir, 1, DateTime.IsLeapYear(begin.Year), dag_nr);
             }
             double[,] uitstroom;
+            List<Tabel_vz_vol_opp> tabellen = new List<Tabel_vz_vol_opp>();
             if (code == "r")
             {
                 Vul_sys_act[] act = new Vul_sys_act[variant.Count];
@@ -119,28 +121,42 @@ namespace perceel
                 List<Overstortingen> ovs_variant = new List<Overstortingen>();
                 List<Vul_sys_geb> niv_variant = new List<Vul_sys_geb>();
                 uitstroom = Simulatie.Rekenen(variant, stappen, aant_stap, delta_t, begin, vdp_dag, dbt_t_variant,
-                    (stap, neerslag, uit) => Simulatie.Gebeurtenissen_stap(variant, stap, neerslag, uit, delta_t, begin, pauze, act, buien, ovs_variant, niv_variant, reeksen));
+                    (stap, neerslag, uit) => Simulatie.Gebeurtenissen_stap(variant, stap, neerslag, uit, delta_t, begin, pauze, act, buien, ovs_variant, niv_variant, reeksen), tabellen);
                 Utilities.Fh_balans(sim_dir + "r_balans.xml", variant, uitstroom);
                 Utilities.Fh_relaties(sim_dir + "cntr_rel_r00.xml", variant);
                 Utilities.Fh_relatie_vol(sim_dir + "cntr_rel_vol_r00.xml", variant, uitstroom);
                 Utilities.Fh_overstortingen(sim_dir + "r_ovl_sys.xml", variant, ovs_variant, buien);
                 Utilities.Fh_nivo(sim_dir + "r_niv_sys.xml", variant, niv_variant, begin, delta_t);
+                Hoogte_relaties(sim_dir, variant, tabellen);
                 return;
             }
             using (XmlWriter hoogte = Utilities.Fh_openen(sim_dir + "g_hoogte_" + code + ".xml", "Resultaat"))
             using (XmlWriter debiet = Utilities.Fh_openen(sim_dir + "g_debiet_" + code + ".xml", "Resultaat_debiet"))
             {
-                double[,] vorig = new double[variant.Count, 3];
+                double[,] vorig = new double[variant.Count, 6];
                 Utilities.Fh_hoogte_stap(hoogte, variant, vorig, 0.0);
                 Utilities.Fh_debiet_stap(debiet, variant, vorig, vorig, 0.0);
                 uitstroom = Simulatie.Rekenen(variant, stappen, aant_stap, delta_t, begin, vdp_dag, dbt_t_variant, (stap, neerslag, uit) =>
                 {
                     Utilities.Fh_hoogte_stap(hoogte, variant, uit, (stap + 1) * delta_t);
                     Utilities.Fh_debiet_stap(debiet, variant, uit, vorig, (stap + 1) * delta_t);
-                });
+                }, tabellen);
             }
             Utilities.Fh_balans(sim_dir + "g_balans_" + code + ".xml", variant, uitstroom);
             Utilities.Fh_relaties(sim_dir + "cntr_rel_" + code + ".xml", variant);
+            Hoogte_relaties(sim_dir, variant, tabellen);
+        }
+
+        /// <summary>
+        /// Writes the height table of each facility (cntr_hgt_&lt;E_nr, three digits&gt;.xml), which
+        /// the program reads as its height relations.
+        /// </summary>
+        private static void Hoogte_relaties(string sim_dir, List<Voorziening> variant, List<Tabel_vz_vol_opp> tabellen)
+        {
+            for (int i = 0; i < variant.Count; i++)
+            {
+                if (tabellen[i] != null) Utilities.Fh_vol_opp(sim_dir + "cntr_hgt_" + variant[i].E_nr.ToString("D3") + ".xml", i, tabellen, variant[i], false, false);
+            }
         }
 
         /// <summary>

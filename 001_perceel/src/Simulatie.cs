@@ -1149,16 +1149,18 @@ namespace perceel
         /// of the year) emptying 1 of a facility with Dbt_rel runs at Dbt_led times 24 times the
         /// factor of the hour, so that a day empties Dbt_led * 24 times the month factor.
         /// na_stap, when given, is called after each step with the step, its rain (mm) and the
-        /// outflow so far.
+        /// outflow so far. Columns 3 to 5 of the outflow are drains 1 to 3. vol_opp_variant, when
+        /// given, receives per list entry the height table of a facility (null for a surface).
         /// </summary>
-        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, List<Debiet_t> dbt_t_variant = null, Action<int, double, double[,]> na_stap = null)
+        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, List<Debiet_t> dbt_t_variant = null, Action<int, double, double[,]> na_stap = null, List<Tabel_vz_vol_opp> vol_opp_variant = null)
         {
-            double[,] uitstroom = new double[Variant.Count, 3];
+            double[,] uitstroom = new double[Variant.Count, 6];
             double[,] Elm_vol_vz = new double[Variant.Count, 101];
-            List<Tabel_vz_vol_opp> vol_opp_variant = new List<Tabel_vz_vol_opp>();
+            if (vol_opp_variant == null) vol_opp_variant = new List<Tabel_vz_vol_opp>();
             for (int ivz = 0; ivz < Variant.Count; ivz++)
             {
                 Inrichten(Variant[ivz], ivz, Elm_vol_vz, delta_t);
+                vol_opp_variant.Add(Variant[ivz].Afstroming == 1 ? null : Hoogte_tabel(Variant[ivz], ivz, Elm_vol_vz));
             }
             int ib = 0;
             for (int stap = 0; stap < aant_stap; stap++)
@@ -1240,6 +1242,39 @@ namespace perceel
         }
 
         /// <summary>
+        /// The height table of a facility at each percent of its height Elm_h (m): the volume of
+        /// Elm_vol_vz, the level above NAP from its bottom Ref_niv, the long walls (2 Elm_l h) and
+        /// short walls (2 Elm_b h) through which water leaves sideways and the bottom O_bodem
+        /// through which it leaves downward; a layer without dimensions has only its bottom. A
+        /// pressure of 1 on every row keeps a drain's pressure factor at 1.
+        /// </summary>
+        private static Tabel_vz_vol_opp Hoogte_tabel(Voorziening vz_s, int ivz, double[,] Elm_vol_vz)
+        {
+            Tabel_vz_vol_opp tabel = new Tabel_vz_vol_opp
+            {
+                Aant_stap = 100, Hgt_max = vz_s.Elm_h, Vol_max = vz_s.In_net, Prs_ref = 1.0, Prs_exp = 1.0, Prs_s_opp = "p", Ref_NAP = vz_s.Ref_niv,
+                Hgt_stp = new double[101], Hgt_stp_NAP = new double[101], Vol_stp = new double[101], Prs_stp = new double[101],
+                Opp_h_stp = new double[101], Opp_h2_stp = new double[101], Opp_v_stp = new double[101]
+            };
+            bool wanden = vz_s.Om_wand > 0.0;
+            for (int k = 0; k <= 100; k++)
+            {
+                double h = vz_s.Elm_h * k / 100.0;
+                tabel.Hgt_stp[k] = h;
+                tabel.Hgt_stp_NAP[k] = vz_s.Ref_niv + h;
+                tabel.Vol_stp[k] = Elm_vol_vz[ivz, k];
+                tabel.Prs_stp[k] = 1.0;
+                tabel.Opp_h_stp[k] = wanden ? 2.0 * vz_s.Elm_l * h : 0.0;
+                tabel.Opp_h2_stp[k] = wanden ? 2.0 * vz_s.Elm_b * h : 0.0;
+                tabel.Opp_v_stp[k] = vz_s.O_bodem;
+            }
+            tabel.Opp_h_max = tabel.Opp_h_stp[100];
+            tabel.Opp_h2_max = tabel.Opp_h2_stp[100];
+            tabel.Opp_v_max = vz_s.O_bodem;
+            return tabel;
+        }
+
+        /// <summary>
         /// One step of one object. Rain first fills the moisture store (Vocht_brg mm) and then
         /// stands on a surface (Opp_brg, mm) or enters a facility (Act_vol, m3); evaporation takes
         /// standing water before moisture. A surface then infiltrates and runs off to its
@@ -1289,6 +1324,19 @@ namespace perceel
                 Elm_infil_buis(vz_s, Variant, ivz, vol_opp_variant, Elm_vol_vz, Elm_vol_vz, delta_t / 1440.0, out double infiltratie, out double h_1, out double h_2);
                 vz_s.Bodem += infiltratie;
             }
+            // A drain to another facility ("E", "K") passes water by the two levels in this
+            // facility's height table while the receiver has room; conductivities are in m/d.
+            string[] drl_bst = { vz_s.Bst_drl_1, vz_s.Bst_drl_2, vz_s.Bst_drl_3 };
+            int[] drl_nr = { vz_s.Bst_nr_drl_1, vz_s.Bst_nr_drl_2, vz_s.Bst_nr_drl_3 };
+            for (int n = 0; voorziening && n < 3; n++)
+            {
+                if ((drl_bst[n] != "E" && drl_bst[n] != "K") || drl_nr[n] < 0 || Variant[drl_nr[n]].Act_vol >= Variant[drl_nr[n]].In_net) continue;
+                Niveau(Variant, ivz, vol_opp_variant);
+                Niveau(Variant, drl_nr[n], vol_opp_variant);
+                Drl_h_tabel(Variant, 0, ivz, drl_nr[n], false, vol_opp_variant, delta_t / 1440.0, out double drain, out _, out _);
+                uitstroom[ivz, 3 + n] += drain;
+                Bestemming(Variant, vz_s, drl_bst[n], drl_nr[n], drain);
+            }
             if (vz_s.Vulling == 1)
             {
                 Ledigen(Variant, ivz, vz_s.Bst_led, vz_s.Bst_nr_a, vz_s.Dbt_rel != 0 ? vz_s.Dbt_led * led_fct : vz_s.Dbt_led, delta_t, uitstroom, 0);
@@ -1302,6 +1350,15 @@ namespace perceel
                 uitstroom[ivz, 2] += overstort;
                 Bestemming(Variant, vz_s, vz_s.Bst_ovl, vz_s.Bst_nr_o, overstort);
             }
+        }
+
+        /// <summary>
+        /// Sets Act_h_ref of facility ivz, its level above NAP, from its volume and height table.
+        /// </summary>
+        private static void Niveau(List<Voorziening> Variant, int ivz, List<Tabel_vz_vol_opp> vol_opp_variant)
+        {
+            Tab_comp(vol_opp_variant[ivz], Variant[ivz].Act_vol, out _, out double h_vz_NAP, out _, out _, out _, out _, out _);
+            Variant[ivz].Act_h_ref = h_vz_NAP;
         }
 
         /// <summary>

@@ -756,8 +756,9 @@ namespace perceel
         }
 
         /// <summary>
-        /// Read only. With lezen false, nothing is done and the list is returned unchanged. One
-        /// Tabel_vz_vol_opp built from the whole file is appended per call, and vrz_nr is not used.
+        /// Reads or writes a height table. Reading appends one Tabel_vz_vol_opp built from the whole
+        /// file, and vrz_nr is not used; writing writes table vrz_nr of the list with the
+        /// description of vz_s, invariant with six decimals.
         /// </summary>
         public static List<Tabel_vz_vol_opp> Fh_vol_opp(string fnm, int vrz_nr, List<Tabel_vz_vol_opp> h_vol_opp_tabel, Voorziening vz_s, bool lezen, bool succes)
         {
@@ -924,6 +925,37 @@ namespace perceel
                 inhoud_tabel.Aant_stap = xx_aant - 1;
                 h_vol_opp_tabel.Add(inhoud_tabel);
 
+                succes = true;
+            }
+            else
+            {
+                Tabel_vz_vol_opp tabel = h_vol_opp_tabel[vrz_nr];
+                System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+                string[] maxima = { "H_max", "Vol_max", "Ref_p0", "Ref_p_exp", "Opp_hor_max", "Opp_hor2_max", "Opp_vrt_max" };
+                double[] maxima_w = { tabel.Hgt_max, tabel.Vol_max, tabel.Prs_ref, tabel.Prs_exp, tabel.Opp_h_max, tabel.Opp_h2_max, tabel.Opp_v_max };
+                string[] kolommen = { "F_hoogte_NAP", "F_hoogte", "F_volume", "F_druk", "F_oppervlak_hor", "F_oppervlak_hor2", "F_oppervlak_vrt" };
+                double[][] kolommen_w = { tabel.Hgt_stp_NAP, tabel.Hgt_stp, tabel.Vol_stp, tabel.Prs_stp, tabel.Opp_h_stp, tabel.Opp_h2_stp, tabel.Opp_v_stp };
+                using (XmlWriter w = XmlWriter.Create(fnm, new XmlWriterSettings { Indent = true }))
+                {
+                    w.WriteStartDocument();
+                    w.WriteStartElement("Volume_hoogte_relatie");
+                    w.WriteElementString("Omschrijving", vz_s.Omschrijving);
+                    w.WriteStartElement("Maxima");
+                    for (int j = 0; j < maxima.Length; j++) w.WriteElementString(maxima[j], maxima_w[j].ToString("f6", inv));
+                    w.WriteElementString("Ref_s_opp", tabel.Prs_s_opp);
+                    w.WriteEndElement();
+                    w.WriteStartElement("Volume_h");
+                    for (int i = 0; i <= tabel.Aant_stap; i++)
+                    {
+                        w.WriteStartElement("Stap");
+                        w.WriteAttributeString("nr", i.ToString());
+                        for (int j = 0; j < kolommen.Length; j++) w.WriteElementString(kolommen[j], kolommen_w[j][i].ToString("f6", inv));
+                        w.WriteEndElement();
+                    }
+                    w.WriteEndElement();
+                    w.WriteEndElement();
+                    w.WriteEndDocument();
+                }
                 succes = true;
             }
             return h_vol_opp_tabel;
@@ -1178,15 +1210,18 @@ namespace perceel
 
         /// <summary>
         /// Program parameter names whose Voorziening property has another name. Every other name
-        /// is the property's name with a small first letter (afv_opp is Afv_opp). led, led2 and ovl
-        /// hold the destination's position in the program's list of facilities.
+        /// is the property's name with a small first letter (afv_opp is Afv_opp). led, led2, ovl
+        /// and the drains drl, drl2 and drl3 hold the destination's position in the program's list
+        /// of facilities; bod_niv is the bottom level above NAP.
         /// </summary>
         private static readonly Dictionary<string, string> param_namen = new Dictionary<string, string>
         {
             { "deb_led", "Dbt_led" }, { "deb_led2", "Dbt_led2" }, { "deb_ovl", "Dbt_ovl" },
             { "elm_len", "Elm_l" }, { "elm_bre", "Elm_b" }, { "elm_hoo", "Elm_h" }, { "elm_tal", "Elm_talud" },
             { "afs_fct", "Afs_c" }, { "opp_brg", "Afs_brg" }, { "inf_he", "Inf_her" },
-            { "led", "Bst_nr_a" }, { "led2", "Bst_nr_a2" }, { "ovl", "Bst_nr_o" }
+            { "led", "Bst_nr_a" }, { "led2", "Bst_nr_a2" }, { "ovl", "Bst_nr_o" },
+            { "bst_drl", "Bst_drl_1" }, { "bst_drl2", "Bst_drl_2" }, { "bst_drl3", "Bst_drl_3" },
+            { "drl", "Bst_nr_drl_1" }, { "drl2", "Bst_nr_drl_2" }, { "drl3", "Bst_nr_drl_3" }, { "bod_niv", "Ref_niv" }
         };
 
         /// <summary>
@@ -1254,6 +1289,15 @@ namespace perceel
                 bst = vz_s.Bst_ovl;
                 vz_s.Bst_nr_o = Doel(ref bst, vz_s.Bst_nr_o, i, positie);
                 vz_s.Bst_ovl = bst;
+                bst = vz_s.Bst_drl_1;
+                vz_s.Bst_nr_drl_1 = Doel(ref bst, vz_s.Bst_nr_drl_1, i, positie);
+                vz_s.Bst_drl_1 = bst;
+                bst = vz_s.Bst_drl_2;
+                vz_s.Bst_nr_drl_2 = Doel(ref bst, vz_s.Bst_nr_drl_2, i, positie);
+                vz_s.Bst_drl_2 = bst;
+                bst = vz_s.Bst_drl_3;
+                vz_s.Bst_nr_drl_3 = Doel(ref bst, vz_s.Bst_nr_drl_3, i, positie);
+                vz_s.Bst_drl_3 = bst;
             }
             for (int i = 0; i < variant.Count; i++)
             {
@@ -1453,10 +1497,10 @@ namespace perceel
             }
             else
             {
-                namen = new string[] { "Vrz.in", "Vrz.vcht", "Vrz.vdp", "Vrz.inf", "Vrz.led1", "Vrz.led2", "Vrz.brg_sys", "Vrz.ovl", "Bal.dif" };
-                waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, uitstroom[i, 0], uitstroom[i, 1], vz_s.Act_vol, uitstroom[i, 2], 0.0 };
+                namen = new string[] { "Vrz.in", "Vrz.vcht", "Vrz.vdp", "Vrz.inf", "Vrz.led1", "Vrz.led2", "Vrz.drl1", "Vrz.drl2", "Vrz.drl3", "Vrz.brg_sys", "Vrz.ovl", "Bal.dif", "Vrz.drl" };
+                waarden = new double[] { vz_s.Tot_in, vz_s.Afs_vocht * fm3, vz_s.Atmosfeer, vz_s.Bodem, uitstroom[i, 0], uitstroom[i, 1], uitstroom[i, 3], uitstroom[i, 4], uitstroom[i, 5], vz_s.Act_vol, uitstroom[i, 2], 0.0, uitstroom[i, 3] + uitstroom[i, 4] + uitstroom[i, 5] };
             }
-            int dif = waarden.Length - 1;
+            int dif = Array.IndexOf(namen, "Bal.dif");
             waarden[dif] = waarden[0];
             for (int j = 1; j < dif; j++)
             {
@@ -1510,8 +1554,9 @@ namespace perceel
 
         /// <summary>
         /// The relations of a run: per facility its emptying 1 and 2 when they have a destination,
-        /// and its overflow, as { list index, column of uitstroom }. Their number is the position
-        /// from 1, their type the column plus 1 (1 emptying 1, 2 emptying 2, 3 overflow).
+        /// its overflow and its drains to another facility, as { list index, column of uitstroom }.
+        /// Their number is the position from 1, their type the column plus 1 (1 emptying 1, 2
+        /// emptying 2, 3 overflow), for drains 1 to 3 the types 6 to 8.
         /// </summary>
         private static List<int[]> Relaties(List<Voorziening> variant)
         {
@@ -1522,6 +1567,9 @@ namespace perceel
                 if (variant[i].Bst_led != null) relaties.Add(new int[] { i, 0 });
                 if (variant[i].Bst_led2 != null) relaties.Add(new int[] { i, 1 });
                 relaties.Add(new int[] { i, 2 });
+                if ((variant[i].Bst_drl_1 == "E" || variant[i].Bst_drl_1 == "K") && variant[i].Bst_nr_drl_1 >= 0) relaties.Add(new int[] { i, 3 });
+                if ((variant[i].Bst_drl_2 == "E" || variant[i].Bst_drl_2 == "K") && variant[i].Bst_nr_drl_2 >= 0) relaties.Add(new int[] { i, 4 });
+                if ((variant[i].Bst_drl_3 == "E" || variant[i].Bst_drl_3 == "K") && variant[i].Bst_nr_drl_3 >= 0) relaties.Add(new int[] { i, 5 });
             }
             return relaties;
         }
@@ -1555,7 +1603,7 @@ namespace perceel
         /// Writes the relations (cntr_rel_*.xml) as the program reads them: Relaties/Gegevens_
         /// with @Rel_nr, @Rel_van and @Rel_naar (result numbers E_nr; -1 out of the system),
         /// @Rel_type, and @Rel_interactie 99, which the program takes as a relation the engine
-        /// reports, and @Rel_drl 0 (no drain).
+        /// reports, and @Rel_drl 99 for a drain, else 0.
         /// </summary>
         public static void Fh_relaties(string fnm, List<Voorziening> variant)
         {
@@ -1565,15 +1613,16 @@ namespace perceel
                 for (int r = 0; r < relaties.Count; r++)
                 {
                     Voorziening vz_s = variant[relaties[r][0]];
-                    int[] doel = { vz_s.Bst_nr_a, vz_s.Bst_nr_a2, vz_s.Bst_nr_o };
-                    int naar = doel[relaties[r][1]];
+                    int[] doel = { vz_s.Bst_nr_a, vz_s.Bst_nr_a2, vz_s.Bst_nr_o, vz_s.Bst_nr_drl_1, vz_s.Bst_nr_drl_2, vz_s.Bst_nr_drl_3 };
+                    int kolom = relaties[r][1];
+                    int naar = doel[kolom];
                     w.WriteStartElement("Gegevens_");
                     w.WriteAttributeString("Rel_nr", (r + 1).ToString());
                     w.WriteAttributeString("Rel_van", vz_s.E_nr.ToString());
                     w.WriteAttributeString("Rel_naar", (naar >= 0 ? variant[naar].E_nr : -1).ToString());
-                    w.WriteAttributeString("Rel_type", (relaties[r][1] + 1).ToString());
+                    w.WriteAttributeString("Rel_type", (kolom < 3 ? kolom + 1 : kolom + 3).ToString());
                     w.WriteAttributeString("Rel_interactie", "99");
-                    w.WriteAttributeString("Rel_drl", "0");
+                    w.WriteAttributeString("Rel_drl", kolom < 3 ? "0" : "99");
                     w.WriteEndElement();
                 }
             }
