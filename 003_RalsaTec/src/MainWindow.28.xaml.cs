@@ -74,6 +74,42 @@ namespace RalsaTec
             }
         }
 
+        /// <summary>
+        /// Reads the height tables the engine writes (cntr_hgt_*.xml) into the HoogteRelaties of
+        /// the facility whose description the table names.
+        /// </summary>
+        private void HoogteRelatiesInlezen()
+        {
+            foreach (Voorziening Voorziening in ViewModel.Input.Voorzieningen)
+            {
+                Voorziening.HoogteRelaties = new ObservableCollection<HoogteRelatie>();
+            }
+
+            foreach (FileInfo Bestand in new DirectoryInfo(ViewModel.Static.Instellingen.ActieveSimulatie.Pad).GetFiles("cntr_hgt_*.xml"))
+            {
+                XmlDocument XmlDocument = new XmlDocument();
+                XmlDocument.Load(Bestand.FullName);
+                XmlNode OmschrijvingNode = XmlDocument.SelectSingleNode("//Omschrijving");
+                Voorziening Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => OmschrijvingNode != null && Parameter.Omschrijving.Equals(OmschrijvingNode.InnerText)).FirstOrDefault();
+                if (Voorziening == null)
+                    continue;
+
+                foreach (XmlNode Stap in XmlDocument.SelectNodes("//Volume_h/Stap"))
+                {
+                    Voorziening.HoogteRelaties.Add(new HoogteRelatie
+                    {
+                        HoogteNAP = double.Parse(Stap["F_hoogte_NAP"].InnerText, CultureInfo.InvariantCulture),
+                        Hoogte = double.Parse(Stap["F_hoogte"].InnerText, CultureInfo.InvariantCulture),
+                        Volume = double.Parse(Stap["F_volume"].InnerText, CultureInfo.InvariantCulture),
+                        WandOppervlak = double.Parse(Stap["F_oppervlak_hor"].InnerText, CultureInfo.InvariantCulture),
+                        KopOppervlak = double.Parse(Stap["F_oppervlak_hor2"].InnerText, CultureInfo.InvariantCulture),
+                        BodemOppervlak = double.Parse(Stap["F_oppervlak_vrt"].InnerText, CultureInfo.InvariantCulture),
+                        Druk = double.Parse(Stap["F_druk"].InnerText, CultureInfo.InvariantCulture)
+                    });
+                }
+            }
+        }
+
         private void AnimatieAanmaken(object sender, RoutedEventArgs e)
         {
             // Upper limit of the time span, read with invariant culture so a decimal point parses
