@@ -89,8 +89,8 @@ namespace RalsaTec
             {
                 XmlDocument XmlDocument = new XmlDocument();
                 XmlDocument.Load(Bestand.FullName);
-                XmlNode OmschrijvingNode = XmlDocument.SelectSingleNode("//Omschrijving");
-                Voorziening Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => OmschrijvingNode != null && Parameter.Omschrijving.Equals(OmschrijvingNode.InnerText)).FirstOrDefault();
+                string Omschrijving = XmlDocument.SelectSingleNode("//Omschrijving")?.InnerText;
+                Voorziening Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Omschrijving.Equals(Omschrijving)).FirstOrDefault();
                 if (Voorziening == null)
                     continue;
 
