@@ -544,7 +544,7 @@ namespace RalsaTec
             }
         }
 
-        private void FoutToevoegen(Parameter FoutParameter, int FoutType, string FoutCode)
+        private void FoutToevoegen(Parameter FoutParameter, int FoutType, string FoutCode = null)
         {
             // Errors are grouped per parameter. A new code is added to the existing entry for that
             // parameter, so each parameter keeps a single Fout.
