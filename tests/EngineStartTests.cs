@@ -244,5 +244,28 @@ namespace Tests
             Assert.Equal(2.0, tabel.Opp_h_stp[50], 6);
             Assert.Equal(2.0, tabel.Opp_v_stp[50], 6);
         }
+
+        [Fact]
+        public void Main_rekent_de_lozingen_in_het_venster_van_een_systeem()
+        {
+            // A location (location/lozingen) with a system (location/tool/system) open from 10:00
+            // for 60 minutes: 1 m3 over 3 minutes at 10:30 and 2 m3 in the next 10. A discharge
+            // dated 09:55 is outside the window, though it runs on into it. The tank holds 0.5 m3
+            // and overflows the rest.
+            string locatie = Path.Combine(projecten, "locatie");
+            string sim = Path.Combine(locatie, "infiltratieproeven", "systeem");
+            Directory.CreateDirectory(sim);
+            Directory.CreateDirectory(Path.Combine(locatie, "lozingen"));
+            File.WriteAllText(Path.Combine(locatie, "lozingen", "a.xml"), "<lozing datum=\"2023 06 01 10:30\"><data tijd=\"0\" volume=\"0\" /><data tijd=\"3\" volume=\"1\" /><data tijd=\"13\" volume=\"3\" /></lozing>");
+            File.WriteAllText(Path.Combine(locatie, "lozingen", "b.xml"), "<lozing datum=\"2023 06 01 09:55\"><data tijd=\"0\" volume=\"0\" /><data tijd=\"10\" volume=\"5\" /></lozing>");
+            File.WriteAllText(Path.Combine(sim, "info.xml"), "<simulatie><datum_begin>2023 06 01 10:00</datum_begin><duur>60</duur></simulatie>");
+            File.WriteAllText(Path.Combine(sim, "gegevens.xml"), "<gegevens><voorzieningen>" + string.Format(Bak, "") + "</voorzieningen></gegevens>");
+            perceel.Perceel.Main(new[] { sim, "" });
+            XmlNode ton = Lees(sim, "g_balans_l_01.xml").SelectSingleNode("//Resultaat//Voorziening[@nr='1']");
+            Assert.Equal("3.0000 2.5000", ton["Vrz.in"].InnerText + " " + ton["Vrz.ovl"].InnerText);
+            Assert.Equal(61, Lees(sim, "g_hoogte_l_01.xml").SelectNodes("//Resultaat//Tijdstap").Count);
+            Assert.Equal(2.5, Getal(Lees(sim, "g_debiet_l_01.xml").SelectSingleNode("//Tijdstap[last()]/Relatie_[@nr_rel='1']"), "dbt_vol"), 4);
+            Assert.True(File.Exists(Path.Combine(sim, "cntr_rel_l_01.xml")));
+        }
     }
 }

@@ -12,9 +12,10 @@ namespace perceel
     {
         /// <summary>
         /// The start the program calls with { simulation folder, pipe name }. It runs every load that
-        /// gegevens.xml switches on and writes its balance into the simulation folder before it
-        /// returns. The pipe name is not used. An error is written to log_perceel.txt in the
-        /// simulation folder and thrown again, so that the caller marks the run as failed.
+        /// gegevens.xml switches on, and a system's discharges, and writes their results into the
+        /// simulation folder before it returns. The pipe name is not used. An error is written to
+        /// log_perceel.txt in the simulation folder and thrown again, so that the caller marks the
+        /// run as failed.
         /// </summary>
         public static void Main(string[] args)
         {
@@ -63,9 +64,10 @@ namespace perceel
             }
 
             XmlElement buien = (XmlElement)gegevens.SelectSingleNode("//gegevens/belasting/buien");
-            if (buien == null) return;
             double[] vdp_dag = new double[13];
-            for (int m = 1; m < 13; m++) vdp_dag[m] = Utilities.Getal(buien.GetAttribute("Vdp_snelheid"));
+            for (int m = 1; m < 13; m++) vdp_dag[m] = Utilities.Getal(buien?.GetAttribute("Vdp_snelheid"));
+            Lozingen_rekenen(gegevens, sim_dir, projecten_dir, default_dir, vdp_dag);
+            if (buien == null) return;
             foreach (XmlElement bui in buien.SelectNodes("regulier/bui | extreem/bui | aangepast/bui"))
             {
                 string soort = bui.ParentNode.Name;
@@ -90,6 +92,61 @@ namespace perceel
         }
 
         /// <summary>
+        /// A system of a test location, whose info.xml holds datum_begin ("yyyy MM dd HH:mm") and
+        /// duur (minutes), runs the discharges of its location as load l_01 for duur minutes from
+        /// datum_begin, with the storms' evaporation. The system folder sits in a tool folder of the
+        /// location folder, which holds lozingen/&lt;code&gt;.xml as the program writes them: a
+        /// "lozing" with its "datum" and "data" rows of "tijd" (minutes from datum) and cumulative
+        /// "volume" (m3). The discharges dated from datum_begin to duur minutes later are taken;
+        /// the rise of the volume between two rows is spread evenly over their minutes, in whole
+        /// litres that add up to the rise. These steps, counted from datum_begin, are written to
+        /// l_01.xml in the system folder and read back by F_h_lozing.
+        /// </summary>
+        private static void Lozingen_rekenen(XmlDocument gegevens, string sim_dir, string locatie_dir, string default_dir, double[] vdp_dag)
+        {
+            XmlDocument info = new XmlDocument();
+            if (File.Exists(sim_dir + "info.xml")) info.Load(sim_dir + "info.xml");
+            string datum_begin = info.SelectSingleNode("//simulatie/datum_begin")?.InnerText;
+            if (string.IsNullOrEmpty(datum_begin)) return;
+            DateTime begin = Datum(datum_begin);
+            int duur = Convert.ToInt32(info.SelectSingleNode("//simulatie/duur").InnerText);
+            string map = Path.Combine(locatie_dir, "lozingen");
+            List<Bui> stappen = new List<Bui>();
+            foreach (string fnm in Directory.Exists(map) ? Directory.GetFiles(map, "*.xml") : new string[0])
+            {
+                XmlDocument lozing = new XmlDocument();
+                lozing.Load(fnm);
+                DateTime datum = Datum(lozing.DocumentElement.GetAttribute("datum"));
+                if (datum < begin || datum > begin.AddMinutes(duur)) continue;
+                int van = (int)(datum - begin).TotalMinutes;
+                XmlNodeList rijen = lozing.SelectNodes("//lozing/data");
+                for (int r = 1; r < rijen.Count; r++)
+                {
+                    int t0 = Convert.ToInt32(((XmlElement)rijen[r - 1]).GetAttribute("tijd"));
+                    int t1 = Convert.ToInt32(((XmlElement)rijen[r]).GetAttribute("tijd"));
+                    double v0 = Utilities.Getal(((XmlElement)rijen[r - 1]).GetAttribute("volume"));
+                    double v1 = Utilities.Getal(((XmlElement)rijen[r]).GetAttribute("volume"));
+                    for (int m = t0; m < t1; m++)
+                    {
+                        stappen.Add(new Bui { Stap = van + m, Hoogte = Math.Round(1000.0 * (v0 + (v1 - v0) * (m + 1 - t0) / (t1 - t0))) - Math.Round(1000.0 * (v0 + (v1 - v0) * (m - t0) / (t1 - t0))) });
+                    }
+                }
+            }
+            stappen.Sort((a, b) => a.Stap.CompareTo(b.Stap));
+            Utilities.F_h_lozing(sim_dir + "l_01.xml", stappen, false, false);
+            stappen = Utilities.F_h_lozing(sim_dir + "l_01.xml", new List<Bui>(), true, false);
+            Belasting_rekenen(gegevens, sim_dir, default_dir, stappen, duur, 1.0, begin, vdp_dag, "l_01", null);
+        }
+
+        /// <summary>
+        /// A date as the program writes it, "yyyy MM dd HH:mm".
+        /// </summary>
+        private static DateTime Datum(string tekst)
+        {
+            return DateTime.ParseExact(tekst, "yyyy MM dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Runs one load on a fresh, empty system read from gegevens.xml and writes its results.
         /// When a facility has Dbt_rel, the usage table of the year of begin is written first
         /// (r_deb_led_ini.xml when missing, r_deb_led.xml or r_deb_led_s.xml) and paces its
@@ -97,7 +154,8 @@ namespace perceel
         /// volumes (cntr_rel_r00.xml, cntr_rel_vol_r00.xml) and its overflow and level events
         /// (r_ovl_sys.xml, r_niv_sys.xml), separated by pauze (Overloop_pauze, Neerslag_pauze in
         /// minutes). A storm writes g_balans_, g_hoogte_ and g_debiet_&lt;code&gt;.xml, the last
-        /// two at its start and after each step, and its relations cntr_rel_&lt;code&gt;.xml.
+        /// two at its start and after each step, and its relations cntr_rel_&lt;code&gt;.xml. The
+        /// discharges (l_01) write the same.
         /// Every load writes the height tables of the facilities.
         /// </summary>
         private static void Belasting_rekenen(XmlDocument gegevens, string sim_dir, string default_dir, List<Bui> stappen, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, string code, double[] pauze)
@@ -140,7 +198,7 @@ namespace perceel
                 {
                     Utilities.Fh_hoogte_stap(hoogte, variant, uit, (stap + 1) * delta_t);
                     Utilities.Fh_debiet_stap(debiet, variant, uit, vorig, (stap + 1) * delta_t);
-                }, tabellen);
+                }, tabellen, code == "l_01");
             }
             Utilities.Fh_balans(sim_dir + "g_balans_" + code + ".xml", variant, uitstroom);
             Utilities.Fh_relaties(sim_dir + "cntr_rel_" + code + ".xml", variant);

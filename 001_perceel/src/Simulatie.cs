@@ -1151,8 +1151,10 @@ namespace perceel
         /// na_stap, when given, is called after each step with the step, its rain (mm) and the
         /// outflow so far. Columns 3 to 5 of the outflow are drains 1 to 3. vol_opp_variant, when
         /// given, receives per list entry the height table of a facility (null for a surface).
+        /// With lozing, bui_variant holds discharged litres instead of rain, and each step's
+        /// volume enters the first facility, where the surfaces before it send their runoff.
         /// </summary>
-        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, List<Debiet_t> dbt_t_variant = null, Action<int, double, double[,]> na_stap = null, List<Tabel_vz_vol_opp> vol_opp_variant = null)
+        public static double[,] Rekenen(List<Voorziening> Variant, List<Bui> bui_variant, int aant_stap, double delta_t, DateTime begin, double[] vdp_dag, List<Debiet_t> dbt_t_variant = null, Action<int, double, double[,]> na_stap = null, List<Tabel_vz_vol_opp> vol_opp_variant = null, bool lozing = false)
         {
             double[,] uitstroom = new double[Variant.Count, 6];
             double[,] Elm_vol_vz = new double[Variant.Count, 101];
@@ -1163,6 +1165,7 @@ namespace perceel
                 vol_opp_variant.Add(Variant[ivz].Afstroming == 1 ? null : Hoogte_tabel(Variant[ivz], ivz, Elm_vol_vz));
             }
             int ib = 0;
+            int lozing_nr = lozing ? Variant.FindIndex(vz_s => vz_s.Afstroming != 1) : -1;
             for (int stap = 0; stap < aant_stap; stap++)
             {
                 double neerslag = 0.0;
@@ -1170,6 +1173,12 @@ namespace perceel
                 {
                     neerslag += bui_variant[ib].Hoogte;
                     ib++;
+                }
+                if (lozing)
+                {
+                    Variant[lozing_nr].Act_vol += neerslag / 1000.0;
+                    Variant[lozing_nr].Tot_in += neerslag / 1000.0;
+                    neerslag = 0.0;
                 }
                 DateTime tijd = begin.AddMinutes(stap * delta_t);
                 double verdamping = vdp_dag[tijd.Month] * delta_t / 1440.0;
