@@ -13,7 +13,7 @@ namespace Tests
 {
     /// <summary>
     /// Runs perceel.Perceel.Main on simulation folders written into a temporary projects folder
-    /// (projects/project/simulation), as the WPF program leaves them.
+    /// (projects/group/project/tool/simulation), as the WPF program leaves them.
     /// </summary>
     public class EngineStartTests : IDisposable
     {
@@ -30,7 +30,7 @@ namespace Tests
 
         private string Simulatie(string oppervlakken, string voorzieningen, string bui = Bui, string belasting = Belasting)
         {
-            string sim = Path.Combine(projecten, "project", "simulatie");
+            string sim = Path.Combine(projecten, "groep", "project", "PRC", "simulatie");
             Directory.CreateDirectory(sim);
             Directory.CreateDirectory(Path.Combine(projecten, "_buien"));
             if (bui != null) File.WriteAllText(Path.Combine(projecten, "_buien", "test.xml"), bui);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 namespace perceel
@@ -25,12 +26,16 @@ namespace perceel
                 Utilities.Initialize();
                 XmlDocument gegevens = new XmlDocument();
                 gegevens.Load(sim_dir + "gegevens.xml");
-                // The simulation folder sits in its project folder, and that one in the projects
-                // folder that holds _reeksen, _buien and _verdampingen. The program folder, with
-                // default/, is the folder the running program was started from.
-                string projecten_dir = Path.GetDirectoryName(Path.GetDirectoryName(sim_dir.TrimEnd(Path.DirectorySeparatorChar)));
+                // The program keeps a simulation as <projects>/[<group>/]<project>/<tool>/<simulation>
+                // and a system as <location>/<tool>/<system>: the projects folder is the nearest one
+                // above that holds _reeksen, _buien or _verdampingen, a location two levels up. The
+                // program folder, with default/, is the folder the running program was started from.
+                string locatie_dir = Path.GetDirectoryName(Path.GetDirectoryName(sim_dir.TrimEnd(Path.DirectorySeparatorChar)));
+                string projecten_dir = Path.GetDirectoryName(sim_dir.TrimEnd(Path.DirectorySeparatorChar));
+                while (projecten_dir != null && !new[] { "_reeksen", "_buien", "_verdampingen" }.Any(map => Directory.Exists(Path.Combine(projecten_dir, map))))
+                    projecten_dir = Path.GetDirectoryName(projecten_dir);
                 string default_dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "default");
-                Belastingen_rekenen(gegevens, sim_dir, projecten_dir, default_dir);
+                Belastingen_rekenen(gegevens, sim_dir, projecten_dir ?? locatie_dir, locatie_dir, default_dir);
             }
             catch (Exception ex)
             {
@@ -47,7 +52,7 @@ namespace perceel
         /// Max_duur minutes, or longer when the storm itself lasts longer, with an evaporation of
         /// Vdp_snelheid mm a day.
         /// </summary>
-        private static void Belastingen_rekenen(XmlDocument gegevens, string sim_dir, string projecten_dir, string default_dir)
+        private static void Belastingen_rekenen(XmlDocument gegevens, string sim_dir, string projecten_dir, string locatie_dir, string default_dir)
         {
             XmlElement reeks = (XmlElement)gegevens.SelectSingleNode("//gegevens/belasting/reeks");
             if (reeks != null && reeks.GetAttribute("Neerslag_reeks_aan") == "True")
@@ -66,7 +71,7 @@ namespace perceel
             XmlElement buien = (XmlElement)gegevens.SelectSingleNode("//gegevens/belasting/buien");
             double[] vdp_dag = new double[13];
             for (int m = 1; m < 13; m++) vdp_dag[m] = Utilities.Getal(buien?.GetAttribute("Vdp_snelheid"));
-            Lozingen_rekenen(gegevens, sim_dir, projecten_dir, default_dir, vdp_dag);
+            Lozingen_rekenen(gegevens, sim_dir, locatie_dir, default_dir, vdp_dag);
             if (buien == null) return;
             foreach (XmlElement bui in buien.SelectNodes("regulier/bui | extreem/bui | aangepast/bui"))
             {
