@@ -3,7 +3,9 @@ using Microsoft.Maps.MapControl.WPF;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Documents;
+using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
 
 namespace RalsaTec
@@ -227,13 +229,42 @@ namespace RalsaTec
             StoffenbalansOpbouwen();
             InfoOpbouwen();
             VoorwaardenOpbouwen();
+
+            GeslotenStarten();
+        }
+
+        /// <summary>
+        /// Alles wat een controle opent, begint dicht: de tabbladen en tegels van de rekentool
+        /// opent OpenRalsatec na het inloggen, de algemene tabbladen OpenAlgemeenTabs bij een geldige
+        /// projectenmap, de standaardwaarden een geselecteerd project of proef, en de simulatie- en
+        /// resultaattabbladen, export en animatie het openen van een simulatie.
+        /// </summary>
+        private void GeslotenStarten()
+        {
+            foreach (TabItem Tab in new[] { Rekentool, Projecten, Info, NeerslagReeksen, Verdampingen, Buien, Simulatie, SimulatieDetail, SimulatiePlattegrond, Waterbalans, Stoffenbalans, InloopAangepast })
+            {
+                Tab.IsEnabled = false;
+            }
+
+            // The same look as a closed calculation tool (Rekentool.Alpha); OpenRalsatec sets 1.
+            foreach (Tile Tegel in new[] { ProjectenTegel, ProevenTegel, NeerslagreeksenTegel, VerdampingenTegel, BuienTegel })
+            {
+                Tegel.IsEnabled = false;
+                Tegel.Opacity = 0.3;
+            }
+
+            Defaults.IsEnabled = false;
+            Exporteer.IsEnabled = false;
+            Animatie.IsEnabled = false;
         }
 
         private void FlyoutsOpbouwen()
         {
             // FlyoutsControl is created and assigned to Flyouts first, because GrootFlyout further
             // down adds each large flyout to WindowFlyouts and would fail on a null collection. No
-            // GrootFlyout call may run before this line.
+            // GrootFlyout call may run before this line. The order of the flyouts is the index that
+            // the Open*Flyout handlers toggle: 0 settings, 1 runoff, 2 graph sliders, 3 hotkeys,
+            // 4 defaults, 5 components, 6 tables.
             WindowFlyouts = new FlyoutsControl();
             Flyouts = WindowFlyouts;
 
@@ -257,8 +288,8 @@ namespace RalsaTec
             WindowFlyouts.Items.Add(new Flyout { Content = instellingen });
 
             // Inloop
-            InloopStandaardTabel = new DataGrid();
-            InloopAangepastTabel = new DataGrid();
+            InloopStandaardTabel = Tabel("Static.InloopStandaard");
+            InloopAangepastTabel = Tabel("Input.InloopAangepast");
             // Only the custom table reacts to cell selection. The standard table has no handler.
             InloopAangepastTabel.SelectedCellsChanged += InloopSelecteren;
             InloopAangepast = new TabItem
@@ -293,6 +324,15 @@ namespace RalsaTec
                     FlyoutGroepenSlider)
             });
 
+            // Sneltoetsen
+            WindowFlyouts.Items.Add(new Flyout
+            {
+                Content = Paneel(
+                    new TextBlock { Text = "Ctrl (ingedrukt): helpcursor" },
+                    new TextBlock { Text = "pijl links: vergrote overzichtsgrafiek" },
+                    new TextBlock { Text = "pijl rechts: vergrote weergave sluiten" })
+            });
+
             // Standaardwaarden
             DefaultsControl = new TabControl();
             var defaultsFlyout = new Flyout { Content = DefaultsControl };
@@ -309,26 +349,27 @@ namespace RalsaTec
             WindowFlyouts.Items.Add(onderdelenFlyout);
 
             // Tabellen
-            OverzichtKolommenTabel = new DataGrid();
+            OverzichtKolommenTabel = Tabel("Static.Rekentools");
             // Both column tables share one handler, which must use the sender to know which table
             // changed.
             OverzichtKolommenTabel.SelectionChanged += KolommenTabelWijzigen;
-            ResultaatKolommenTabel = new DataGrid();
+            ResultaatKolommenTabel = Tabel("Static.Rekentools");
             ResultaatKolommenTabel.SelectionChanged += KolommenTabelWijzigen;
             // GrootFlyout already adds the table flyout to WindowFlyouts, so it must not be added
             // a second time. It also gets the same key handler as the large views.
             TabellenFlyout = GrootFlyout(Paneel(OverzichtKolommenTabel, ResultaatKolommenTabel));
 
-            // Grote weergaven
-            OverzichtGrootFlyout = GrootFlyout(null);
-            GebiedenGrootFlyout = GrootFlyout(null);
-            OppervlakGrootFlyout = GrootFlyout(null);
-            VoorzieningGroepGrootFlyout = GrootFlyout(null);
-            VoorzieningGrootFlyout = GrootFlyout(null);
-            VerloopGrootFlyout = GrootFlyout(null);
-            CumulatiefVerloopGrootFlyout = GrootFlyout(null);
-            WaterstandGrootFlyout = GrootFlyout(null);
-            WatervraagGrootFlyout = GrootFlyout(null);
+            // Grote weergaven: each holds its graph as the only child of a Grid, where
+            // GrafiekenUpdaten and the graphs themselves look for it.
+            OverzichtGrootFlyout = GrootFlyout(Rooster(new OverzichtGrafiek()));
+            GebiedenGrootFlyout = GrootFlyout(Rooster(new GebiedenGrafiek()));
+            OppervlakGrootFlyout = GrootFlyout(Rooster(new OppervlakkenGrafiek()));
+            VoorzieningGroepGrootFlyout = GrootFlyout(Rooster(new VoorzieningGroepenGrafiek()));
+            VoorzieningGrootFlyout = GrootFlyout(Rooster(new VoorzieningenGrafiek()));
+            VerloopGrootFlyout = GrootFlyout(Rooster(new VerloopGrafiek()));
+            CumulatiefVerloopGrootFlyout = GrootFlyout(Rooster(new CumulatiefVerloopGrafiek()));
+            WaterstandGrootFlyout = GrootFlyout(Rooster(new WaterstandGrafiek()));
+            WatervraagGrootFlyout = GrootFlyout(Rooster(new WatervraagGrafiek()));
             // DebietGrafiekTekenen also draws DebietCanvas in the discharge tab. The handler is
             // shared, so it must draw on the canvas that raised SizeChanged.
             LozingenGrootCanvas = Tekenvlak(DebietGrafiekTekenen);
@@ -347,19 +388,19 @@ namespace RalsaTec
             VersieBericht = new Label();
 
             var filterTegels = new WrapPanel();
-            // The twelve filter tiles share one click handler and are told apart only by sender or
-            // position.
+            // The twelve filter tiles share one click handler, which finds the tool by the tile's
+            // Title: tile i shows calculation tool i.
             for (int i = 0; i < 12; i++)
-                filterTegels.Children.Add(Tegel(FilterSelecteren));
+                filterTegels.Children.Add(RekentoolTegel(FilterSelecteren, i));
 
             // The six tool tiles all call SubtoolSelecteren, which must use the sender to pick the
             // tab.
-            ProjectenTegel = Tegel(SubtoolSelecteren);
-            InfoTegel = Tegel(SubtoolSelecteren);
-            NeerslagreeksenTegel = Tegel(SubtoolSelecteren);
-            VerdampingenTegel = Tegel(SubtoolSelecteren);
-            BuienTegel = Tegel(SubtoolSelecteren);
-            ProevenTegel = Tegel(SubtoolSelecteren);
+            ProjectenTegel = Subtegel(SubtoolSelecteren, "projecten");
+            InfoTegel = Subtegel(SubtoolSelecteren, "info");
+            NeerslagreeksenTegel = Subtegel(SubtoolSelecteren, "neerslagreeksen");
+            VerdampingenTegel = Subtegel(SubtoolSelecteren, "verdampingen");
+            BuienTegel = Subtegel(SubtoolSelecteren, "buien");
+            ProevenTegel = Subtegel(SubtoolSelecteren, "proeven");
 
             Rekentool = new TabItem
             {
@@ -380,7 +421,7 @@ namespace RalsaTec
             var rekentoolTegels = new WrapPanel();
             // The twelve tiles share RekentoolSelecteren in the same way.
             for (int i = 0; i < 12; i++)
-                rekentoolTegels.Children.Add(Tegel(RekentoolSelecteren));
+                rekentoolTegels.Children.Add(RekentoolTegel(RekentoolSelecteren, i));
 
             ProjectenBoom = new TreeView();
             ProjectenBoom.SelectedItemChanged += ProjectSelecteren;
@@ -452,7 +493,7 @@ namespace RalsaTec
             ProefOverzicht = new TabItem { Content = Paneel(OverzichtSysteemKaartLeeg, OverzichtSysteemKaartContent) };
 
             // Lozingen
-            LozingenTabel = new DataGrid();
+            LozingenTabel = Tabel("Static.Instellingen.LocatieSelectie.Lozingen");
             // DataGrid is a Selector, so this SelectionChanged bubbles further up to
             // LozingSelecteren, LocatieControlChanged and MenuItemChanged.
             LozingenTabel.SelectionChanged += SelecteerLozingTabel;
@@ -475,7 +516,7 @@ namespace RalsaTec
             };
 
             // Metingen
-            MeetpuntenTabel = new DataGrid();
+            MeetpuntenTabel = Tabel("Static.Instellingen.LocatieSelectie.Meetpunten");
             // SourceUpdated is raised only for bindings that set NotifyOnSourceUpdated. Without
             // that on the grid's bindings, this handler never runs.
             MeetpuntenTabel.SourceUpdated += MeetpuntZichtbaarAanpassen;
@@ -528,7 +569,8 @@ namespace RalsaTec
             // Locatie van de proef
             SysteemKaartLeeg = new Label();
             SysteemKaartContent = new ContentControl();
-            SysteemTabel = new DataGrid();
+            // Two-way, so SysteemAanmaken can push the table's source back with UpdateSource.
+            SysteemTabel = Tabel("Static.Instellingen.LocatieSelectie.Simulaties", BindingMode.TwoWay);
             SysteemTabel.SelectedCellsChanged += SysteemSelecteren;
             ProefLocatie = new TabItem
             {
@@ -595,7 +637,7 @@ namespace RalsaTec
         {
             VerdampingToevoegen = new TabItem();
 
-            VerdampingenOverzichtTabel = new DataGrid();
+            VerdampingenOverzichtTabel = Tabel("Static.Verdampingen");
             VerdampingenOverzichtTabel.SelectedCellsChanged += VerdampingSelecteren;
             VerdampingCanvas = Tekenvlak(VerdampingGrafiekTekenen);
             VerdampingenOverzicht = new TabItem
@@ -621,7 +663,7 @@ namespace RalsaTec
         private void BuienOpbouwen()
         {
             // Aangepaste buien
-            AangepasteBuienTabel = new DataGrid();
+            AangepasteBuienTabel = Tabel("Static.BuienAangepast");
             var aangepasteBuien = new TabItem
             {
                 Content = Paneel(
@@ -630,7 +672,7 @@ namespace RalsaTec
             };
 
             // Online buien
-            OnlineBuiTabel = new DataGrid();
+            OnlineBuiTabel = Tabel("Static.OnlineBuien");
             OnlineBuiTabel.SelectedCellsChanged += OnlineBuiSelecteren;
             OnlineBuiCanvas = Tekenvlak(OnlineBuiGrafiekTekenen);
             var buiGrafiek = new GroupBox { Content = OnlineBuiCanvas };
@@ -692,7 +734,7 @@ namespace RalsaTec
                 new TabItem { Content = StandaardOppervlakken },
                 new TabItem { Content = AangepasteOppervlakken });
 
-            VoorzieningenTabel = new DataGrid();
+            VoorzieningenTabel = Tabel("Input.Voorzieningen");
             VoorzieningenTabel.SelectedCellsChanged += VoorzieningSelecteren;
 
             // This is the first of three copies of the settings block. Each copy's selectors go
@@ -853,16 +895,16 @@ namespace RalsaTec
 
         private void InfoOpbouwen()
         {
-            // Three links open through SubHyperlinkOpenen and two through HyperlinkOpenen, in that
-            // order.
+            // Three links open a page of info/ through SubHyperlinkOpenen and two open an address
+            // outside the program through HyperlinkOpenen, in that order.
             Info = new TabItem
             {
                 Content = Paneel(
-                    Link(SubHyperlinkOpenen),
-                    Link(SubHyperlinkOpenen),
-                    Link(HyperlinkOpenen),
-                    Link(SubHyperlinkOpenen),
-                    Link(HyperlinkOpenen))
+                    Link(SubHyperlinkOpenen, "release notes", "rn.html"),
+                    Link(SubHyperlinkOpenen, "rekentool informatie", "start.html"),
+                    Link(HyperlinkOpenen, "www.organisatie.example/ralsatec", "http://www.organisatie.example/ralsatec"),
+                    Link(SubHyperlinkOpenen, "projecten informatie", "projecten.html"),
+                    Link(HyperlinkOpenen, "info@service.example", "mailto:info@service.example"))
             };
             Menu.Items.Add(Info);
         }
@@ -871,8 +913,11 @@ namespace RalsaTec
         {
             var voorwaarden = new StackPanel();
             // Five links go on top, then the mailing box, then accept and decline, in that order.
-            for (int i = 0; i < 5; i++)
-                voorwaarden.Children.Add(Link(HyperlinkOpenen));
+            voorwaarden.Children.Add(Link(HyperlinkOpenen, "gebruiksvoorwaarden", "https://www.service.example/voorwaarden.html"));
+            voorwaarden.Children.Add(Link(HyperlinkOpenen, "licentievoorwaarden", "https://www.service.example/licentie.html"));
+            voorwaarden.Children.Add(Link(HyperlinkOpenen, "privacyverklaring", "https://www.service.example/privacy.html"));
+            voorwaarden.Children.Add(Link(HyperlinkOpenen, "disclaimer", "https://www.service.example/disclaimer.html"));
+            voorwaarden.Children.Add(Link(HyperlinkOpenen, "www.organisatie.example/ralsatec", "http://www.organisatie.example/ralsatec"));
 
             Mailing = new CheckBox();
             voorwaarden.Children.Add(Mailing);
@@ -974,6 +1019,45 @@ namespace RalsaTec
             return tegel;
         }
 
+        /// <summary>
+        /// The tile of calculation tool <paramref name="index"/>: its Title is the tool's Naam, which
+        /// the click handler looks up, and it is enabled and opaque only once OpenRalsatec has opened
+        /// the tool (Open, Alpha). Without a tool at that index the tile stays closed.
+        /// </summary>
+        private static Tile RekentoolTegel(RoutedEventHandler klik, int index)
+        {
+            var tegel = Tegel(klik);
+            string rekentool = "Static.Rekentools[" + index + "].";
+            tegel.SetBinding(Tile.TitleProperty, new Binding(rekentool + "Naam"));
+            tegel.SetBinding(IsEnabledProperty, new Binding(rekentool + "Open") { FallbackValue = false });
+            tegel.SetBinding(OpacityProperty, new Binding(rekentool + "Alpha") { FallbackValue = 0.3 });
+            return tegel;
+        }
+
+        /// <summary>A start tile with its title and its image, images/&lt;naam&gt;.png.</summary>
+        private static Tile Subtegel(RoutedEventHandler klik, string naam)
+        {
+            var tegel = Tegel(klik);
+            tegel.Content = new Image { Source = new BitmapImage(new System.Uri("pack://application:,,,/images/" + naam + ".png")) };
+            tegel.Title = naam;
+            return tegel;
+        }
+
+        /// <summary>A table whose rows are the collection at this path of the view model.</summary>
+        private static DataGrid Tabel(string pad, BindingMode modus = BindingMode.OneWay)
+        {
+            var tabel = new DataGrid();
+            tabel.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(pad) { Mode = modus });
+            return tabel;
+        }
+
+        private static Grid Rooster(UIElement grafiek)
+        {
+            var rooster = new Grid();
+            rooster.Children.Add(grafiek);
+            return rooster;
+        }
+
         private static Slider Schuif(RoutedPropertyChangedEventHandler<double> wijziging)
         {
             var schuif = new Slider();
@@ -1001,11 +1085,12 @@ namespace RalsaTec
 
         /// <summary>
         /// The hyperlink is wrapped in a TextBlock because a Hyperlink is an inline element and
-        /// cannot be placed in a panel directly.
+        /// cannot be placed in a panel directly. A click raises RequestNavigate only because the
+        /// link has an address.
         /// </summary>
-        private static TextBlock Link(RequestNavigateEventHandler openen)
+        private static TextBlock Link(RequestNavigateEventHandler openen, string omschrijving, string adres)
         {
-            var link = new Hyperlink();
+            var link = new Hyperlink(new Run(omschrijving)) { NavigateUri = new System.Uri(adres, System.UriKind.RelativeOrAbsolute) };
             link.RequestNavigate += openen;
             var tekst = new TextBlock();
             tekst.Inlines.Add(link);
