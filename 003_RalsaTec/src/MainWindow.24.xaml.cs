@@ -449,18 +449,17 @@ namespace RalsaTec {
                                                 IEnumerable<Project> GroepProjectenIEnum = ViewModel.Static.Locaties.Where(Parameter2 => Parameter2.Groep.Equals(LocatieGroep));
                                                 List<Project> GroepProjecten = GroepProjectenIEnum.ToList();
 
-                                                // When the group has locations, each project gets
-                                                // the new group name and a path with the old header
-                                                // replaced, and its project XML is rewritten. The
-                                                // tree is then rebuilt from disk. String replacement
-                                                // also changes any other part of the path that
-                                                // contains the old header text.
+                                                // When the group has locations, its folder is moved,
+                                                // each project gets the new group name and its folder
+                                                // under the new group folder, and its project XML is
+                                                // rewritten. The tree is then rebuilt from disk.
                                                 if(GroepProjecten.Count > 0) {
                                                     SluitSpecifiekeTabs();
+                                                    Directory.Move(LocatiePad, NieuweLocatieGroepPad);
 
                                                     foreach(Project GroepProject in GroepProjecten) {
                                                         GroepProject.Groep.Naam = Parameter.Result;
-                                                        GroepProject.Pad = LocatiePad.Replace(MapSelectie.Header.ToString(), Parameter.Result);
+                                                        GroepProject.Pad = Path.Combine(NieuweLocatieGroepPad, new DirectoryInfo(GroepProject.Pad).Name);
                                                         GroepProject.SchrijvenXMLBestand(XMLType.PROJECT);
                                                     }
                                                     ProevenLaden();

@@ -18,8 +18,6 @@ namespace RalsaTec
 
         public NieuwLocatie(Groep Groep, Rekentool Rekentool)
         {
-            InitializeComponent();
-
             Locatie = new Project
             {
                 Coordinaten = new ObservableCollection<Coordinaat>()
@@ -39,6 +37,9 @@ namespace RalsaTec
             {
                 Locatie.Rekentool = Rekentool;
             }
+
+            // The form's fields are bound to Locatie, so it is made before them.
+            InitializeComponent();
         }
 
         private void Aanmaken(object sender, RoutedEventArgs e)

@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.IO;
+using System.Xml;
 using Microsoft.Maps.MapControl.WPF;
 
 namespace RalsaTec
@@ -1037,5 +1039,52 @@ namespace RalsaTec
             _databases = new ObservableCollection<Database>();
         }
         #endregion
+
+        #region XML
+        /// <summary>
+        /// Writes the project's own file (XMLType.PROJECT): info.xml in Pad, with its description
+        /// and coordinates. What else the file holds (the tool and type of a location) stays as it
+        /// is; a missing file starts as a location's.
+        /// </summary>
+        public void SchrijvenXMLBestand(XMLType Type)
+        {
+            string Bestand = System.IO.Path.Combine(Pad, "info.xml");
+            XmlDocument Document = new XmlDocument();
+
+            if (File.Exists(Bestand))
+            {
+                Document.Load(Bestand);
+            }
+            else
+            {
+                Document.AppendChild(Document.CreateElement("locatie"));
+            }
+
+            XmlElement Root = Document.DocumentElement;
+            XmlElement OmschrijvingNode = Root["omschrijving"] ?? (XmlElement)Root.AppendChild(Document.CreateElement("omschrijving"));
+            OmschrijvingNode.InnerText = Omschrijving;
+
+            XmlElement CoordinatenNode = Root["coordinaten"] ?? (XmlElement)Root.AppendChild(Document.CreateElement("coordinaten"));
+            CoordinatenNode.RemoveAll();
+
+            foreach (Coordinaat Coordinaat in Coordinaten ?? new ObservableCollection<Coordinaat>())
+            {
+                XmlElement CoordinaatNode = Document.CreateElement("coordinaat");
+                CoordinaatNode.SetAttribute("breedtegraad", Coordinaat.Breedtegraad ?? string.Empty);
+                CoordinaatNode.SetAttribute("lengtegraad", Coordinaat.Lengtegraad ?? string.Empty);
+                CoordinatenNode.AppendChild(CoordinaatNode);
+            }
+
+            Document.Save(Bestand);
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// The files a project writes itself.
+    /// </summary>
+    public enum XMLType
+    {
+        PROJECT
     }
 }

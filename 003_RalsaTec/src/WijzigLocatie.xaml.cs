@@ -33,8 +33,9 @@ namespace RalsaTec
         /// </summary>
         public WijzigLocatie(Project LocatieKopie)
         {
-            InitializeComponent();
+            // The form's fields are bound to Locatie, so it is set before them.
             Locatie = LocatieKopie;
+            InitializeComponent();
         }
 
         private void Wijzigen(object sender, RoutedEventArgs e)
