@@ -757,7 +757,7 @@ namespace RalsaTec
         /// the width is (90 / 30) * 800 = 2400. If Lozing is null or the parent is not a
         /// ScrollViewer, the catches below leave the canvas cleared.
         /// </summary>
-        private void DebietGrafiekTekenen(object sender, EventArgs e)
+        internal void DebietGrafiekTekenen(object sender, EventArgs e)
         {
             try
             {

@@ -457,7 +457,9 @@ namespace RalsaTec
             // LozingSelecteren, LocatieControlChanged and MenuItemChanged.
             LozingenTabel.SelectionChanged += SelecteerLozingTabel;
             DebietCanvas = Tekenvlak(DebietGrafiekTekenen);
-            DebietGroupBox = new GroupBox { Content = DebietCanvas };
+            // The discharge graph widens its canvas for a long discharge and measures it against
+            // the ScrollViewer around it.
+            DebietGroupBox = new GroupBox { Content = new ScrollViewer { Content = DebietCanvas, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto } };
             LozingOverzicht = new TabItem
             {
                 Content = Paneel(
@@ -494,11 +496,12 @@ namespace RalsaTec
             // PreviewMouseMove tunnels, so this handler sees every mouse move over the canvas
             // before its children do.
             MeetwaardenCanvas.PreviewMouseMove += MeetwaardenHoverPoint;
-            MeetwaardenScrollViewer = new ScrollViewer { Content = MeetwaardenCanvas };
+            MeetwaardenScrollViewer = new ScrollViewer { Content = MeetwaardenCanvas, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto };
             // Scrolling the values chart calls the same handler as the date slider.
             MeetwaardenScrollViewer.ScrollChanged += MetingDatumAanpassen;
 
             var locatieLogboek = new TextBox();
+            locatieLogboek.SetBinding(TextBox.TextProperty, "Static.Instellingen.LocatieSelectie.Logboek");
             // This local log box is reachable only through the visual tree, because it has no
             // field.
             locatieLogboek.LostFocus += LocatieLogboekOpslaan;

@@ -20,9 +20,9 @@ namespace RalsaTec
 
         public MeetwaardenImporteren()
         {
-            this.InitializeComponent();
-            // Set after InitializeComponent, so the factor starts at "1".
+            // Set before InitializeComponent, so the factor's field starts at "1".
             CorrectieFactor = "1";
+            this.InitializeComponent();
         }
 
         private void Importeren(object sender, RoutedEventArgs e)
