@@ -172,11 +172,31 @@ namespace RalsaTec
             MetingSlider.Value = 0;
         }
 
+        /// <summary>
+        /// The tab of a measuring point with a tab per sensor after its overview: sensor i stands
+        /// at tab i + 1, as MeetpuntTab's NieuweSensor, SelecteerSensor and SensorVerwijderen
+        /// count them.
+        /// </summary>
         private TabItem MeetpuntTabItem(Meetpunt Meetpunt)
         {
-            TabItem Tab = new TabItem { Content = new MeetpuntTab { Meetpunt = Meetpunt } };
+            MeetpuntTab MeetpuntTab = new MeetpuntTab { Meetpunt = Meetpunt };
+
+            foreach (Sensor Sensor in Meetpunt.Sensoren)
+            {
+                MeetpuntTab.SensorControl.Items.Add(KopTab(new SensorTab { Meetpunt = Meetpunt, Sensor = Sensor }, Sensor));
+            }
+
+            return KopTab(MeetpuntTab, Meetpunt);
+        }
+
+        /// <summary>
+        /// A tab headed by the code of what it shows, in capitals.
+        /// </summary>
+        private static TabItem KopTab(object Inhoud, object Bron)
+        {
+            TabItem Tab = new TabItem { Content = Inhoud };
             ControlsHelper.SetHeaderFontSize(Tab, 14);
-            Tab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding("Code") { Source = Meetpunt, Converter = new UpperCaseConverter() });
+            Tab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding("Code") { Source = Bron, Converter = new UpperCaseConverter() });
             return Tab;
         }
 
