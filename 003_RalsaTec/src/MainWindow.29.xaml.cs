@@ -784,14 +784,18 @@ namespace RalsaTec
 
             AbsoluutOverzicht = new OverzichtGrafiek();
             AbsoluutTab = new TabItem { Content = AbsoluutOverzicht };
-            ProcentueelOverzicht = new OverzichtGrafiek();
+            ProcentueelOverzicht = new OverzichtGrafiek { Procentueel = true };
             ProcentueelTab = new TabItem { Content = ProcentueelOverzicht };
             GrafiekenControl = Tabs(AbsoluutTab, ProcentueelTab);
             // Because SelectionChanged bubbles, a chart tab change here also reaches
             // ResultaatSelecteren on WaterbalansControl and MenuItemChanged on Menu.
             GrafiekenControl.SelectionChanged += GrafiekenUpdaten;
 
-            TijdstipSlider = new Slider();
+            // As in the result tabs, the slider runs over the storm's minutes and writes the
+            // chosen moment to ResultaatInstellingen, which TijdstipAanpassen reads.
+            TijdstipSlider = new Slider { TickFrequency = 1, IsSnapToTickEnabled = true };
+            TijdstipSlider.SetBinding(RangeBase.MaximumProperty, "Input.BuiParameters[1].Double");
+            TijdstipSlider.SetBinding(RangeBase.ValueProperty, new System.Windows.Data.Binding("Input.ResultaatInstellingen.Tijdstip") { Mode = System.Windows.Data.BindingMode.TwoWay });
             TijdstipSlider.ValueChanged += TijdstipAanpassen;
             // Turning the wheel over the slider calls TijdstipScroll. That handler may also change
             // Value, which then raises TijdstipAanpassen.
