@@ -146,6 +146,7 @@ namespace RalsaTec
                 }
                 // Result tabs bind to the AangepasteBuien list by index, so they must be rebuilt
                 // after the new InputModel has been filled.
+                StandaardResultaatTabsAanmaken();
                 AangepasteResultaatTabsAanmaken();
             })
             );

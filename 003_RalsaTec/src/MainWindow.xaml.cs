@@ -364,6 +364,7 @@ namespace RalsaTec
 
             ViewModel.Input = new InputModel();
             ViewModel.Static = new StaticModel();
+            GrafiekParametersVullen();
 
             // Element 0 of the command-line arguments is the path of the running executable, and
             // only its file name is used as the registry value name below.
