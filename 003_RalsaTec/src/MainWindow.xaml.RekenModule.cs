@@ -36,6 +36,104 @@ namespace RalsaTec
       }
 
     }
+    /// <summary>
+    /// Pond: a facility with two slopes (elm_tal, elm_tal2), a ground level and a bottom level.
+    /// Its volume follows Formules.VolumeVijver over the depth mvd_niv - bod_niv (m); ref_opp
+    /// becomes elm_len * elm_bre and brg_bak that volume in mm over ref_opp. Returns false, and
+    /// changes nothing, for any other facility.
+    /// </summary>
+    private bool VijverDimensiesBerekenen(Voorziening Voorziening)
+    {
+      if (!DimensiesAanwezig(Voorziening, "elm_len", "elm_bre", "elm_tal", "elm_tal2", "mvd_niv", "bod_niv", "ref_opp", "brg_bak"))
+      {
+        return false;
+      }
+      double Lengte = DimensieWaarde(Voorziening, "elm_len");
+      double Breedte = DimensieWaarde(Voorziening, "elm_bre");
+      // Example: levels 1.0 and 0.2 give a depth of 0.8 m.
+      double Diepte = DimensieWaarde(Voorziening, "mvd_niv") - DimensieWaarde(Voorziening, "bod_niv");
+      double Volume = Diepte > 0 ? Formules.VolumeVijver(Lengte, Breedte, DimensieWaarde(Voorziening, "elm_tal"), DimensieWaarde(Voorziening, "elm_tal2"), Diepte) : 0;
+      BergingSchrijven(Voorziening, "brg_bak", Lengte * Breedte, Volume);
+      return true;
+    }
+
+    /// <summary>
+    /// Wadi: a facility with one slope elm_tal and a depth elm_hoo (mm). Its volume is the
+    /// trapezium of Formules.VolumeTrapezium filled to that depth; ref_opp becomes elm_len *
+    /// elm_bre and brg_wos, the storage above ground, that volume in mm over ref_opp.
+    /// </summary>
+    private bool WadiDimensiesBerekenen(Voorziening Voorziening)
+    {
+      if (!DimensiesAanwezig(Voorziening, "elm_len", "elm_bre", "elm_tal", "elm_hoo", "ref_opp", "brg_wos"))
+      {
+        return false;
+      }
+      double Lengte = DimensieWaarde(Voorziening, "elm_len");
+      double Breedte = DimensieWaarde(Voorziening, "elm_bre");
+      double Diepte = DimensieWaarde(Voorziening, "elm_hoo") / 1000d;
+      // Example: 10 m by 2 m, slope 3, depth 0.3 m gives (2 + 3 * 0.3) * 0.3 * 10 = 8.7 m3.
+      double Volume = Formules.VolumeTrapezium(Lengte, Breedte, Diepte, DimensieWaarde(Voorziening, "elm_tal"), 0, Diepte);
+      BergingSchrijven(Voorziening, "brg_wos", Lengte * Breedte, Volume);
+      return true;
+    }
+
+    /// <summary>
+    /// Crate: a box of elm_len by elm_bre (m) and elm_hoo (mm) with porosity elm_por. ref_opp
+    /// becomes elm_len * elm_bre and brg_bak the pore volume in mm over ref_opp.
+    /// </summary>
+    private bool KratDimensiesBerekenen(Voorziening Voorziening)
+    {
+      if (!DimensiesAanwezig(Voorziening, "elm_len", "elm_bre", "elm_hoo", "elm_por", "ref_opp", "brg_bak"))
+      {
+        return false;
+      }
+      double Lengte = DimensieWaarde(Voorziening, "elm_len");
+      double Breedte = DimensieWaarde(Voorziening, "elm_bre");
+      double Hoogte = DimensieWaarde(Voorziening, "elm_hoo") / 1000d;
+      // Example: 2 m by 1 m by 0.4 m at porosity 0.95 holds 0.76 m3, which is 380 mm over 2 m2.
+      double Volume = Formules.VolumeRechthoekStaand(Lengte, Breedte, Hoogte, Hoogte) * DimensieWaarde(Voorziening, "elm_por");
+      BergingSchrijven(Voorziening, "brg_bak", Lengte * Breedte, Volume);
+      return true;
+    }
+
+    private bool DimensiesAanwezig(Voorziening Voorziening, params string[] Namen)
+    {
+      return Namen.All(Naam => Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals(Naam)).FirstOrDefault() != null);
+    }
+
+    /// <summary>
+    /// The parameter's value read with the invariant culture; text that does not parse counts as 0.
+    /// </summary>
+    private double DimensieWaarde(Voorziening Voorziening, string Naam)
+    {
+      double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals(Naam)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double Waarde);
+      return Waarde;
+    }
+
+    /// <summary>
+    /// Writes the area to ref_opp and the volume as mm over that area to Berging, on the parameter
+    /// and, as TunnelDimensiesBerekenen does, in the facility's VoorzieningGegevens entry. An area
+    /// of zero or less gives a storage of 0.
+    /// </summary>
+    private void BergingSchrijven(Voorziening Voorziening, string Berging, double Oppervlak, double Volume)
+    {
+      DimensieSchrijven(Voorziening, "ref_opp", Oppervlak);
+      DimensieSchrijven(Voorziening, Berging, Oppervlak > 0 ? Volume / Oppervlak * 1000 : 0);
+    }
+
+    private void DimensieSchrijven(Voorziening Voorziening, string Naam, double Waarde)
+    {
+      Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals(Naam)).FirstOrDefault().Double = Waarde.ToString(CultureInfo.InvariantCulture);
+      int Index = ViewModel.Input.Voorzieningen.IndexOf(Voorziening);
+      if (Index >= 0 && Index < ViewModel.Input.VoorzieningGegevens.Count)
+      {
+        ResultaatParameter Gegeven = ViewModel.Input.VoorzieningGegevens[Index].Gegevens.Where(Parameter => Parameter.Naam.Equals(Naam)).FirstOrDefault();
+        if (Gegeven != null)
+        {
+          Gegeven.Double = Waarde;
+        }
+      }
+    }
     private void TunnelDimensiesBerekenen(Voorziening Voorziening)
     {
       // The whole calculation is skipped unless all nine input parameters exist. afv_opp, ref_opp
