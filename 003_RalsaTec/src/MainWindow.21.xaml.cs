@@ -234,6 +234,16 @@ namespace RalsaTec
             }
         }
 
+        /// <summary>
+        /// Selecting a row in a variant table enables copy, edit and delete; losing the selection
+        /// disables them again.
+        /// </summary>
+        private void OnderdeelSelecteren(object sender, SelectedCellsChangedEventArgs e)
+        {
+            DataGrid OnderdeelVariantGrid = sender as DataGrid;
+            ViewModel.Static.Instellingen.OnderdeelSelectie = !OnderdeelVariantGrid.SelectedIndex.Equals(-1);
+        }
+
         private void OnderdeelWijzigen(object sender, RoutedEventArgs e)
         {
             TabItem OnderdeelTegel = OnderdelenControl.SelectedItem as TabItem;
