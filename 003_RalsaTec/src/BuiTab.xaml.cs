@@ -256,7 +256,7 @@ namespace RalsaTec
             return Nieuw;
         }
 
-        private void BuiGrafiekTekenen(object sender, EventArgs e)
+        internal void BuiGrafiekTekenen(object sender, EventArgs e)
         {
             try
             {

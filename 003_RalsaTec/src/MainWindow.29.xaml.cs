@@ -282,6 +282,7 @@ namespace RalsaTec
             ReeksAantalSlider = Schuif(ResultatenSliderUpdaten);
             ReeksVolumeSlider = Schuif(ResultatenSliderUpdaten);
             FlyoutGroepenSlider = Schuif(ResultatenSliderUpdaten);
+            GrafiekSchuivenKoppelen();
             WindowFlyouts.Items.Add(new Flyout
             {
                 Content = Paneel(
