@@ -283,12 +283,19 @@ namespace RalsaTec
                                 }
                                 else
                                 {
-                                    // Text is kept only for "typ_opp" and names containing "num".
+                                    // Text is kept for "typ_opp", names containing "num" and the
+                                    // destination codes bst_* (E, K, R, O) that the engine follows.
                                     // Every other unparseable value is saved as an empty element,
                                     // so the element name stays but its value is lost.
                                     if (parameter.Naam.Equals("typ_opp") || parameter.Naam.Contains("num"))
                                     {
                                         xml.WriteElementString(parameter.Naam, parameter.String);
+                                    }
+                                    else if (parameter.Naam.StartsWith("bst_"))
+                                    {
+                                        // The destination chooser sets String; reading gegevens.xml
+                                        // puts the stored code in Double.
+                                        xml.WriteElementString(parameter.Naam, String.IsNullOrEmpty(parameter.String) ? parameter.Double : parameter.String);
                                     }
                                     else
                                     {
