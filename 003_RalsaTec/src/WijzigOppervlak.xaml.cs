@@ -25,6 +25,7 @@ namespace RalsaTec
             InitializeComponent();
             this.AangepastOppervlak = ActiefOppervlak;
             OppervlakIndex = OppervlakNummer;
+            NieuwOppervlak.GegevensOpbouwen(OppervlakGegevens, this.AangepastOppervlak);
         }
 
         private void Wijzigen(object sender, RoutedEventArgs e)
@@ -47,6 +48,7 @@ namespace RalsaTec
 
             if (IsValid)
             {
+                NieuwOppervlak.OmschrijvingBepalen(AangepastOppervlak);
                 // Controleer of er een nieuw gebied of bestaande gebied aangepast wordt
                 var _bestaand = vm.Input.InloopAangepast.Where(Parameter => Parameter.Omschrijving.Equals(AangepastOppervlak.Omschrijving)).FirstOrDefault();
 
