@@ -18,6 +18,7 @@ using System.Windows.Media.Animation;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using MahApps.Metro.Controls;
+using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Maps.MapControl.WPF;
 using Microsoft.Win32;
 using Path = System.IO.Path;
@@ -592,6 +593,109 @@ namespace RalsaTec
         private void VoorzieningSelecteren(object sender, System.Windows.Controls.SelectedCellsChangedEventArgs e)
         {
             ViewModel.Static.Instellingen.VoorzieningSelectie = true;
+        }
+
+        // Event om de gekozen voorziening te wijzigen.
+        private void VoorzieningWijzigen(object sender, RoutedEventArgs e)
+        {
+            Voorziening VoorzieningSelectie = VoorzieningenTabel.SelectedItem as Voorziening;
+            if (VoorzieningSelectie == null)
+            {
+                return;
+            }
+
+            // The window edits a copy with copies of the parameters, so cancelling leaves the
+            // facility as it was; on success the window puts the copy at the same index.
+            Voorziening VoorzieningKopie = VoorzieningSelectie.Clone() as Voorziening;
+            VoorzieningKopie.Parameters = new ObservableCollection<Parameter>(VoorzieningSelectie.Parameters.Select(Parameter => new Parameter()
+            {
+                Naam = Parameter.Naam,
+                Code = Parameter.Code,
+                Omschrijving = Parameter.Omschrijving,
+                String = Parameter.String,
+                Double = Parameter.Double,
+                Bool = Parameter.Bool,
+                Int = Parameter.Int,
+                Actief = Parameter.Actief,
+                Zichtbaar = Parameter.Zichtbaar,
+                Opslaan = Parameter.Opslaan,
+                Optioneel = Parameter.Optioneel
+            }));
+            int VoorzieningIndex = ViewModel.Input.Voorzieningen.IndexOf(VoorzieningSelectie);
+
+            WijzigVoorziening WijzigVoorziening = new WijzigVoorziening(VoorzieningKopie, VoorzieningIndex)
+            {
+                DataContext = this.DataContext,
+                Owner = this
+            };
+
+            if (WijzigVoorziening.ShowDialog().Value)
+            {
+                // The paired data entry keeps the facility's name, as VoorzieningKopieren does.
+                ResultaatParameter Omschrijving = ViewModel.Input.VoorzieningGegevens[VoorzieningIndex].Gegevens.Where(Parameter => Parameter.Naam.Equals("omschrijving")).FirstOrDefault();
+                if (Omschrijving != null)
+                {
+                    Omschrijving.String = VoorzieningKopie.Omschrijving;
+                }
+
+                SimulatieWijziging(sender, e);
+                SimulatieOpslaan(sender, e);
+
+                ViewModel.Static.Instellingen.VoorzieningSelectie = false;
+            }
+        }
+
+        // Event om de gekozen voorziening te verwijderen.
+        private async void VoorzieningVerwijderen(object sender, RoutedEventArgs e)
+        {
+            Voorziening VoorzieningSelectie = VoorzieningenTabel.SelectedItem as Voorziening;
+            if (VoorzieningSelectie == null)
+            {
+                return;
+            }
+
+            MessageDialogResult Verwijderen = await ShowMessage("VOORZIENING VERWIJDEREN", "Wilt u \"" + VoorzieningSelectie.Omschrijving + "\" verwijderen?", MessageDialogStyle.AffirmativeAndNegative);
+            if (!Verwijderen.Equals(MessageDialogResult.Affirmative))
+            {
+                return;
+            }
+
+            // Voorzieningen and VoorzieningGegevens are parallel lists and lose the same index.
+            int VoorzieningIndex = ViewModel.Input.Voorzieningen.IndexOf(VoorzieningSelectie);
+            ViewModel.Input.Voorzieningen.RemoveAt(VoorzieningIndex);
+            ViewModel.Input.VoorzieningGegevens.RemoveAt(VoorzieningIndex);
+
+            // Surfaces and destinations refer to a facility by its index. The facility's own
+            // standard surfaces go with it, and every higher index moves down by one. A
+            // destination that was the removed facility becomes the facility's own index, which
+            // means no destination.
+            foreach (Oppervlak Oppervlak in ViewModel.Input.Oppervlakken.Where(Parameter => Parameter.Voorziening.Equals(VoorzieningIndex)).ToList())
+            {
+                ViewModel.Input.Oppervlakken.Remove(Oppervlak);
+            }
+            foreach (Oppervlak Oppervlak in ViewModel.Input.Oppervlakken.Concat(ViewModel.Input.OppervlakkenAangepast).Where(Parameter => Parameter.Voorziening > VoorzieningIndex))
+            {
+                Oppervlak.Voorziening -= 1;
+            }
+            foreach (Voorziening Voorziening in ViewModel.Input.Voorzieningen)
+            {
+                foreach (Parameter Bestemming in Voorziening.Parameters.Where(Parameter => new string[] { "led", "led2", "drl", "drl2", "drl3", "ovl", "wos" }.Contains(Parameter.Naam) && Parameter.Int.HasValue))
+                {
+                    if (Bestemming.Int.Value.Equals(VoorzieningIndex))
+                    {
+                        Bestemming.Int = ViewModel.Input.Voorzieningen.IndexOf(Voorziening);
+                    }
+                    else if (Bestemming.Int.Value > VoorzieningIndex)
+                    {
+                        Bestemming.Int -= 1;
+                    }
+                }
+            }
+
+            SimulatieWijziging(sender, e);
+            SimulatieOpslaan(sender, e);
+
+            ViewModel.Static.Instellingen.VoorzieningSelectie = false;
         }
 
         #endregion
