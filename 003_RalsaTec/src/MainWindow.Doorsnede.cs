@@ -849,5 +849,125 @@ namespace RalsaTec
             // De bestemmingen worden uitgetekend.
             DoorsnedeBestemmingenTekenen(As, ActieveCanvas, null);
         }
+
+        /// <summary>
+        /// Draws on a cross-section canvas an arrow from each facility group to the group its
+        /// emptying, drain or overflow goes to (led, led2, drl, drl2, ovl), when both groups lie
+        /// on the section: from the nearest rectangles that DoorsnedeTekenen kept in the groups'
+        /// DoorsnedePunt for this canvas. A destination of -1 or of the own group draws nothing,
+        /// nor does one whose "_aan" switch is off. With a result, the tooltip also gives the
+        /// volume that went that way up to the chosen time step. Arrows from an earlier call are
+        /// removed first.
+        /// </summary>
+        public void DoorsnedeBestemmingenTekenen(Int32 As, Canvas ActieveCanvas, Resultaten Resultaat)
+        {
+            if (ActieveCanvas == null)
+            {
+                return;
+            }
+
+            foreach (FrameworkElement Element in ActieveCanvas.Children.OfType<FrameworkElement>().Where(Parameter => DoorsnedeBestemming.Equals(Parameter.Tag)).ToList())
+            {
+                ActieveCanvas.Children.Remove(Element);
+            }
+
+            string[] Bestemmingen = new string[] { "led", "led2", "drl", "drl2", "ovl" };
+            // The colours follow the balance chart, as on the floor plan.
+            string[] Kleuren = new string[] { "led", "led", "drl", "drl", "ovl" };
+            ObservableCollection<Voorziening> ActieveVoorzieningen = new ObservableCollection<Voorziening>(ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Actief));
+
+            foreach (Voorziening Voorziening in ActieveVoorzieningen.Where(Parameter => Parameter.Groep != null))
+            {
+                DoorsnedePunt Oorsprong = Voorziening.Groep.Punten.Where(Parameter => Parameter.Canvas.Equals(ActieveCanvas)).FirstOrDefault();
+                if (Oorsprong == null)
+                {
+                    continue;
+                }
+
+                for (int Index = 0; Index < Bestemmingen.Length; Index++)
+                {
+                    Parameter Bestemming = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals(Bestemmingen[Index])).FirstOrDefault();
+                    Parameter Aan = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals(Bestemmingen[Index] + "_aan")).FirstOrDefault();
+                    if (Bestemming == null || !Bestemming.Int.HasValue || Bestemming.Int.Value < 0 || Bestemming.Int.Value >= ViewModel.Input.Voorzieningen.Count || (Aan != null && Aan.Bool == false))
+                    {
+                        continue;
+                    }
+
+                    Voorziening Doel = ViewModel.Input.Voorzieningen[Bestemming.Int.Value];
+                    DoorsnedePunt DoelPunt = Doel.Groep?.Punten.Where(Parameter => Parameter.Canvas.Equals(ActieveCanvas)).FirstOrDefault();
+                    if (DoelPunt == null || Doel.Groep.Equals(Voorziening.Groep))
+                    {
+                        continue;
+                    }
+
+                    // The pair of rectangles whose centres lie closest together along the
+                    // section. Rectangles are placed by Left and Bottom.
+                    Point? Van = null;
+                    Point? Naar = null;
+                    foreach (Rectangle RechthoekVan in Oorsprong.Rechthoeken)
+                    {
+                        foreach (Rectangle RechthoekNaar in DoelPunt.Rechthoeken)
+                        {
+                            Point PuntVan = new Point(Canvas.GetLeft(RechthoekVan) + RechthoekVan.Width / 2, ActieveCanvas.ActualHeight - Canvas.GetBottom(RechthoekVan) - RechthoekVan.Height / 2);
+                            Point PuntNaar = new Point(Canvas.GetLeft(RechthoekNaar) + RechthoekNaar.Width / 2, ActieveCanvas.ActualHeight - Canvas.GetBottom(RechthoekNaar) - RechthoekNaar.Height / 2);
+                            if (!Double.IsNaN(PuntVan.X + PuntVan.Y + PuntNaar.X + PuntNaar.Y) && (Van == null || Math.Abs(PuntNaar.X - PuntVan.X) < Math.Abs(Naar.Value.X - Van.Value.X)))
+                            {
+                                Van = PuntVan;
+                                Naar = PuntNaar;
+                            }
+                        }
+                    }
+                    if (Van == null)
+                    {
+                        continue;
+                    }
+
+                    // Across to above or below the destination, then straight into it, so the last
+                    // segment is upright and BestemmingPijlTekenen can put its head on it.
+                    PointCollection Punten = new PointCollection() { Van.Value, new Point(Naar.Value.X, Van.Value.Y) };
+                    if (!Naar.Value.Y.Equals(Van.Value.Y))
+                    {
+                        Punten.Add(Naar.Value);
+                    }
+
+                    string ToolTip = Voorziening.Omschrijving + " naar " + Doel.Omschrijving;
+                    int ResultaatIndex = ActieveVoorzieningen.IndexOf(Voorziening);
+                    if (Resultaat != null && ResultaatIndex < Resultaat.Voorzieningen.Count && Resultaat.Voorzieningen[ResultaatIndex].TijdVerloop.Count > 0)
+                    {
+                        int Tijdstip = Math.Max(0, Math.Min(ViewModel.Input.ResultaatInstellingen.Tijdstip, Resultaat.Voorzieningen[ResultaatIndex].TijdVerloop.Count - 1));
+                        ResultaatParameter Volume = Resultaat.Voorzieningen[ResultaatIndex].TijdVerloop[Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz." + Bestemmingen[Index])).FirstOrDefault();
+                        if (Volume != null && Volume.Double.HasValue)
+                        {
+                            ToolTip += ": " + Volume.Double.Value.ToString("0.##", CultureInfo.InvariantCulture);
+                        }
+                    }
+
+                    Brush Kleur = ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz." + Kleuren[Index])).FirstOrDefault()?.Kleur ?? Brushes.Black;
+                    Polyline Lijn = new Polyline()
+                    {
+                        Points = Punten,
+                        Stroke = Kleur,
+                        StrokeThickness = 1,
+                        ToolTip = ToolTip,
+                        Tag = DoorsnedeBestemming
+                    };
+                    Panel.SetZIndex(Lijn, 100);
+                    RenderOptions.SetEdgeMode(Lijn, EdgeMode.Aliased);
+                    ActieveCanvas.Children.Add(Lijn);
+
+                    // The arrowhead is the element BestemmingPijlTekenen adds last.
+                    BestemmingPijlTekenen(ActieveCanvas, Kleur, Punten, true);
+                    FrameworkElement Pijl = ActieveCanvas.Children[ActieveCanvas.Children.Count - 1] as FrameworkElement;
+                    Pijl.Tag = DoorsnedeBestemming;
+                    Pijl.ToolTip = ToolTip;
+                    Panel.SetZIndex(Pijl, 100);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Marks the lines and arrowheads of DoorsnedeBestemmingenTekenen on a canvas.
+        /// </summary>
+        private const string DoorsnedeBestemming = "bestemming";
     }
 }
