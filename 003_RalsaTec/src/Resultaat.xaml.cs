@@ -25,6 +25,26 @@ namespace RalsaTec
 {
     public partial class ResultaatTab : UserControl, INotifyPropertyChanged
     {
+        private InvoerWaarden _invoerWaarden;
+
+        /// <summary>
+        /// The inputs of KWaardenBerekenen, made on first use; every change recalculates. The
+        /// result tab shows it where its K values are shown, e.g. through a ContentControl bound
+        /// to this property.
+        /// </summary>
+        public InvoerWaarden InvoerWaarden
+        {
+            get
+            {
+                if (_invoerWaarden == null)
+                {
+                    _invoerWaarden = new InvoerWaarden();
+                    _invoerWaarden.Gewijzigd += (sender, e) => KWaardenBerekenen();
+                }
+                return _invoerWaarden;
+            }
+        }
+
         /// <summary>
         /// Builds the permeability table for the selected measuring field: picks the logged
         /// readings for the discharge, takes the facility's lowest pipe level and its full volume
