@@ -238,11 +238,11 @@ namespace RalsaTec
             Flyouts = WindowFlyouts;
 
             // Instellingen
-            GeografischeWeergaveProjectenToggle = new ToggleSwitch();
+            GeografischeWeergaveProjectenToggle = new ToggleSwitch { Name = "GeografischeWeergaveProjectenToggle", IsChecked = Properties.Settings.Default.GeografischeWeergaveProjecten };
             // Both toggles save through the same handler, which must read both values rather than
             // only the sender's.
             GeografischeWeergaveProjectenToggle.IsCheckedChanged += WeergaveParametersOpslaan;
-            GeografischeWeergaveProevenToggle = new ToggleSwitch();
+            GeografischeWeergaveProevenToggle = new ToggleSwitch { Name = "GeografischeWeergaveProevenToggle", IsChecked = Properties.Settings.Default.GeografischeWeergaveProeven };
             GeografischeWeergaveProevenToggle.IsCheckedChanged += WeergaveParametersOpslaan;
             var instellingen = Paneel(
                 Knop(SelecteerProjectenDirectory),
