@@ -3,6 +3,7 @@ using Microsoft.Maps.MapControl.WPF;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Navigation;
 
@@ -238,11 +239,15 @@ namespace RalsaTec
             Flyouts = WindowFlyouts;
 
             // Instellingen
-            GeografischeWeergaveProjectenToggle = new ToggleSwitch { Name = "GeografischeWeergaveProjectenToggle", IsChecked = Properties.Settings.Default.GeografischeWeergaveProjecten };
+            // The toggles and the three axis boxes show and set their settings; WeergaveParametersOpslaan
+            // tells the toggles apart by name.
+            GeografischeWeergaveProjectenToggle = new ToggleSwitch { Name = "GeografischeWeergaveProjectenToggle" };
+            GeografischeWeergaveProjectenToggle.SetBinding(ToggleSwitch.IsCheckedProperty, new Binding("Static.Instellingen.GeografischeWeergaveProjecten"));
             // Both toggles save through the same handler, which must read both values rather than
             // only the sender's.
             GeografischeWeergaveProjectenToggle.IsCheckedChanged += WeergaveParametersOpslaan;
-            GeografischeWeergaveProevenToggle = new ToggleSwitch { Name = "GeografischeWeergaveProevenToggle", IsChecked = Properties.Settings.Default.GeografischeWeergaveProeven };
+            GeografischeWeergaveProevenToggle = new ToggleSwitch { Name = "GeografischeWeergaveProevenToggle" };
+            GeografischeWeergaveProevenToggle.SetBinding(ToggleSwitch.IsCheckedProperty, new Binding("Static.Instellingen.GeografischeWeergaveProeven"));
             GeografischeWeergaveProevenToggle.IsCheckedChanged += WeergaveParametersOpslaan;
             var instellingen = Paneel(
                 Knop(SelecteerProjectenDirectory),
@@ -252,8 +257,12 @@ namespace RalsaTec
                 GeografischeWeergaveProevenToggle);
             // These three text boxes save on every keystroke through one shared handler, in the
             // order added.
-            for (int i = 0; i < 3; i++)
-                instellingen.Children.Add(Tekstvak(DoorsnedeParametersOpslaan));
+            foreach (string As in new[] { "DakAsRelatief", "MaaiveldAsRelatief", "OndergrondAsRelatief" })
+            {
+                var tekstvak = Tekstvak(DoorsnedeParametersOpslaan);
+                tekstvak.SetBinding(TextBox.TextProperty, new Binding("Static.GrafiekInstellingen." + As) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                instellingen.Children.Add(tekstvak);
+            }
             WindowFlyouts.Items.Add(new Flyout { Content = instellingen });
 
             // Inloop
