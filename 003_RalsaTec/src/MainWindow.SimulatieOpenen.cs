@@ -114,8 +114,9 @@ namespace RalsaTec
         /// <summary>
         /// One tab per visible part in OnderdeelControl, which selects the input page, and on that
         /// page (OverzichtGrid, below the location panel in row 0) a row per visible parameter of
-        /// the part's facility or fountain: a switch for a yes/no value, else a text field. Edits
-        /// go to SimulatieWijziging, and SysteemOnderdeelFouten checks these fields.
+        /// the part's facility or fountain: its name, and a switch for a yes/no value or else a
+        /// text field. Edits go to SimulatieWijziging, and SysteemOnderdeelFouten checks these
+        /// fields, which are therefore direct children of OverzichtGrid.
         /// </summary>
         private void SysteemOnderdelenSchermen(Rekentool Rekentool)
         {
@@ -131,24 +132,30 @@ namespace RalsaTec
 
             OverzichtGrid.RowDefinitions.Clear();
             OverzichtGrid.RowDefinitions.Add(new RowDefinition());
-            OverzichtGrid.ColumnDefinitions.Clear();
-            OverzichtGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            OverzichtGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            OnderdeelControl.RowDefinitions.Clear();
+            OnderdeelControl.RowDefinitions.Add(new RowDefinition());
+            OnderdeelControl.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            OnderdeelControl.ColumnDefinitions.Clear();
 
             foreach (SysteemOnderdeel Onderdeel in Rekentool.SysteemOnderdelen.Where(Parameter => Parameter.Zichtbaar))
             {
+                // The tabs stand side by side in row 1, the row SysteemOnderdeelSelecteren turns
+                // into the page index; the panel above spans them.
                 TabItem Tab = new TabItem { Header = Onderdeel.Omschrijving };
+                OnderdeelControl.ColumnDefinitions.Add(new ColumnDefinition());
                 Grid.SetRow(Tab, 1);
+                Grid.SetColumn(Tab, OnderdeelControl.ColumnDefinitions.Count - 1);
+                Grid.SetColumnSpan(OnderdeelControl.Children[0], OnderdeelControl.ColumnDefinitions.Count);
                 Tab.MouseLeftButtonUp += SysteemOnderdeelSelecteren;
                 OnderdeelControl.Children.Add(Tab);
 
-                Voorziening Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Omschrijving.Equals(Onderdeel.Omschrijving)).FirstOrDefault();
+                Voorziening Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel == Onderdeel).FirstOrDefault();
                 ObservableCollection<Parameter> Parameters = Onderdeel.Fontein ? ViewModel.Input.FonteinParameters : Voorziening?.Parameters;
 
                 foreach (Parameter Parameter in (Parameters ?? new ObservableCollection<Parameter>()).Where(SubParameter => SubParameter.Zichtbaar))
                 {
                     OverzichtGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                    Label Omschrijving = new Label { Content = Parameter.Omschrijving ?? Parameter.Naam };
+                    Label Omschrijving = new Label { Content = Parameter.Omschrijving ?? Parameter.Naam, HorizontalAlignment = HorizontalAlignment.Left };
                     Grid.SetRow(Omschrijving, OverzichtGrid.RowDefinitions.Count - 1);
                     OverzichtGrid.Children.Add(Omschrijving);
 
@@ -156,7 +163,7 @@ namespace RalsaTec
 
                     if (Parameter.Bool != null)
                     {
-                        ToggleSwitch Schakelaar = new ToggleSwitch();
+                        ToggleSwitch Schakelaar = new ToggleSwitch { HorizontalAlignment = HorizontalAlignment.Right };
                         Schakelaar.SetBinding(ToggleSwitch.IsCheckedProperty, new Binding("Bool") { Source = Parameter, Mode = BindingMode.TwoWay });
                         Schakelaar.IsCheckedChanged += SimulatieWijziging;
                         Veld = Schakelaar;
@@ -171,14 +178,13 @@ namespace RalsaTec
                             Binding.ValidationRules.Add(new DoubleValidation());
                         }
 
-                        TextBox Tekstvak = new TextBox { Width = 80, IsEnabled = Parameter.Actief };
+                        TextBox Tekstvak = new TextBox { Width = 80, HorizontalAlignment = HorizontalAlignment.Right, IsEnabled = Parameter.Actief };
                         Tekstvak.SetBinding(TextBox.TextProperty, Binding);
                         Tekstvak.TextChanged += SimulatieWijziging;
                         Veld = Tekstvak;
                     }
 
                     Grid.SetRow(Veld, OverzichtGrid.RowDefinitions.Count - 1);
-                    Grid.SetColumn(Veld, 1);
                     OverzichtGrid.Children.Add(Veld);
                 }
             }
