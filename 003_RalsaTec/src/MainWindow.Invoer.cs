@@ -151,8 +151,8 @@ namespace RalsaTec
 
         /// <summary>
         /// Writes which parameters of the active tool are selected for the overview to
-        /// overzicht.xml in the simulation folder, as overzicht/onderdeel @omschrijving with one
-        /// parameter @code per selected parameter. Only runs after the selection has changed.
+        /// _defaults/&lt;tool code&gt;/overzicht.xml in the projects folder, one overzicht/parameter
+        /// @onderdeel @code per selected parameter. Only runs after the selection has changed.
         /// </summary>
         private void OverzichtSelectieOpslaan()
         {
@@ -161,22 +161,22 @@ namespace RalsaTec
                 // Cleared first, so a failed write is not retried until the next change.
                 OverzichtSelectieGewijzigd = false;
 
-                string OverzichtBestand = System.IO.Path.Combine(ViewModel.Static.Instellingen.ActieveSimulatie.Pad, "overzicht.xml");
-                using (XmlWriter Writer = XmlWriter.Create(OverzichtBestand))
+                // Kept per tool beside its defaults, where OverzichtSelectieLaden reads it.
+                string OverzichtMap = System.IO.Path.Combine(ViewModel.Static.Instellingen.ProjectenDirectory, "_defaults", ViewModel.Static.Instellingen.ActieveRekentool.Code);
+                System.IO.Directory.CreateDirectory(OverzichtMap);
+                using (XmlWriter Writer = XmlWriter.Create(System.IO.Path.Combine(OverzichtMap, "overzicht.xml")))
                 {
                     Writer.WriteStartDocument();
                     Writer.WriteStartElement("overzicht");
                     foreach (SysteemOnderdeel SysteemOnderdeel in ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen)
                     {
-                        Writer.WriteStartElement("onderdeel");
-                        Writer.WriteAttributeString("omschrijving", SysteemOnderdeel.Omschrijving);
                         foreach (SysteemOnderdeelParameter Parameter in SysteemOnderdeel.SysteemOnderdeelParameters.Where(Parameter => Parameter.OverzichtSelectie))
                         {
                             Writer.WriteStartElement("parameter");
+                            Writer.WriteAttributeString("onderdeel", SysteemOnderdeel.Omschrijving);
                             Writer.WriteAttributeString("code", Parameter.Code);
                             Writer.WriteEndElement();
                         }
-                        Writer.WriteEndElement();
                     }
                     Writer.WriteEndElement();
                     Writer.WriteEndDocument();
