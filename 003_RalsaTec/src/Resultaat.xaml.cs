@@ -29,8 +29,7 @@ namespace RalsaTec
 
         /// <summary>
         /// The inputs of KWaardenBerekenen, made on first use; every change recalculates. The
-        /// result tab shows it where its K values are shown, e.g. through a ContentControl bound
-        /// to this property.
+        /// result tab's K-value page shows it above its table.
         /// </summary>
         public InvoerWaarden InvoerWaarden
         {
