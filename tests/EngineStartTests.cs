@@ -208,6 +208,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Main_rekent_met_de_reeks_en_verdamping_die_het_programma_meelevert()
+        {
+            // Series D260 of set DIG_15m and evaporation "standaard" ship in default/, beside the
+            // engine, and not in the projects folder; the series holds 28.75 mm in 2000.
+            string sim = Simulatie("", string.Format(Bak, ""), null, "<belasting><reeks Neerslag_reeks_aan=\"True\" Neerslag_reeks_set=\"DIG_15m\" Neerslag_reeks=\"D260\" Vdp_reeks=\"standaard\" Overloop_pauze=\"60\" Neerslag_pauze=\"30\" /></belasting>");
+            perceel.Perceel.Main(new[] { sim, "" });
+            Assert.Equal("2.8750", Lees(sim, "r_balans.xml").SelectSingleNode("//Resultaat//Voorziening[@nr='1']/Vrz.in").InnerText);
+        }
+
+        [Fact]
         public void Main_ledigt_met_Dbt_rel_volgens_het_verbruikspatroon()
         {
             // One hour from 1 June 2023 00:00, 10 mm in the first step: the hour's factor is 1 %

@@ -39,7 +39,9 @@ namespace perceel
         }
 
         /// <summary>
-        /// Runs the rain series (code r) when Neerslag_reeks_aan is set, and every active storm:
+        /// Runs the rain series (code r) when Neerslag_reeks_aan is set, from
+        /// _reeksen/&lt;set&gt;/&lt;code&gt;.rNN in the projects folder, else from
+        /// default/reeksen/&lt;set&gt;, and every active storm:
         /// regular ones from default/regulier.xml (code s_NN), extreme ones from
         /// default/extreem.xml (e_NN) and, when Bui_aangepast is set, custom ones from
         /// _buien/&lt;code&gt;.xml (a_&lt;code&gt;). A storm runs in steps of one minute for
@@ -52,6 +54,11 @@ namespace perceel
             if (reeks != null && reeks.GetAttribute("Neerslag_reeks_aan") == "True")
             {
                 string map = Path.Combine(projecten_dir, "_reeksen", reeks.GetAttribute("Neerslag_reeks_set"));
+                // A series that the program ships sits in default/reeksen/<set> instead.
+                if (!Directory.Exists(map) || Directory.GetFiles(map, reeks.GetAttribute("Neerslag_reeks") + ".r??").Length == 0)
+                {
+                    map = Path.Combine(default_dir, "reeksen", reeks.GetAttribute("Neerslag_reeks_set"));
+                }
                 string[] bestanden = Directory.GetFiles(map, reeks.GetAttribute("Neerslag_reeks") + ".r??");
                 if (bestanden.Length == 0)
                 {

@@ -42,6 +42,16 @@ namespace RalsaTec
                 NeerslagReeksenControl.Items.Clear();
                 NeerslagReeksenControl.Items.Add(Eerste);
 
+                // A set is a folder of series: each folder in the default directory's "reeksen"
+                // and in the projects directory's "_reeksen" that is not a set yet becomes one.
+                foreach (string Map in new string[] { Path.Combine(ViewModel.Static.Instellingen.DefaultDirectory, "reeksen"), Path.Combine(ViewModel.Static.Instellingen.ProjectenDirectory, "_reeksen") }.Where(Directory.Exists))
+                {
+                    foreach (string SetCode in Directory.GetDirectories(Map).Select(Path.GetFileName).Where(Code => !ViewModel.Static.NeerslagReeksenSets.Any(Parameter => Parameter.Code.Equals(Code))))
+                    {
+                        ViewModel.Static.NeerslagReeksenSets.Add(new NeerslagReeksenSet { Code = SetCode });
+                    }
+                }
+
                 foreach (NeerslagReeksenSet Set in ViewModel.Static.NeerslagReeksenSets)
                 {
                     // The series list is emptied before the files are read again, so a second call
