@@ -5,12 +5,12 @@ namespace RalsaTec
 {
   /// <summary>
   /// Omschrijving, Factor and both delete flags notify bindings, while Code does not. Factor is
-  /// kept as text and starts empty.
+  /// kept as text and starts at 1, so that a new series is saved with a factor the engine reads.
   /// </summary>
   public class Verdamping : INotifyPropertyChanged
   {
     private string _omschrijving = string.Empty;
-    private string _factor = string.Empty;
+    private string _factor = "1";
     private bool _verwijderen = false;
     private bool _verwijderenMogelijk = false;
 
