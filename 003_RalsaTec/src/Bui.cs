@@ -15,7 +15,7 @@ namespace RalsaTec
         private string _naam;
         private string _code;
         private string _omschrijving;
-        private string _plaats;
+        private string _plaats = string.Empty;
         private DateTime? _datum;
         private DateTime _datumGewijzigd;
         private string _lat;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
@@ -226,7 +227,7 @@ namespace RalsaTec
         /// 5 / 1.1 rounds back to 5, so it becomes 4, and 3 * 1.1 rounds to 3, so it becomes 4. The
         /// result is kept within 0..Maximum.
         /// </summary>
-        private int BerekenNieuwMaximum(int Waarde, int Delta, int Maximum)
+        internal static int BerekenNieuwMaximum(int Waarde, int Delta, int Maximum)
         {
             var Nieuw = 0;
             if (Delta > 0)
@@ -260,33 +261,47 @@ namespace RalsaTec
         {
             try
             {
-                var canvas = (Canvas)sender;
+                // The mm/h intensity that fills the full bar height. For example, 18
+                // mm/h on a scale of 120 fills 15% of the usable height.
+                double hoeveelheid = 0;
+                switch (BuiType)
+                {
+                    case "Regulier":
+                        hoeveelheid = ViewModel.Static.GrafiekInstellingen.RegulierHoeveelheid;
+                        break;
+                    case "Extreem":
+                        hoeveelheid = ViewModel.Static.GrafiekInstellingen.ExtreemHoeveelheid;
+                        break;
+                    case "Aangepast":
+                        hoeveelheid = ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid;
+                        break;
+                }
+                BuiTekenen((Canvas)sender, Bui?.BuiTabel, hoeveelheid);
+            }
+            catch (NullReferenceException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Draws the rows of a storm on canvas as bars of mm/h, hoeveelheid mm/h at full height,
+        /// with the row times along the bottom. The main window draws its online storms with it.
+        /// </summary>
+        internal static void BuiTekenen(Canvas canvas, ObservableCollection<BuiData> BuiTabel, double hoeveelheid)
+        {
+            try
+            {
                 canvas.Children.Clear();
                 if (canvas.ActualWidth>0 && canvas.ActualHeight>0)
                 {
-                    if (Bui != null)
+                    if (BuiTabel != null)
                     {
-                        if (Bui.BuiTabel.Count > 0)
+                        if (BuiTabel.Count > 0)
                         {
-                            // The mm/h intensity that fills the full bar height. For example, 18
-                            // mm/h on a scale of 120 fills 15% of the usable height.
-                            double hoeveelheid = 0;
-                            switch (BuiType)
-                            {
-                                case "Regulier":
-                                    hoeveelheid = ViewModel.Static.GrafiekInstellingen.RegulierHoeveelheid;
-                                    break;
-                                case "Extreem":
-                                    hoeveelheid = ViewModel.Static.GrafiekInstellingen.ExtreemHoeveelheid;
-                                    break;
-                                case "Aangepast":
-                                    hoeveelheid = ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid;
-                                    break;
-                            }
                             double actualWidth = canvas.ActualWidth;
                             double actualHeight = canvas.ActualHeight;
                             var aantal = 0;
-                            var tjdmax = Bui.BuiTabel.Max(Parameter => Parameter.Tijd);
+                            var tjdmax = BuiTabel.Max(Parameter => Parameter.Tijd);
                             var vorigetjd = 0;
                             double itsp = 0;
                             double vorigex = 0;
@@ -294,7 +309,7 @@ namespace RalsaTec
                             double w = 0;
                             // The bottom 25 px is reserved for the time labels along the x axis.
                             actualHeight = actualHeight - 25;
-                            foreach (var Tabel in Bui.BuiTabel)
+                            foreach (var Tabel in BuiTabel)
                             {
                                 double currentx = ((double)Tabel.Tijd) / ((double)tjdmax);
                                 var lbl = new Label()
@@ -322,9 +337,9 @@ namespace RalsaTec
                                     // example, a 5-minute interval gives 12.
                                     double itx = 60 / ((double)Tabel.Tijd - vorigetjd);
                                     itsp = Tabel.Neerslag / 100.0;
-                                    if (Bui.BuiTabel.IndexOf(Tabel) > 0)
+                                    if (BuiTabel.IndexOf(Tabel) > 0)
                                     {
-                                        if (currentx < (((double)Bui.BuiTabel[Bui.BuiTabel.IndexOf(Tabel) - 1].Tijd) - vorigetjd) / ((double)tjdmax))
+                                        if (currentx < (((double)BuiTabel[BuiTabel.IndexOf(Tabel) - 1].Tijd) - vorigetjd) / ((double)tjdmax))
                                         {
                                             w = w + 1;
                                             // When widened on the left, the bar also starts one
@@ -333,9 +348,9 @@ namespace RalsaTec
                                             vorigex = x - 1;
                                         }
                                     }
-                                    if (Bui.BuiTabel.IndexOf(Tabel) < Bui.BuiTabel.Count - 1)
+                                    if (BuiTabel.IndexOf(Tabel) < BuiTabel.Count - 1)
                                     {
-                                        if (currentx < (((double)Bui.BuiTabel[Bui.BuiTabel.IndexOf(Tabel) + 1].Tijd) + vorigetjd) / ((double)tjdmax))
+                                        if (currentx < (((double)BuiTabel[BuiTabel.IndexOf(Tabel) + 1].Tijd) + vorigetjd) / ((double)tjdmax))
                                         {
                                             w = w + 1;
                                         }

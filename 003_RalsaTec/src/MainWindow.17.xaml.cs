@@ -622,7 +622,7 @@ namespace RalsaTec
             OnlineBui Bui = OnlineBuiTabel.SelectedItem as OnlineBui;
             if (Bui != null)
             {
-                BuiTekenen(OnlineBuiCanvas, Bui.BuiTabel, Properties.Settings.Default.AangepastHoeveelheid);
+                BuiTab.BuiTekenen(OnlineBuiCanvas, Bui.BuiTabel, Properties.Settings.Default.AangepastHoeveelheid);
             }
             else
             {
@@ -642,7 +642,7 @@ namespace RalsaTec
         {
             // The mouse wheel changes the graph's vertical maximum. BerekenNieuwMaximum receives
             // the current value, the wheel delta and 300.
-            ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid = BerekenNieuwMaximum(ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid, e.Delta, 300);
+            ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid = BuiTab.BerekenNieuwMaximum(ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid, e.Delta, 300);
         }
 
         private void OnlineBuiSelecteren(object sender, EventArgs e)
