@@ -623,7 +623,7 @@ namespace RalsaTec
             OnlineBui Bui = OnlineBuiTabel.SelectedItem as OnlineBui;
             if (Bui != null)
             {
-                BuiTekenen(OnlineBuiCanvas, Bui.BuiTabel, Properties.Settings.Default.AangepastHoeveelheid);
+                BuiTab.BuiTekenen(OnlineBuiCanvas, Bui.BuiTabel, Properties.Settings.Default.AangepastHoeveelheid);
             }
             else
             {
@@ -643,7 +643,7 @@ namespace RalsaTec
         {
             // The mouse wheel changes the graph's vertical maximum. BerekenNieuwMaximum receives
             // the current value, the wheel delta and 300.
-            ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid = BerekenNieuwMaximum(ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid, e.Delta, 300);
+            ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid = BuiTab.BerekenNieuwMaximum(ViewModel.Static.GrafiekInstellingen.AangepastHoeveelheid, e.Delta, 300);
         }
 
         private void OnlineBuiSelecteren(object sender, EventArgs e)
