@@ -131,7 +131,7 @@ namespace RalsaTec
 							VoorzieningType = VoorzieningTypes.Helper,
 							Groep = Bestemming,
 							Plattegrond = this,
-							Parameters = new List<Parameter>()
+							Parameters = new ObservableCollection<Parameter>()
 									{
 										new Parameter()
 										{
@@ -162,7 +162,7 @@ namespace RalsaTec
 
 					// The group is added only when it holds at least one helper, so no empty
 					// control group is created.
-					VoorzieningGroepToevoegen(Bestemming, OorsprongGroep);
+					MainWindow.Window.VoorzieningGroepToevoegen(Bestemming, OorsprongGroep);
 				}
 			}
 		}

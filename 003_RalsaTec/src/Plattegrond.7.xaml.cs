@@ -59,10 +59,8 @@ namespace RalsaTec
                         // group by its cell, and its parameter values are carried over.
                         foreach (Voorziening Voorziening in ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Rechthoek.Groep.Equals(Groep)))
                         {
-                            // A match needs the same Niveau, Rij and Kolom. If Niveau is null the
-                            // ?? false makes the match fail, so facilities without a level are
-                            // never paired here.
-                            Voorziening NieuweVoorziening = ViewModel.Input.Voorzieningen.Where(NieuweVoorziening => NieuweVoorziening.Rechthoek.Groep.Equals(NieuweRioleringGroep) && (NieuweVoorziening.Rechthoek.Niveau?.Equals(Voorziening.Rechthoek.Niveau) ?? false) && NieuweVoorziening.Rechthoek.Rij.Equals(Voorziening.Rechthoek.Rij) && NieuweVoorziening.Rechthoek.Kolom.Equals(Voorziening.Rechthoek.Kolom)).FirstOrDefault();
+                            // A match needs the same Niveau, Rij and Kolom.
+                            Voorziening NieuweVoorziening = ViewModel.Input.Voorzieningen.Where(NieuweVoorziening => NieuweVoorziening.Rechthoek.Groep.Equals(NieuweRioleringGroep) && NieuweVoorziening.Rechthoek.Niveau.Equals(Voorziening.Rechthoek.Niveau) && NieuweVoorziening.Rechthoek.Rij.Equals(Voorziening.Rechthoek.Rij) && NieuweVoorziening.Rechthoek.Kolom.Equals(Voorziening.Rechthoek.Kolom)).FirstOrDefault();
                             if (NieuweVoorziening != null)
                             {
                                 // This is the component with the same code within the new group's
@@ -357,7 +355,7 @@ namespace RalsaTec
             return await MahApps.Metro.Controls.Dialogs.DialogManager.ShowMessageAsync(metroWindow, title, message, dialogStyle, metroWindow.MetroDialogOptions);
         }
 
-        public async Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             MetroWindow metroWindow = this;
             metroWindow.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;

@@ -17,10 +17,6 @@ namespace RalsaTec
 {
     public partial class Plattegrond : MahApps.Metro.Controls.MetroWindow, System.ComponentModel.INotifyPropertyChanged
     {
-		internal System.Windows.Controls.TabControl PlattegrondNiveauControl;
-		internal System.Windows.Controls.Canvas PlattegrondCanvas;
-		internal System.Windows.Controls.Canvas PlattegrondOndergrondsCanvas;
-		internal MahApps.Metro.Controls.MetroTabControl GegevensControlPlattegrond;
         /// <summary>
         /// Window-level key handler: Ctrl+P takes a screenshot, the arrow keys move the selected
         /// groups on the active level, and Ctrl+V pastes a copy of the selection. It does nothing

@@ -63,6 +63,8 @@ namespace RalsaTec
         public BestemmingKiezen BestemmingKiezenWindow;
 
         private ProgressDialogController VoortgangsDialoog;
+        // Import state; ImportThreadCompleet sets it back to 0 when an import has ended.
+        private int Importeren = 0;
 
         private Microsoft.Office.Interop.Excel.Application ExcelApplicatie;
         private Microsoft.Office.Interop.Excel.Workbook Werkboek;
