@@ -163,11 +163,19 @@ namespace RalsaTec
             }
 
             // Invoke is synchronous. The drain and overflow passes below read
-            // ViewModel.Input.VoorzieningGroepen, so they must run after this assignment has
-            // completed on the UI thread.
+            // ViewModel.Input.VoorzieningGroepen and the groups' facilities, so they must run after
+            // the groups have been replaced on the UI thread. The imported groups are added as a
+            // drawn group is, so each gets its facilities and its data tab.
             Dispatcher.Invoke(new System.Action(() =>
             {
-                ViewModel.Input.VoorzieningGroepen = voorzieningGroepen;
+                foreach (VoorzieningGroep Groep in ViewModel.Input.VoorzieningGroepen.ToList())
+                {
+                    VoorzieningGroepVerwijderen(Groep);
+                }
+                foreach (VoorzieningGroep Groep in voorzieningGroepen)
+                {
+                    MainWindow.Window.VoorzieningGroepToevoegen(Groep, null);
+                }
 
                 // Earlier calculation results belong to the previous layout and are discarded.
                 ViewModel.Berekeningen.Clear();

@@ -179,6 +179,11 @@ namespace RalsaTec
             set { Groep = value; }
         }
         public string Code { get; set; }
+        /// <summary>
+        /// The group's number on the floor plan: one above the highest in use when
+        /// MainWindow.VoorzieningGroepToevoegen adds it.
+        /// </summary>
+        public int ElementNummer { get; set; }
         public DateTime Gemaakt { get; set; }
         public DateTime Gewijzigd { get; set; }
         public Plattegrond Plattegrond { get; set; }
