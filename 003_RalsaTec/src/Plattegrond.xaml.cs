@@ -105,6 +105,10 @@ namespace RalsaTec
 
             //Legenda laden
             LegendaLaden();
+
+            // The relation table can only be built once ViewModel is set here; the call that
+            // follows Show comes before this handler.
+            RelatieTabelAanmaken();
         }
 
         /// <summary>
