@@ -522,6 +522,9 @@ namespace RalsaTec
             if (System.IO.Directory.Exists(System.IO.Path.Combine(EmulatieDefaultsDirectory, "verdamping"))) { System.IO.Directory.Move(System.IO.Path.Combine(EmulatieDefaultsDirectory, "verdamping"), EmulatieVerdampingenDirectory); }
             if (System.IO.File.Exists(System.IO.Path.Combine(EmulatieDefaultsDirectory, "buien.xml"))) { System.IO.File.Delete(System.IO.Path.Combine(EmulatieDefaultsDirectory, "buien.xml")); }
 
+            // The window's own resources: its tables read their styles from Resources (Style.xaml).
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/RalsaTec;component/src/Style.xaml") });
+
             // DataContext, Input and Static are set before the XAML is loaded, so bindings created
             // here find a complete view model at once.
             InitializeComponent();
