@@ -522,6 +522,21 @@ namespace RalsaTec
             if (System.IO.Directory.Exists(System.IO.Path.Combine(EmulatieDefaultsDirectory, "verdamping"))) { System.IO.Directory.Move(System.IO.Path.Combine(EmulatieDefaultsDirectory, "verdamping"), EmulatieVerdampingenDirectory); }
             if (System.IO.File.Exists(System.IO.Path.Combine(EmulatieDefaultsDirectory, "buien.xml"))) { System.IO.File.Delete(System.IO.Path.Combine(EmulatieDefaultsDirectory, "buien.xml")); }
 
+            /* Inlezen ~ Rekentools */
+            // Read before the window is built, so its tool tiles bind to a filled list; without
+            // the file the list stays empty and every tool tile stays closed.
+            if (!String.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.DefaultDirectory))
+            {
+                try
+                {
+                    RekentoolsInlezen(System.IO.Path.Combine(ViewModel.Static.Instellingen.DefaultDirectory, "rekentools.xml"));
+                }
+                catch (System.IO.IOException Fout)
+                {
+                    ShowMessage("REKENTOOLS INLEZEN", Fout.Message).ConfigureAwait(false);
+                }
+            }
+
             // DataContext, Input and Static are set before the XAML is loaded, so bindings created
             // here find a complete view model at once.
             InitializeComponent();
