@@ -525,6 +525,21 @@ namespace RalsaTec
             // The window's own resources: its tables read their styles from Resources (Style.xaml).
             Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/RalsaTec;component/src/Style.xaml") });
 
+            /* Inlezen ~ Rekentools */
+            // Read before the window is built, so its tool tiles bind to a filled list; without
+            // the file the list stays empty and every tool tile stays closed.
+            if (!String.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.DefaultDirectory))
+            {
+                try
+                {
+                    RekentoolsInlezen(System.IO.Path.Combine(ViewModel.Static.Instellingen.DefaultDirectory, "rekentools.xml"));
+                }
+                catch (System.IO.IOException Fout)
+                {
+                    ShowMessage("REKENTOOLS INLEZEN", Fout.Message).ConfigureAwait(false);
+                }
+            }
+
             // DataContext, Input and Static are set before the XAML is loaded, so bindings created
             // here find a complete view model at once.
             InitializeComponent();
