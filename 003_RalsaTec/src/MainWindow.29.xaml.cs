@@ -1,10 +1,13 @@
 using MahApps.Metro.Controls;
 using Microsoft.Maps.MapControl.WPF;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Documents;
+using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
 
@@ -338,7 +341,7 @@ namespace RalsaTec
             {
                 Content = Paneel(
                     new TextBlock { Text = "Ctrl (ingedrukt): helpcursor" },
-                    new TextBlock { Text = "pijl links: vergrote overzichtsgrafiek" },
+                    new TextBlock { Text = "pijl links: vergrote grafiek van het resultaat" },
                     new TextBlock { Text = "pijl rechts: vergrote weergave sluiten" })
             });
 
@@ -358,27 +361,28 @@ namespace RalsaTec
             WindowFlyouts.Items.Add(onderdelenFlyout);
 
             // Tabellen
-            OverzichtKolommenTabel = Tabel("Static.Rekentools");
+            OverzichtKolommenTabel = KolommenTabel("OverzichtKolommen", new OverzichtKolommen().Volgorde);
             // Both column tables share one handler, which must use the sender to know which table
             // changed.
             OverzichtKolommenTabel.SelectionChanged += KolommenTabelWijzigen;
-            ResultaatKolommenTabel = Tabel("Static.Rekentools");
+            ResultaatKolommenTabel = KolommenTabel("ResultaatKolommen", new ResultaatKolommen().Volgorde);
             ResultaatKolommenTabel.SelectionChanged += KolommenTabelWijzigen;
             // GrootFlyout already adds the table flyout to WindowFlyouts, so it must not be added
             // a second time. It also gets the same key handler as the large views.
             TabellenFlyout = GrootFlyout(Paneel(OverzichtKolommenTabel, ResultaatKolommenTabel));
 
             // Grote weergaven: each holds its graph as the only child of a Grid, where
-            // GrafiekenUpdaten and the graphs themselves look for it.
-            OverzichtGrootFlyout = GrootFlyout(Rooster(new OverzichtGrafiek()));
-            GebiedenGrootFlyout = GrootFlyout(Rooster(new GebiedenGrafiek()));
-            OppervlakGrootFlyout = GrootFlyout(Rooster(new OppervlakkenGrafiek()));
-            VoorzieningGroepGrootFlyout = GrootFlyout(Rooster(new VoorzieningGroepenGrafiek()));
-            VoorzieningGrootFlyout = GrootFlyout(Rooster(new VoorzieningenGrafiek()));
-            VerloopGrootFlyout = GrootFlyout(Rooster(new VerloopGrafiek()));
-            CumulatiefVerloopGrootFlyout = GrootFlyout(Rooster(new CumulatiefVerloopGrafiek()));
-            WaterstandGrootFlyout = GrootFlyout(Rooster(new WaterstandGrafiek()));
-            WatervraagGrootFlyout = GrootFlyout(Rooster(new WatervraagGrafiek()));
+            // TijdstipAanpassen and the graphs themselves look for it. They enlarge the graphs of a
+            // result tab, one per chart tab and in the same order (ResultaatTab.GrafiekVergroten).
+            OverzichtGrootFlyout = GrootFlyout(Rooster(new SysteemGrafiek(), SysteemGrafiek.ResultaatNummerProperty));
+            GebiedenGrootFlyout = GrootFlyout(Rooster(new GebiedenGrafiek(), GebiedenGrafiek.ResultaatNummerProperty));
+            OppervlakGrootFlyout = GrootFlyout(Rooster(new OppervlakkenGrafiek(), GrafiekBasis.ResultaatNummerProperty));
+            VoorzieningGroepGrootFlyout = GrootFlyout(Rooster(new VoorzieningGroepenGrafiek(), VoorzieningGroepenGrafiek.ResultaatNummerProperty));
+            VoorzieningGrootFlyout = GrootFlyout(Rooster(new VoorzieningenGrafiek(), GrafiekBasis.ResultaatNummerProperty));
+            VerloopGrootFlyout = GrootFlyout(Rooster(new VerloopGrafiek(), GrafiekBasis.ResultaatNummerProperty));
+            CumulatiefVerloopGrootFlyout = GrootFlyout(Rooster(new CumulatiefVerloopGrafiek(), CumulatiefVerloopGrafiek.ResultaatNummerProperty));
+            WaterstandGrootFlyout = GrootFlyout(Rooster(new WaterstandGrafiek(), WaterstandGrafiek.ResultaatNummerProperty));
+            WatervraagGrootFlyout = GrootFlyout(Rooster(new WatervraagGrafiek(), GrafiekBasis.ResultaatNummerProperty));
             // DebietGrafiekTekenen also draws DebietCanvas in the discharge tab. The handler is
             // shared, so it must draw on the canvas that raised SizeChanged.
             LozingenGrootCanvas = Tekenvlak(DebietGrafiekTekenen);
@@ -506,6 +510,7 @@ namespace RalsaTec
             // DataGrid is a Selector, so this SelectionChanged bubbles further up to
             // LozingSelecteren, LocatieControlChanged and MenuItemChanged.
             LozingenTabel.SelectionChanged += SelecteerLozingTabel;
+            RijOpenen(LozingenTabel, SelecteerLozing);
             DebietCanvas = Tekenvlak(DebietGrafiekTekenen);
             // The discharge graph widens its canvas for a long discharge and measures it against
             // the ScrollViewer around it.
@@ -528,9 +533,14 @@ namespace RalsaTec
 
             // Metingen
             MeetpuntenTabel = Tabel("Static.Instellingen.LocatieSelectie.Meetpunten");
-            // SourceUpdated is raised only for bindings that set NotifyOnSourceUpdated. Without
-            // that on the grid's bindings, this handler never runs.
+            // SourceUpdated is raised only for bindings that set NotifyOnSourceUpdated, as the
+            // tick that shows a point in the values chart does.
+            MeetpuntenTabel.AutoGenerateColumns = false;
+            MeetpuntenTabel.Columns.Add(new DataGridCheckBoxColumn { Header = "zichtbaar", Binding = new Binding("Zichtbaar") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, NotifyOnSourceUpdated = true } });
+            MeetpuntenTabel.Columns.Add(new DataGridTextColumn { Header = "code", Binding = new Binding("Code"), IsReadOnly = true });
+            MeetpuntenTabel.Columns.Add(new DataGridTextColumn { Header = "omschrijving", Binding = new Binding("Omschrijving"), IsReadOnly = true });
             MeetpuntenTabel.SourceUpdated += MeetpuntZichtbaarAanpassen;
+            RijOpenen(MeetpuntenTabel, SelecteerMeetpunt);
             MeetpuntKaartLeeg = new Label();
             MeetpuntKaartContent = new ContentControl();
 
@@ -599,8 +609,9 @@ namespace RalsaTec
                         Knop(SysteemOpenen)))
             };
 
-            // The tab order here fixes the index of each location tab.
-            LocatieControl = Tabs(ProefOverzicht, Lozingen, Metingen, ProefLocatie);
+            // The tab order here fixes the index of each location tab: SelecteerLozing opens 2 and
+            // SelecteerMeetpunt 3.
+            LocatieControl = Tabs(ProefOverzicht, ProefLocatie, Lozingen, Metingen);
             // The same applies here: LocatieControl changes, and DataGrid selections inside it,
             // bubble up to the menu's handler.
             LocatieControl.SelectionChanged += LocatieControlChanged;
@@ -625,9 +636,13 @@ namespace RalsaTec
         private void NeerslagReeksenOpbouwen()
         {
             OnlineNeerslagReeksenControl = new TabControl();
+            // A double-click on a set opens its tab, which NeerslagReeksenInlezen adds after this one.
+            var reeksSets = Tabel("Static.NeerslagReeksenSets");
+            RijOpenen(reeksSets, SelecteerNeerslagReeksSet);
             NeerslagReeksenControl = Tabs(new TabItem
             {
                 Content = Paneel(
+                    reeksSets,
                     OnlineNeerslagReeksenControl,
                     Paneel(
                         Knop(OnlineNeerslagReeksenDownloaden),
@@ -674,11 +689,18 @@ namespace RalsaTec
 
         private void BuienOpbouwen()
         {
-            // Aangepaste buien
+            // Overzicht van de buien: a double-click on a storm opens its tab.
+            var reguliereBuien = Tabel("Static.BuienRegulier");
+            RijOpenen(reguliereBuien, SelecteerReguliereBui);
+            var extremeBuien = Tabel("Static.BuienExtreem");
+            RijOpenen(extremeBuien, SelecteerExtremeBui);
             AangepasteBuienTabel = Tabel("Static.BuienAangepast");
+            RijOpenen(AangepasteBuienTabel, SelecteerAangepasteBui);
             var aangepasteBuien = new TabItem
             {
                 Content = Paneel(
+                    reguliereBuien,
+                    extremeBuien,
                     AangepasteBuienTabel,
                     Paneel(Knop(AangepasteBuiWijzigen), Knop(AangepasteBuiVerwijderen)))
             };
@@ -714,13 +736,14 @@ namespace RalsaTec
             AangepastBuiControl.SelectionChanged += NieuweBui;
             BuiAangepast = new TabItem { Content = AangepastBuiControl };
 
-            // The order of these five tabs sets their indexes in BuiTypeControl.
+            // The order of these five tabs sets their indexes in BuiTypeControl: SelecteerReguliereBui
+            // opens 1, SelecteerExtremeBui 2 and SelecteerAangepasteBui 3.
             BuiTypeControl = Tabs(
                 aangepasteBuien,
-                OnlineAangepasteBuien,
                 new TabItem { Content = RegulierBuiControl },
                 new TabItem { Content = ExtreemBuiControl },
-                BuiAangepast);
+                BuiAangepast,
+                OnlineAangepasteBuien);
             // Selection changes from the tables and nested tab controls inside the storm tabs also
             // bubble up to BuiTabSchakelen.
             BuiTypeControl.SelectionChanged += BuiTabSchakelen;
@@ -731,13 +754,8 @@ namespace RalsaTec
 
         private void SimulatieOpbouwen()
         {
-            SnelkeuzeOppervlakken = new Grid();
-            for (int i = 0; i < 5; i++)
-                SnelkeuzeOppervlakken.Children.Add(Tekstvak(SimulatieWijziging));
-
-            StandaardOppervlakken = new Grid();
-            for (int i = 0; i < 12; i++)
-                StandaardOppervlakken.Children.Add(Tekstvak(SimulatieWijziging));
+            SnelkeuzeOppervlakken = Oppervlakvakken(5);
+            StandaardOppervlakken = Oppervlakvakken(12);
 
             AangepasteOppervlakken = new Grid();
 
@@ -747,6 +765,8 @@ namespace RalsaTec
                 new TabItem { Content = AangepasteOppervlakken });
 
             VoorzieningenTabel = Tabel("Input.Voorzieningen");
+            // The columns follow the tool's facility part; SimulatieLezen builds them.
+            VoorzieningenTabel.AutoGenerateColumns = false;
             VoorzieningenTabel.SelectedCellsChanged += VoorzieningSelecteren;
 
             // This is the first of three copies of the settings block. Each copy's selectors go
@@ -770,6 +790,29 @@ namespace RalsaTec
             // loses focus, not only when the tab itself is left.
             Simulatie.LostFocus += SimulatieTabVerlaten;
             Menu.Items.Add(Simulatie);
+        }
+
+        /// <summary>
+        /// The columns of VoorzieningenTabel for the active tool's facility part, as SimulatieLezen
+        /// binds their visibility: the row number and the description, then a column per part
+        /// parameter from the fourth on (column k shows parameter k + 1), and last the
+        /// disconnection percentage. A parameter column shows the value the facility holds for it.
+        /// </summary>
+        private void VoorzieningKolommenOpbouwen()
+        {
+            SysteemOnderdeel Onderdeel = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals("voorziening")).FirstOrDefault();
+            Voorziening Voorbeeld = ViewModel.Input.Voorzieningen.FirstOrDefault();
+
+            VoorzieningenTabel.Columns.Clear();
+            VoorzieningenTabel.Columns.Add(new DataGridTextColumn { Header = "#", Binding = new Binding { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(DataGridRow), 1), Converter = new RowIndexConverter() } });
+            VoorzieningenTabel.Columns.Add(new DataGridTextColumn { Header = "omschrijving", Binding = new Binding("Omschrijving") });
+            for (int i = 3; i < (Onderdeel?.SysteemOnderdeelParameters?.Count ?? 0); i++)
+            {
+                Parameter Parameter = Voorbeeld?.Parameters?.ElementAtOrDefault(i);
+                string Waarde = Parameter?.Bool != null ? "Bool" : Parameter?.Int != null ? "Int" : Parameter?.String != null ? "String" : "Double";
+                VoorzieningenTabel.Columns.Add(new DataGridTextColumn { Header = Onderdeel.SysteemOnderdeelParameters[i].Omschrijving, Binding = new Binding("Parameters[" + i + "]." + Waarde) });
+            }
+            VoorzieningenTabel.Columns.Add(new DataGridTextColumn { Header = "afkoppelpercentage", Binding = new Binding("AfkoppelPercentage") });
         }
 
         private void SimulatieDetailOpbouwen()
@@ -834,7 +877,13 @@ namespace RalsaTec
 
         private void WaterbalansOpbouwen()
         {
-            OverzichtTabel = new DataGrid();
+            // The first column names the result. The others are the overview's columns in
+            // OverzichtKolommen.Volgorde: SimulatieLezen binds their visibility to those flags and
+            // TijdstipAanpassen their values to the result groups at the chosen moment.
+            OverzichtTabel = new DataGrid { AutoGenerateColumns = false, IsReadOnly = true };
+            OverzichtTabel.Columns.Add(new DataGridTextColumn { Header = "resultaat", Binding = new Binding("Code") });
+            foreach (string kolom in new OverzichtKolommen().Volgorde)
+                OverzichtTabel.Columns.Add(new DataGridTextColumn { Header = kolom });
 
             AbsoluutOverzicht = new OverzichtGrafiek();
             AbsoluutTab = new TabItem { Content = AbsoluutOverzicht };
@@ -1067,8 +1116,62 @@ namespace RalsaTec
             return tabel;
         }
 
-        private static Grid Rooster(UIElement grafiek)
+        /// <summary>
+        /// A table of the calculation tools for the tables flyout: the tool's name, then a tick per
+        /// column of the overview or result tables (the Visibility flags of <paramref name="kolommen"/>
+        /// in their Volgorde), which those columns follow.
+        /// </summary>
+        private static DataGrid KolommenTabel(string kolommen, List<string> volgorde)
         {
+            var tabel = Tabel("Static.Rekentools");
+            tabel.AutoGenerateColumns = false;
+            tabel.Columns.Add(new DataGridTextColumn { Header = "rekentool", Binding = new Binding("Naam"), IsReadOnly = true });
+            foreach (string kolom in volgorde)
+                tabel.Columns.Add(new DataGridCheckBoxColumn { Header = kolom, Binding = new Binding(kolommen + "." + kolom) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Converter = new VisibilityBoolConverter() } });
+            return tabel;
+        }
+
+        /// <summary>A double-click on a row goes to <paramref name="openen"/>, with the row as sender.</summary>
+        private void RijOpenen(DataGrid tabel, MouseButtonEventHandler openen)
+        {
+            tabel.RowStyle = new Style(typeof(DataGridRow), TryFindResource("MetroDataGridRow") as Style);
+            tabel.RowStyle.Setters.Add(new EventSetter(Control.MouseDoubleClickEvent, openen));
+        }
+
+        /// <summary>
+        /// A row per surface i of the simulation's Oppervlakken, as the tab's header counts and
+        /// SimulatieLezen read them: its name and its area (Parameters[0]). The quick-choice grid
+        /// shows the first surfaces, which the tool lists first.
+        /// </summary>
+        private Grid Oppervlakvakken(int aantal)
+        {
+            var rooster = new Grid();
+            for (int i = 0; i < aantal; i++)
+            {
+                rooster.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40) });
+                var naam = new Label();
+                naam.SetBinding(ContentControl.ContentProperty, "Input.Oppervlakken[" + i + "].Omschrijving");
+                var oppervlak = new Binding("Input.Oppervlakken[" + i + "].Parameters[0].Double") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, ValidatesOnExceptions = true };
+                oppervlak.ValidationRules.Add(new DoubleValidation());
+                var tekstvak = Tekstvak(SimulatieWijziging);
+                tekstvak.Width = 60;
+                tekstvak.HorizontalAlignment = HorizontalAlignment.Right;
+                tekstvak.SetBinding(TextBox.TextProperty, oppervlak);
+                Grid.SetRow(naam, i);
+                Grid.SetRow(tekstvak, i);
+                rooster.Children.Add(naam);
+                rooster.Children.Add(tekstvak);
+            }
+            return rooster;
+        }
+
+        /// <summary>
+        /// A large view's graph shows the selected result (ResultaatInstellingen.ResultaatNummer),
+        /// that of the result tab it enlarges.
+        /// </summary>
+        private static Grid Rooster(FrameworkElement grafiek, DependencyProperty resultaatNummer)
+        {
+            grafiek.SetBinding(resultaatNummer, "Input.ResultaatInstellingen.ResultaatNummer");
             var rooster = new Grid();
             rooster.Children.Add(grafiek);
             return rooster;

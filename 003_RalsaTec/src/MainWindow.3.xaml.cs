@@ -730,6 +730,8 @@ namespace RalsaTec {
         private void StandaardBuienInlezen() {
             string[] FileEsComponenten = new string[] { "regulier", "extreem" };
             System.Collections.ObjectModel.ObservableCollection<Bui>[] BuienComponenten = new System.Collections.ObjectModel.ObservableCollection<Bui>[] { this.ViewModel.Static.BuienRegulier, this.ViewModel.Static.BuienExtreem };
+            System.Windows.Controls.TabControl[] BuiControls = { this.RegulierBuiControl, this.ExtreemBuiControl };
+            string[] BuiTypen = { "Regulier", "Extreem" };
 
             for (int i = 0; i < BuienComponenten.Count(); i++) {
                 string DocumentPad = System.IO.Path.Combine(this.ViewModel.Static.Instellingen.DefaultDirectory, FileEsComponenten[i] + ".xml");
@@ -744,6 +746,12 @@ namespace RalsaTec {
 
                         foreach (System.Xml.XmlNode Node in Nodes) {
                             this.BuiInlezen(DocumentPad, Node, BuienComponenten[i], FileEsComponenten[i]);
+                        }
+
+                        // A read-only storm tab per storm, in list order, as SelecteerReguliereBui and
+                        // SelecteerExtremeBui open them; the custom storms get theirs in AangepasteBuienInlezen.
+                        foreach (Bui Bui in BuienComponenten[i]) {
+                            BuiControls[i].Items.Add(new System.Windows.Controls.TabItem { Header = Bui.Naam.ToUpper(), Content = new BuiTab { BuiNummer = Bui.Nummer, BuiType = BuiTypen[i], AlleenLezen = true } });
                         }
                     }
                 } catch (System.IO.FileNotFoundException Exception) {

@@ -1706,6 +1706,7 @@ namespace RalsaTec
                                 // index 3, and the last column binds to AfkoppelenMogelijk
                                 // instead. Example: column 4 binds parameter 5.
                                 int TabelIndex = 3;
+                                VoorzieningKolommenOpbouwen();
 
                                 foreach (DataGridColumn Kolom in VoorzieningenTabel.Columns)
                                 {

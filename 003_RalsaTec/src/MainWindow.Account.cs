@@ -94,16 +94,17 @@ namespace RalsaTec
         #region Sneltoetsen
 
         /// <summary>
-        /// PreviewKeyDown op het venster komt vóór de tabellen. De pijl naar links opent, terwijl het
-        /// waterbalansoverzicht zichtbaar is, de vergrote overzichtsgrafiek en tekent die meteen.
-        /// Andere toetsen gaan door, zodat een vergrote weergave zich met de pijl naar rechts sluit.
+        /// PreviewKeyDown op het venster komt vóór de tabellen. De pijl naar links opent, terwijl een
+        /// resultaattabblad zichtbaar is, de vergrote weergave van de grafiek die het toont, en
+        /// tekent de open weergaven voor het gekozen tijdstip. Andere toetsen gaan door, zodat een
+        /// vergrote weergave zich met de pijl naar rechts sluit.
         /// </summary>
         private void ResultaatHotkeys(object sender, KeyEventArgs e)
         {
-            if (e.Key.Equals(Key.Left) && Waterbalans.Equals(Menu.SelectedItem) && WaterbalansOverzicht.Equals(WaterbalansControl.SelectedItem))
+            if (e.Key.Equals(Key.Left) && Waterbalans.Equals(Menu.SelectedItem) && ((WaterbalansControl.SelectedItem as TabItem)?.Content as TabControl)?.SelectedItem is TabItem ResultaatItem && ResultaatItem.Content is ResultaatTab ResultaatTab)
             {
-                OverzichtGrootFlyout.IsOpen = true;
-                ((OverzichtGrootFlyout.Content as Grid).Children[0] as OverzichtGrafiek).Tekenen();
+                ResultaatTab.GrafiekVergroten();
+                TijdstipAanpassen(sender, e);
                 e.Handled = true;
             }
         }

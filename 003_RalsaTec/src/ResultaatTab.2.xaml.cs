@@ -281,6 +281,18 @@ namespace RalsaTec
         }
 
         /// <summary>
+        /// Opens or closes the large view of the chart that is showing: the window's large views
+        /// follow the chart tabs in their order, from the overview's on.
+        /// </summary>
+        internal void GrafiekVergroten()
+        {
+            if (GrafiekenControl.SelectedIndex >= 0)
+            {
+                ToggleFlyout(MainWindow.Flyouts.Items.IndexOf(MainWindow.OverzichtGrootFlyout) + GrafiekenControl.SelectedIndex);
+            }
+        }
+
+        /// <summary>
         /// Selecting a facility group clears any facility selection in both tables and in the
         /// settings. Only one of the two kinds is ever selected at a time.
         /// </summary>
