@@ -512,6 +512,8 @@ namespace RalsaTec
             LozingenTabel.SelectionChanged += SelecteerLozingTabel;
             RijOpenen(LozingenTabel, SelecteerLozing);
             DebietCanvas = Tekenvlak(DebietGrafiekTekenen);
+            // A Paneel and a ScrollViewer give a canvas no height, so each graph in one has its own.
+            DebietCanvas.Height = 200;
             // The discharge graph widens its canvas for a long discharge and measures it against
             // the ScrollViewer around it.
             DebietGroupBox = new GroupBox { Content = new ScrollViewer { Content = DebietCanvas, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto } };
@@ -553,6 +555,7 @@ namespace RalsaTec
             MetingSliderContainer.Children.Add(MetingSlider);
 
             MeetwaardenCanvas = Tekenvlak(MeetwaardenGrafiekTekenen);
+            MeetwaardenCanvas.Height = 200;
             // PreviewMouseMove tunnels, so this handler sees every mouse move over the canvas
             // before its children do.
             MeetwaardenCanvas.PreviewMouseMove += MeetwaardenHoverPoint;
@@ -653,9 +656,12 @@ namespace RalsaTec
             // ignore events whose source is not Menu.
             NeerslagReeksenControl.SelectionChanged += NeerslagReeksGroepSelecteren;
 
+            // The series tabs fill the height that the DockPanel hands its last child.
+            var reeksenInfo = Knop(NeerslagreeksenInfoOpenen);
+            DockPanel.SetDock(reeksenInfo, Dock.Top);
             NeerslagReeksen = new TabItem
             {
-                Content = Paneel(Knop(NeerslagreeksenInfoOpenen), NeerslagReeksenControl)
+                Content = new DockPanel { Children = { reeksenInfo, NeerslagReeksenControl } }
             };
             Menu.Items.Add(NeerslagReeksen);
         }
@@ -667,6 +673,7 @@ namespace RalsaTec
             VerdampingenOverzichtTabel = Tabel("Static.Verdampingen");
             VerdampingenOverzichtTabel.SelectedCellsChanged += VerdampingSelecteren;
             VerdampingCanvas = Tekenvlak(VerdampingGrafiekTekenen);
+            VerdampingCanvas.Height = 200;
             VerdampingenOverzicht = new TabItem
             {
                 Content = Paneel(
@@ -709,6 +716,7 @@ namespace RalsaTec
             OnlineBuiTabel = Tabel("Static.OnlineBuien");
             OnlineBuiTabel.SelectedCellsChanged += OnlineBuiSelecteren;
             OnlineBuiCanvas = Tekenvlak(OnlineBuiGrafiekTekenen);
+            OnlineBuiCanvas.Height = 200;
             var buiGrafiek = new GroupBox { Content = OnlineBuiCanvas };
             // The wheel handler sits on the group box, not on the canvas. MouseWheel bubbles, so
             // scrolling over the chart or the box header both zoom.
@@ -748,7 +756,10 @@ namespace RalsaTec
             // bubble up to BuiTabSchakelen.
             BuiTypeControl.SelectionChanged += BuiTabSchakelen;
 
-            Buien = new TabItem { Content = Paneel(BuiTypeControl, Knop(BuienInformatieOpenen)) };
+            // The storm tabs fill the height that the DockPanel hands its last child.
+            var buienInfo = Knop(BuienInformatieOpenen);
+            DockPanel.SetDock(buienInfo, Dock.Bottom);
+            Buien = new TabItem { Content = new DockPanel { Children = { buienInfo, BuiTypeControl } } };
             Menu.Items.Add(Buien);
         }
 
@@ -818,6 +829,7 @@ namespace RalsaTec
         private void SimulatieDetailOpbouwen()
         {
             SchematiseringCanvas = Tekenvlak(SchematiseringTekenen);
+            SchematiseringCanvas.Height = 200;
             SimulatieDetailPaginaTab = Tabs(new TabItem { Content = SchematiseringCanvas });
 
             LocatieLeeg = new Label();
@@ -856,6 +868,8 @@ namespace RalsaTec
         {
             NoordZuidCanvas = Tekenvlak(NoordZuidDoorsnedeTekenen);
             OostWestCanvas = Tekenvlak(OostWestDoorsnedeTekenen);
+            NoordZuidCanvas.Height = 200;
+            OostWestCanvas.Height = 200;
 
             // This is the floor-plan tab's copy. Together with the two above there are three sets
             // of selectors to keep in step.
