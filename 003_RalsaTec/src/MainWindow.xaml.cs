@@ -560,6 +560,8 @@ namespace RalsaTec
 
             /* Versieweergave van applicatie bepalen */
             Version ApplicatieVersie = Assembly.GetEntryAssembly().GetName().Version;
+            ViewModel.Static.Instellingen.VersieNummer = ApplicatieVersie.ToString(2);
+            ViewModel.Static.Instellingen.BuildNummer = ApplicatieVersie.Build;
             // Build is read as a number of days and Revision as a number of two-second steps, both
             // counted from the start of 2000. For example, Revision 1800 adds 3600 seconds, which
             // is one hour. This only gives a real build time when the version numbers are
