@@ -302,7 +302,7 @@ namespace RalsaTec
 
                                     TabItem Tab = new TabItem { Header = Parameter.Result.ToUpper() };
                                     ControlsHelper.SetHeaderFontSize(Tab, 14);
-                                    VerdampingTab VerdampingTab = new VerdampingTab { Type = "Aangepast", Code = Parameter.Result, AlleenLezen = false };
+                                    VerdampingTab VerdampingTab = new VerdampingTab { Type = "Aangepast", Code = Parameter.Result, AlleenLezen = false, Nieuw = true };
                                     Tab.Content = VerdampingTab;
                                     VerdampingControl.Items.Add(Tab);
                                     VerdampingControl.SelectedItem = Tab;

@@ -11,9 +11,9 @@ namespace RalsaTec
 {
     /// <summary>
     /// Interaction logic for VerdampingTab.xaml: one evaporation series with its description,
-    /// factor and monthly values in mm. A series that is not read-only is written after an edit to
-    /// _verdampingen/&lt;Code&gt;.xml in the projects folder, in the form that VerdampingInlezen
-    /// and the engine read.
+    /// factor and monthly values in mm. A series that is not read-only is written when it is made
+    /// and after an edit to _verdampingen/&lt;Code&gt;.xml in the projects folder, in the form that
+    /// VerdampingInlezen and the engine read.
     /// </summary>
     public partial class VerdampingTab : UserControl, INotifyPropertyChanged
     {
@@ -37,6 +37,11 @@ namespace RalsaTec
 
         public bool AlleenLezen { get; set; }
 
+        /// <summary>
+        /// A series just made in NieuweVerdamping, not yet written.
+        /// </summary>
+        public bool Nieuw { get; set; }
+
         public Verdamping Verdamping
         {
             get { return _verdamping; }
@@ -47,8 +52,11 @@ namespace RalsaTec
         {
             ViewModel = (ViewModel)DataContext;
             Verdamping = ViewModel.Static.Verdampingen.Where(Parameter => Parameter.Code.Equals(Code)).FirstOrDefault();
-            // Showing the series fills the text boxes, which is no edit.
-            VerdampingAangepast = false;
+            // Showing the series fills the text boxes, which is no edit; a new series is written at
+            // once with its start values, so a simulation can choose it unedited.
+            VerdampingAangepast = Nieuw;
+            Nieuw = false;
+            VerdampingOpslaan(sender, e);
         }
 
         private void ParameterAangepast(object sender, EventArgs e)
