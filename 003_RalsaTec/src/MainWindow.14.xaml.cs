@@ -460,11 +460,11 @@ namespace RalsaTec
 
             if (InloopAangepastTabel.SelectedItem != null)
             {
-                // The copy's runoff type starts at the new item's default. " kopie" is appended to
+                // The copy's runoff type starts at the original's. " kopie" is appended to
                 // the type and both descriptions until no existing item has the same runoff type.
                 // For example, with "A" and "A kopie" present, the copy becomes "A kopie kopie".
                 // Each pass rebuilds the name from the original and appends the suffix n times.
-                var InloopKopie = new Inloop();
+                var InloopKopie = new Inloop() { TypeAfstroming = InloopAangepastKopie1.TypeAfstroming };
                 var n = 0;
 
                 while (ViewModel.Input.InloopAangepast.Where(Parameter => Parameter.TypeAfstroming.Equals(InloopKopie.TypeAfstroming)).FirstOrDefault() != null)
@@ -666,13 +666,23 @@ namespace RalsaTec
             ViewModel.Input.VoorzieningGegevens.RemoveAt(VoorzieningIndex);
 
             // Surfaces and destinations refer to a facility by its index. The facility's own
-            // standard surfaces go with it, and every higher index moves down by one. A
+            // standard surfaces go with it; its custom surfaces, one row per runoff type that the
+            // custom-surface grid binds by position, lose their area. Every higher index moves
+            // down by one. A
             // destination that was the removed facility becomes the facility's own index, which
             // means no destination.
             foreach (Oppervlak Oppervlak in ViewModel.Input.Oppervlakken.Where(Parameter => Parameter.Voorziening.Equals(VoorzieningIndex)).ToList())
             {
                 ViewModel.Input.Oppervlakken.Remove(Oppervlak);
             }
+            // Emptying a bound area raises SimulatieWijziging, which is held off as in
+            // OppervlakkenAangepastLaden.
+            WijzigingOverride = true;
+            foreach (Parameter Grootte in ViewModel.Input.OppervlakkenAangepast.Where(Parameter => Parameter.Voorziening.Equals(VoorzieningIndex)).SelectMany(Parameter => Parameter.Parameters))
+            {
+                Grootte.Double = string.Empty;
+            }
+            WijzigingOverride = false;
             foreach (Oppervlak Oppervlak in ViewModel.Input.Oppervlakken.Concat(ViewModel.Input.OppervlakkenAangepast).Where(Parameter => Parameter.Voorziening > VoorzieningIndex))
             {
                 Oppervlak.Voorziening -= 1;

@@ -701,6 +701,8 @@ namespace RalsaTec
                         Naam = VoorzieningParameter.Naam,
                         String = VoorzieningParameter.String,
                         Double = VoorzieningParameter.Double,
+                        Int = VoorzieningParameter.Int,
+                        Bool = VoorzieningParameter.Bool,
                         Actief = VoorzieningParameter.Actief,
                         Zichtbaar = VoorzieningParameter.Zichtbaar,
                         Opslaan = VoorzieningParameter.Opslaan

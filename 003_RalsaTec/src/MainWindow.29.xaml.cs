@@ -1001,12 +1001,15 @@ namespace RalsaTec
             // return the controls that differ per copy.
             var instellingen = Paneel(Knop(HulpVragen), Knop(SimulatieRekenen));
 
-            instellingen.Children.Add(Schakelaar());
-            neerslagReeksSet = Keuzeknop();
+            // The first two switches, the pickers, the dates and the first two text boxes hold
+            // ReeksParameters, the other two text boxes and the last switch BuiParameters, where
+            // SimulatieLezen reads them into and SimulatieOpslaan writes them from.
+            instellingen.Children.Add(Schakelaar("Input.ReeksParameters[0].Bool"));
+            neerslagReeksSet = Keuzeknop("Static.NeerslagReeksenSets", "Input.ReeksParameters[1].Set", "Code");
             instellingen.Children.Add(neerslagReeksSet);
 
-            instellingen.Children.Add(Schakelaar());
-            neerslagReeksCode = Keuzeknop();
+            instellingen.Children.Add(Schakelaar("Input.ReeksParameters[8].Bool"));
+            neerslagReeksCode = Keuzeknop("Input.ReeksParameters[1].Set.NeerslagReeksen", "Input.ReeksParameters[2].Reeks", "Code");
             instellingen.Children.Add(neerslagReeksCode);
 
             // The two date pickers share one handler, so that handler cannot tell from the event
@@ -1014,23 +1017,33 @@ namespace RalsaTec
             for (int i = 0; i < 2; i++)
             {
                 var datum = new DatePicker();
+                datum.SetBinding(DatePicker.SelectedDateProperty, "Input.ReeksParameters[" + (i + 3) + "].DateTime");
                 datum.SelectedDateChanged += SimulatieWijziging;
                 instellingen.Children.Add(datum);
             }
 
-            verdampingsReeksCode = Keuzeknop();
+            verdampingsReeksCode = Keuzeknop("Static.Verdampingen", "Input.ReeksParameters[5].Verdamping", "Omschrijving");
             instellingen.Children.Add(verdampingsReeksCode);
 
             // These four text boxes raise SimulatieWijziging on every keystroke, including input
             // that is partly typed or empty.
-            for (int i = 0; i < 4; i++)
-                instellingen.Children.Add(Tekstvak(SimulatieWijziging));
+            foreach (string waarde in new[] { "Input.ReeksParameters[6]", "Input.ReeksParameters[7]", "Input.BuiParameters[0]", "Input.BuiParameters[1]" })
+            {
+                var tekstvak = Tekstvak(SimulatieWijziging);
+                tekstvak.SetBinding(TextBox.TextProperty, new Binding(waarde + ".Double") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                instellingen.Children.Add(tekstvak);
+            }
 
             // All 18 check boxes report both Checked and Unchecked to the same handler, so every
-            // toggle in either direction counts as a change.
+            // toggle in either direction counts as a change. The first ten are the regular storms,
+            // the other eight the extreme ones; a box without a storm stays hidden.
             for (int i = 0; i < 18; i++)
             {
+                string bui = i < 10 ? "Input.ReguliereBuien[" + i + "]." : "Input.ExtremeBuien[" + (i - 10) + "].";
                 var vinkje = new CheckBox();
+                vinkje.SetBinding(ContentControl.ContentProperty, bui + "Bui.Naam");
+                vinkje.SetBinding(ToggleButton.IsCheckedProperty, bui + "Actief");
+                vinkje.SetBinding(VisibilityProperty, new Binding(bui + "Bui.Nummer") { Converter = new IntVisibilityConverter(), FallbackValue = Visibility.Collapsed });
                 vinkje.Checked += SimulatieWijziging;
                 vinkje.Unchecked += SimulatieWijziging;
                 instellingen.Children.Add(vinkje);
@@ -1038,7 +1051,7 @@ namespace RalsaTec
 
             aangepasteBuienAantal = new Label();
             instellingen.Children.Add(aangepasteBuienAantal);
-            instellingen.Children.Add(Schakelaar());
+            instellingen.Children.Add(Schakelaar("Input.BuiParameters[2].Bool"));
             instellingen.Children.Add(Knop(AangepasteBuienSelecteren));
 
             return instellingen;
@@ -1220,17 +1233,21 @@ namespace RalsaTec
         /// Both Checked and Unchecked report to SimulatieWijziging, so every switch counts as a
         /// change.
         /// </summary>
-        private ToggleSwitch Schakelaar()
+        private ToggleSwitch Schakelaar(string pad)
         {
             var schakelaar = new ToggleSwitch();
+            schakelaar.SetBinding(ToggleSwitch.IsCheckedProperty, pad);
             schakelaar.Checked += SimulatieWijziging;
             schakelaar.Unchecked += SimulatieWijziging;
             return schakelaar;
         }
 
-        private SplitButton Keuzeknop()
+        /// <summary>A picker of the items at <paramref name="bron"/>, whose choice is the value at <paramref name="pad"/>.</summary>
+        private SplitButton Keuzeknop(string bron, string pad, string naam)
         {
-            var keuzeknop = new SplitButton();
+            var keuzeknop = new SplitButton { DisplayMemberPath = naam };
+            keuzeknop.SetBinding(ItemsControl.ItemsSourceProperty, bron);
+            keuzeknop.SetBinding(Selector.SelectedItemProperty, pad);
             ((Selector)keuzeknop).SelectionChanged += SimulatieWijziging;
             return keuzeknop;
         }

@@ -193,7 +193,8 @@ namespace RalsaTec
         /// <summary>
         /// A part's parameters with its start values, typed the way SimulatieLezen reads them
         /// back: yes/no values as Bool, the destination, shape, position and month choices as Int,
-        /// the roof type and the numbers as text in String, every other value as text in Double.
+        /// the roof type, the numbers and the destination kinds (bst_*) as text in String, every
+        /// other value as text in Double.
         /// </summary>
         private static ObservableCollection<Parameter> OnderdeelParameters(SysteemOnderdeel Onderdeel)
         {
@@ -213,7 +214,7 @@ namespace RalsaTec
                     int.TryParse(OnderdeelParameter.BeginWaarde, NumberStyles.Any, CultureInfo.InvariantCulture, out int Int);
                     Parameter.Int = Int;
                 }
-                else if (OnderdeelParameter.Code.Equals("typ_opp") || OnderdeelParameter.Code.Contains("num"))
+                else if (OnderdeelParameter.Code.Equals("typ_opp") || OnderdeelParameter.Code.Contains("num") || OnderdeelParameter.Code.Contains("bst"))
                 {
                     Parameter.String = OnderdeelParameter.BeginWaarde;
                 }
