@@ -666,23 +666,13 @@ namespace RalsaTec
             ViewModel.Input.VoorzieningGegevens.RemoveAt(VoorzieningIndex);
 
             // Surfaces and destinations refer to a facility by its index. The facility's own
-            // standard surfaces go with it; its custom surfaces, one row per runoff type that the
-            // custom-surface grid binds by position, lose their area. Every higher index moves
-            // down by one. A
+            // standard surfaces go with it, and every higher index moves down by one. A
             // destination that was the removed facility becomes the facility's own index, which
             // means no destination.
             foreach (Oppervlak Oppervlak in ViewModel.Input.Oppervlakken.Where(Parameter => Parameter.Voorziening.Equals(VoorzieningIndex)).ToList())
             {
                 ViewModel.Input.Oppervlakken.Remove(Oppervlak);
             }
-            // Emptying a bound area raises SimulatieWijziging, which is held off as in
-            // OppervlakkenAangepastLaden.
-            WijzigingOverride = true;
-            foreach (Parameter Grootte in ViewModel.Input.OppervlakkenAangepast.Where(Parameter => Parameter.Voorziening.Equals(VoorzieningIndex)).SelectMany(Parameter => Parameter.Parameters))
-            {
-                Grootte.Double = string.Empty;
-            }
-            WijzigingOverride = false;
             foreach (Oppervlak Oppervlak in ViewModel.Input.Oppervlakken.Concat(ViewModel.Input.OppervlakkenAangepast).Where(Parameter => Parameter.Voorziening > VoorzieningIndex))
             {
                 Oppervlak.Voorziening -= 1;
