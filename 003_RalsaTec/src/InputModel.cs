@@ -34,9 +34,6 @@ namespace RalsaTec
             Stoffen = new ObservableCollection<Stof>();
             Blootstellingen = new ObservableCollection<Blootstelling>();
             Verontreinigingen = new ObservableCollection<Verontreiniging>();
-            Simulaties = new ObservableCollection<Simulatie>();
-            Groepen = new ObservableCollection<Groep>();
-            Lozingen = new ObservableCollection<Lozing>();
             Hulpmiddelen = new ObservableCollection<Hulpmiddel>();
             SneltramStations = new ObservableCollection<string>();
 
@@ -327,19 +324,6 @@ namespace RalsaTec
         public ObservableCollection<Blootstelling> Blootstellingen { get; set; }
 
         public ObservableCollection<Verontreiniging> Verontreinigingen { get; set; }
-
-        public ObservableCollection<Simulatie> Simulaties { get; set; }
-
-        public ObservableCollection<Groep> Groepen { get; set; }
-
-        public ObservableCollection<Lozing> Lozingen { get; set; }
-
-        /// <summary>
-        /// The quantity labels of the discharge's input and output, null until a discharge is shown.
-        /// </summary>
-        public string LozingDebietInvoerString { get; set; }
-
-        public string LozingDebietUitvoerString { get; set; }
 
         public ObservableCollection<Hulpmiddel> Hulpmiddelen { get; set; }
 

@@ -16,8 +16,6 @@ namespace RalsaTec
         private DateTime _datumGewijzigd;
         private bool _isVerwijderd;
         private ObservableCollection<LozingData> _data = new ObservableCollection<LozingData>();
-        private int _inname;
-        private LozingBerekening _berekening = new LozingBerekening();
 
         public string Code
         {
@@ -76,29 +74,6 @@ namespace RalsaTec
             {
                 _data = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Data"));
-            }
-        }
-
-        /// <summary>
-        /// Where the discharge takes its water from: 0 the overflow, otherwise the treatment plant.
-        /// </summary>
-        public int Inname
-        {
-            get { return _inname; }
-            set
-            {
-                _inname = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Inname"));
-            }
-        }
-
-        public LozingBerekening Berekening
-        {
-            get { return _berekening; }
-            set
-            {
-                _berekening = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Berekening"));
             }
         }
 

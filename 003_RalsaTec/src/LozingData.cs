@@ -14,9 +14,6 @@ namespace RalsaTec
         private DateTime _datum;
         private double _volume;
         private double _debiet;
-        private int _id;
-        private double _overstort;
-        private double _rwzi;
 
         public int Tijd
         {
@@ -71,51 +68,6 @@ namespace RalsaTec
             {
                 _debiet = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Debiet"));
-            }
-        }
-
-        public int Id
-        {
-            get
-            {
-                return _id;
-            }
-
-            set
-            {
-                _id = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Id"));
-            }
-        }
-
-        /// <summary>
-        /// The flow in m³/s over the overflow (Overstort) and to the treatment plant (Rwzi).
-        /// </summary>
-        public double Overstort
-        {
-            get
-            {
-                return _overstort;
-            }
-
-            set
-            {
-                _overstort = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Overstort"));
-            }
-        }
-
-        public double Rwzi
-        {
-            get
-            {
-                return _rwzi;
-            }
-
-            set
-            {
-                _rwzi = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Rwzi"));
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;

@@ -28,7 +28,6 @@ namespace RalsaTec
     {
         #region Variabelen
         private Lozing _lozing = null;
-        private DatabaseLozingData _databaseLozingData = new DatabaseLozingData();
         bool LozingAangepast = false;
 
         private MainWindow MainWindow;
@@ -75,20 +74,6 @@ namespace RalsaTec
             // Raising PropertyChanged lets the XAML bindings, which find this control through
             // RelativeSource, follow a replaced Lozing.
             set { _lozing = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Lozing")); }
-        }
-
-        /// <summary>
-        /// The calculated steps of the discharge shown here.
-        /// </summary>
-        public LozingBerekening Berekening
-        {
-            get { return Lozing?.Berekening; }
-        }
-
-        public DatabaseLozingData DatabaseLozingData
-        {
-            get { return _databaseLozingData; }
-            set { _databaseLozingData = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DatabaseLozingData")); }
         }
         #endregion
 

@@ -27,7 +27,6 @@ namespace RalsaTec
         private Rekentool _actieveRekentool;
         private Project _actieveProject;
         private Simulatie _actieveSimulatie;
-        private Stad _actieveStad;
         private bool _help;
         private bool _projectGeselecteerd;
         private bool _locatieGeselecteerd;
@@ -187,16 +186,6 @@ namespace RalsaTec
             {
                 _actieveSimulatie = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ActieveSimulatie"));
-            }
-        }
-
-        public Stad ActieveStad
-        {
-            get => _actieveStad;
-            set
-            {
-                _actieveStad = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ActieveStad"));
             }
         }
 
@@ -805,7 +794,6 @@ namespace RalsaTec
         private ObservableCollection<Meetpunt> _meetpunten;
         private string _logboek;
         private ObservableCollection<FotoGroep> _fotoGroepen;
-        private ObservableCollection<Database> _databases;
 
         /// <summary>
         /// De naam van het Rekentool project
@@ -958,19 +946,6 @@ namespace RalsaTec
         }
 
         /// <summary>
-        /// De databases van het project
-        /// </summary>
-        public ObservableCollection<Database> Databases
-        {
-            get => _databases;
-            set
-            {
-                _databases = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Databases"));
-            }
-        }
-
-        /// <summary>
         /// Het notitieblok
         /// </summary>
         public string Logboek
@@ -1036,7 +1011,6 @@ namespace RalsaTec
             _meetpunten = new ObservableCollection<Meetpunt>();
             _logboek = string.Empty;
             _fotoGroepen = new ObservableCollection<FotoGroep>();
-            _databases = new ObservableCollection<Database>();
         }
         #endregion
 

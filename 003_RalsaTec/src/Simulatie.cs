@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 
@@ -30,7 +29,6 @@ namespace RalsaTec
         private DateTime? _datumSimulatie;
         private DateTime _datumBegin;
         private string _duur;
-        private Dictionary<string, Parameter> _rekentoolInstellingen = new Dictionary<string, Parameter>();
 
         public string Naam
         {
@@ -240,20 +238,6 @@ namespace RalsaTec
             {
                 _duur = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Duur"));
-            }
-        }
-
-        /// <summary>
-        /// The settings of the simulation's rekentool by their code, such as "P0" for the project
-        /// path.
-        /// </summary>
-        public Dictionary<string, Parameter> RekentoolInstellingen
-        {
-            get { return _rekentoolInstellingen; }
-            set
-            {
-                _rekentoolInstellingen = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("RekentoolInstellingen"));
             }
         }
 

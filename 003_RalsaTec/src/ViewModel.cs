@@ -18,10 +18,8 @@ namespace RalsaTec
     public class ViewModel : INotifyPropertyChanged
     {
         private InputModel _input;
-        private InputModel _output;
         private StaticModel _static;
         private InputSettingsMijlpaal _inputSettingsMijlpaal = new InputSettingsMijlpaal();
-        private ProjectSettings _projectSettings = new ProjectSettings();
         private System.Collections.ObjectModel.ObservableCollection<Resultaten> _berekeningen = new System.Collections.ObjectModel.ObservableCollection<Resultaten>();
 
         public InputModel Input
@@ -32,19 +30,6 @@ namespace RalsaTec
             {
                 _input = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Input"));
-            }
-        }
-
-        /// <summary>
-        /// The state read back after a run; like Input it is replaced whole.
-        /// </summary>
-        public InputModel Output
-        {
-            get => _output;
-            set
-            {
-                _output = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Output"));
             }
         }
 
@@ -65,16 +50,6 @@ namespace RalsaTec
             {
                 _inputSettingsMijlpaal = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("InputSettingsMijlpaal"));
-            }
-        }
-
-        public ProjectSettings ProjectSettings
-        {
-            get => _projectSettings;
-            set
-            {
-                _projectSettings = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ProjectSettings"));
             }
         }
 
