@@ -49,12 +49,6 @@ namespace MahApps.Metro.Controls
             base.OnUnchecked(e);
             IsCheckedChanged?.Invoke(this, EventArgs.Empty);
         }
-
-        protected override void OnIndeterminate(RoutedEventArgs e)
-        {
-            base.OnIndeterminate(e);
-            IsCheckedChanged?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     /// <summary>A button with a list of choices: a combo box.</summary>

@@ -68,10 +68,7 @@ namespace Microsoft.Maps.MapControl.WPF
     {
         public ApplicationIdCredentialsProvider(string applicationId)
         {
-            ApplicationId = applicationId;
         }
-
-        public string ApplicationId { get; }
     }
 
     /// <summary>The kind of map that the service draws.</summary>
@@ -87,10 +84,7 @@ namespace Microsoft.Maps.MapControl.WPF
     {
         public AerialMode(bool labels)
         {
-            Labels = labels;
         }
-
-        public bool Labels { get; }
     }
 
     /// <summary>The map: its layers and shapes lie over each other.</summary>
@@ -130,19 +124,11 @@ namespace Microsoft.Maps.MapControl.WPF
     {
     }
 
-    /// <summary>A layer of elements, each with the location it belongs at.</summary>
+    /// <summary>A layer of elements; without a projection their locations place nothing.</summary>
     public class MapLayer : Canvas
     {
-        public static readonly DependencyProperty PositionProperty = DependencyProperty.RegisterAttached(
-            "Position", typeof(Location), typeof(MapLayer), new PropertyMetadata(null));
-
-        public static Location GetPosition(DependencyObject element) => (Location)element.GetValue(PositionProperty);
-
-        public static void SetPosition(DependencyObject element, Location location) => element.SetValue(PositionProperty, location);
-
         public void AddChild(UIElement element, Location location)
         {
-            SetPosition(element, location);
             Children.Add(element);
         }
     }

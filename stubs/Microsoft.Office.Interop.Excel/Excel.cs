@@ -163,22 +163,12 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        /// <summary>Range[Cell1, Cell2]: the block between two cells.</summary>
-        public RangeIndexer Range => new RangeIndexer();
-
         public void Delete() => _bladen.Verwijder(this);
-
-        /// <summary>What Worksheet.Range is indexed on.</summary>
-        public class RangeIndexer
-        {
-            public Range this[object Cell1, object Cell2] => ((Range)Cell1).Tot((Range)Cell2);
-        }
     }
 
     /// <summary>
     /// A block of cells of a sheet. Indexing counts from its first cell; enumerating gives its cells
-    /// row by row, or its rows when it came from Rows. Value is the cell's value, or for a larger
-    /// block an array of the values counted from 1.
+    /// row by row, or its rows when it came from Rows. Value is the value of its first cell.
     /// </summary>
     public class Range : IEnumerable
     {
@@ -216,27 +206,12 @@ namespace Microsoft.Office.Interop.Excel
         {
             get
             {
-                if (_rijen == 1 && _kolommen == 1)
-                {
-                    return _blad.Waarden.TryGetValue((Row, Column), out var waarde) ? waarde : null;
-                }
-                var waarden = Array.CreateInstance(typeof(object), new[] { _rijen, _kolommen }, new[] { 1, 1 });
-                foreach (var cel in _blad.Waarden.Where(c => Bevat(c.Key.Rij, c.Key.Kolom)))
-                {
-                    waarden.SetValue(cel.Value, cel.Key.Rij - Row + 1, cel.Key.Kolom - Column + 1);
-                }
-                return waarden;
+                return _blad.Waarden.TryGetValue((Row, Column), out var waarde) ? waarde : null;
             }
             set
             {
-                for (int rij = Row; rij < Row + _rijen; rij++)
-                {
-                    for (int kolom = Column; kolom < Column + _kolommen; kolom++)
-                    {
-                        if (value == null) _blad.Waarden.Remove((rij, kolom));
-                        else _blad.Waarden[(rij, kolom)] = value;
-                    }
-                }
+                if (value == null) _blad.Waarden.Remove((Row, Column));
+                else _blad.Waarden[(Row, Column)] = value;
             }
         }
 
@@ -269,14 +244,6 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        internal Range Tot(Range tweede)
-        {
-            int rij = Math.Min(Row, tweede.Row), kolom = Math.Min(Column, tweede.Column);
-            return new Range(_blad, rij, kolom, Math.Max(Row, tweede.Row) - rij + 1, Math.Max(Column, tweede.Column) - kolom + 1);
-        }
-
         private Range Cel(object rij, object kolom) => new Range(_blad, Row + Convert.ToInt32(rij) - 1, Column + Convert.ToInt32(kolom) - 1, 1, 1);
-
-        private bool Bevat(int rij, int kolom) => rij >= Row && rij < Row + _rijen && kolom >= Column && kolom < Column + _kolommen;
     }
 }

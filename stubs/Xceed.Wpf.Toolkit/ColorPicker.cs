@@ -1,7 +1,7 @@
 // Stand-in for the Extended WPF Toolkit (Xceed.Wpf.Toolkit, not served by NuGet here): its colour
 // picker and date-time picker, with only the members that RalsaTec uses. The colour picker is a
 // button in the selected colour that opens the Windows colour dialog; the date-time picker is a
-// date picker whose Value follows the selected date.
+// date picker with the Value property that RalsaTec names.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -16,8 +16,7 @@ namespace Xceed.Wpf.Toolkit
     /// <summary>Which part of the picker opens first: the palette or the colour canvas.</summary>
     public enum ColorMode
     {
-        ColorPalette,
-        ColorCanvas
+        ColorCanvas = 1
     }
 
     /// <summary>
@@ -84,33 +83,11 @@ namespace Xceed.Wpf.Toolkit
         }
     }
 
-    /// <summary>A date and time picker: a date picker whose Value and selected date follow each other.</summary>
+    /// <summary>A date and time picker: a date picker with a Value property.</summary>
     public class DateTimePicker : DatePicker
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
-            nameof(Value), typeof(DateTime?), typeof(DateTimePicker),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, WaardeGewijzigd));
-
-        public DateTime? Value
-        {
-            get { return (DateTime?)GetValue(ValueProperty); }
-            set { SetValue(ValueProperty, value); }
-        }
-
-        protected override void OnSelectedDateChanged(SelectionChangedEventArgs e)
-        {
-            base.OnSelectedDateChanged(e);
-            if (SelectedDate?.Date != Value?.Date)
-            {
-                // A date picked in the calendar keeps the time of day of the old value.
-                Value = SelectedDate.HasValue ? SelectedDate.Value.Date + (Value?.TimeOfDay ?? TimeSpan.Zero) : (DateTime?)null;
-            }
-        }
-
-        private static void WaardeGewijzigd(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var kiezer = (DateTimePicker)d;
-            kiezer.SelectedDate = (DateTime?)e.NewValue;
-        }
+            "Value", typeof(DateTime?), typeof(DateTimePicker),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
     }
 }
