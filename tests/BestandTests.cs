@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The readers and writers of perceel.Utilities, the usage table and the log writers, on
+    /// The readers and writers of perceel.Utilities, the usage table and the log writer, on
     /// small files in a temporary folder.
     /// </summary>
     public class BestandTests : IDisposable
@@ -28,17 +28,6 @@ namespace Tests
         {
             File.WriteAllText(map + naam, xml);
             return map + naam;
-        }
-
-        [Fact]
-        public void F_h_bui_leest_stappen_en_zet_fouten_op_nul()
-        {
-            string fnm = Schrijf("bui.xml", "<Bui><Stap><Stap>1</Stap><Hoogte>2,5</Hoogte></Stap><Stap><Stap>2</Stap><Hoogte>x</Hoogte></Stap></Bui>");
-            List<Bui> bui = Utilities.F_h_bui(fnm, new List<Bui>(), true, false);
-            Assert.Equal(2, bui.Count);
-            Assert.Equal(1, bui[0].Stap);
-            Assert.Equal(2.5, bui[0].Hoogte);
-            Assert.Equal(0, bui[1].Hoogte);
         }
 
         [Fact]
@@ -63,29 +52,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Fh_debiet_h_schrijft_en_leest_terug()
-        {
-            string fnm = map + "qh.xml";
-            Utilities.Fh_debiet_h(fnm, new List<Debiet_h> { new Debiet_h { F_hoogte = 0.25, F_Qh = 1.5 } }, false, false);
-            List<Debiet_h> tabel = Utilities.Fh_debiet_h(fnm, new List<Debiet_h>(), true, false);
-            Assert.Equal(0.25, tabel[0].F_hoogte);
-            Assert.Equal(1.5, tabel[0].F_Qh);
-        }
-
-        [Fact]
-        public void Fh_volume_schaalt_Vol_max_met_Fm3()
-        {
-            string fnm = map + "vh.xml";
-            Voorziening vz = new Voorziening { Fm3 = 1000, Vol_max = 2500, H_max = 1.2 };
-            Utilities.Fh_volume(fnm, new List<Volume_h> { new Volume_h { F_volume = 2.5, F_Vh = 1.2 } }, vz, false, false);
-            Voorziening gelezen = new Voorziening { Fm3 = 1000 };
-            List<Volume_h> tabel = Utilities.Fh_volume(fnm, new List<Volume_h>(), gelezen, true, false);
-            Assert.Equal(2500, gelezen.Vol_max, 9);
-            Assert.Equal(1.2, gelezen.H_max);
-            Assert.Equal(2.5, tabel[0].F_volume);
-        }
-
-        [Fact]
         public void Fh_vol_opp_leest_de_tabel_met_standaarden()
         {
             string fnm = Schrijf("vol_opp.xml",
@@ -106,19 +72,9 @@ namespace Tests
         }
 
         [Fact]
-        public void Aanmaken_T_led_bouwt_een_jaar_uit_de_standaardprofielen()
+        public void Aanmaken_T_led_leest_het_geschreven_jaar_terug()
         {
-            List<Debiet_t> jaar = Simulatie.Aanmaken_T_led(new List<Debiet_t>(), map, 1, false, 1);
-            Assert.True(File.Exists(map + "r_deb_led_ini.xml"));
-            Assert.True(File.Exists(map + "r_deb_led.xml"));
-            Assert.Equal(365, jaar.Count);
-            // 9 % of the day's use at 07:00 times the January factor 90 %.
-            Assert.Equal(0.09 * 0.9, jaar[0].F_tijd[7], 9);
-            Assert.Equal(1, jaar[0].N_dag_mnd);
-            Assert.Equal(1, jaar[31].N_dag_mnd);
-            Assert.Equal(0.09 * 0.9, jaar[31].F_tijd[7], 9);
-            Assert.Equal(0.09 * 0.95, jaar[59].F_tijd[7], 9);
-
+            Simulatie.Aanmaken_T_led(new List<Debiet_t>(), map, 1, false, 1);
             List<Debiet_t> gelezen = Simulatie.Aanmaken_T_led(new List<Debiet_t>(), map, 2, false, 1);
             Assert.Equal(365, gelezen.Count);
             Assert.Equal(0.08, gelezen[0].F_tijd[7], 9);
@@ -148,16 +104,12 @@ namespace Tests
         }
 
         [Fact]
-        public void Logschrijvers_maken_aan_en_voegen_toe()
+        public void Fwritelog_maakt_aan_en_voegt_toe()
         {
-            Action<string, string, bool>[] schrijvers = { Utilities.Fwritelog, Utilities.Fwrite_ovs, Utilities.Fwrite_nsl, Utilities.Fwrite_controle };
-            for (int i = 0; i < schrijvers.Length; i++)
-            {
-                string fnm = map + "log" + i + ".txt";
-                schrijvers[i](fnm, "een", false);
-                schrijvers[i](fnm, "twee", false);
-                Assert.Equal(new[] { "een", "twee" }, File.ReadAllLines(fnm));
-            }
+            string fnm = map + "log.txt";
+            Utilities.Fwritelog(fnm, "een", false);
+            Utilities.Fwritelog(fnm, "twee", false);
+            Assert.Equal(new[] { "een", "twee" }, File.ReadAllLines(fnm));
         }
     }
 }

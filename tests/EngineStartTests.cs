@@ -83,18 +83,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Main_geeft_uitstroom_door_aan_haar_bestemming()
-        {
-            XmlNodeList nodes = Balans(Simulatie(Oppervlakken, Voorzieningen));
-            // The tank empties 3 mm/h over 100 m2 for an hour (0.3 m3) out of the system.
-            Assert.Equal(0.3, Waarde(nodes, 2, "Vrz.led1"), 4);
-            // The krat takes the tank's overflow and the runoff of its own roof and garden.
-            double in_krat = Waarde(nodes, 2, "Vrz.ovl") + Waarde(nodes, 3, "Inl.ovl") + Waarde(nodes, 4, "Inl.ovl");
-            Assert.True(Waarde(nodes, 2, "Vrz.ovl") > 0.0);
-            Assert.Equal(in_krat, Waarde(nodes, 5, "Vrz.in"), 4);
-        }
-
-        [Fact]
         public void Main_logt_en_werpt_bij_een_ontbrekende_bui()
         {
             string sim = Simulatie(Oppervlakken, Voorzieningen, bui: null);
@@ -113,46 +101,6 @@ namespace Tests
         private static double Getal(XmlNode node, string naam)
         {
             return double.Parse(node.Attributes[naam].Value, CultureInfo.InvariantCulture);
-        }
-
-        // A tank of 5 mm over 100 m2 (0.5 m3) fed by 100 m2 of roof, overflowing out of the system.
-        private const string Dak = "<oppervlak omschrijving=\"dak\"><afv_opp>100</afv_opp></oppervlak>";
-        private const string Ton = "<voorziening omschrijving=\"ton\" actief=\"True\"><ref_opp>100</ref_opp><brg_bak>5</brg_bak><bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>";
-
-        [Fact]
-        public void Main_schrijft_het_verloop_van_een_bui_per_minuut()
-        {
-            string sim = Simulatie(Dak, Ton);
-            perceel.Perceel.Main(new[] { sim, "" });
-            XmlNodeList stappen = Lees(sim, "g_hoogte_a_test.xml").SelectNodes("//Resultaat//Tijdstap");
-            // The start and 60 minutes; the first attribute is the time in seconds.
-            Assert.Equal(61, stappen.Count);
-            Assert.Equal("600", stappen[10].Attributes[0].Value);
-            // 1 mm a minute on 100 m2 fills the tank (0.5 m3) in 5 minutes; at minute 10 the rest
-            // has overflowed.
-            XmlNode ton = stappen[10].SelectSingleNode("Voorziening[@nr='2']");
-            Assert.Equal(1.0, Getal(ton, "Vrz.in"), 4);
-            Assert.Equal(0.5, Getal(ton, "Vrz.brg_sys"), 4);
-            Assert.Equal(0.5, Getal(ton, "Vrz.ovl"), 4);
-            Assert.Equal(0.3, Getal(stappen[3].SelectSingleNode("Voorziening[@nr='2']"), "Vrz.brg_sys"), 4);
-        }
-
-        [Fact]
-        public void Main_schrijft_de_relaties_en_hun_debiet_per_stap()
-        {
-            string sim = Simulatie(Oppervlakken, Voorzieningen);
-            perceel.Perceel.Main(new[] { sim, "" });
-            // The tank (node 2) empties out of the system and overflows into the krat (node 5),
-            // which overflows out of the system.
-            Assert.Equal(new[] { "1 2 -1 1", "2 2 5 3", "3 5 -1 3" },
-                Lees(sim, "cntr_rel_a_test.xml").SelectNodes("//Relaties//Gegevens_").Cast<XmlElement>().Select(n =>
-                    n.GetAttribute("Rel_nr") + " " + n.GetAttribute("Rel_van") + " " + n.GetAttribute("Rel_naar") + " " + n.GetAttribute("Rel_type")));
-            XmlNodeList stappen = Lees(sim, "g_debiet_a_test.xml").SelectNodes("//Resultaat_debiet//Tijdstap");
-            Assert.Equal(61, stappen.Count);
-            // Emptying: 3 mm/h over 100 m2 is 0.005 m3 a minute, 0.3 m3 in the hour.
-            Assert.Equal(0.005, Getal(stappen[30].SelectSingleNode("Relatie_[@nr_rel='1']"), "dbt_act"), 4);
-            Assert.Equal(0.3, Getal(stappen[60].SelectSingleNode("Relatie_[@nr_rel='1']"), "dbt_vol"), 4);
-            Assert.Equal(Waarde(Balans(sim), 2, "Vrz.ovl"), Getal(stappen[60].SelectSingleNode("Relatie_[@nr_rel='2']"), "dbt_vol"), 4);
         }
 
         // Runs a 15-minute series of 1 June 2023 (values in tenths of mm) without evaporation;

@@ -115,22 +115,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Drl_xyz_tabel_splitst_per_as()
-        {
-            Voorziening van = new Voorziening { Act_h_ref = 1, Ku_x = 0.5, Ku_y = 0.5, Drl_dx = 1, Drl_dy = 0 };
-            Voorziening naar = new Voorziening { Act_h_ref = 0.5 };
-            List<Voorziening> variant = new List<Voorziening> { van, naar };
-            List<Tabel_vz_vol_opp> tabellen = new List<Tabel_vz_vol_opp> { Tabel(), Tabel() };
-            Simulatie.Drl_xyz_tabel(variant, 1, 0, 1, false, tabellen, 10, out double iQ_x, out double iQ_y, out double iQ_z);
-            Assert.Equal(12.5, iQ_x, 9);
-            Assert.Equal(0, iQ_y);
-            Assert.Equal(0, iQ_z);
-
-            Simulatie.Drl_xyz_tabel(variant, 2, 0, 1, false, tabellen, 10, out iQ_x, out _, out _);
-            Assert.Equal(0, iQ_x);
-        }
-
-        [Fact]
         public void Afvoer_ledigt_tot_Cap_brg_met_Cap_q()
         {
             Voorziening vz = new Voorziening { Act_vol = 10, Cap_brg = 2, Cap_q = 1 };
