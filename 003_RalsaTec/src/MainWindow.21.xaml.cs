@@ -149,7 +149,7 @@ namespace RalsaTec
                 // show at the next draw.
                 if (SimulatieActief == true)
                 {
-                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals((byte)2))
+                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
                     {
                         this.Plattegrond.PlattegrondKleurenAanpassen();
                         DoorsnedenTekenen(sender, e);

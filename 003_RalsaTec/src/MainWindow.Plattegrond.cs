@@ -75,7 +75,8 @@ namespace RalsaTec
         /// One facility of a group at position Eigen of Voorzieningen, with a parameter per parameter
         /// of its component, the start value taken from the variant. A destination "bst_X" holds its
         /// kind (E, K, R or O) and gets a second parameter X with the facility it points to: -1 out
-        /// of the system, its own index for none (as BestemmingKiezen writes them).
+        /// of the system, its own index for none (as BestemmingKiezen writes them); X takes the
+        /// description of the component's own parameter X, when it lists one.
         /// </summary>
         private void PlattegrondVoorzieningToevoegen(VoorzieningGroep Groep, SysteemOnderdeel Onderdeel, SysteemOnderdeel BeginWaarden, int Eigen)
         {
@@ -101,7 +102,7 @@ namespace RalsaTec
                 Plattegrond = Plattegrond,
             };
 
-            foreach (SysteemOnderdeelParameter OnderdeelParameter in Onderdeel.SysteemOnderdeelParameters ?? new ObservableCollection<SysteemOnderdeelParameter>())
+            foreach (SysteemOnderdeelParameter OnderdeelParameter in (Onderdeel.SysteemOnderdeelParameters ?? new ObservableCollection<SysteemOnderdeelParameter>()).Where(Parameter => !Bestemmingen.Contains(Parameter.Code)))
             {
                 string BeginWaarde = BeginWaarden.SysteemOnderdeelParameters?.Where(Parameter => Parameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault()?.BeginWaarde ?? OnderdeelParameter.BeginWaarde;
                 Parameter VoorzieningParameter = new Parameter()
@@ -127,7 +128,7 @@ namespace RalsaTec
                         Naam = Naam,
                         Code = Naam,
                         ParameterCode = Naam,
-                        Omschrijving = OnderdeelParameter.Omschrijving,
+                        Omschrijving = Onderdeel.SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals(Naam)).FirstOrDefault()?.Omschrijving ?? OnderdeelParameter.Omschrijving,
                         Zichtbaar = false,
                         Opslaan = OnderdeelParameter.Opslaan,
                         Int = BeginWaarde == "R" || BeginWaarde == "O" ? -1 : Eigen,

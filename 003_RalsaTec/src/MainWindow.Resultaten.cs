@@ -189,9 +189,18 @@ namespace RalsaTec
                 bool Berging = Naam.Contains("brg");
                 bool Voorziening = Naam.StartsWith("Vrz.");
                 SolidColorBrush Kleur = (SolidColorBrush)new BrushConverter().ConvertFrom(Parameters[i, 2]);
+                // The floor plan's relation table finds the colours of its routes by these codes.
+                string Code = Naam switch
+                {
+                    "Vrz.led" => "BALANS_GRAFIEK_LEDIGING_BEREIKBAAR_VOORZIENING",
+                    "Vrz.drl" => "BALANS_GRAFIEK_DOORLAAT_INGESCHAKELD",
+                    "Vrz.mvd" => "BALANS_GRAFIEK_AANVOER_VANUIT_KOPPELING",
+                    "Vrz.ovl" => "BALANS_GRAFIEK_OVERSTORT_OPGETREDEN",
+                    _ => Naam,
+                };
 
                 ViewModel.Static.TijdGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
-                ViewModel.Static.BalansGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
+                ViewModel.Static.BalansGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Code = Code, Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
 
                 // The surface runoff flows on into the facilities, so the overview leaves it out.
                 if (!Naam.Equals("Inl.ovl"))

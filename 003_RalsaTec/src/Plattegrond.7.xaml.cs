@@ -111,16 +111,16 @@ namespace RalsaTec
 
                         // This applies only when both the old and the new group have group code A.
                         // Values are then passed between the old kind's pits and the new kind's
-                        // pits on the ground cells (Niveau null).
+                        // pits on the ground cells (Niveau 0).
                         if (Groep.Groep.Code.Equals("A") && NieuweRioleringGroep.Groep.Code.Equals("A"))
                         {
-                            // First and last facility without a level for the old kind. If there
+                            // First and last facility on a ground cell for the old kind. If there
                             // is only one such facility, both variables refer to it.
-                            Voorziening RegenPut1 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(Groep.Soort) && Voorziening.Rechthoek.Niveau == null).FirstOrDefault();
-                            Voorziening RegenPut2 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(Groep.Soort) && Voorziening.Rechthoek.Niveau == null).LastOrDefault();
+                            Voorziening RegenPut1 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(Groep.Soort) && Voorziening.Rechthoek.Niveau == 0).FirstOrDefault();
+                            Voorziening RegenPut2 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(Groep.Soort) && Voorziening.Rechthoek.Niveau == 0).LastOrDefault();
 
-                            Voorziening VuilwaterPut1 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(NieuweRioleringGroep.Soort) && Voorziening.Rechthoek.Niveau == null).FirstOrDefault();
-                            Voorziening VuilwaterPut2 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(NieuweRioleringGroep.Soort) && Voorziening.Rechthoek.Niveau == null).LastOrDefault();
+                            Voorziening VuilwaterPut1 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(NieuweRioleringGroep.Soort) && Voorziening.Rechthoek.Niveau == 0).FirstOrDefault();
+                            Voorziening VuilwaterPut2 = ViewModel.Input.Voorzieningen.Where(Voorziening => Voorziening.Groep.Soort.Equals(NieuweRioleringGroep.Soort) && Voorziening.Rechthoek.Niveau == 0).LastOrDefault();
 
                             // The new kind takes over the old group's Peil.
                             VuilwaterPut1.Groep.Peil = Groep.Peil;

@@ -107,6 +107,15 @@ namespace RalsaTec
     }
 
     /// <summary>
+    /// Its group and description, by which the floor plan's relation table finds the facility of
+    /// a group (VoorzieningGroep.VoorzieningenToString).
+    /// </summary>
+    public override string ToString()
+    {
+      return Groep?.Omschrijving + ": " + Omschrijving;
+    }
+
+    /// <summary>
     /// These setters raise PropertyChanged, but no handler can be attached yet during construction.
     /// </summary>
     public Voorziening()
