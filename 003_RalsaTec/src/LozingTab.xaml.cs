@@ -1,5 +1,5 @@
 using MahApps.Metro.Controls.Dialogs;
-using Xceed.Wpf.Toolkit;
+using MahApps.Metro.Controls;
 using Excel = Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
@@ -874,13 +874,13 @@ namespace RalsaTec
             DateTimePicker Element = sender as DateTimePicker;
             if (Element != null)
             {
-                var BindingExpressie = Element.GetBindingExpression(DateTimePicker.ValueProperty);
+                var BindingExpressie = Element.GetBindingExpression(DateTimePicker.SelectedDateProperty);
                 if (BindingExpressie.ResolvedSourcePropertyName != null)
                 {
                     if (BindingExpressie.ResolvedSourcePropertyName.Equals("Datum"))
                     {
-                        // Changing the start date moves every row. Tijd stays a minute offset from
-                        // Lozing.Datum.
+                        // Changing the start date (the picker's SelectedDate, bound to Lozing.Datum)
+                        // moves every row; Tijd stays a minute offset from it.
                         DatumBerekenen();
                     }
                 }

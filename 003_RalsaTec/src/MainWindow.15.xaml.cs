@@ -373,7 +373,7 @@ namespace RalsaTec
                 // Without a new edit, the next flyout close will not retry the save.
                 this.StandaardParametersGewijzigd = false;
 
-                Project Project = this.ViewModel.Static.Instellingen.ProjectSelectie;
+                Project Project = this.StandaardParametersProject;
 
                 // Defaults are stored per project in a "_defaults" subfolder of the project path;
                 // StandaardParametersInlezen reads from the same location.
@@ -435,6 +435,7 @@ namespace RalsaTec
 
         private void StandaardParametersInlezen(Project Project)
         {
+            this.StandaardParametersProject = Project;
             try
             {
                 string DefaultsDirectory = System.IO.Path.Combine(Project.Pad, "_defaults");

@@ -50,6 +50,7 @@ namespace RalsaTec
 						// Close the open tabs before the data they show is removed.
 						SluitSpecifiekeTabs();
 						ViewModel.Static.Locaties.Remove(LocatieSelectie);
+						LocatieSelectie.Groep.Projecten.Remove(LocatieSelectie);
 						ViewModel.Static.Instellingen.LocatieGeselecteerd = false;
 
 						if (MapSelectie.Parent.Equals(ProevenBoom))

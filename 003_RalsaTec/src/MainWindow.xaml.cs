@@ -235,6 +235,11 @@ namespace RalsaTec
         private bool StandaardParametersGewijzigd = false;
 
         /// <summary>
+        /// The project or location whose defaults StandaardParametersInlezen read last; they are saved there.
+        /// </summary>
+        private Project StandaardParametersProject;
+
+        /// <summary>
         /// Om bij te houden of de oppervlak-gerelateerde parameters nu wel of niet gewijzigd zijn (gedurende standaardonderdelen-invoer).
         /// </summary>
         private bool StandaardOnderdelenGewijzigd = false;

@@ -33,7 +33,8 @@ namespace RalsaTec
                 Locatie.Groep = Groep;
             }
 
-            if (Rekentool != null)
+            // Only a tool of the test locations is taken; the form offers no other.
+            if (Rekentool != null && Rekentool.Proeven)
             {
                 Locatie.Rekentool = Rekentool;
             }
@@ -195,10 +196,10 @@ namespace RalsaTec
             if (Locatie.Rekentool == null)
             {
                 Locatie.Rekentool = ViewModel.Static.Rekentools[0];
-                // Type is set only together with a defaulted tool. When a tool is passed in, Type
-                // stays unset unless chosen in the form.
-                Locatie.Type = Locatie.Rekentool.Typen[0];
             }
+
+            // The form starts with the tool's first type, as Aanmaken writes the index of a type.
+            Locatie.Type = Locatie.Rekentool.Typen[0];
         }
 
         /// <summary>

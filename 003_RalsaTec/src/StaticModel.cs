@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 
 namespace RalsaTec
 {
@@ -65,6 +67,9 @@ namespace RalsaTec
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Rekentools"));
             }
         }
+
+        /// <summary>The tools of the test locations, which the location and system windows offer.</summary>
+        public IEnumerable<Rekentool> ProefRekentools => Rekentools.Where(Parameter => Parameter.Proeven);
 
         public ObservableCollection<Groep> Groepen
         {

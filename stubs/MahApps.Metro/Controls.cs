@@ -1,7 +1,7 @@
 // Stand-in for MahApps.Metro (not served by NuGet here): its controls and attached helper
 // properties, with only the members that RalsaTec uses. Each control is the plain WPF control it
 // extends: a tile is a button, a toggle switch a check box, a split button a combo box, a date-time
-// picker a date picker, a Metro tab control a tab control. The helper properties are kept on the
+// picker a text box, a Metro tab control a tab control. The helper properties are kept on the
 // element; without Metro styles nothing draws them.
 using System;
 using System.Globalization;
@@ -75,11 +75,16 @@ namespace MahApps.Metro.Controls
     }
 
     /// <summary>
-    /// A date and time picker: a date picker, with the culture, the format and the step of the time
-    /// part kept for a template to use.
+    /// A date and time picker: a text box that shows its date with the time of day and takes a date
+    /// and time typed in it on leaving, both in Culture when one is set. The format and the step of
+    /// the time part are kept for a template to use.
     /// </summary>
-    public class DateTimePicker : DatePicker
+    public class DateTimePicker : TextBox
     {
+        public static readonly DependencyProperty SelectedDateProperty = DependencyProperty.Register(
+            nameof(SelectedDate), typeof(DateTime?), typeof(DateTimePicker),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, DatumGewijzigd));
+
         public static readonly DependencyProperty CultureProperty = DependencyProperty.Register(
             nameof(Culture), typeof(CultureInfo), typeof(DateTimePicker), new PropertyMetadata(null));
 
@@ -105,6 +110,31 @@ namespace MahApps.Metro.Controls
         {
             get { return (TimeSpan)GetValue(TimeIntervalProperty); }
             set { SetValue(TimeIntervalProperty, value); }
+        }
+
+        public event EventHandler SelectedDateChanged;
+
+        public DateTime? SelectedDate
+        {
+            get { return (DateTime?)GetValue(SelectedDateProperty); }
+            set { SetValue(SelectedDateProperty, value); }
+        }
+
+        private static void DatumGewijzigd(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var kiezer = (DateTimePicker)d;
+            kiezer.Text = kiezer.SelectedDate?.ToString("g", kiezer.Culture);
+            kiezer.SelectedDateChanged?.Invoke(kiezer, EventArgs.Empty);
+        }
+
+        protected override void OnLostFocus(RoutedEventArgs e)
+        {
+            if (DateTime.TryParse(Text, Culture, DateTimeStyles.None, out DateTime datum))
+            {
+                SetCurrentValue(SelectedDateProperty, datum);
+            }
+            Text = SelectedDate?.ToString("g", Culture);
+            base.OnLostFocus(e);
         }
     }
 
