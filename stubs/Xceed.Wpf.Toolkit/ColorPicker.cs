@@ -1,7 +1,6 @@
-// Stand-in for the Extended WPF Toolkit (Xceed.Wpf.Toolkit, not served by NuGet here): its colour
-// picker and date-time picker, with only the members that RalsaTec uses. The colour picker is a
-// button in the selected colour that opens the Windows colour dialog; the date-time picker is a
-// date picker with the Value property that RalsaTec names.
+// Stand-in for the Extended WPF Toolkit (Xceed.Wpf.Toolkit, not served by NuGet here): its
+// colour picker, with only the members that RalsaTec uses: a button in the selected colour that
+// opens the Windows colour dialog.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -81,13 +80,5 @@ namespace Xceed.Wpf.Toolkit
             kiezer.Background = nieuw.HasValue ? new SolidColorBrush(nieuw.Value) : null;
             kiezer.RaiseEvent(new RoutedPropertyChangedEventArgs<Color?>((Color?)e.OldValue, nieuw, SelectedColorChangedEvent));
         }
-    }
-
-    /// <summary>A date and time picker: a date picker with a Value property.</summary>
-    public class DateTimePicker : DatePicker
-    {
-        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
-            "Value", typeof(DateTime?), typeof(DateTimePicker),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
     }
 }
