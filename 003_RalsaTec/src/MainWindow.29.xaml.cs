@@ -877,13 +877,15 @@ namespace RalsaTec
 
         private void WaterbalansOpbouwen()
         {
-            // The first column names the result. The others are the overview's columns in
-            // OverzichtKolommen.Volgorde: SimulatieLezen binds their visibility to those flags and
-            // TijdstipAanpassen their values to the result groups at the chosen moment.
+            // The first column names the result. The others show, at the chosen moment, the result
+            // groups 14 to 19 and then 0 to 10 of TijdVerloopResultaat that TijdstipAanpassen binds
+            // them to, under those groups' names; SimulatieLezen binds their visibility to the
+            // flags in OverzichtKolommen.Volgorde.
             OverzichtTabel = new DataGrid { AutoGenerateColumns = false, IsReadOnly = true };
             OverzichtTabel.Columns.Add(new DataGridTextColumn { Header = "resultaat", Binding = new Binding("Code") });
-            foreach (string kolom in new OverzichtKolommen().Volgorde)
-                OverzichtTabel.Columns.Add(new DataGridTextColumn { Header = kolom });
+            IList<ResultaatParameter> Groepen = new InputModel().TijdVerloopResultaat;
+            foreach (int groep in Enumerable.Range(14, 6).Concat(Enumerable.Range(0, 11)))
+                OverzichtTabel.Columns.Add(new DataGridTextColumn { Header = Groepen[groep].Naam });
 
             AbsoluutOverzicht = new OverzichtGrafiek();
             AbsoluutTab = new TabItem { Content = AbsoluutOverzicht };

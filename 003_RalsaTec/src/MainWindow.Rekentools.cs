@@ -21,9 +21,9 @@ namespace RalsaTec
         /// Static.Rekentools, in the order of the file. Of a tool only its code, name, type and
         /// flags are read: Open, Alpha, Slot and Niveau keep their start values, so a tool stays
         /// closed until OpenRalsatec opens it for the account's level. Its lists (components,
-        /// schematic, location types, component groups) are read by RekentoolLijstenLezen. Its
-        /// tile image is images/&lt;code&gt;.png. The default colour scheme follows the colours of
-        /// the land-use tools' kinds.
+        /// schematic, location types, component groups) and its result views are read by
+        /// RekentoolLijstenLezen. Its tile image is images/&lt;code&gt;.png. The default colour
+        /// scheme follows the colours of the land-use tools' kinds.
         /// </summary>
         private void RekentoolsInlezen(string Pad)
         {
@@ -72,13 +72,19 @@ namespace RalsaTec
 
         /// <summary>
         /// Each child element of Element names a list property of Onderdeel; its children become
-        /// the items of that list, read by RekentoolItemLezen.
+        /// the items of that list, read by RekentoolItemLezen. A property that is no list (a tool's
+        /// ResultaatGrafieken) becomes the item that the element itself describes.
         /// </summary>
         private static void RekentoolLijstenLezen(object Onderdeel, XmlElement Element)
         {
             foreach (XmlElement Lijst in Element.ChildNodes.OfType<XmlElement>())
             {
                 PropertyInfo Eigenschap = Onderdeel.GetType().GetProperty(Lijst.Name);
+                if (!typeof(IList).IsAssignableFrom(Eigenschap.PropertyType))
+                {
+                    Eigenschap.SetValue(Onderdeel, RekentoolItemLezen(Lijst, Eigenschap.PropertyType));
+                    continue;
+                }
                 IList Items = (IList)Activator.CreateInstance(Eigenschap.PropertyType);
 
                 foreach (XmlElement Item in Lijst.ChildNodes.OfType<XmlElement>())

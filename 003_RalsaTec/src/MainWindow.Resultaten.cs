@@ -160,27 +160,29 @@ namespace RalsaTec
         /// <summary>
         /// The balance parameters that the result charts draw, with their colours: the time
         /// charts (system, areas, course), the balance bars (facilities with Voorziening set,
-        /// surfaces without) and the overview. Berging marks the stored water.
+        /// surfaces without) and the overview. Berging marks the stored water; Code names the
+        /// colour that the floor plan's relation table gives a route (emptying, drain, supply
+        /// from a coupling, overflow, emergency outlet).
         /// </summary>
         private void GrafiekParametersVullen()
         {
             string[,] Parameters =
             {
-                { "Inl.vcht", "bevochtiging oppervlak", "#A6A6A6" },
-                { "Inl.vdp", "verdamping oppervlak", "#FFC000" },
-                { "Inl.inf", "infiltratie oppervlak", "#C96009" },
-                { "Inl.brg", "berging oppervlak", "#92D050" },
-                { "Inl.ovl", "afstroming oppervlak", "#8EB4E3" },
-                { "Vrz.vcht", "bevochtiging voorziening", "#7F7F7F" },
-                { "Vrz.vdp", "verdamping voorziening", "#FFFF00" },
-                { "Vrz.inf", "infiltratie voorziening", "#984807" },
-                { "Vrz.led", "lediging", "#7030A0" },
-                { "Vrz.drl", "doorlaat", "#B3A2C7" },
-                { "Vrz.mvd", "uitwisseling", "#4BACC6" },
-                { "Vrz.ovl", "overloop", "#E51400" },
-                { "Vrz.brg_sys", "berging voorziening", "#376092" },
-                { "Vrz.brg_wos", "water op straat", "#558ED5" },
-                { "Vrz.brg_lst", "wateroverlast", "#C00000" },
+                { "Inl.vcht", "bevochtiging oppervlak", "#A6A6A6", "" },
+                { "Inl.vdp", "verdamping oppervlak", "#FFC000", "" },
+                { "Inl.inf", "infiltratie oppervlak", "#C96009", "" },
+                { "Inl.brg", "berging oppervlak", "#92D050", "" },
+                { "Inl.ovl", "afstroming oppervlak", "#8EB4E3", "" },
+                { "Vrz.vcht", "bevochtiging voorziening", "#7F7F7F", "" },
+                { "Vrz.vdp", "verdamping voorziening", "#FFFF00", "" },
+                { "Vrz.inf", "infiltratie voorziening", "#984807", "" },
+                { "Vrz.led", "lediging", "#7030A0", "BALANS_GRAFIEK_LEDIGING_BEREIKBAAR_VOORZIENING" },
+                { "Vrz.drl", "doorlaat", "#B3A2C7", "BALANS_GRAFIEK_DOORLAAT_INGESCHAKELD" },
+                { "Vrz.mvd", "uitwisseling", "#4BACC6", "BALANS_GRAFIEK_AANVOER_VANUIT_KOPPELING" },
+                { "Vrz.ovl", "overloop", "#E51400", "BALANS_GRAFIEK_OVERSTORT_OPGETREDEN" },
+                { "Vrz.brg_sys", "berging voorziening", "#376092", "" },
+                { "Vrz.brg_wos", "water op straat", "#558ED5", "BALANS_GRAFIEK_NOOD_ONTTREKKING_VISSEN" },
+                { "Vrz.brg_lst", "wateroverlast", "#C00000", "" },
             };
 
             for (int i = 0; i < Parameters.GetLength(0); i++)
@@ -190,13 +192,13 @@ namespace RalsaTec
                 bool Voorziening = Naam.StartsWith("Vrz.");
                 SolidColorBrush Kleur = (SolidColorBrush)new BrushConverter().ConvertFrom(Parameters[i, 2]);
 
-                ViewModel.Static.TijdGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
-                ViewModel.Static.BalansGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
+                ViewModel.Static.TijdGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Code = Parameters[i, 3], Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
+                ViewModel.Static.BalansGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Code = Parameters[i, 3], Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
 
                 // The surface runoff flows on into the facilities, so the overview leaves it out.
                 if (!Naam.Equals("Inl.ovl"))
                 {
-                    ViewModel.Static.OverzichtGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
+                    ViewModel.Static.OverzichtGrafiekParameters.Add(new GrafiekParameter { Naam = Naam, Code = Parameters[i, 3], Omschrijving = Parameters[i, 1], Kleur = Kleur, Berging = Berging, Voorziening = Voorziening });
                 }
             }
         }

@@ -194,6 +194,9 @@ namespace RalsaTec
         /// A part's parameters with its start values, typed the way SimulatieLezen reads them
         /// back: yes/no values as Bool, the destination, shape, position and month choices as Int,
         /// the roof type and the numbers as text in String, every other value as text in Double.
+        /// A parameter's Definition is the part parameter's ParameterCode (else its code), by which
+        /// the K-value export finds a well's values; its GUID is the code, by which the part's
+        /// Input names it.
         /// </summary>
         private static ObservableCollection<Parameter> OnderdeelParameters(SysteemOnderdeel Onderdeel)
         {
@@ -202,7 +205,7 @@ namespace RalsaTec
 
             foreach (SysteemOnderdeelParameter OnderdeelParameter in Onderdeel.SysteemOnderdeelParameters ?? new ObservableCollection<SysteemOnderdeelParameter>())
             {
-                Parameter Parameter = new Parameter { Naam = OnderdeelParameter.Code, Omschrijving = OnderdeelParameter.Omschrijving, Zichtbaar = OnderdeelParameter.Zichtbaar, Actief = OnderdeelParameter.Actief, Opslaan = OnderdeelParameter.Opslaan, Optioneel = OnderdeelParameter.Optioneel };
+                Parameter Parameter = new Parameter { Naam = OnderdeelParameter.Code, Omschrijving = OnderdeelParameter.Omschrijving, Zichtbaar = OnderdeelParameter.Zichtbaar, Actief = OnderdeelParameter.Actief, Opslaan = OnderdeelParameter.Opslaan, Optioneel = OnderdeelParameter.Optioneel, Definition = OnderdeelParameter.ParameterCode ?? OnderdeelParameter.Code, GUID = OnderdeelParameter.Code };
 
                 if (bool.TryParse(OnderdeelParameter.BeginWaarde, out bool Bool))
                 {

@@ -359,13 +359,15 @@ namespace RalsaTec
 
                     if (MainWindow.Menu.SelectedItem.Equals(MainWindow.Waterbalans))
                     {
-                        // Marks the surface and progress charts as stale, then redraws only the
-                        // one that is visible. The others redraw when their tab is opened.
+                        // Marks the surface, progress and water-demand charts as stale, then
+                        // redraws only the one that is visible. The others redraw when their tab
+                        // is opened.
                         OppervlakkenGrafiek.UpToDate = false;
 
                         CumulatiefVerloopGrafiek.UpToDate[0] = false;
                         CumulatiefVerloopGrafiek.UpToDate[1] = false;
                         VerloopGrafiek.UpToDate = false;
+                        WatervraagGrafiek.UpToDate = false;
 
                         if (GrafiekenControl.SelectedItem is TabItem GrafiekTabControl)
                         {
@@ -380,6 +382,10 @@ namespace RalsaTec
                             else if (GrafiekTabControl.Equals(VerloopTab))
                             {
                                 VerloopGrafiek.Tekenen();
+                            }
+                            else if (GrafiekTabControl.Equals(WatervraagTab))
+                            {
+                                WatervraagGrafiek.Tekenen();
                             }
                         }
                     }
@@ -466,6 +472,7 @@ namespace RalsaTec
                         CumulatiefVerloopGrafiek.UpToDate[0] = false;
                         CumulatiefVerloopGrafiek.UpToDate[1] = false;
                         VerloopGrafiek.UpToDate = false;
+                        WatervraagGrafiek.UpToDate = false;
 
                         if (GrafiekenControl.SelectedItem is TabItem GrafiekTabControl)
                         {
@@ -480,6 +487,10 @@ namespace RalsaTec
                             else if (GrafiekTabControl.Equals(VerloopTab))
                             {
                                 VerloopGrafiek.Tekenen();
+                            }
+                            else if (GrafiekTabControl.Equals(WatervraagTab))
+                            {
+                                WatervraagGrafiek.Tekenen();
                             }
                         }
                     }
@@ -649,6 +660,7 @@ namespace RalsaTec
                             VerloopGrafiek.MaskerUpToDate = false;
 
                             WaterstandGrafiek.MaskerUpToDate = false;
+                            WatervraagGrafiek.UpToDate = false;
 
                             if (GrafiekenControl.SelectedItem is TabItem GrafiekTabControl)
                             {
@@ -694,6 +706,10 @@ namespace RalsaTec
                                 else if (GrafiekTabControl.Equals(WaterstandTab))
                                 {
                                     WaterstandGrafiek.Updaten();
+                                }
+                                else if (GrafiekTabControl.Equals(WatervraagTab))
+                                {
+                                    WatervraagGrafiek.Updaten();
                                 }
 
                             }
