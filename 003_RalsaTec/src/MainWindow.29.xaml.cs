@@ -386,11 +386,12 @@ namespace RalsaTec
             // DebietGrafiekTekenen also draws DebietCanvas in the discharge tab. The handler is
             // shared, so it must draw on the canvas that raised SizeChanged.
             LozingenGrootCanvas = Tekenvlak(DebietGrafiekTekenen);
-            LozingenGrootFlyout = GrootFlyout(LozingenGrootCanvas);
+            LozingenGrootFlyout = GrootFlyout(new ScrollViewer { Content = LozingenGrootCanvas, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto, VerticalScrollBarVisibility = ScrollBarVisibility.Disabled });
             // MeetwaardenGrafiekTekenen is shared with MeetwaardenCanvas in the same way, so it
             // must work from the sender rather than from one fixed canvas.
             MetingenGrootCanvas = Tekenvlak(MeetwaardenGrafiekTekenen);
-            MetingenGrootFlyout = GrootFlyout(MetingenGrootCanvas);
+            // Both drawings size their canvas from the ScrollViewer around it.
+            MetingenGrootFlyout = GrootFlyout(new ScrollViewer { Content = MetingenGrootCanvas, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto, VerticalScrollBarVisibility = ScrollBarVisibility.Disabled });
         }
 
         private void RekentoolOpbouwen()
@@ -901,9 +902,9 @@ namespace RalsaTec
             foreach (int groep in Enumerable.Range(14, 6).Concat(Enumerable.Range(0, 11)))
                 OverzichtTabel.Columns.Add(new DataGridTextColumn { Header = Groepen[groep].Naam });
 
-            AbsoluutOverzicht = new OverzichtGrafiek();
+            AbsoluutOverzicht = new OverzichtGrafiek { Height = 200 };
             AbsoluutTab = new TabItem { Content = AbsoluutOverzicht };
-            ProcentueelOverzicht = new OverzichtGrafiek { Procentueel = true };
+            ProcentueelOverzicht = new OverzichtGrafiek { Procentueel = true, Height = 200 };
             ProcentueelTab = new TabItem { Content = ProcentueelOverzicht };
             GrafiekenControl = Tabs(AbsoluutTab, ProcentueelTab);
             // Because SelectionChanged bubbles, a chart tab change here also reaches
