@@ -283,7 +283,7 @@ namespace RalsaTec
                                         string NieuweCode = unixTimestamp.ToString("X") + "-" + Properties.Settings.Default.GebruikerID.ToString();
                                         Bui NieuweBui = new Bui()
                                         {
-                                            Nummer = ViewModel.Static.BuienAangepast.Count + 1,
+                                            Nummer = ViewModel.Static.BuienAangepast.Select(Overig => Overig.Nummer).DefaultIfEmpty().Max() + 1,
                                             Naam = Parameter.Result.ToLower(),
                                             Code = NieuweCode,
                                             Omschrijving = string.Empty,
@@ -319,7 +319,7 @@ namespace RalsaTec
                                         };
                                         TabItem AangepasteBuienTabItem = new TabItem()
                                         {
-                                            Content = new BuiTab() { BuiNummer = ViewModel.Static.BuienAangepast.Count, BuiType = "Aangepast", AlleenLezen = false }
+                                            Content = new BuiTab() { BuiNummer = NieuweBui.Nummer, BuiType = "Aangepast", AlleenLezen = false }
                                         };
                                         ControlsHelper.SetHeaderFontSize(AangepasteBuienTabItem, 14);
                                         AangepasteBuienTabItem.SetBinding(HeaderedContentControl.HeaderProperty, NaamBinding);

@@ -442,6 +442,8 @@ namespace RalsaTec
 
             SimulatieLaag = new MapLayer();
             SimulatieKaart = new Map();
+            // Each map follows its switch in the settings; offline, OpenRalsatec collapses both.
+            SimulatieKaart.SetBinding(VisibilityProperty, new Binding("Static.Instellingen.GeografischeWeergaveProjecten") { Converter = new BoolVisibilityConverter() });
             // The layer is added as a child of the map, so markers go into SimulatieLaag rather
             // than directly on the map.
             SimulatieKaart.Children.Add(SimulatieLaag);
@@ -498,6 +500,7 @@ namespace RalsaTec
 
             LocatieLaag = new MapLayer();
             LocatieKaart = new Map();
+            LocatieKaart.SetBinding(VisibilityProperty, new Binding("Static.Instellingen.GeografischeWeergaveProeven") { Converter = new BoolVisibilityConverter() });
             LocatieKaart.Children.Add(LocatieLaag);
             LocatieKaartOffline = new Label();
 

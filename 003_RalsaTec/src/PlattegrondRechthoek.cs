@@ -1,7 +1,6 @@
 using MahApps.Metro.Converters;
 using System.ComponentModel;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace RalsaTec
@@ -23,13 +22,11 @@ namespace RalsaTec
         public int Kolom { get; set; }
 
         /// <summary>
-        /// The group the cell belongs to, what it shows and which way its elements stand.
+        /// The group the cell belongs to and what it shows.
         /// </summary>
         public VoorzieningGroep Groep { get; set; }
 
         public RechthoekTypes RechthoekType { get; set; }
-
-        public Orientation RechthoekPlaatsing { get; set; }
 
         /// <summary>
         /// The same flag as Selectie.

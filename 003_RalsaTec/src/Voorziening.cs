@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Windows.Controls;
 
 namespace RalsaTec
 {
@@ -58,12 +57,9 @@ namespace RalsaTec
     /// The element number of the element this one is drawn under, or -1.
     /// </summary>
     public int ParentElementNummer { get; set; }
-    public Orientation ElementPlaatsing { get; set; }
     /// <summary>
-    /// Heights and positions in floor-plan drawing units.
+    /// Positions in floor-plan drawing units.
     /// </summary>
-    public double ApparatuurHoogte { get; set; }
-    public double RechthoekHoogte { get; set; }
     public double OppervlakteLocatieX { get; set; }
     public double OppervlakteLocatieY { get; set; }
     public ObservableCollection<Voorziening> LedigingBestemmingen

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using System.Windows;
 
 namespace RalsaTec
 {
@@ -184,15 +182,7 @@ namespace RalsaTec
         /// MainWindow.VoorzieningGroepToevoegen adds it.
         /// </summary>
         public int ElementNummer { get; set; }
-        public DateTime Gemaakt { get; set; }
-        public DateTime Gewijzigd { get; set; }
         public Plattegrond Plattegrond { get; set; }
-        /// <summary>
-        /// Shown when the group stands on more than one floor plan; MeerPlattegrondInvoer then
-        /// holds its positions as "x,y" ("-1,-1" for none).
-        /// </summary>
-        public Visibility MeerderePlattegronden { get; set; }
-        public string MeerPlattegrondInvoer { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
     }
