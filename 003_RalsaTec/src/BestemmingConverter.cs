@@ -9,7 +9,8 @@ namespace RalsaTec
     /// Names the destination of a route. values[0] is the destination's index in the facility list
     /// (a parameter's Int), values[1] the facility that owns the route, values[2] the facility list.
     /// -1 means out of the system and the owner's own index means no destination, as
-    /// BestemmingKiezen writes them. An empty or unknown index gives an empty text.
+    /// BestemmingKiezen writes them. An empty or unknown index gives an empty text; a facility of a
+    /// group is named with its group ("group: description").
     /// </summary>
     public class BestemmingConverter : IMultiValueConverter
     {
@@ -29,7 +30,7 @@ namespace RalsaTec
                 }
                 else if (Index >= 0 && Index < Voorzieningen.Count)
                 {
-                    return Voorzieningen[Index].Omschrijving;
+                    return Voorzieningen[Index].Groep != null ? Voorzieningen[Index].ToString() : Voorzieningen[Index].Omschrijving;
                 }
             }
 

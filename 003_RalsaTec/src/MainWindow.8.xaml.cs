@@ -96,7 +96,8 @@ namespace RalsaTec
                         {
                             DataContext = DataContext,
                             Bovengronds = ViewModel.Static.Instellingen.ActieveRekentool.Bovengronds,
-                            Ondergronds = ViewModel.Static.Instellingen.ActieveRekentool.Ondergronds,
+                            // The underground level is offered only when the tool has a group for it.
+                            Ondergronds = ViewModel.Static.Instellingen.ActieveRekentool.Ondergronds && ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen.Any(Parameter => Parameter.Niveau.Equals(1)),
                             Topmost = false,
                         };
                     }));

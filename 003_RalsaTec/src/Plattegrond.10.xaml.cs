@@ -192,16 +192,16 @@ namespace RalsaTec
             else if (Waarde > 0)
             {
                 // Each added cell is created on both levels, 0 and 1, so the two canvases stay in
-                // step.
+                // step. A new row gets a cell in every column, a new column one in every row.
                 for (int i = 0; i < Waarde; i++)
                 {
-                    for (int j = 0; j < ViewModel.Input.Plattegrond.AantalRijen; j++)
+                    for (int j = 0; Rij && j < ViewModel.Input.Plattegrond.AantalKolommen; j++)
                     {
                         ViewModel.Input.Plattegrond.Rechthoeken.Add(new PlattegrondRechthoek { Niveau = 0, Rij = ViewModel.Input.Plattegrond.AantalRijen - i - 1, Kolom = j });
                         ViewModel.Input.Plattegrond.Rechthoeken.Add(new PlattegrondRechthoek { Niveau = 1, Rij = ViewModel.Input.Plattegrond.AantalRijen - i - 1, Kolom = j });
                     }
 
-                    for (int j = 0; j < ViewModel.Input.Plattegrond.AantalKolommen - 1; j++)
+                    for (int j = 0; Kolom && j < ViewModel.Input.Plattegrond.AantalRijen; j++)
                     {
                         ViewModel.Input.Plattegrond.Rechthoeken.Add(new PlattegrondRechthoek { Niveau = 0, Rij = j, Kolom = ViewModel.Input.Plattegrond.AantalKolommen - i - 1 });
                         ViewModel.Input.Plattegrond.Rechthoeken.Add(new PlattegrondRechthoek { Niveau = 1, Rij = j, Kolom = ViewModel.Input.Plattegrond.AantalKolommen - i - 1 });
@@ -391,6 +391,7 @@ namespace RalsaTec
                                         if (Vrz.Parameters.Where(SubParameter => SubParameter.Naam.Equals("afv_opp")).FirstOrDefault().Zichtbaar)
                                         {
                                             Vrz.Parameters.Where(SubParameter => SubParameter.Naam.Equals("afv_opp")).FirstOrDefault().Double = WaardeOppervlakDouble.ToString(CultureInfo.InvariantCulture);
+                                            Vrz.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ref_opp")).FirstOrDefault().Double = WaardeOppervlakDouble.ToString(CultureInfo.InvariantCulture);
                                         }
                                     }
 

@@ -406,6 +406,7 @@ namespace RalsaTec
                                         // Area is the cell count times RasterLengte squared. For
                                         // example, 12 cells with RasterLengte 0.5 give 3.
                                         Parameter.Double = Convert.ToString((ViewModel.Input.Plattegrond.Selectie[0].Rechthoeken.Count * (double)ViewModel.Input.Plattegrond.RasterLengte.Value * (double)ViewModel.Input.Plattegrond.RasterLengte.Value), CultureInfo.InvariantCulture);
+                                        Voorziening.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ref_opp")).FirstOrDefault().Double = Parameter.Double;
                                     }
                                 }
                                 // Length uses the larger of the number of distinct rows and the

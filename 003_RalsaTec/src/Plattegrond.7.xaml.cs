@@ -94,8 +94,9 @@ namespace RalsaTec
                                         Parameter Parameter = NieuweVoorziening.Parameters.Where(Parameter => Parameter.Code.Equals(VoorzieningParameter.Code)).FirstOrDefault();
                                         // Hidden parameters and codes missing on the new facility
                                         // are skipped, so they keep the values they were created
-                                        // with.
-                                        if (Parameter != null && Parameter.Zichtbaar)
+                                        // with; the facility a visible destination bst_X points
+                                        // to, its hidden X, goes along with it.
+                                        if (Parameter != null && (Parameter.Zichtbaar || NieuweVoorziening.Parameters.Any(Bestemming => Bestemming.Zichtbaar && Bestemming.Naam.Equals("bst_" + Parameter.Naam))))
                                         {
                                             // All four typed fields are copied, whichever one the
                                             // parameter actually uses.

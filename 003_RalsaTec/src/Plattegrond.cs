@@ -241,11 +241,11 @@ namespace RalsaTec
                                                             OudeVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam)).FirstOrDefault().Int = Para.Int;
                                                             if (Para.Naam.Equals("led") || Para.Naam.Equals("led2"))
                                                             {
-                                                                OudeVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam + "sw")).FirstOrDefault().String = "R";
+                                                                OudeVoorziening.Parameters.Where(n => n.Naam.Equals("bst_" + Para.Naam)).FirstOrDefault().String = "R";
                                                             }
                                                             else
                                                             {
-                                                                OudeVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam + "sw")).FirstOrDefault().String = "O";
+                                                                OudeVoorziening.Parameters.Where(n => n.Naam.Equals("bst_" + Para.Naam)).FirstOrDefault().String = "O";
                                                             }
                                                         }
                                                         else
