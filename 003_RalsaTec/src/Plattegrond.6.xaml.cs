@@ -299,6 +299,15 @@ namespace RalsaTec
                             });
                         }
                         MainWindow.Window.VoorzieningGroepToevoegen(Groep, null);
+                        // A drawn group gets its area as when its cells change: the cell count
+                        // times RasterLengte squared, for afv_opp and ref_opp alike.
+                        if (ViewModel.Input.Plattegrond.RasterLengte > 0)
+                        {
+                            foreach (Parameter Oppervlak in Groep.Voorzieningen.SelectMany(Parameter => Parameter.Parameters).Where(Parameter => Parameter.Naam.Equals("afv_opp") || Parameter.Naam.Equals("ref_opp")))
+                            {
+                                Oppervlak.Double = (Groep.Rechthoeken.Count * ViewModel.Input.Plattegrond.RasterLengte.Value * ViewModel.Input.Plattegrond.RasterLengte.Value).ToString(CultureInfo.InvariantCulture);
+                            }
+                        }
                         ViewModel.Input.Plattegrond.Geselecteerd = true;
                         ViewModel.Input.Plattegrond.MultiGeselecteerd = false;
                         ViewModel.Input.Plattegrond.Selectie = new ObservableCollection<VoorzieningGroep>
