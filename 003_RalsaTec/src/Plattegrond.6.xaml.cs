@@ -299,6 +299,15 @@ namespace RalsaTec
                             });
                         }
                         MainWindow.Window.VoorzieningGroepToevoegen(Groep, null);
+                        // A drawn group gets its area as when its cells change: the cell count
+                        // times RasterLengte squared, for afv_opp and ref_opp alike.
+                        if (ViewModel.Input.Plattegrond.RasterLengte > 0)
+                        {
+                            foreach (Parameter Oppervlak in Groep.Voorzieningen.SelectMany(Parameter => Parameter.Parameters).Where(Parameter => Parameter.Naam.Equals("afv_opp") || Parameter.Naam.Equals("ref_opp")))
+                            {
+                                Oppervlak.Double = (Groep.Rechthoeken.Count * ViewModel.Input.Plattegrond.RasterLengte.Value * ViewModel.Input.Plattegrond.RasterLengte.Value).ToString(CultureInfo.InvariantCulture);
+                            }
+                        }
                         ViewModel.Input.Plattegrond.Geselecteerd = true;
                         ViewModel.Input.Plattegrond.MultiGeselecteerd = false;
                         ViewModel.Input.Plattegrond.Selectie = new ObservableCollection<VoorzieningGroep>
@@ -406,6 +415,7 @@ namespace RalsaTec
                                         // Area is the cell count times RasterLengte squared. For
                                         // example, 12 cells with RasterLengte 0.5 give 3.
                                         Parameter.Double = Convert.ToString((ViewModel.Input.Plattegrond.Selectie[0].Rechthoeken.Count * (double)ViewModel.Input.Plattegrond.RasterLengte.Value * (double)ViewModel.Input.Plattegrond.RasterLengte.Value), CultureInfo.InvariantCulture);
+                                        Voorziening.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ref_opp")).FirstOrDefault().Double = Parameter.Double;
                                     }
                                 }
                                 // Length uses the larger of the number of distinct rows and the
