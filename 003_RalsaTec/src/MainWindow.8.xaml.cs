@@ -1490,8 +1490,9 @@ namespace RalsaTec
                     }
                     else
                     {
-                        // Without a data file, a tool with a facility part still gets one generic
-                        // facility and its system-part screens.
+                        // Without a data file, a tool with a facility part still gets one facility
+                        // and its system-part screens: a generic one for a multi-facility tool, else
+                        // one named after its part, as SysteemOnderdelenLaden names it.
                         if (ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen != null)
                         {
                             SysteemOnderdeel VoorzieningOnderdeel = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen.Where(Parameter => Parameter.Voorziening).FirstOrDefault();
@@ -1504,7 +1505,7 @@ namespace RalsaTec
                                     {
                                         ViewModel.Input.Voorzieningen.Add(new Voorziening()
                                         {
-                                            Omschrijving = "voorziening",
+                                            Omschrijving = ViewModel.Static.Instellingen.ActieveRekentool.MultiVoorziening ? "voorziening" : VoorzieningOnderdeel.Omschrijving,
                                             Groep = null,
                                             Onderdeel = VoorzieningOnderdeel,
                                         });
