@@ -274,13 +274,16 @@ namespace RalsaTec
 					{
 						bool VoorzieningActief = false;
 
-						// Only tool type 1 is checked. If any visible, error-free system component
-						// has a matching provision that is switched on, the simulation is skipped
-						// and reported as failed.
+						// Only tool type 1 is checked, with the error check of the input fields that
+						// SimulatieLezen skips in a run. If any visible system component fails it
+						// (Errors not true) and has a matching provision that is switched on, the
+						// simulation is skipped and reported as failed.
 						if (ViewModel.Static.Instellingen.ActieveSimulatie.Rekentool.Type.Equals(1))
 						{
 							foreach (SysteemOnderdeel SysteemOnderdeel in ViewModel.Static.Instellingen.ActieveSimulatie.Rekentool.SysteemOnderdelen.Where(Parameter => Parameter.Zichtbaar))
 							{
+								Dispatcher.Invoke(new Action(() => SysteemOnderdeelFouten(OverzichtGrid, new RoutedEventArgs(), SysteemOnderdeel)));
+
 								if (!SysteemOnderdeel.Errors.HasValue || !SysteemOnderdeel.Errors.Value)
 								{
 									if (ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault() != null)
