@@ -132,7 +132,8 @@ namespace RalsaTec
 
 			foreach (Project Project in Projecten)
 			{
-				foreach (Simulatie Simulatie in Project.Simulaties)
+				// As SimulatieOpenen, only simulations of the tools the account opened are run.
+				foreach (Simulatie Simulatie in Project.Simulaties.Where(Parameter => Parameter.Rekentool.Open))
 				{
 					SimulatieLijst.Add(Simulatie);
 				}

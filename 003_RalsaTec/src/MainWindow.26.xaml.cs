@@ -66,20 +66,23 @@ namespace RalsaTec
             }));
 
             // Only simulations whose Rekentool.Type is 1 are counted for the progress total, while
-            // every simulation is exported below. A project with other types can therefore show a
-            // count above the total.
+            // every simulation of an opened tool is exported below. A project with other types can
+            // therefore show a count above the total.
             TotaalSimulatieAantal = 0;
             foreach (Project Project in Projecten)
             {
-                foreach (Simulatie Simulatie in Project.Simulaties.Where(Parameter => Parameter.Rekentool.Type.Equals(1)))
+                foreach (Simulatie Simulatie in Project.Simulaties.Where(Parameter => Parameter.Rekentool.Type.Equals(1) && Parameter.Rekentool.Open))
                 {
                     TotaalSimulatieAantal++;
                 }
             }
 
             int BackgroundWorkerProcent = 0;
-            foreach (Project Project in Projecten)
+            // As SimulatieOpenen, only simulations of the tools the account opened are exported,
+            // and a project without any is passed over.
+            foreach (Project Project in Projecten.Where(Parameter => Parameter.Simulaties.Any(SubParameter => SubParameter.Rekentool.Open)))
             {
+                List<Simulatie> Simulaties = Project.Simulaties.Where(Parameter => Parameter.Rekentool.Open).ToList();
                 string ExportPad = Path.Combine(Project.Pad, "gebeurtenissen.xlsx");
 
                 DirectoryInfo ProjectInformatie = new DirectoryInfo(Project.Pad);
@@ -104,10 +107,10 @@ namespace RalsaTec
                 ExcelApplicatie.DisplayAlerts = false;
                 Werkboek = ExcelApplicatie.Workbooks.Add();
 
-                foreach (Simulatie Simulatie in Project.Simulaties)
+                foreach (Simulatie Simulatie in Simulaties)
                 {
                     // Every simulation gets its own sheet, appended after the last one, so sheet
-                    // order matches the order of Project.Simulaties. Two simulations with the same
+                    // order matches the order of Simulaties. Two simulations with the same
                     // name make Excel reject the second name and throw, which aborts the whole
                     // export.
                     Werkboek.Worksheets.Add(After: Werkboek.Sheets[Werkboek.Sheets.Count]).Name = Simulatie.Naam;
@@ -117,11 +120,11 @@ namespace RalsaTec
                 // with simulation index k when the sheets are looked up below.
                 Werkboek.Worksheets[1].Delete();
 
-                foreach (Simulatie Simulatie in Project.Simulaties)
+                foreach (Simulatie Simulatie in Simulaties)
                 {
                     // Sheets are found by position: the simulation at IndexOf k is written to
                     // worksheet k+1, because Excel collections are 1-based.
-                    Sheet = Werkboek.Worksheets[Project.Simulaties.IndexOf(Simulatie) + 1] as Excel.Worksheet;
+                    Sheet = Werkboek.Worksheets[Simulaties.IndexOf(Simulatie) + 1] as Excel.Worksheet;
                     VoortgangSimulatie = Simulatie;
                     (sender as BackgroundWorker).ReportProgress(BackgroundWorkerProcent);
                     try

@@ -36,8 +36,9 @@ namespace RalsaTec
             ProjectKeuze.ItemsSource = this.Groep != null ? this.Groep.Projecten : ViewModel.Static.Projecten;
             ProjectKeuze.SelectedItem = this.Project ?? ProjectKeuze.Items.Cast<Project>().FirstOrDefault();
 
-            // Tools that work on tests keep their simulations in locations, not in projects.
-            RekentoolKeuze.ItemsSource = ViewModel.Static.Rekentools.Where(Parameter => !Parameter.Proeven).ToList();
+            // Tools that work on tests keep their simulations in locations, not in projects. A new
+            // simulation is offered only the tools the account opened; an existing one keeps its own.
+            RekentoolKeuze.ItemsSource = ViewModel.Static.Rekentools.Where(Parameter => !Parameter.Proeven && (Parameter.Open || !string.IsNullOrEmpty(this.Simulatie.Pad))).ToList();
             RekentoolKeuze.SelectedItem = this.Simulatie.Rekentool;
             RekentoolKeuze.IsEnabled = string.IsNullOrEmpty(this.Simulatie.Pad);
         }

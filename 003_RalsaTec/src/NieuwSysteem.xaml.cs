@@ -59,7 +59,8 @@ namespace RalsaTec
         private void Aanmaken(object sender, RoutedEventArgs e)
         {
             ViewModel ViewModel = (ViewModel)DataContext;
-            string Fout = Controleren(ViewModel, Systeem, Locatie);
+            // As SysteemOpenen, only a tool the account opened is taken.
+            string Fout = Systeem.Rekentool?.Open == false ? "Toegang tot '" + Systeem.Rekentool.Naam + "'-tegel geweigerd." : Controleren(ViewModel, Systeem, Locatie);
 
             if (Fout != null)
             {
