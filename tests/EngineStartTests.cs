@@ -65,7 +65,7 @@ namespace Tests
         {
             // 10 mm on 100 m2 is 1 m3; the tank holds 5 mm over 100 m2 = 0.5 m3, the rest overflows.
             string sim = Simulatie("<oppervlak omschrijving=\"dak\"><afv_opp>100</afv_opp></oppervlak>",
-                "<voorziening omschrijving=\"ton\" actief=\"True\"><ref_opp>100</ref_opp><brg_bak>5</brg_bak><bst_ovl>O</bst_ovl><ovl>-1</ovl></voorziening>");
+                "<voorziening omschrijving=\"ton\" actief=\"True\"><ref_opp>100</ref_opp><brg_bak>5</brg_bak><bst_ovl>O</bst_ovl><ovl>-1</ovl><type>B</type></voorziening>");
             XmlNodeList nodes = Balans(sim);
             Assert.Equal(1.0, Waarde(nodes, 1, "Inl.nsl"), 4);
             Assert.Equal(1.0, Waarde(nodes, 2, "Vrz.in"), 4);

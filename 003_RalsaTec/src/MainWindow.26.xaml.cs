@@ -50,6 +50,8 @@ namespace RalsaTec
                         ProjectPad = Path.Combine(map, MapSelectie.Header.ToString());
                     }
                     ProjectSelectie = ViewModel.Static.Projecten.Where(Parameter => Parameter.Pad.Equals(ProjectPad)).FirstOrDefault();
+                    // The folder of the selected project, or of the group that holds its projects.
+                    (e as DoWorkEventArgs).Result = ProjectPad;
 
                     if (ProjectSelectie != null)
                     {
@@ -233,10 +235,8 @@ namespace RalsaTec
             else
             {
                 await ShowMessage("GEBEURTENISSEN EXPORTEREN", "Gebeurtenissen geëxporteerd naar Excel.", MessageDialogStyle.Affirmative);
-                // Explorer opens on the path of ProjectSelectie, which is not necessarily the
-                // project that was exported.
-                string ExportPad = ViewModel.Static.Instellingen.ProjectSelectie.Pad;
-                Process.Start(ExportPad);
+                // Explorer opens on the folder that was exported to (the worker's result).
+                Process.Start((string)e.Result);
             }
             SimulatieOverride = false;
             SluitSpecifiekeTabs();

@@ -900,7 +900,7 @@ namespace RalsaTec
                                                                 // see the value as it is in the file.
                                                                 ViewModel.Input.Voorzieningen[VoorzieningIndex].Parameters.Where(Parameter => Parameter.Naam.Equals(VoorzieningParameter.Name)).FirstOrDefault().Int = ResultaatInt;
                                                             }
-                                                            else if (VoorzieningParameter.Name.Equals("typ_opp") || VoorzieningParameter.Name.Contains("num") || VoorzieningParameter.Name.Contains("bst"))
+                                                            else if (VoorzieningParameter.Name.Equals("typ_opp") || VoorzieningParameter.Name.Equals("type") || VoorzieningParameter.Name.Contains("num") || VoorzieningParameter.Name.Contains("bst"))
                                                             {
                                                                 ViewModel.Input.Voorzieningen[VoorzieningIndex].Parameters.Where(Parameter => Parameter.Naam.Equals(VoorzieningParameter.Name)).FirstOrDefault().String = VoorzieningParameter.InnerText;
                                                             }

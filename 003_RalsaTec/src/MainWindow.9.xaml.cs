@@ -283,11 +283,12 @@ namespace RalsaTec
                                 }
                                 else
                                 {
-                                    // Text is kept only for "typ_opp", names containing "num" and
-                                    // the destination kinds ("bst_...": E, K, R or O, which the
-                                    // engine reads). Every other unparseable value is saved as an
-                                    // empty element, so the element name stays but its value is lost.
-                                    if (parameter.Naam.Equals("typ_opp") || parameter.Naam.Contains("num") || parameter.Naam.Contains("bst"))
+                                    // Text is kept only for "typ_opp", "type", names containing
+                                    // "num" and the destination kinds ("bst_...": E, K, R or O,
+                                    // which the engine reads). Every other unparseable value is
+                                    // saved as an empty element, so the element name stays but its
+                                    // value is lost.
+                                    if (parameter.Naam.Equals("typ_opp") || parameter.Naam.Equals("type") || parameter.Naam.Contains("num") || parameter.Naam.Contains("bst"))
                                     {
                                         xml.WriteElementString(parameter.Naam, parameter.String);
                                     }

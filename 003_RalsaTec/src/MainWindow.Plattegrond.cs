@@ -145,6 +145,10 @@ namespace RalsaTec
                     int.TryParse(BeginWaarde, NumberStyles.Any, CultureInfo.InvariantCulture, out int Keuze);
                     VoorzieningParameter.Int = Keuze;
                 }
+                else if (OnderdeelParameter.Code.Equals("type"))
+                {
+                    VoorzieningParameter.String = BeginWaarde;
+                }
                 else
                 {
                     VoorzieningParameter.Double = BeginWaarde;

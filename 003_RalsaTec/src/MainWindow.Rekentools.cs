@@ -40,6 +40,8 @@ namespace RalsaTec
                     Proeven = Element.GetAttribute("Proeven").Equals("True"),
                     MultiVoorziening = Element.GetAttribute("MultiVoorziening").Equals("True"),
                     Locatie = Element.GetAttribute("Locatie").Equals("True"),
+                    SchematiseringAnimatie = Element.GetAttribute("SchematiseringAnimatie").Equals("True"),
+                    DoorsnedenAnimatie = Element.GetAttribute("DoorsnedenAnimatie").Equals("True"),
                 };
                 if (Element.HasAttribute("LocatieZoom"))
                 {

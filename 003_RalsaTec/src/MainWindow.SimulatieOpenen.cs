@@ -193,8 +193,8 @@ namespace RalsaTec
         /// <summary>
         /// A part's parameters with its start values, typed the way SimulatieLezen reads them
         /// back: yes/no values as Bool, the destination, shape, position and month choices as Int,
-        /// the roof type, the numbers and the destination kinds (bst_*) as text in String, every
-        /// other value as text in Double.
+        /// the roof type, the construction type, the numbers and the destination kinds (bst_*) as
+        /// text in String, every other value as text in Double.
         /// A parameter's Definition is the part parameter's ParameterCode (else its code), by which
         /// the K-value export finds a well's values; its GUID is the code, by which the part's
         /// Input names it.
@@ -217,7 +217,7 @@ namespace RalsaTec
                     int.TryParse(OnderdeelParameter.BeginWaarde, NumberStyles.Any, CultureInfo.InvariantCulture, out int Int);
                     Parameter.Int = Int;
                 }
-                else if (OnderdeelParameter.Code.Equals("typ_opp") || OnderdeelParameter.Code.Contains("num") || OnderdeelParameter.Code.Contains("bst"))
+                else if (OnderdeelParameter.Code.Equals("typ_opp") || OnderdeelParameter.Code.Equals("type") || OnderdeelParameter.Code.Contains("num") || OnderdeelParameter.Code.Contains("bst"))
                 {
                     Parameter.String = OnderdeelParameter.BeginWaarde;
                 }

@@ -76,7 +76,7 @@ namespace RalsaTec
                         int.TryParse(OnderdeelParameter.BeginWaarde, NumberStyles.Any, CultureInfo.InvariantCulture, out int Keuze);
                         Parameter.Int = Keuze;
                     }
-                    else if (OnderdeelParameter.Code.Equals("typ_opp") || OnderdeelParameter.Code.Contains("num") || OnderdeelParameter.Code.Contains("bst"))
+                    else if (OnderdeelParameter.Code.Equals("typ_opp") || OnderdeelParameter.Code.Equals("type") || OnderdeelParameter.Code.Contains("num") || OnderdeelParameter.Code.Contains("bst"))
                     {
                         Parameter.String = OnderdeelParameter.BeginWaarde;
                     }

@@ -8,8 +8,9 @@ namespace RalsaTec
 {
     /// <summary>
     /// Interaction logic for WatervraagGrafiek.xaml: the water demand that the selected facility
-    /// group or facility serves, as the amount emptied per moment (the balance parameters of its
-    /// emptying, Vrz.led*), with the moments after the chosen time veiled.
+    /// group or facility serves, as the amount emptied per moment (Vrz.led1 plus Vrz.led2, as a
+    /// facility carries its emptying, drawn as Vrz.led), with the moments after the chosen time
+    /// veiled.
     /// </summary>
     public partial class WatervraagGrafiek : GrafiekBasis
     {
@@ -37,8 +38,8 @@ namespace RalsaTec
                 return;
             }
 
-            StaafGrafiek.Verloop(Grafiek, ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.StartsWith("Vrz.led"))
-                .Select(Parameter => Tuple.Create(Parameter, StaafGrafiek.PerMoment(TijdVerloop, Parameter.Naam)))
+            StaafGrafiek.Verloop(Grafiek, ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.led"))
+                .Select(Parameter => Tuple.Create(Parameter, StaafGrafiek.PerMoment(TijdVerloop, "Vrz.led1").Zip(StaafGrafiek.PerMoment(TijdVerloop, "Vrz.led2"), (Led1, Led2) => Led1 + Led2).ToArray()))
                 .ToList());
 
             // The series (result 0) has no moment to veil.
