@@ -193,7 +193,8 @@ namespace RalsaTec
 
 			var LocatieSelectie = ViewModel.Static.Locaties.Where(Parameter => Parameter.Pad.Equals(LocatiePad)).FirstOrDefault();
 
-			if (SysteemTabel.SelectedItem != null)
+			// As SysteemOpenen, only a system of a tool the account opened is copied.
+			if (SysteemTabel.SelectedItem != null && (SysteemTabel.SelectedItem as Simulatie).Rekentool.Open)
 			{
 				var Selectie = SysteemTabel.SelectedItem as Simulatie;
 				var Systeem = Selectie.Clone() as Simulatie;

@@ -49,8 +49,9 @@ namespace RalsaTec
             var Project = ViewModel.Static.Projecten
                 .Where(Parameter => Parameter.Pad.Equals(ProjectPad)).FirstOrDefault();
 
-            // Indien een simulatie geselecteerd is en de kopieer-knop geklikt is.
-            if (SimulatieTabel.SelectedItem != null)
+            // Indien een simulatie geselecteerd is en de kopieer-knop geklikt is; as SimulatieOpenen,
+            // only a simulation of a tool the account opened.
+            if (SimulatieTabel.SelectedItem != null && (SimulatieTabel.SelectedItem as Simulatie).Rekentool.Open)
             {
                 // Opmaken van de geselecteerde simulatie als type simulatie.
                 var SimulatieSelectie = SimulatieTabel.SelectedItem as Simulatie;
