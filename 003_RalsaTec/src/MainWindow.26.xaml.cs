@@ -67,13 +67,11 @@ namespace RalsaTec
                 }
             }));
 
-            // Only simulations whose Rekentool.Type is 1 are counted for the progress total, while
-            // every simulation of an opened tool is exported below. A project with other types can
-            // therefore show a count above the total.
+            // The progress total counts the simulations exported below: those of an opened tool.
             TotaalSimulatieAantal = 0;
             foreach (Project Project in Projecten)
             {
-                foreach (Simulatie Simulatie in Project.Simulaties.Where(Parameter => Parameter.Rekentool.Type.Equals(1) && Parameter.Rekentool.Open))
+                foreach (Simulatie Simulatie in Project.Simulaties.Where(Parameter => Parameter.Rekentool.Open))
                 {
                     TotaalSimulatieAantal++;
                 }
@@ -137,11 +135,12 @@ namespace RalsaTec
                         ViewModel.Static.Instellingen.ActieveRekentool = null;
                         ViewModel.Static.Instellingen.ActieveProject = null;
                         ViewModel.Static.Instellingen.ActieveSimulatie = null;
-                        SchoonInputModel();
-                        // Reading the simulation and its results touches UI-bound state, so it
-                        // runs synchronously on the dispatcher thread while this worker waits.
+                        // Clearing the input model builds controls, and reading the simulation and
+                        // its results touches UI-bound state, so they run synchronously on the
+                        // dispatcher thread while this worker waits.
                         Dispatcher.Invoke(new Action(() =>
                         {
+                            SchoonInputModel();
                             SimulatieLezen(null, new DoWorkEventArgs(Simulatie));
                             ResultatenInlezen();
                         }));
@@ -196,8 +195,7 @@ namespace RalsaTec
         private void GebeurtenissenExporterenUpdate(object sender, ProgressChangedEventArgs e)
         {
             // The counter is 1-based for display. The progress fraction uses the 0-based count, so
-            // the bar is at 0 for the first simulation. With a total of 0 the division yields NaN
-            // or infinity.
+            // the bar is at 0 for the first simulation.
             VoortgangsDialoog.SetMessage("Bezig met het exporteren.\n\nHuidige simulatie: " + VoortgangSimulatie.Naam + " (" + (e.ProgressPercentage + 1) + "/" + TotaalSimulatieAantal + ")");
             VoortgangsDialoog.SetProgress((double)e.ProgressPercentage / TotaalSimulatieAantal);
         }

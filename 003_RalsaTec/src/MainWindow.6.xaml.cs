@@ -133,7 +133,7 @@ namespace RalsaTec
                         // Only the surface maxima are carried forward here. The owning facility's
                         // maxima are carried forward by the call made with a non-null Voorziening
                         // for the same step.
-                        foreach (ResultaatParameter ResultaatParameter in ViewModel.Input.TijdVerloopResultaat)
+                        foreach (ResultaatParameter ResultaatParameter in ViewModel.Input.OppervlakResultaat)
                         {
                             OppervlakMaximaParameters.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault().Double = Resultaat.Voorzieningen[VoorzieningIndex].Oppervlakken[OppervlakIndex].TijdVerloop[Tijdstip - 1].Maxima.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault().Double.Value;
                         }
