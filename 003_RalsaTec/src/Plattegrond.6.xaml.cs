@@ -299,15 +299,7 @@ namespace RalsaTec
                             });
                         }
                         MainWindow.Window.VoorzieningGroepToevoegen(Groep, null);
-                        // A drawn group gets its area as when its cells change: the cell count
-                        // times RasterLengte squared, for afv_opp and ref_opp alike.
-                        if (ViewModel.Input.Plattegrond.RasterLengte > 0)
-                        {
-                            foreach (Parameter Oppervlak in Groep.Voorzieningen.SelectMany(Parameter => Parameter.Parameters).Where(Parameter => Parameter.Naam.Equals("afv_opp") || Parameter.Naam.Equals("ref_opp")))
-                            {
-                                Oppervlak.Double = (Groep.Rechthoeken.Count * ViewModel.Input.Plattegrond.RasterLengte.Value * ViewModel.Input.Plattegrond.RasterLengte.Value).ToString(CultureInfo.InvariantCulture);
-                            }
-                        }
+                        VoorzieningGroepOppervlakBerekenen(Groep);
                         ViewModel.Input.Plattegrond.Geselecteerd = true;
                         ViewModel.Input.Plattegrond.MultiGeselecteerd = false;
                         ViewModel.Input.Plattegrond.Selectie = new ObservableCollection<VoorzieningGroep>
@@ -333,6 +325,21 @@ namespace RalsaTec
                 else
                 {
                     ShowMessage("ONDERDEEL AANMAKEN", "Selecteer een gebied in de plattegrond.", MessageDialogStyle.Affirmative).ConfigureAwait(false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A drawn or imported group gets its area as when its cells change: the cell count times
+        /// RasterLengte squared, for afv_opp and ref_opp alike.
+        /// </summary>
+        private void VoorzieningGroepOppervlakBerekenen(VoorzieningGroep Groep)
+        {
+            if (ViewModel.Input.Plattegrond.RasterLengte > 0)
+            {
+                foreach (Parameter Oppervlak in Groep.Voorzieningen.SelectMany(Parameter => Parameter.Parameters).Where(Parameter => Parameter.Naam.Equals("afv_opp") || Parameter.Naam.Equals("ref_opp")))
+                {
+                    Oppervlak.Double = (Groep.Rechthoeken.Count * ViewModel.Input.Plattegrond.RasterLengte.Value * ViewModel.Input.Plattegrond.RasterLengte.Value).ToString(CultureInfo.InvariantCulture);
                 }
             }
         }

@@ -175,6 +175,7 @@ namespace RalsaTec
                 foreach (VoorzieningGroep Groep in voorzieningGroepen)
                 {
                     MainWindow.Window.VoorzieningGroepToevoegen(Groep, null);
+                    VoorzieningGroepOppervlakBerekenen(Groep);
                 }
 
                 // Earlier calculation results belong to the previous layout and are discarded.
