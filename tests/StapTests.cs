@@ -69,6 +69,11 @@ namespace Tests
             Simulatie.Elm_infil_buis(vz, variant, 0, new List<Tabel_vz_vol_opp>(), Lineair(2), new double[1, 101], 1, out double iQ_eff, out _, out _);
             Assert.Equal(1, iQ_eff);
             Assert.Equal(0, vz.Act_vol);
+
+            Voorziening leeg = new Voorziening { Infil = 1, Elm_vrm = "0", Elm_h = 1, In_net = 2, O_bodem = 10, Ku_vrt = 0.15, Elm_por = 1 };
+            Simulatie.Elm_infil_buis(leeg, new List<Voorziening> { leeg }, 0, new List<Tabel_vz_vol_opp>(), Lineair(2), new double[1, 101], 1, out iQ_eff, out _, out _);
+            Assert.Equal(0, iQ_eff);
+            Assert.Equal(0, leeg.Act_vol);
         }
 
         private static Tabel_vz_vol_opp Tabel()
@@ -101,6 +106,10 @@ namespace Tests
 
             Simulatie.Drl_h_tabel(variant, 0, 0, 1, true, tabellen, 2, out iQ_eff, out _, out _);
             Assert.Equal(0, iQ_eff);
+
+            tabellen[0].Prs_ref = 0;
+            Simulatie.Drl_h_tabel(variant, 0, 0, 1, false, tabellen, 2, out iQ_eff, out _, out _);
+            Assert.Equal(1.0, iQ_eff, 9);
         }
 
         [Fact]

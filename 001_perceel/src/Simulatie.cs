@@ -114,7 +114,7 @@ namespace perceel
             bool gekoppeld = false;
             // A unit counts as coupled only when the link is mutual and the partner is a
             // groundwater buffer (Infil -9).
-            if (ind_gvl > 0 && Variant[ind_gvl].Koppeling * -1 - 1 == ivz && Variant[ind_gvl].Infil == -9)
+            if (ind_gvl >= 0 && Variant[ind_gvl].Koppeling * -1 - 1 == ivz && Variant[ind_gvl].Infil == -9)
             {
                 gekoppeld = true;
             }
@@ -299,7 +299,7 @@ namespace perceel
                             n_stap = Math.Floor(ratio);
                             // Share of the wall above the buffer height h_2. When h_2 is 0, the
                             // whole wall counts.
-                            fractie = (h_mid - h_2) / h_mid;
+                            fractie = h_mid != 0.0 ? (h_mid - h_2) / h_mid : 0.0;
                             q_wand = n_stap * fractie * h_stap * vz_s.Ku_hor * vz_s.Om_wand;
                             q_tot = q_wand * delta_t;
                             // Bottom flow here is applied without a height factor, unlike the
@@ -318,7 +318,7 @@ namespace perceel
                             double h_mid = h_1 - dvol / 2.0;
                             ratio = h_mid / h_stap;
                             n_stap = Math.Floor(ratio);
-                            fractie = (h_mid - h_2) / h_mid;
+                            fractie = h_mid != 0.0 ? (h_mid - h_2) / h_mid : 0.0;
                             q_wand = n_stap * fractie * h_stap * vz_s.Ku_hor * vz_s.Om_wand;
                             q_tot = (q_wand + opp_bodem * vz_s.Ku_vrt) * delta_t;
                             iQ_eff = q_tot;
@@ -329,8 +329,9 @@ namespace perceel
                             // Shape "3" adds up the wall flow slice by slice. Its perimeter
                             // changes with height along a curved cross-section of height Elm_h,
                             // plus the two long sides.
+                            opp_bodem = vz_s.O_bodem;
                             ratio = h_1 / h_stap;
-                            fractie = (h_1 - h_2) / h_1;
+                            fractie = h_1 != 0.0 ? (h_1 - h_2) / h_1 : 0.0;
                             n_stap = Math.Floor(ratio);
                             int aant = Convert.ToInt32(n_stap);
                             for (int i = 1; i <= aant; i++)
@@ -355,8 +356,9 @@ namespace perceel
                         }
                     case "4":
                         {
+                            opp_bodem = vz_s.O_bodem;
                             ratio = h_1 / h_stap;
-                            fractie = (h_1 - h_2) / h_1;
+                            fractie = h_1 != 0.0 ? (h_1 - h_2) / h_1 : 0.0;
                             n_stap = Math.Floor(ratio);
                             // Shape "4" has sloped sides. The width grows by 2 * h / Elm_talud,
                             // and a zero slope adds no wall flow.
@@ -388,6 +390,7 @@ namespace perceel
                             }
                             else if (vol_opp_variant[ivz].Prs_s_opp == "t")
                             {
+                                opp_tabel = opp_v + opp_hk + opp_h;
                                 opp_verschil = opp_tabel;
                             }
                             double prs_verh = 0.0;
@@ -682,7 +685,14 @@ namespace perceel
                 {
                     prs_verh = (pf_naar - pf_van) / opp_verschil;
                 }
-                prs_verh /= vol_opp_variant[ivz_van].Prs_ref;
+                if (vol_opp_variant[ivz_van].Prs_ref == 0.0)
+                {
+                    prs_verh = 1.0;
+                }
+                else
+                {
+                    prs_verh /= vol_opp_variant[ivz_van].Prs_ref;
+                }
                 if (prs_verh < 0.0)
                 {
                     prs_verh = 0.0;
