@@ -211,12 +211,12 @@ namespace perceel
             // dag_nr is 0..6 and indexes Settings.naam_dag directly.
             dag = Settings.naam_dag[dag_nr];
 
-            // Settings.dag_maand is indexed 1..12. This sum takes no leap day into account for any
-            // year.
+            // Settings.dag_maand is indexed 1..12. From March on, a leap year adds its leap day.
             for (int i = 1; i < j_mnd; i++)
             {
                 dag_tel = dag_tel + Settings.dag_maand[i];
             }
+            if (schrikkel && j_mnd > 2) dag_tel++;
             dag_tel = dag_tel + j_dag; //vanaf 1
         }
 

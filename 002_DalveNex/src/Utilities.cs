@@ -148,11 +148,12 @@ namespace DalveNex
             dag_nr = dag3;
             dag = Settings.naam_dag[dag_nr];
             // Adds Settings.dag_maand[1] through [maand-1], then dag_m. For 14 March that is
-            // dag_maand[1] + dag_maand[2] + 14.
+            // dag_maand[1] + dag_maand[2] + 14, plus one in a year divisible by 4.
             for (int j = 1; j < maand; j++)
             {
                 dag_tel = dag_tel + Settings.dag_maand[j];
             }
+            if (schr && maand > 2) dag_tel++;
             dag_tel = dag_tel + dag_m;
         }
 
