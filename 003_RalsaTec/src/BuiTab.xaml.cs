@@ -476,7 +476,7 @@ namespace RalsaTec
 
             // overzicht kaart
             var overzicht = false;
-            if (!string.IsNullOrWhiteSpace(Bui.Lat) && !string.IsNullOrWhiteSpace(Bui.Lng))
+            if (Bui != null && !string.IsNullOrWhiteSpace(Bui.Lat) && !string.IsNullOrWhiteSpace(Bui.Lng))
             {
                 overzicht = true;
             }
@@ -490,6 +490,7 @@ namespace RalsaTec
             }
             else
             {
+                LocatieOffline.Visibility = Visibility.Collapsed;
                 if (overzicht)
                 {
                     Locatie.Visibility = Visibility.Visible;
@@ -547,6 +548,7 @@ namespace RalsaTec
             }
             else
             {
+                LocatieOffline.Visibility = Visibility.Collapsed;
                 if (overzicht)
                 {
                     Locatie.Visibility = Visibility.Visible;
@@ -629,7 +631,7 @@ namespace RalsaTec
 
         private void BuiDataSelecteren(object sender, ExecutedRoutedEventArgs e)
         {
-            for (int i = 1; i < Bui.BuiTabel.Count; i++)
+            for (int i = 0; i < Bui.BuiTabel.Count; i++)
             {
                 DataGridRow tmpRow = (DataGridRow)BuiTabel.ItemContainerGenerator.ContainerFromIndex(i);
                 tmpRow.IsSelected = true;
