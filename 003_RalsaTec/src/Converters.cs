@@ -18,9 +18,9 @@ namespace RalsaTec
             {
                 // With exactly four values and the third unset, only the first value is shown and
                 // the rest are dropped, even if they are set.
-                if (values[2].ToString().Equals("{DependencyProperty.UnsetValue}"))
+                if (values[2] != null && values[2].ToString().Equals("{DependencyProperty.UnsetValue}"))
                 {
-                    s = values[0].ToString();
+                    s = values[0] != null ? values[0].ToString() : string.Empty;
                 }
                 else
                 {
