@@ -126,9 +126,9 @@ namespace RalsaTec
 				}
 				if (WaterstandenExport)
 				{
-					ElementWriter.Close();
+					ElementWriter?.Close();
 					ElementWriter = null;
-					CunetWriter.Close();
+					CunetWriter?.Close();
 					CunetWriter = null;
 				}
 
@@ -484,7 +484,7 @@ namespace RalsaTec
 
 									if (string.IsNullOrWhiteSpace(VoorzieningResultaat.Resultaten[2].String))
 									{
-										OverloopBlad.Name = VoorzieningResultaat.Resultaten[2].String;
+										OverloopBlad.Name = VoorzieningResultaat.Resultaten[0].Int.ToString();
 									}
 									else
 									{
@@ -632,7 +632,7 @@ namespace RalsaTec
 													{
 														WaterstandBlad.Cells[StartingRow, VoorzieningIndex + 1] = WaterNAP;
 													}
-													if (WaterstandenExport)
+													if (WaterstandenExport && VoorzieningIndex > 0)
 													{
 														MeetpuntWaarden[VoorzieningIndex - 1] += ";" + WaterNAP.ToString();
 													}
@@ -726,6 +726,7 @@ namespace RalsaTec
 						}
 						catch (Exception exception)
 						{
+							throw;
 						}
 					}
 					#endregion
@@ -747,6 +748,7 @@ namespace RalsaTec
 				}
 				catch (Exception exception)
 				{
+					throw;
 				}
 			}
 			#endregion

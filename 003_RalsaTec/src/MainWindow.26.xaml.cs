@@ -172,6 +172,7 @@ namespace RalsaTec
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
                 try
                 {
