@@ -189,7 +189,7 @@ namespace RalsaTec
         public static double VolumeVijver(double L, double B, double TL, double TK, double X)
         {
             // Pond with side slopes TL and TK; the cubic term is the corner volume 4·TL·TK·X³/3.
-            double V = (4 * TL * TK * Math.Pow(X, 3) / 3) + (L * TL * X) + (B * TK * X) + (L * B * X);
+            double V = (4 * TL * TK * Math.Pow(X, 3) / 3) + (L * TL * Math.Pow(X, 2)) + (B * TK * Math.Pow(X, 2)) + (L * B * X);
 
             return V;
         }
@@ -632,7 +632,7 @@ namespace RalsaTec
                 X = L;
 
             // Depth capped at L: wall plus bottom terms for a standing cylinder.
-            D = Math.PI * R * Math.Pow(X, 2) + Math.PI * Math.Pow(X, 3) / 3;
+            D = Math.PI * R * Math.Pow(X, 2) + Math.PI * Math.Pow(R, 2) * X;
 
             return D;
         }
