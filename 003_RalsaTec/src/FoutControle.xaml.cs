@@ -276,7 +276,7 @@ namespace RalsaTec
                     }
 
                     //fout.Label toevoegen
-                    Label Label = new Label() { Content = OnderdeelParameter.Omschrijving, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(5, 0, 0, 0) };
+                    Label Label = new Label() { Content = OnderdeelParameter?.Omschrijving ?? Fout.Parameter.Naam, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(5, 0, 0, 0) };
                     Grid.SetRow(Label, Teller);
                     Grid.SetColumn(Label, 1);
                     FoutenGrid.Children.Add(Label);
@@ -326,7 +326,7 @@ namespace RalsaTec
                             // user edits it.
                             ParameterWaarde.GetBindingExpression(TextBox.TextProperty).UpdateSource();
 
-                            Label ParameterEenheid = new Label() { Content = OnderdeelParameter.Eenheid, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(5, 0, 0, 0) };
+                            Label ParameterEenheid = new Label() { Content = OnderdeelParameter?.Eenheid, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(5, 0, 0, 0) };
                             Grid.SetRow(ParameterEenheid, Teller);
                             Grid.SetColumn(ParameterEenheid, 3);
                             Grid.SetColumnSpan(ParameterEenheid, 2);
