@@ -36,6 +36,7 @@ namespace RalsaTec
             set
             {
                 _groepen = value;
+                _groepenString = string.Empty;
                 // GroepenString is rebuilt only when the whole collection is assigned. Adding to
                 // or removing from Groepen afterwards leaves it unchanged. Example: descriptions
                 // "Dak" and "Tuin" give "Dak, Tuin".
