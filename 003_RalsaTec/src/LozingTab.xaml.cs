@@ -332,6 +332,23 @@ namespace RalsaTec
                     // Any other failure, including a null cell or a failed COM call, is reported
                     // with the invalid-file message.
                     Fout = true;
+
+                    Sheet = null;
+                    if (Werkboek != null)
+                    {
+                        try { Werkboek.Close(); Marshal.ReleaseComObject(Werkboek); } catch { }
+                        Werkboek = null;
+                    }
+                    if (ExcelApplicatie != null)
+                    {
+                        try { ExcelApplicatie.Quit(); Marshal.ReleaseComObject(ExcelApplicatie); } catch { }
+                        ExcelApplicatie = null;
+                    }
+
+                    System.GC.Collect();
+                    System.GC.WaitForPendingFinalizers();
+                    System.GC.Collect();
+                    System.GC.WaitForPendingFinalizers();
                 }
 
                 if (Fout)
@@ -509,11 +526,11 @@ namespace RalsaTec
                                     else
                                     {
                                         // Otherwise every earlier segment ended before this start,
-                                        // so this is never null. The segment goes after the last
-                                        // of them with a 10 px gap: with B at 60 and 120 minutes
+                                        // so this is never null. The segment goes after the one of
+                                        // them that ends furthest right with a 10 px gap: with B at 60 and 120 minutes
                                         // long, the next one goes to 190. Only these
                                         // non-overlapping starts get a separator.
-                                        TusssenSegmentStart = Segmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).LastOrDefault();
+                                        TusssenSegmentStart = Segmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).OrderBy(Parameter => StartPositie[Segmenten.IndexOf(Parameter)] + (Parameter.EindDatum - Parameter.StartDatum).TotalMinutes).LastOrDefault();
                                         StartPositie[Segmenten.IndexOf(Segment)] = StartPositie[Segmenten.IndexOf(TusssenSegmentStart)] + (TusssenSegmentStart.EindDatum - TusssenSegmentStart.StartDatum).TotalMinutes + 10;
                                         Opeenvolgend = true;
                                     }
