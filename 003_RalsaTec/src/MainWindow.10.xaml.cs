@@ -248,19 +248,18 @@ namespace RalsaTec
                                                     //BIJ LEDENOPPERVLAK MOET DEBIET WORDEN AANGEPAST
                                                     if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("cap_led")).FirstOrDefault() != null)
                                                     {
-                                                        // Waarde is overwritten here with the outlet
-                                                        // capacity. It no longer holds the drained area, so
-                                                        // later branches of this edit would read capacity.
+                                                        // The outlet capacity is read into its own
+                                                        // variable, so Waarde keeps the drained area.
                                                         // Example: cap_led 2 over ref_opp 500 gives deb_led
                                                         // 2 / 500 * 1000 = 4. A zero area yields infinity in
                                                         // this path, because it has no guard.
                                                         double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("cap_led")).FirstOrDefault().Double, NumberStyles.Any,
-                                                            CultureInfo.InvariantCulture, out Waarde);
+                                                            CultureInfo.InvariantCulture, out double Capaciteit);
                                                         double Oppervlak;
                                                         double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault().Double, NumberStyles.Any,
                                                             CultureInfo.InvariantCulture, out Oppervlak);
-                                                        ViewModel.Input.VoorzieningGegevens[ViewModel.Input.Voorzieningen.IndexOf(Voorziening)].Gegevens.Where(Parameter => Parameter.Naam.Equals("deb_led")).FirstOrDefault().Double = Waarde / Oppervlak * 1000;
-                                                        Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("deb_led")).FirstOrDefault().Double = (Waarde / Oppervlak * 1000).ToString(CultureInfo.InvariantCulture);
+                                                        ViewModel.Input.VoorzieningGegevens[ViewModel.Input.Voorzieningen.IndexOf(Voorziening)].Gegevens.Where(Parameter => Parameter.Naam.Equals("deb_led")).FirstOrDefault().Double = Capaciteit / Oppervlak * 1000;
+                                                        Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("deb_led")).FirstOrDefault().Double = (Capaciteit / Oppervlak * 1000).ToString(CultureInfo.InvariantCulture);
                                                     }
                                                 }
                                             }
@@ -623,9 +622,9 @@ namespace RalsaTec
                                             if (Voorziening.Onderdeel.GrondverbeteringMogelijk)
                                             {
                                                 Voorziening Cunet = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(Voorziening.Omschrijving)).FirstOrDefault();
-                                                SysteemOnderdeel OnderdeelCunet = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(Cunet.Omschrijving)).FirstOrDefault();
                                                 if (Cunet != null)
                                                 {
+                                                    SysteemOnderdeel OnderdeelCunet = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(Cunet.Omschrijving)).FirstOrDefault();
                                                     // Position 0 allows only a trapezoid sub-layer and
                                                     // turns on pt1_aan. Position 1 allows only a round
                                                     // one. If the sub-layer's current shape is no longer
@@ -660,8 +659,11 @@ namespace RalsaTec
                                                 {
                                                     //Met Cunet
                                                     Voorziening VoorzieningCunet = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(Voorziening.Omschrijving)).FirstOrDefault();
-                                                    SysteemOnderdeel OnderdeelCunet = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(VoorzieningCunet.Omschrijving)).FirstOrDefault();
-                                                    SysteemOnderdeelFouten(OverzichtGrid, new RoutedEventArgs(), OnderdeelCunet);
+                                                    if (VoorzieningCunet != null)
+                                                    {
+                                                        SysteemOnderdeel OnderdeelCunet = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(VoorzieningCunet.Omschrijving)).FirstOrDefault();
+                                                        SysteemOnderdeelFouten(OverzichtGrid, new RoutedEventArgs(), OnderdeelCunet);
+                                                    }
                                                 }
                                             }
                                             if (VijverDimensiesBerekenen(Voorziening) ||
