@@ -161,13 +161,12 @@ namespace RalsaTec {
 
                                                             // The first well sets the left edge of the section
                                                             // and the last well sets the right edge. With a
-                                                            // single well only the left edge is set, and the
-                                                            // right edge keeps its earlier value.
+                                                            // single well that well sets both edges.
                                                             if (i.Equals(0))
                                                             {
                                                                 MaxMvdNiveauBinnenBuitenTalud = MvdNiveau;
                                                             }
-                                                            else if (i.Equals(Grond.Onderdeel.Putten - 1))
+                                                            if (i.Equals(Grond.Onderdeel.Putten - 1))
                                                             {
                                                                 MinMvdNiveau = MvdNiveau;
                                                             }
@@ -255,7 +254,7 @@ namespace RalsaTec {
                                                         {
                                                             MaxInvoerNiveauBinnenBuitenTalud = InvoerNiveau;
                                                         }
-                                                        else if (i.Equals(Voorziening.Onderdeel.Putten - 1))
+                                                        if (i.Equals(Voorziening.Onderdeel.Putten - 1))
                                                         {
                                                             MinInvoerNiveau = InvoerNiveau;
                                                         }
@@ -350,7 +349,7 @@ namespace RalsaTec {
                                                             MaxBobNiveau = BobNiveau;
                                                             MaxInvoerNiveauBinnenBuitenTalud = InvoerNiveau;
                                                         }
-                                                        else if (i.Equals(Voorziening.Onderdeel.Putten - 1))
+                                                        if (i.Equals(Voorziening.Onderdeel.Putten - 1))
                                                         {
                                                             MinMvdNiveau = MvdNiveau;
                                                             MinBobNiveau = BobNiveau;
@@ -396,6 +395,44 @@ namespace RalsaTec {
                                                     }
                                                 }
 
+                                                // A facility that names this one as its top layer
+                                                // extends the vertical range downward, so the layer
+                                                // beneath also fits in the drawing.
+                                                Voorziening Grondvoorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(Voorziening.Omschrijving)).FirstOrDefault();
+
+                                                if (Grondvoorziening != null) {
+                                                    if (ElementPositie.Equals(0))
+                                                    {
+                                                        for (Int32 i = 0; i < Grondvoorziening.Onderdeel.Putten; i += 1)
+                                                        {
+                                                            if (String.IsNullOrWhiteSpace(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_niv")).FirstOrDefault().Double))
+                                                            {
+                                                                Invulling = false;
+                                                            }
+
+                                                            Double.TryParse(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out InvoerNiveau);
+
+                                                            // Again the lowest level is kept, across both this
+                                                            // facility and the layer beneath it.
+                                                            if (InvoerNiveau < MaxInvoerNiveau || i.Equals(0))
+                                                            {
+                                                                MaxInvoerNiveau = InvoerNiveau;
+                                                            }
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        if (String.IsNullOrWhiteSpace(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double))
+                                                        {
+                                                            Invulling = false;
+                                                        }
+
+                                                        Double.TryParse(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out InvoerNiveau);
+
+                                                        MaxInvoerNiveau = InvoerNiveau;
+                                                    }
+                                                }
+
                                                 // The overflow level is optional. When it is empty
                                                 // no overflow markers are drawn.
                                                 if (!String.IsNullOrWhiteSpace(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl_niv")).FirstOrDefault().Double))
@@ -424,11 +461,9 @@ namespace RalsaTec {
                                                     // between Punten[0].Y (the highest ground level) and
                                                     // Punten[1].Y (the bottom of the range): y = (P0.Y +
                                                     // (MaxMvd - level) / range * (P1.Y - P0.Y)) *
-                                                    // Hoogte. This expression uses
-                                                    // MvdNiveauBinnenBuitenTalud as it stands at this
-                                                    // point, before the recalculation further down for
-                                                    // this element. On the first element that value is
-                                                    // still 0.
+                                                    // Hoogte. The range is set here from the levels
+                                                    // gathered for this element.
+                                                    MvdNiveauBinnenBuitenTalud = MaxMvdNiveau - MaxInvoerNiveau;
                                                     MaximaleWaterLinksPolylinePoints.Add(new Point(SchematiseringOnderdeel.Punten[0].X * Breedte, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - OverstortMaximumWaterpeil) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte));
 
                                                     MaximaleWaterLinksPolylinePoints.Add(new Point((SchematiseringOnderdeel.Punten[0].X + 0.15) * Breedte, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - OverstortMaximumWaterpeil) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte));
@@ -468,44 +503,6 @@ namespace RalsaTec {
                                                     Panel.SetZIndex(MaximaleWaterRechtsPolylineInside, 97);
 
                                                     SchematiseringCanvas.Children.Add(MaximaleWaterRechtsPolylineInside);
-                                                }
-
-                                                // A facility that names this one as its top layer
-                                                // extends the vertical range downward, so the layer
-                                                // beneath also fits in the drawing.
-                                                Voorziening Grondvoorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(Voorziening.Omschrijving)).FirstOrDefault();
-
-                                                if (Grondvoorziening != null) {
-                                                    if (ElementPositie.Equals(0))
-                                                    {
-                                                        for (Int32 i = 0; i < Grondvoorziening.Onderdeel.Putten; i += 1)
-                                                        {
-                                                            if (String.IsNullOrWhiteSpace(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_niv")).FirstOrDefault().Double))
-                                                            {
-                                                                Invulling = false;
-                                                            }
-
-                                                            Double.TryParse(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out InvoerNiveau);
-
-                                                            // Again the lowest level is kept, across both this
-                                                            // facility and the layer beneath it.
-                                                            if (InvoerNiveau < MaxInvoerNiveau || i.Equals(0))
-                                                            {
-                                                                MaxInvoerNiveau = InvoerNiveau;
-                                                            }
-                                                        }
-                                                    }
-                                                    else
-                                                    {
-                                                        if (String.IsNullOrWhiteSpace(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double))
-                                                        {
-                                                            Invulling = false;
-                                                        }
-
-                                                        Double.TryParse(Grondvoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out InvoerNiveau);
-
-                                                        MaxInvoerNiveau = InvoerNiveau;
-                                                    }
                                                 }
                                             }
                                         }
@@ -856,8 +853,8 @@ namespace RalsaTec {
 
                                                     PointCollection MeetpuntLinePolylinePoints = new PointCollection();
 
-                                                    MeetpuntLinePolylinePoints.Add(new Point((SchematiseringOnderdeel.Punten[0].X + DebietMeetpuntPositionThree) * Breedte, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - MaxMvdNiveauBinnenBuitenTalud) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte));
-                                                    MeetpuntLinePolylinePoints.Add(new Point((SchematiseringOnderdeel.Punten[0].X + DebietMeetpuntPositionThree) * Breedte, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - MaxInvoerNiveauBinnenBuitenTalud) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte - 15));
+                                                    MeetpuntLinePolylinePoints.Add(new Point((SchematiseringOnderdeel.Punten[0].X + DebietMeetpuntPositionThree) * Breedte, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - MvdNiveau) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte));
+                                                    MeetpuntLinePolylinePoints.Add(new Point((SchematiseringOnderdeel.Punten[0].X + DebietMeetpuntPositionThree) * Breedte, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - MaxBobNiveau) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte - 15));
 
                                                     MeetpuntLinePolyline.Points = MeetpuntLinePolylinePoints;
                                                     MeetpuntLinePolyline.HorizontalAlignment = HorizontalAlignment.Left;
@@ -903,7 +900,7 @@ namespace RalsaTec {
                                                     RenderOptions.SetEdgeMode(MeetpuntPositie, EdgeMode.Aliased);
 
                                                     Canvas.SetLeft(MeetpuntPositie, (SchematiseringOnderdeel.Punten[0].X + DebietMeetpuntPositionThree) * Breedte - 5);
-                                                    Canvas.SetTop(MeetpuntPositie, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - MaxInvoerNiveauBinnenBuitenTalud) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte - 15);
+                                                    Canvas.SetTop(MeetpuntPositie, (SchematiseringOnderdeel.Punten[0].Y + ((MaxMvdNiveau - MaxBobNiveau) / MvdNiveauBinnenBuitenTalud) * (SchematiseringOnderdeel.Punten[1].Y - SchematiseringOnderdeel.Punten[0].Y)) * Hoogte - 15);
 
                                                     Panel.SetZIndex(MeetpuntPositie, 99);
 

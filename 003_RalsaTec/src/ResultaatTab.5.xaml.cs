@@ -625,8 +625,8 @@ namespace RalsaTec
                                         // At position 0 the levels come from the wells pt1..ptN.
                                         // The highest surface and the lowest level are kept, and
                                         // the first and last wells give the left and right values.
-                                        // With a single well, only the left values are set and the
-                                        // right ones stay 0.
+                                        // With a single well, that well gives both the left and the
+                                        // right values.
                                         if (IntPositie.Equals(0))
                                         {
                                             for (int i = 0; i < InfiltratieVoorziening.Onderdeel.Putten; i++)
@@ -650,7 +650,7 @@ namespace RalsaTec
                                                     DblBobLinks = DblBob;
                                                     DblNiveauLinks = DblNiveau;
                                                 }
-                                                else if (i.Equals(InfiltratieVoorziening.Onderdeel.Putten - 1))
+                                                if (i.Equals(InfiltratieVoorziening.Onderdeel.Putten - 1))
                                                 {
                                                     DblMaaiveldRechts = DblMaaiveld;
                                                     DblBobRechts = DblBob;
@@ -708,7 +708,7 @@ namespace RalsaTec
                                                     {
                                                         DblOnderlaagLinks = DblNiveau;
                                                     }
-                                                    else if (i.Equals(InfiltratieVoorziening.Onderdeel.Putten - 1))
+                                                    if (i.Equals(InfiltratieVoorziening.Onderdeel.Putten - 1))
                                                     {
                                                         DblOnderlaagRechts = DblNiveau;
                                                     }
