@@ -407,8 +407,8 @@ namespace RalsaTec
                                 writer.WriteStartElement("parameter");
                                 writer.WriteAttributeString("code", SysteemOnderdeelParameter.Code);
                                 // BeginWaarde is written as the stored string without
-                                // reformatting. The reader parses it with the invariant culture,
-                                // so a comma decimal written here reads back differently or as 0.
+                                // reformatting. The reader parses it with the invariant culture;
+                                // DoubleValidation keeps a comma decimal out of BeginWaarde.
                                 writer.WriteAttributeString("beginwaarde", SysteemOnderdeelParameter.BeginWaarde);                          
                                 writer.WriteEndElement();
                             }
@@ -470,18 +470,22 @@ namespace RalsaTec
                                     foreach (XmlNode OnderdeelParameter in Xml_SysteemOnderdeelParameters)
                                     {
                                         double Beginwaarde;
-                                        // When parsing fails, TryParse leaves Beginwaarde at 0, so
-                                        // a malformed value is loaded as "0" instead of being
-                                        // skipped. NumberStyles.Any also accepts thousands
-                                        // separators and currency symbols.
-                                        double.TryParse(OnderdeelParameter.Attributes["beginwaarde"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Beginwaarde);
+                                        // A value that does not parse is skipped instead of being
+                                        // loaded as "0". An empty value, which DoubleValidation
+                                        // accepts, is loaded as empty. NumberStyles.Any also accepts
+                                        // thousands separators and currency symbols.
+                                        if (!double.TryParse(OnderdeelParameter.Attributes["beginwaarde"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Beginwaarde)
+                                            && !String.IsNullOrWhiteSpace(OnderdeelParameter.Attributes["beginwaarde"].Value))
+                                        {
+                                            continue;
+                                        }
 
                                         // An omschrijving or code in the file with no matching
                                         // item in the module makes FirstOrDefault return null,
                                         // which throws here. The inner catch then abandons the
                                         // rest of this file, but entries already applied before it
                                         // remain changed.
-                                        Onderdelen.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Attributes["omschrijving"].Value)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Attributes["code"].Value)).FirstOrDefault().BeginWaarde = Beginwaarde.ToString(CultureInfo.InvariantCulture);
+                                        Onderdelen.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Attributes["omschrijving"].Value)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Attributes["code"].Value)).FirstOrDefault().BeginWaarde = String.IsNullOrWhiteSpace(OnderdeelParameter.Attributes["beginwaarde"].Value) ? String.Empty : Beginwaarde.ToString(CultureInfo.InvariantCulture);
                                     }
                                 }
                             }
