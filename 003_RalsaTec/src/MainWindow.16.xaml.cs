@@ -204,6 +204,7 @@ namespace RalsaTec
                 }
                 catch (TaskCanceledException) { }
                 catch (WebException) { }
+                catch (XmlException) { }
 
                 // Grid maken
                 Dispatcher.Invoke(() => 
@@ -359,6 +360,8 @@ namespace RalsaTec
                     // Bestandsnaam
                     String ReeksBestandNaam = NeerslagReeks.Code + NeerslagReeks.Extensie;
 
+                    try
+                    {
                     using (var DownloadClient = new WebClient())
                     {
                         DownloadClient.DownloadFile("http://downloads.example/reeksen/" + NeerslagReeks.Set.Code + "/info/" + ReeksBestandNaam.Replace(".r", ".i"), Path.Combine(ReeksenPad, NeerslagReeks.Set.Code, ReeksBestandNaam.Replace(".r", ".i")));
@@ -368,6 +371,9 @@ namespace RalsaTec
                     // Info bestand laden
                     XmlDocument NeerslagReeksInfoXML = new XmlDocument();
                     NeerslagReeksInfoXML.Load(Path.Combine(ReeksenPad, NeerslagReeks.Set.Code, ReeksBestandNaam.Replace(".r", ".i")));
+                    }
+                    catch (WebException) { continue; }
+                    catch (XmlException) { continue; }
                     #endregion
 
                     // Toevoegen aan collectie neerslagreeks
@@ -396,7 +402,12 @@ namespace RalsaTec
                     API.DefaultRequestHeaders.Accept.Clear();
                     API.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                    HttpResponseMessage DownloadAPI = await API.PutAsJsonAsync("api/reeksdownload/YOUR_API_KEY", Downloads);
+                    try
+                    {
+                        HttpResponseMessage DownloadAPI = await API.PutAsJsonAsync("api/reeksdownload/YOUR_API_KEY", Downloads);
+                    }
+                    catch (HttpRequestException) { }
+                    catch (TaskCanceledException) { }
                 }
             }
             else
@@ -410,7 +421,7 @@ namespace RalsaTec
 
         private void OnlineNeerslagReeksenSelecteren(Object sender, RoutedEventArgs e)
         {
-            NeerslagReeksenSet ActieveSet = ViewModel.Static.NeerslagReeksenSets[OnlineNeerslagReeksenControl.SelectedIndex];
+            NeerslagReeksenSet ActieveSet = ViewModel.Static.NeerslagReeksenSets.Where(Parameter => Parameter.Niveau.Contains(Gebruiker.DownloadNiveau.Value)).ElementAt(OnlineNeerslagReeksenControl.SelectedIndex);
             foreach (OnlineNeerslagReeks NeerslagReeks in ViewModel.Static.OnlineNeerslagReeksen.Where(Parameter => Parameter.DownloadenMogelijk == true && Parameter.Set.Equals(ActieveSet)))
             {
                 NeerslagReeks.Downloaden = true;
@@ -438,6 +449,8 @@ namespace RalsaTec
                     {
                         base.Dispatcher.BeginInvoke((Action)(async () =>
                         {
+                            try
+                            {
                             String HulpPad = Path.Combine(ViewModel.Static.Instellingen.ProjectenDirectory, "_hulp");
 
                             if (!Directory.Exists(HulpPad))
@@ -469,8 +482,14 @@ namespace RalsaTec
                             API.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                             HttpResponseMessage MailAPI = await API.PutAsJsonAsync("api/mail/YOUR_API_KEY", HulpMail);
+                            MailAPI.EnsureSuccessStatusCode();
 
                             ShowMessage("HULP MAIL", "Uw vraag is verstuurd. RalsaTec neemt zo snel mogelijk contact met u op.").ConfigureAwait(true);
+                            }
+                            catch (Exception)
+                            {
+                                await ShowMessage("SMTP VERBINDING", "Geen verbinding mogelijk met de emailserver. Neem contact op met info@helpdesk.example.");
+                            }
                         }), null);
                     }
                 });
