@@ -208,6 +208,10 @@ namespace RalsaTec
                 {
                     ShowMessage("BUIEN INLEZEN", Exception.Message + "\n\n" + Exception.InnerException, MessageDialogStyle.Affirmative);
                 }
+                catch (XmlException Exception)
+                {
+                    ShowMessage("BUIEN INLEZEN", Exception.Message + "\n\n" + Exception.InnerException, MessageDialogStyle.Affirmative);
+                }
             }
             else
             {
@@ -455,8 +459,8 @@ namespace RalsaTec
 
         /// <summary>
         /// Runs as BackgroundWorker work, so entries are added to OnlineBuien through the
-        /// dispatcher. Network failures and cancellations end the whole load silently, keeping the
-        /// entries added so far.
+        /// dispatcher. Network failures, cancellations and malformed event files end the whole load
+        /// silently, keeping the entries added so far.
         /// </summary>
         private async void OnlineBuienLaden(object sender, DoWorkEventArgs e)
         {
@@ -588,6 +592,8 @@ namespace RalsaTec
             }
             catch (System.Threading.Tasks.TaskCanceledException) {}
             catch (System.Net.WebException) {}
+            catch (XmlException) {}
+            catch (System.NullReferenceException) {}
         }
 
         /// <summary>
