@@ -271,6 +271,8 @@ namespace RalsaTec
                                         {
                                             await Dispatcher.BeginInvoke(new Action(async () =>
                                             {
+                                                try
+                                                {
                                                 if (Parameter.Result.Trim().Equals(VerificatieCode))
                                                 {
                                                     HttpResponseMessage AuthUpdateAPI = await API.PutAsJsonAsync("api/authupdate/API_KEY_PLACEHOLDER", new Gebruiker() { Email = Properties.Settings.Default.GebruikerEmail, IV = Gebruiker.IV, PID = Properties.Settings.Default.GebruikerPID, VersieHuidig = ViewModel.Static.Instellingen.VersieNummer, Build = ViewModel.Static.Instellingen.BuildNummer });
@@ -315,6 +317,11 @@ namespace RalsaTec
                                                 {
                                                     ToegangGeweigerdAantal++;
                                                     NieuweGebruiker();
+                                                }
+                                                }
+                                                catch (Exception)
+                                                {
+                                                    Online = false;
                                                 }
                                             }));
                                         }
@@ -365,6 +372,8 @@ namespace RalsaTec
                                     {
                                         await Dispatcher.BeginInvoke(new Action(async () =>
                                         {
+                                            try
+                                            {
                                             if (Parameter.Result.Trim().Equals(VerificatieCode))
                                             {
                                                 HttpResponseMessage AuthNewAPI = await API.PutAsJsonAsync("api/authnew/API_KEY_PLACEHOLDER", Gebruiker);
@@ -389,6 +398,11 @@ namespace RalsaTec
                                                 ToegangGeweigerdAantal++;
                                                 NieuweGebruiker();
                                             }
+                                            }
+                                            catch (Exception)
+                                            {
+                                                Online = false;
+                                            }
                                         }));
                                     }
                                 });
@@ -409,6 +423,12 @@ namespace RalsaTec
                 catch (Exception)
                 {
                     Online = false;
+                }
+
+                if (VoortgangsDialoog != null)
+                {
+                    await VoortgangsDialoog.CloseAsync();
+                    VoortgangsDialoog = null;
                 }
             }
 
