@@ -28,7 +28,8 @@ namespace RalsaTec
 
         /// <summary>
         /// Gives every level-0 rectangle the groundwater index -1, the "unvisited" mark that
-        /// FloodFill looks for. Rectangles on other levels keep their index.
+        /// FloodFill looks for, and then numbers each connected zone with FloodFill. Rectangles on
+        /// other levels keep their index.
         /// </summary>
         public void GrondwaterIndexeren()
         {
@@ -57,6 +58,7 @@ namespace RalsaTec
 
                 if (Increment == false)
                 {
+                    FloodFill(Rechthoek, Value);
                     Value += 1;
                 }
             }
@@ -210,7 +212,11 @@ namespace RalsaTec
             GroupBox GroupBox = OnderdeelTegel.Content as GroupBox;
             Grid Grid = GroupBox.Content as Grid;
             TabControl OnderdeelVariantControl = Grid.Children[0] as TabControl;
-            OnderdeelVariantSelecteren(OnderdeelVariantControl, e);
+            TabItem OnderdeelVariant = OnderdeelVariantControl.SelectedItem as TabItem;
+            if (OnderdeelVariant != null)
+            {
+                OnderdeelVariantSelecteren(OnderdeelVariant.Content as TabControl, e);
+            }
         }
 
         private void OnderdeelVariantSelecteren(object sender, SelectionChangedEventArgs e)
@@ -283,7 +289,7 @@ namespace RalsaTec
 
                             foreach (SysteemOnderdeelParameter SubObject in SysteemOnderdeel.SysteemOnderdeelParameters)
                             {
-                                Object.SysteemOnderdeelParameters.Add(new SysteemOnderdeelParameter() { Omschrijving = SubObject.Omschrijving, Code = SubObject.Code, Eenheid = SubObject.Eenheid, BeginWaarde = SubObject.BeginWaarde });
+                                Object.SysteemOnderdeelParameters.Add(new SysteemOnderdeelParameter() { Omschrijving = SubObject.Omschrijving, Code = SubObject.Code, Eenheid = SubObject.Eenheid, BeginWaarde = SubObject.BeginWaarde, Optioneel = SubObject.Optioneel, Default = SubObject.Default });
                             }
 
                             OnderdeelVariant1.BeginWaarden.Add(Object);
