@@ -506,7 +506,7 @@ namespace RalsaTec
 			// Pixel size and DPI are scaled by the same factor, so the rendered layout is
 			// unchanged and only sharper; factor 2 on an 800x600 window gives a 1600x1200 image at
 			// 192 DPI.
-			RenderTargetBitmap WindowBitMap = new RenderTargetBitmap((int)Width * Factor, (int)Height * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
+			RenderTargetBitmap WindowBitMap = new RenderTargetBitmap((int)ActualWidth * Factor, (int)ActualHeight * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
 
 			WindowBitMap.Render(this);
 

@@ -59,7 +59,7 @@ namespace RalsaTec
             // Multiplying both the pixel size and the DPI by Factor keeps the layout at window
             // size while adding detail. For example, an 800x600 window at factor 2 gives a
             // 1600x1200 image at 192 DPI.
-            RenderTargetBitmap Screenshot = new RenderTargetBitmap(((int)Width) * Factor, ((int)Height) * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
+            RenderTargetBitmap Screenshot = new RenderTargetBitmap(((int)ActualWidth) * Factor, ((int)ActualHeight) * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
             Screenshot.Render(this);
 
             PngBitmapEncoder Encoder = new PngBitmapEncoder();
