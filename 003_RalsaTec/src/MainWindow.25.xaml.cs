@@ -422,6 +422,12 @@ namespace RalsaTec
 					{ Selectie = (sender as DataGridRow).Item as Simulatie; }
 				}));
 
+				if (Selectie == null)
+				{
+					await ShowMessage("SIMULATIE OPENEN", "Kies een simulatie.", MessageDialogStyle.Affirmative);
+					return;
+				}
+
 				if (Selectie.Rekentool.Open)
 				{
 					// Clear the active tool, project and simulation and the error flag before
