@@ -148,6 +148,11 @@ namespace RalsaTec
                 this.ViewModel.Input.ResultaatInstellingen.Tijdstip = t;
                 var worker = new BackgroundWorker { WorkerReportsProgress = false };
                 worker.DoWork += AnimatieMaken;
+                worker.RunWorkerCompleted += (s, args) =>
+                {
+                    if (args.Error != null)
+                        MessageBox.Show(args.Error.Message);
+                };
                 worker.RunWorkerAsync(instellingen);
             }
         }
@@ -202,7 +207,7 @@ namespace RalsaTec
                     // ApplicationIdle priority lets pending layout and binding work for the new
                     // Tijdstip finish before the window is captured, so the frame shows the
                     // updated time step.
-                    RTB = new RenderTargetBitmap((int)Width * Factor, (int)Height * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
+                    RTB = new RenderTargetBitmap((int)ActualWidth * Factor, (int)ActualHeight * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
                     RTB.Render(this);
                     PngBitmapEncoder encoder = new PngBitmapEncoder();
                     encoder.Frames.Add(BitmapFrame.Create(RTB));
@@ -227,7 +232,7 @@ namespace RalsaTec
                 this.ViewModel.Input.ResultaatInstellingen.Tijdstip = Max;
                 this.Dispatcher.Invoke(() =>
                 {
-                    RTB = new RenderTargetBitmap((int)Width * Factor, (int)Height * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
+                    RTB = new RenderTargetBitmap((int)ActualWidth * Factor, (int)ActualHeight * Factor, 96 * Factor, 96 * Factor, PixelFormats.Pbgra32);
                     RTB.Render(this);
                     PngBitmapEncoder encoder = new PngBitmapEncoder();
                     encoder.Frames.Add(BitmapFrame.Create(RTB));
