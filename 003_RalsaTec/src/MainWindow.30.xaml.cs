@@ -63,7 +63,7 @@ namespace RalsaTec
                     // The first and last entries are dropped only when Transfer was empty before
                     // this fill. When it already held entries, the new ones are appended after
                     // them and nothing is trimmed.
-                    if (NieuweLozing)
+                    if (NieuweLozing && LozingControl.DatabaseLozingData.Transfer.Count >= 2)
                     {
                         LozingControl.DatabaseLozingData.Transfer.RemoveAt(0);
                         LozingControl.DatabaseLozingData.Transfer.RemoveAt((LozingControl.DatabaseLozingData.Transfer.Count - 1));
@@ -95,7 +95,7 @@ namespace RalsaTec
                         LozingControl.DatabaseLozingData.Transfer.Add(LozingsEntries);
                         LozingsDebiet.Add(new Debit() { Waarde = LozingDataEntry.Rwzi, Datum = Datum, Id = LozingDataEntry.Id });
                     }
-                    if (NieuweLozing)
+                    if (NieuweLozing && LozingControl.DatabaseLozingData.Transfer.Count >= 2)
                     {
                         LozingControl.DatabaseLozingData.Transfer.RemoveAt(0);
                         LozingControl.DatabaseLozingData.Transfer.RemoveAt((LozingControl.DatabaseLozingData.Transfer.Count - 1));
@@ -264,7 +264,7 @@ namespace RalsaTec
                         ActieveStad = new Stad
                         {
                             ActieveGroepPad = WorkingDirectory + @"\Projecten\" + CleanInput(NewMapSelectie) + @"\Data" + @"\" + "set.sqlite".ToLower(),
-                            ActiveProjectPad = ProjectPad.Replace(ViewModel.Static.Instellingen.ActieveStad.ActieveGroepPad.Split('\\')[ViewModel.Static.Instellingen.ActieveStad.ActieveGroepPad.Split('\\').Length - 3], NewMapSelectie),
+                            ActiveProjectPad = ProjectPad.Replace(ViewModel.Static.Instellingen.ActieveStad.ActieveGroepPad.Split('\\')[ViewModel.Static.Instellingen.ActieveStad.ActieveGroepPad.Split('\\').Length - 3], CleanInput(NewMapSelectie)),
                             ActieveGroepIndex = SelectedGroupIndex,
                             ActieveProjectIndex = SelectedProjectIndex,
                             ActieveDatabaseIndex = 0
