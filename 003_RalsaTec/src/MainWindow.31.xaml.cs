@@ -155,7 +155,10 @@ namespace RalsaTec
                 {
                     GroepSelectie = ViewModel.Static.Groepen.Where(Parameter => Parameter.Naam.Equals(MapSelectie.Header.ToString())).FirstOrDefault();
                     // If no group matches the header either, GroepSelectie is null here.
-                    Projecten = GroepSelectie.Projecten;
+                    if (GroepSelectie != null)
+                    {
+                        Projecten = GroepSelectie.Projecten;
+                    }
                 }
             }
         }
