@@ -540,6 +540,11 @@ namespace RalsaTec
                         // above the matching data columns.
                         foreach (SysteemOnderdeel Onderdeel in Onderdelen)
                         {
+                            if (!Onderdeel.SysteemOnderdeelParameters.Any(Parameter => Parameter.Default))
+                            {
+                                continue;
+                            }
+
                             Border BorderHeader = new Border
                             {
                                 Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#FF252525")
