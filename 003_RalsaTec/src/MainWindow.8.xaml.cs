@@ -616,11 +616,11 @@ namespace RalsaTec
                                     // "voorziening", and all facilities of group S, are matched as
                                     // "element". The group is looked up by the stored group
                                     // description.
-                                    if (VoorzieningOmschrijving.Contains("voorziening") && ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Omschrijving.Equals(VoorzieningGroep)).FirstOrDefault().Groep.Code.Equals("D"))
+                                    if (VoorzieningOmschrijving.Contains("voorziening") && ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Omschrijving.Equals(VoorzieningGroep)).FirstOrDefault()?.Groep?.Code == "D")
                                     {
                                         VoorzieningOmschrijving = "element";
                                     }
-                                    else if (ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Omschrijving.Equals(VoorzieningGroep)).FirstOrDefault().Groep.Code.Equals("S"))
+                                    else if (ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Omschrijving.Equals(VoorzieningGroep)).FirstOrDefault()?.Groep?.Code == "S")
                                     {
                                         VoorzieningOmschrijving = "element";
                                     }
