@@ -693,7 +693,7 @@ namespace RalsaTec
                                     }
 
                                     // Controle Dubbel
-                                    while (ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Omschrijving.Equals(Groep.Omschrijving)).Count() > 1)
+                                    while (veld.CanUndo && ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Omschrijving.Equals(Groep.Omschrijving)).Count() > 1)
                                     {
                                         veld.Undo();
                                         Wijzig = true;
