@@ -497,14 +497,14 @@ namespace RalsaTec
                             {
                                 // The floor is placed by the mvd_niv level above the lowest floor,
                                 // scaled over the ground-level band minus a 10-pixel margin.
-                                BerghoogteMaaiveld = AsOndergrond * CanvasH + (Waterstand - LaagsteMv) * 1000d / MaxWaterstand * (AsMaaiveld * CanvasH - 10);
+                                BerghoogteMaaiveld = MaxWaterstand.Equals(0) ? (AsOndergrond + 0.5 * AsMaaiveld) * CanvasH : AsOndergrond * CanvasH + (Waterstand - LaagsteMv) * 1000d / MaxWaterstand * (AsMaaiveld * CanvasH - 10);
                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault() != null)
                                 {
                                     Double OppervlakRelatiefHoogte;
                                     Double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out OppervlakRelatiefHoogte);
                                     // elm_hoo counts for a quarter, the same as in the scale
                                     // computation above.
-                                    Double RelatieveBerging = OppervlakRelatiefHoogte / 4d / MaxWaterstand;
+                                    Double RelatieveBerging = MaxWaterstand.Equals(0) ? 0d : OppervlakRelatiefHoogte / 4d / MaxWaterstand;
 
                                     BerghoogteBovengronds = RelatieveBerging * (AsMaaiveld * CanvasH - 10);
                                 }
@@ -514,7 +514,7 @@ namespace RalsaTec
                                     Double OppervlakRelatiefBac;
                                     Double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out OppervlakRelatiefWat);
                                     Double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out OppervlakRelatiefBac);
-                                    Double RelatieveBerging = (OppervlakRelatiefWat + OppervlakRelatiefBac) / MaxWaterstand;
+                                    Double RelatieveBerging = MaxWaterstand.Equals(0) ? 0d : (OppervlakRelatiefWat + OppervlakRelatiefBac) / MaxWaterstand;
 
                                     BerghoogteBovengronds = RelatieveBerging * (AsMaaiveld * CanvasH - 10);
                                 }
@@ -531,7 +531,7 @@ namespace RalsaTec
                                     {
                                         Double OppervlakRelatiefElm;
                                         Double.TryParse(VvdGndv.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out OppervlakRelatiefElm);
-                                        Double RelatieveBerging = (OppervlakRelatiefElm / 4d) / MaxWaterstand;
+                                        Double RelatieveBerging = MaxWaterstand.Equals(0) ? 0d : (OppervlakRelatiefElm / 4d) / MaxWaterstand;
 
                                         GrondverbetHoogte = RelatieveBerging * (AsMaaiveld * CanvasH - 10);
                                     }
@@ -769,7 +769,7 @@ namespace RalsaTec
                                 // The difference is in metres and is converted to millimetres to
                                 // match MaxWaterstand.
                                 WaterstandVerschil = (Wos - Waterstand) * 1000d;
-                                Double RelatieverVerschil = WaterstandVerschil / MaxWaterstand;
+                                Double RelatieverVerschil = MaxWaterstand.Equals(0) ? 0d : WaterstandVerschil / MaxWaterstand;
                                 Double WaterstandVerschilHoogte = RelatieverVerschil * (AsMaaiveld * CanvasH - 10);
 
                                 SolidColorBrush Kleur3 = new BrushConverter().ConvertFrom("#FF60A917") as SolidColorBrush;
@@ -813,7 +813,7 @@ namespace RalsaTec
                                     // level up to the top of the scale, which is the lowest floor
                                     // plus MaxWaterstand, both in metres before the conversion.
                                     Double WosDwa = (LaagsteMv + MaxWaterstand / 1000d - Wos) * 1000d;
-                                    Double RelatieverVerschilDwa = WosDwa / MaxWaterstand;
+                                    Double RelatieverVerschilDwa = MaxWaterstand.Equals(0) ? 0d : WosDwa / MaxWaterstand;
                                     Double WosDwaHoogte = RelatieverVerschilDwa * (AsMaaiveld * CanvasH - 10);
 
                                     SolidColorBrush Kleur4 = Brushes.Red;
