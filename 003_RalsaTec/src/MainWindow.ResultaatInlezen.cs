@@ -784,7 +784,7 @@ namespace RalsaTec
 
                                                     if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
                                                     {
-                                                        BergingWaterOpStraatInclusiefMaaiveld = (BergingWaterOpStraat - BemalingsNiveau) * 1000;
+                                                        BergingWaterOpStraatInclusiefMaaiveld = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null ? BergingWaterOpStraat : (BergingWaterOpStraat - BemalingsNiveau) * 1000;
                                                     }
                                                     else
                                                     {
@@ -942,7 +942,7 @@ namespace RalsaTec
 
                                                     if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
                                                     {
-                                                        BergingWaterOpStraatInclusiefMaaiveld = (BergingWaterOpStraat - BemalingsNiveau) * 1000;
+                                                        BergingWaterOpStraatInclusiefMaaiveld = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null ? BergingWaterOpStraat : (BergingWaterOpStraat - BemalingsNiveau) * 1000;
                                                     }
                                                     else
                                                     {
