@@ -40,19 +40,19 @@ namespace RalsaTec
             int NeerslagFactor = 0;
             string TijdFactor = string.Empty;
 
-            if (Path.GetExtension(NeerslagReeksPad).Equals(".r15"))
+            if (Path.GetExtension(NeerslagReeksPad).Equals(".r15", StringComparison.OrdinalIgnoreCase))
             {
                 TijdFactor = "15 minuten";
             }
-            else if (Path.GetExtension(NeerslagReeksPad).Equals(".r05"))
+            else if (Path.GetExtension(NeerslagReeksPad).Equals(".r05", StringComparison.OrdinalIgnoreCase))
             {
                 TijdFactor = "5 minuten";
             }
-            else if (Path.GetExtension(NeerslagReeksPad).Equals(".r10"))
+            else if (Path.GetExtension(NeerslagReeksPad).Equals(".r10", StringComparison.OrdinalIgnoreCase))
             {
                 TijdFactor = "10 minuten";
             }
-            else if (Path.GetExtension(NeerslagReeksPad).Equals(".r60"))
+            else if (Path.GetExtension(NeerslagReeksPad).Equals(".r60", StringComparison.OrdinalIgnoreCase))
             {
                 TijdFactor = "klokuren";
             }

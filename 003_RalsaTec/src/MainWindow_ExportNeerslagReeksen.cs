@@ -443,24 +443,24 @@ namespace RalsaTec
 
                 string tijdvak = string.Empty;
 
-                // Extension matching is case-sensitive. An extension outside these four leaves
+                // Extension matching ignores case. An extension outside these four leaves
                 // Tijdvak at 0.
-                if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r15"))
+                if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r15", StringComparison.OrdinalIgnoreCase))
                 {
                     Tijdvak = 15;
                     tijdvak = "15 minuten";
                 }
-                else if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r05"))
+                else if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r05", StringComparison.OrdinalIgnoreCase))
                 {
                     Tijdvak = 5;
                     tijdvak = "5 minuten";
                 }
-                else if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r10"))
+                else if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r10", StringComparison.OrdinalIgnoreCase))
                 {
                     Tijdvak = 10;
                     tijdvak = "10 minuten";
                 }
-                else if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r60"))
+                else if (System.IO.Path.GetExtension(Reeks.Pad).Equals(".r60", StringComparison.OrdinalIgnoreCase))
                 {
                     Tijdvak = 60;
                     tijdvak = "60 minuten";
@@ -506,12 +506,12 @@ namespace RalsaTec
                     // sjabloondatum niet beschikbaar..
                 }
 
-                char[] ScheidingstekenBody = new char[] { ' ' };
+                char[] ScheidingstekenBody = new char[] { ' ', '\r', '\n' };
                 string[] ReekswaardenArray = strBody.Split(ScheidingstekenBody, StringSplitOptions.RemoveEmptyEntries);
 
-                int.TryParse(sjabloonDatum.Substring(0, 4), out int Year);
-                int.TryParse(sjabloonDatum.Substring(4, 2), out int Month);
-                int.TryParse(sjabloonDatum.Substring(sjabloonDatum.Length - 2), out int Day);
+                int.TryParse(sjabloonDatum.PadRight(8).Substring(0, 4), out int Year);
+                int.TryParse(sjabloonDatum.PadRight(8).Substring(4, 2), out int Month);
+                int.TryParse(sjabloonDatum.PadRight(8).Substring(6), out int Day);
 
                 // If parsing fails, the dates start at DateTime.MinValue.
                 DateTime.TryParseExact(sjabloonDatum, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime SjabloonDatum);
@@ -570,12 +570,22 @@ namespace RalsaTec
                                 NewLinePerTijdvak += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
                                 Uurwaarde = 0;
                             }
+
+                            if (Totaalvand.Equals(24 * Intervalstappen))
+                            {
+                                sb.AppendLine(NewLinePerUur);
+                                sbUur.AppendLine(NewLinePerTijdvak);
+                                Totaalvand = 0;
+                                NewDatum = NewDatum.AddDays(1);
+                                NewLinePerUur = NewDatum.ToString("yyyyMMdd");
+                                NewLinePerTijdvak = NewDatum.ToString("yyyyMMdd");
+                            }
                         }
                     }
 
                     // A day row is written only when exactly 24 × Intervalstappen values have been
-                    // counted: 96 for 15 minutes, 24 for 60 minutes. The counter is checked only
-                    // after a whole item, including a run of dry intervals.
+                    // counted: 96 for 15 minutes, 24 for 60 minutes. The counter is checked after
+                    // each item and, within a run of dry intervals, after each interval.
                     if (Totaalvand.Equals(24 * Intervalstappen))
                     {
                         sb.AppendLine(NewLinePerUur);
