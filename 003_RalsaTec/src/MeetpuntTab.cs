@@ -92,13 +92,12 @@ namespace RalsaTec
                 bool Coordinaten = false;
                 if (ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten.Count > 0)
                 {
-                    // Once Coordinaten has entries, indices 1 and 2 are read directly, so it is
-                    // expected to hold at least three.
+                    // Indices 1 and 2 are read only when Coordinaten holds them.
                     if (!string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[0].Breedtegraad) || !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[0].Lengtegraad))
                     {
                         Coordinaten = true;
                     }
-                    else if (!string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[1].Breedtegraad) || !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[1].Lengtegraad) || !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[2].Breedtegraad) || !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[2].Lengtegraad))
+                    else if ((ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten.Count > 1 && (!string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[1].Breedtegraad) || !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[1].Lengtegraad))) || (ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten.Count > 2 && (!string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[2].Breedtegraad) || !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.LocatieSelectie.Coordinaten[2].Lengtegraad))))
                     {
                         Coordinaten = true;
                     }
@@ -113,6 +112,7 @@ namespace RalsaTec
                 }
                 else
                 {
+                    MeetpuntKaartOffline.Visibility = Visibility.Collapsed;
                     if (Coordinaten)
                     {
                         MeetpuntKaartLeeg.Visibility = Visibility.Collapsed;
@@ -308,13 +308,13 @@ namespace RalsaTec
                                                     if (HuidigeSensor != null)
                                                     {
                                                         double ReferentieNiveau;
-                                                        double.TryParse(HuidigeSensor.ReferentieNiveau, NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                                                        double.TryParse(HuidigeSensor.ReferentieNiveau?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                                                         double InstallatieDiepte;
-                                                        double.TryParse(HuidigeSensor.InstallatieDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
+                                                        double.TryParse(HuidigeSensor.InstallatieDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
                                                         double SensorDiepte;
-                                                        double.TryParse(HuidigeSensor.SensorDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
+                                                        double.TryParse(HuidigeSensor.SensorDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
                                                         double HoogteCorrectie;
-                                                        double.TryParse(HuidigeSensor.HoogteCorrectie, NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
+                                                        double.TryParse(HuidigeSensor.HoogteCorrectie?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
                                                         // Fields that do not parse count as 0. For example,
                                                         // reference 1.50 + level 0.80 − (installation 2.00 +
                                                         // sensor 0.10) + correction 0.02 = 0.22.
@@ -359,6 +359,8 @@ namespace RalsaTec
                             ExcelApplicatie = new Excel.Application();
                             ExcelApplicatie.Visible = false;
                             ExcelApplicatie.DisplayAlerts = false;
+                            try
+                            {
                             Werkboek = ExcelApplicatie.Workbooks.Open(OpenFileDialog.FileName);
                             Sheet = (Excel.Worksheet)Werkboek.Worksheets[1];
                             Excel.Range Bereik = Sheet.UsedRange;
@@ -367,7 +369,7 @@ namespace RalsaTec
                                 // Cells are addressed relative to the row: column 1 holds the
                                 // date, column 2 the level. An empty cell throws here and ends the
                                 // import through the general catch.
-                                if (DateTime.TryParseExact(Rij.Cells[1, 1].Value.ToString(), "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out Datum) &&
+                                if (DateTime.TryParseExact(Rij.Cells[1, 1].Value is DateTime ? ((DateTime)Rij.Cells[1, 1].Value).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) : Rij.Cells[1, 1].Value.ToString(), "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out Datum) &&
                                     double.TryParse(Rij.Cells[1, 2].Value2.ToString(CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out Waterstand)
                                     )
                                 {
@@ -390,13 +392,13 @@ namespace RalsaTec
                                         if (HuidigeSensor != null)
                                         {
                                             double ReferentieNiveau;
-                                            double.TryParse(HuidigeSensor.ReferentieNiveau, NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                                            double.TryParse(HuidigeSensor.ReferentieNiveau?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                                             double InstallatieDiepte;
-                                            double.TryParse(HuidigeSensor.InstallatieDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
+                                            double.TryParse(HuidigeSensor.InstallatieDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
                                             double SensorDiepte;
-                                            double.TryParse(HuidigeSensor.SensorDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
+                                            double.TryParse(HuidigeSensor.SensorDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
                                             double HoogteCorrectie;
-                                            double.TryParse(HuidigeSensor.HoogteCorrectie, NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
+                                            double.TryParse(HuidigeSensor.HoogteCorrectie?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
                                             WaterstandNAP = ReferentieNiveau + Waterstand - (InstallatieDiepte + SensorDiepte) + HoogteCorrectie;
                                         }
                                         else
@@ -427,6 +429,9 @@ namespace RalsaTec
                             // run. Releasing the wrappers and collecting twice with finalizers in
                             // between frees the remaining COM references, including Range objects
                             // from the loop, so the hidden Excel instance can end.
+                            }
+                            finally
+                            {
                             Sheet = null;
                             try
                             {
@@ -446,6 +451,7 @@ namespace RalsaTec
                             GC.WaitForPendingFinalizers();
                             GC.Collect();
                             GC.WaitForPendingFinalizers();
+                            }
                         }
                         // A segment and a copy of the file are recorded only if at least one row
                         // was parsed.
@@ -600,15 +606,15 @@ namespace RalsaTec
                         // Sensor numbers are normalised on save. An unparsable value is stored as
                         // 0 in invariant format.
                         double SoortelijkGewicht = 0;
-                        double.TryParse(Sensor.SoortelijkGewicht, NumberStyles.Any, CultureInfo.InvariantCulture, out SoortelijkGewicht);
+                        double.TryParse(Sensor.SoortelijkGewicht?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out SoortelijkGewicht);
                         double ReferentieNiveau = 0;
-                        double.TryParse(Sensor.ReferentieNiveau, NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                        double.TryParse(Sensor.ReferentieNiveau?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                         double Installatiediepte = 0;
-                        double.TryParse(Sensor.InstallatieDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out Installatiediepte);
+                        double.TryParse(Sensor.InstallatieDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out Installatiediepte);
                         double SensorDiepte = 0;
-                        double.TryParse(Sensor.SensorDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
+                        double.TryParse(Sensor.SensorDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
                         double Hoogtecorrectie = 0;
-                        double.TryParse(Sensor.HoogteCorrectie, NumberStyles.Any, CultureInfo.InvariantCulture, out Hoogtecorrectie);
+                        double.TryParse(Sensor.HoogteCorrectie?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out Hoogtecorrectie);
                         Writer.WriteAttributeString("soortelijkgewicht", SoortelijkGewicht.ToString(CultureInfo.InvariantCulture));
                         Writer.WriteAttributeString("referentieniveau", ReferentieNiveau.ToString(CultureInfo.InvariantCulture));
                         Writer.WriteAttributeString("installatiediepte", Installatiediepte.ToString(CultureInfo.InvariantCulture));
@@ -656,6 +662,7 @@ namespace RalsaTec
                     double Maximum = 0;
                     double Minimum = -1;
                     double MinimumPositie = 0;
+                    bool EersteStation = true;
                     foreach (Meetpunt Station in ViewModel.Static.Instellingen.LocatieSelectie.Meetpunten)
                     {
                         if (Station.Meetwaarden.Count > 0)
@@ -663,24 +670,25 @@ namespace RalsaTec
                             foreach (Sensor Sensor in Station.Sensoren)
                             {
                                 double ReferentieNiveau;
-                                double.TryParse(Sensor.ReferentieNiveau, NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                                double.TryParse(Sensor.ReferentieNiveau?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                                 if (ReferentieNiveau > Maximum)
                                 {
                                     Maximum = ReferentieNiveau;
                                 }
                             }
-                            // Minimum starts at the sentinel -1 and Maximum at 0. The first
-                            // station with readings replaces a sentinel. Sensor reference levels
+                            // Minimum starts at -1 and Maximum at 0. The first station with
+                            // readings replaces them, Maximum only while still 0. Sensor reference levels
                             // can also raise Maximum. Bounds are widened to whole metres, so NAP
                             // levels from -0.3 to 1.2 give a scale of -1 to 2.
-                            if (Math.Floor(Station.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP)) < Minimum || Minimum.Equals(-1))
+                            if (Math.Floor(Station.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP)) < Minimum || EersteStation)
                             {
                                 Minimum = Math.Floor(Station.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP));
                             }
-                            if (Math.Ceiling(Station.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP)) > Maximum || Maximum.Equals(0))
+                            if (Math.Ceiling(Station.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP)) > Maximum || (EersteStation && Maximum.Equals(0)))
                             {
                                 Maximum = Math.Ceiling(Station.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP));
                             }
+                            EersteStation = false;
                         }
                     }
                     // 25 px are kept for the date labels under the graphs and 5 px as a top
@@ -753,7 +761,7 @@ namespace RalsaTec
                                     // is placed at that segment's x plus the minute gap between
                                     // their starts. For example, a segment starting 90 minutes
                                     // after an overlapping one sits 90 px to its right. Otherwise
-                                    // it goes after the last segment that ended by this start,
+                                    // it goes after the segment that ended latest by this start,
                                     // plus a 10 px gap, and opens a new date line.
                                     Segment VorigeSegment = GesorteerdeSegmenten.Where(Parameter => Parameter.StartDatum <= Segment.StartDatum && Parameter.EindDatum >= Segment.StartDatum).FirstOrDefault();
                                     if (VorigeSegment != null && !VorigeSegment.Equals(Segment))
@@ -762,7 +770,7 @@ namespace RalsaTec
                                     }
                                     else
                                     {
-                                        VorigeSegment = GesorteerdeSegmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).LastOrDefault();
+                                        VorigeSegment = GesorteerdeSegmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).OrderBy(Parameter => Parameter.EindDatum).LastOrDefault();
                                         SegmentenPositie[GesorteerdeSegmenten.IndexOf(Segment)] = SegmentenPositie[GesorteerdeSegmenten.IndexOf(VorigeSegment)] + (VorigeSegment.EindDatum - VorigeSegment.StartDatum).TotalMinutes + 10;
                                         ResetX = true;
                                     }
@@ -1339,13 +1347,13 @@ namespace RalsaTec
                 if (HuidigeSensor != null)
                 {
                     double ReferentieNiveau;
-                    double.TryParse(HuidigeSensor.ReferentieNiveau, NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                    double.TryParse(HuidigeSensor.ReferentieNiveau?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                     double InstallatieDiepte;
-                    double.TryParse(HuidigeSensor.InstallatieDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
+                    double.TryParse(HuidigeSensor.InstallatieDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
                     double SensorDiepte;
-                    double.TryParse(HuidigeSensor.SensorDiepte, NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
+                    double.TryParse(HuidigeSensor.SensorDiepte?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
                     double HoogteCorrectie;
-                    double.TryParse(HuidigeSensor.HoogteCorrectie, NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
+                    double.TryParse(HuidigeSensor.HoogteCorrectie?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
                     Meetwaarde.WaterstandNAP = ReferentieNiveau + Meetwaarde.Waterstand - (InstallatieDiepte + SensorDiepte) + HoogteCorrectie;
                 }
                 else
