@@ -284,6 +284,8 @@ namespace RalsaTec
                     // "led2_aan" and "deb_led2".
                     for (int i = 0; i < 2; i++)
                     {
+                        PointsLed = new PointCollection();
+                        PointsLedPijl = new PointCollection();
                         // The regular emptying has no on/off switch and always counts as on. The
                         // extra emptying is off unless a "led2_aan" parameter says otherwise.
                         bool Lediging_Aan = false;
