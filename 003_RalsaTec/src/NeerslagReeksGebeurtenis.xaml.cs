@@ -58,7 +58,7 @@ namespace RalsaTec
                 string Waarden = string.Empty;
 
                 // The first line holds the metadata and everything after it holds the values,
-                // separated by spaces.
+                // separated by spaces and line breaks.
                 using (StreamReader Bestand = new StreamReader(NeerslagReeks.Pad))
                 {
                     MetaData = Bestand.ReadLine();
@@ -68,7 +68,7 @@ namespace RalsaTec
                 // The third '*' field is the divisor for the stored values. If that field is
                 // missing, the exception is caught and the factor keeps its previous value.
                 string[] SplitsMetaData = MetaData.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
-                string[] SplitsData = Waarden.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] SplitsData = Waarden.Split(new char[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
                 try
                 {
@@ -77,16 +77,16 @@ namespace RalsaTec
                 catch (IndexOutOfRangeException) { }
 
                 // 15 Minuten.
-                if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r15"))
+                if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r15", StringComparison.OrdinalIgnoreCase))
                     MinutenStap = 15.0d;
                 // 5 MInuten.
-                else if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r05"))
+                else if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r05", StringComparison.OrdinalIgnoreCase))
                     MinutenStap = 5.0d;
                 // 10 Minuten.
-                else if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r10"))
+                else if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r10", StringComparison.OrdinalIgnoreCase))
                     MinutenStap = 10.0d;
                 // 1 Uur.
-                else if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r60"))
+                else if (System.IO.Path.GetExtension(NeerslagReeks.Pad).Equals(".r60", StringComparison.OrdinalIgnoreCase))
                     MinutenStap = 60.0d;
 
                 // The window starts four hours before the start, rounded down to a whole step.
