@@ -54,11 +54,10 @@ namespace RalsaTec
                     ReeksVoortgangsDialoog.SetMessage("Bezig met tekenen van de neerslagreeks.");
                 }
 
-                // ActualHeight and ActualWidth are read off the UI thread and outside the
-                // Dispatcher. Drawing stops silently while the canvas has not been laid out yet
-                // and its size is still 0.
-                double CanvasHoogte = ActieveCanvas.ActualHeight;
-                double CanvasBreedte = ActieveCanvas.ActualWidth;
+                // ActualHeight and ActualWidth are read through the Dispatcher. Drawing stops
+                // silently while the canvas has not been laid out yet and its size is still 0.
+                double CanvasHoogte = Dispatcher.Invoke(() => ActieveCanvas.ActualHeight);
+                double CanvasBreedte = Dispatcher.Invoke(() => ActieveCanvas.ActualWidth);
 
                 if (CanvasHoogte > 0 && CanvasBreedte > 0)
                 {
@@ -254,19 +253,19 @@ namespace RalsaTec
                 int TijdStap = 0;
                 string Datum = string.Empty;
 
-                if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r15"))
+                if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r15", StringComparison.OrdinalIgnoreCase))
                 {
                     TijdStap = 15; // 15 minuten tijdstap
                 }
-                else if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r05"))
+                else if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r05", StringComparison.OrdinalIgnoreCase))
                 {
                     TijdStap = 05; // 5 minuten tijdstap
                 }
-                else if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r10"))
+                else if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r10", StringComparison.OrdinalIgnoreCase))
                 {
                     TijdStap = 10; // 10 minuten stap
                 }
-                else if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r60"))
+                else if (Path.GetExtension(NeerslagReeks.Pad).Equals(".r60", StringComparison.OrdinalIgnoreCase))
                 {
                     TijdStap = 60; // klokuren
                 }
@@ -292,10 +291,10 @@ namespace RalsaTec
                     string Overig = SR.ReadToEnd(); // Alle rijen/getallen/regels daarna
 
                     // Lees het bestand waarde voor waarde in
-                    char[] Delimiters = new char[] { ' ' }; // Er zijn sommige bestanden met regels die langer zijn dan 3000 karakters, deze worden netjes ingelezen als ze via een spatie worden opgedeeld
-                    // All values in the rest of the file are split on spaces only. Line breaks are
-                    // not separators, so a value at the end of one line and the first value on the
-                    // next end up in one token, and TryParse fails on it.
+                    char[] Delimiters = new char[] { ' ', '\r', '\n' }; // Er zijn sommige bestanden met regels die langer zijn dan 3000 karakters, deze worden netjes ingelezen als ze via een spatie worden opgedeeld
+                    // All values in the rest of the file are split on spaces and line breaks, so a
+                    // value at the end of one line and the first value on the next stay separate
+                    // tokens.
                     string[] DitBron = Overig.Split(Delimiters, StringSplitOptions.RemoveEmptyEntries);
 
                     int Jaar = NeerslagReeks.StartDatum.Year;
@@ -554,8 +553,12 @@ namespace RalsaTec
         private async void ReeksThreadCompleet(object sender, RunWorkerCompletedEventArgs e)
         {
             // This runs after the work is done, also when it ended in an exception; that exception
-            // is not looked at here.
+            // is shown to the user here.
             await ReeksVoortgangsDialoog.CloseAsync();
+            if (e.Error != null)
+            {
+                await MainWindow.ShowMessageAsync("NEERSLAGREEKS LADEN", e.Error.Message);
+            }
         }
 
         /// <summary>
