@@ -20,9 +20,9 @@ namespace RalsaTec
             }
             else if (double.TryParse(value.ToString(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double Oppervlak) == true)
             {
-                // Only an exact 0 is rejected here; every other parsed value, negative ones
-                // included, is accepted.
-                if (Oppervlak.Equals(0) == true)
+                // Zero and negative values are rejected here; every other parsed value
+                // is accepted.
+                if ((Oppervlak <= 0) == true)
                 {
                     return new ValidationResult(false, "Vul een getal groter dan 0 in.");
                 }
