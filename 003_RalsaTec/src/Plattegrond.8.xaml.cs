@@ -195,7 +195,7 @@ namespace RalsaTec
             }));
 
             // Afvoer.
-            for (int rij = 2; rij < OndergrondsSheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell).Row; rij++)
+            for (int rij = 2; rij < BestemmingenSheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell).Row; rij++)
             {
                 // The destination rows start at sheet row 3 because rij starts at 2 and the row
                 // read is rij + 1. Columns 1 and 2 hold the drain origin and target. A row is used
@@ -222,8 +222,9 @@ namespace RalsaTec
                                 Parameter afvoerGroep = null;
 
                                 // When LedigingVariabel is set it takes precedence, and the
-                                // primary drain parameters are used. Otherwise the second set is
-                                // used, and "Kantel apart 2" is switched on with it.
+                                // primary drain parameters are used. Otherwise, with
+                                // ExtraLedigingVariabel, the second set is used, and "Kantel apart
+                                // 2" is switched on with it. With neither, no drain is set.
                                 if (oorsprongVoorziening.Onderdeel.LedigingVariabel)
                                 {
                                     afvoerType = oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Afvoertype").FirstOrDefault();
@@ -236,8 +237,11 @@ namespace RalsaTec
                                     oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Kantel apart 2").FirstOrDefault().Bool = true;
                                 }
 
-                                afvoerType.String = "R";
-                                afvoerGroep.Int = -1;
+                                if (afvoerType != null && afvoerGroep != null)
+                                {
+                                    afvoerType.String = "R";
+                                    afvoerGroep.Int = -1;
+                                }
                             }
                             else
                             {
@@ -287,12 +291,15 @@ namespace RalsaTec
                                     oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Kantel apart 2").FirstOrDefault().Bool = true;
                                 }
 
-                                // Type "E" means the drain goes to another facility, identified by
-                                // the index set below.
-                                afvoerType.String = "E";
-                                // The index is the position in Voorzieningen of the first facility
-                                // belonging to the nearest group's description.
-                                afvoerIndex.Int = ViewModel.Input.Voorzieningen.IndexOf(ViewModel.Input.Voorzieningen.Where(p => p.VoorzieningGroep.Omschrijving == bestemming.Omschrijving).FirstOrDefault());
+                                if (bestemming != null && afvoerType != null && afvoerIndex != null)
+                                {
+                                    // Type "E" means the drain goes to another facility, identified by
+                                    // the index set below.
+                                    afvoerType.String = "E";
+                                    // The index is the position in Voorzieningen of the first facility
+                                    // belonging to the nearest group's description.
+                                    afvoerIndex.Int = ViewModel.Input.Voorzieningen.IndexOf(ViewModel.Input.Voorzieningen.Where(p => p.VoorzieningGroep.Omschrijving == bestemming.Omschrijving).FirstOrDefault());
+                                }
                             }
                         }
                     }
@@ -344,16 +351,19 @@ namespace RalsaTec
                                     }
                                 }
 
-                                // Afvoermiddel.
-                                Parameter bestemmingType = oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Bestemmingtype").FirstOrDefault();
-                                Parameter bestemmingIndex = oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Bestemmingindex").FirstOrDefault();
+                                if (bestemming != null)
+                                {
+                                    // Afvoermiddel.
+                                    Parameter bestemmingType = oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Bestemmingtype").FirstOrDefault();
+                                    Parameter bestemmingIndex = oorsprongVoorziening.Parameters.Where(p => p.Omschrijving == "Bestemmingindex").FirstOrDefault();
 
-                                bestemmingType.String = "E";
-                                bestemmingIndex.Int = ViewModel.Input.Voorzieningen.IndexOf(ViewModel.Input.Voorzieningen.Where(p => p.VoorzieningGroep.Omschrijving == bestemming.Omschrijving).FirstOrDefault());
+                                    bestemmingType.String = "E";
+                                    bestemmingIndex.Int = ViewModel.Input.Voorzieningen.IndexOf(ViewModel.Input.Voorzieningen.Where(p => p.VoorzieningGroep.Omschrijving == bestemming.Omschrijving).FirstOrDefault());
 
-                                // The overflow length depends on the target just assigned, so it
-                                // is calculated only after the type and index are set.
-                                OverloopLengteBerekenen(oorsprongVoorziening);
+                                    // The overflow length depends on the target just assigned, so it
+                                    // is calculated only after the type and index are set.
+                                    OverloopLengteBerekenen(oorsprongVoorziening);
+                                }
                             }
                         }
                     }
