@@ -4,6 +4,7 @@ using Microsoft.Win32;
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows;
 
 namespace RalsaTec
@@ -35,17 +36,17 @@ namespace RalsaTec
             if ((bool)PlattegrondBestand.ShowDialog())
             {
                 var BeginWaarde = string.Empty;
-                // The invariant culture writes a dot, which the parse below turns back into a
-                // comma.
+                // The invariant culture writes a dot, which the parse below reads with the
+                // invariant culture.
                 if (ViewModel.Input.Plattegrond.RasterLengte.HasValue) BeginWaarde = ViewModel.Input.Plattegrond.RasterLengte.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 await MahApps.Metro.Controls.Dialogs.DialogManager.ShowInputAsync(this, "IMPORTEREN", "Geef een rasterlengte (m) op per cell.", new MetroDialogSettings() { DefaultText = BeginWaarde }).ContinueWith(async InputTask =>
                 {
                     var Invoer = await InputTask;
-                    // The comma swap means the number is parsed with the current culture, so "2.5"
-                    // becomes "2,5" and reads as a decimal only where the comma is the decimal
+                    // The comma swap means the number is parsed with the invariant culture, so "2,5"
+                    // becomes "2.5" and reads as a decimal whatever the current culture's decimal
                     // separator. If the dialog is cancelled, Invoer is null and TryParse gets
                     // null, so it fails without throwing.
-                    bool PassieftdTalig = double.TryParse(Invoer?.Replace('.', ','), out double gLengte);
+                    bool PassieftdTalig = double.TryParse(Invoer?.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double gLengte);
                     // A cancelled dialog is checked before the parse result so that cancelling
                     // shows no error message.
                     if (Invoer == null)
@@ -59,7 +60,7 @@ namespace RalsaTec
                     }
                     ViewModel.Input.Plattegrond.RasterLengte = gLengte;
                     
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
             }
         }
         #endregion
