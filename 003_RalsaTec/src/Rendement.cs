@@ -20,14 +20,17 @@ namespace RalsaTec
             {
                 DataGridRow Rij = value as DataGridRow;
                 DependencyObject Ouder = VisualTreeHelper.GetParent(Rij);
-                // Walks up the visual tree to the owning DataGrid; if none is found the cast below
-                // throws on null.
+                // Walks up the visual tree to the owning DataGrid; if none is found the row gets 0.
                 while (Ouder != null && Ouder.GetType() != typeof(DataGrid))
                 {
                     Ouder = VisualTreeHelper.GetParent(Ouder);
                 }
 
                 int Rijnummer = 0;
+                if (Ouder == null)
+                {
+                    return Rijnummer;
+                }
                 // Looks the container up again from the item, so the number follows the row's
                 // current place in the grid.
                 DataGridRow GevondenRij = (DataGridRow)((DataGrid)Ouder).ItemContainerGenerator.ContainerFromItem(Rij.Item);
@@ -56,8 +59,12 @@ namespace RalsaTec
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Casts to string, so a non-string value throws here and a null one throws on Replace.
+            // Casts to string, so a non-string value throws here; a null one gives an empty string.
             string Tekst = (string)value;
+            if (Tekst == null)
+            {
+                return string.Empty;
+            }
             Tekst = Tekst.Replace(Environment.NewLine, " ");
             return Tekst;
         }
