@@ -78,15 +78,15 @@ namespace RalsaTec
                     }
                     else
                     {
-                        // Each discharge with data sets its own window, which ends one minute
-                        // before the first reading of the next discharge in list order, or at the
-                        // simulation end for the last one. Meetwaarden is overwritten on every
-                        // pass, so only the last discharge with data decides the readings used.
-                        foreach (Lozing lozing in ViewModel.Static.Instellingen.ActieveProject.Lozingen.Where(l => l.Data.Count > 0))
+                        // Only the discharge named as the current input sets the window, which
+                        // ends one minute before the first reading of the next discharge in list
+                        // order, or at the simulation end when there is no next discharge or it
+                        // has no data yet.
+                        foreach (Lozing lozing in ViewModel.Static.Instellingen.ActieveProject.Lozingen.Where(l => l.Data.Count > 0 && l.Code == InvoerWaarden.Lozing))
                         {
                             if (lozing.Data.Count > 0)
                             {
-                                if (ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(lozing)+1 < ViewModel.Static.Instellingen.ActieveProject.Lozingen.Count)
+                                if (ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(lozing)+1 < ViewModel.Static.Instellingen.ActieveProject.Lozingen.Count && ViewModel.Static.Instellingen.ActieveProject.Lozingen[ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(lozing) + 1].Data.Count > 0)
                                 {
                                     EindDatum = ViewModel.Static.Instellingen.ActieveProject.Lozingen[ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(lozing) + 1].Data.FirstOrDefault().Datum.AddMinutes(-1);
                                 }
@@ -196,12 +196,6 @@ namespace RalsaTec
                 Below = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BuisNiveauLaag).LastOrDefault();
                 Above = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP >= BuisNiveauLaag).FirstOrDefault();
                 ObservableCollection<HoogteRelatie> tempCollection = new ObservableCollection<HoogteRelatie>(tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BuisNiveauLaag));
-                if (tempCollection.Count > 0)
-                {
-                    // Below becomes the first row at or under the level, so the lowest row of the
-                    // table, if the rows are ordered by height.
-                    Below = tempCollection.FirstOrDefault(); ;
-                }
                 if (Above == null && BuisNiveauLaag >= tempVoorziening.HoogteRelaties.Last().HoogteNAP)
                 {
                     Above = tempVoorziening.HoogteRelaties.Last();
@@ -223,10 +217,6 @@ namespace RalsaTec
                 Below = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BovenkantBuis).LastOrDefault();
                 Above = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP >= BovenkantBuis).FirstOrDefault();
                 tempCollection = new ObservableCollection<HoogteRelatie>(tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BovenkantBuis));
-                if (tempCollection.Count > 0)
-                {
-                    Below = tempCollection.FirstOrDefault(); ;
-                }
                 if (Above == null && BovenkantBuis >= tempVoorziening.HoogteRelaties.Last().HoogteNAP)
                 {
                     Above = tempVoorziening.HoogteRelaties.Last();
@@ -246,7 +236,7 @@ namespace RalsaTec
                 {
                     double MaximumWaterstandNAP = Meetwaarden.Max(m => m.WaterstandNAP);
                     double MinimumWaterstandNAP = Meetwaarden.LastOrDefault().WaterstandNAP;
-                    DateTime StartDatum = Meetwaarden.Where(m => m.Event.Equals("S")).FirstOrDefault().Datum;
+                    DateTime StartDatum = Meetwaarden.Where(m => m.Event.Equals("S")).Select(m => m.Datum).FirstOrDefault();
                     double? BeginVolumeFactor = 0.9;
                     double Waterstand = MaximumWaterstandNAP + 1.0;
                     // Starts at 90% of the full volume and lowers it by 10% each pass until the
@@ -258,7 +248,7 @@ namespace RalsaTec
                         Below = tempVoorziening.HoogteRelaties.Where(p => p.Volume <= VolumeVol * BeginVolumeFactor.Value).LastOrDefault();
                         Above = tempVoorziening.HoogteRelaties.Where(p => p.Volume >= VolumeVol * BeginVolumeFactor.Value).FirstOrDefault();
                         tempCollection = new ObservableCollection<HoogteRelatie>(tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BuisNiveauLaag));
-                        if (tempCollection.Count > 0)
+                        if (Below == null && tempCollection.Count > 0)
                         {
                             Below = tempCollection.FirstOrDefault(); ;
                         }
@@ -288,7 +278,7 @@ namespace RalsaTec
                             Below = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= Waterstand).LastOrDefault();
                             Above = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP >= Waterstand).FirstOrDefault();
                             tempCollection = new ObservableCollection<HoogteRelatie>(tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BuisNiveauLaag));
-                            if (tempCollection.Count > 0)
+                            if (Below == null && tempCollection.Count > 0)
                             {
                                 Below = tempCollection.FirstOrDefault(); ;
                             }
@@ -345,7 +335,7 @@ namespace RalsaTec
                             Below = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= Waterstand).LastOrDefault();
                             Above = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP >= Waterstand).FirstOrDefault();
                             tempCollection = new ObservableCollection<HoogteRelatie>(tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BuisNiveauLaag));
-                            if (tempCollection.Count > 0)
+                            if (Below == null && tempCollection.Count > 0)
                             {
                                 Below = tempCollection.FirstOrDefault(); ;
                             }
@@ -394,7 +384,7 @@ namespace RalsaTec
                             Below = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= Waterstand).LastOrDefault();
                             Above = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP >= Waterstand).FirstOrDefault();
                             tempCollection = new ObservableCollection<HoogteRelatie>(tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BuisNiveauLaag));
-                            if (tempCollection.Count > 0)
+                            if (Below == null && tempCollection.Count > 0)
                             {
                                 Below = tempCollection.FirstOrDefault(); ;
                             }
