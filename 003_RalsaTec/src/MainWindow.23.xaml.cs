@@ -526,7 +526,7 @@ namespace RalsaTec {
 					if (Locatie.Coordinaten.Count > 0) {
 						if (!String.IsNullOrWhiteSpace(Locatie.Coordinaten[0].Breedtegraad) || !String.IsNullOrWhiteSpace(Locatie.Coordinaten[0].Lengtegraad)) {
 							CoordinatenLocatie = true;
-						} else if (!String.IsNullOrWhiteSpace(Locatie.Coordinaten[1].Breedtegraad) || !String.IsNullOrWhiteSpace(Locatie.Coordinaten[1].Lengtegraad) || !String.IsNullOrWhiteSpace(Locatie.Coordinaten[2].Breedtegraad) || !String.IsNullOrWhiteSpace(Locatie.Coordinaten[2].Lengtegraad)) {
+						} else if ((Locatie.Coordinaten.Count > 1 && (!String.IsNullOrWhiteSpace(Locatie.Coordinaten[1].Breedtegraad) || !String.IsNullOrWhiteSpace(Locatie.Coordinaten[1].Lengtegraad))) || (Locatie.Coordinaten.Count > 2 && (!String.IsNullOrWhiteSpace(Locatie.Coordinaten[2].Breedtegraad) || !String.IsNullOrWhiteSpace(Locatie.Coordinaten[2].Lengtegraad)))) {
 							CoordinatenLocatie = true;
 						}
 					}

@@ -39,10 +39,12 @@ namespace RalsaTec
                     {
                         LocatiesAanwezig = true;
                     }
-                    else if (!(string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[1].Breedtegraad) &&
-                        string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[1].Lengtegraad) &&
-                        string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[2].Breedtegraad)) ||
-                        !string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[2].Lengtegraad))
+                    else if ((ViewModel.Static.Instellingen.ActieveProject.Coordinaten.Count > 1 &&
+                        !(string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[1].Breedtegraad) &&
+                        string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[1].Lengtegraad))) ||
+                        (ViewModel.Static.Instellingen.ActieveProject.Coordinaten.Count > 2 &&
+                        !(string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[2].Breedtegraad) &&
+                        string.IsNullOrWhiteSpace(ViewModel.Static.Instellingen.ActieveProject.Coordinaten[2].Lengtegraad))))
                     {
                         LocatiesAanwezig = true;
                     }
@@ -58,6 +60,7 @@ namespace RalsaTec
                 }
                 else if (LocatiesAanwezig)
                 {
+                    LocatieOffline.Visibility = Visibility.Collapsed;
                     LocatieContent.Visibility = Visibility.Visible;
                     LocatieLeeg.Visibility = Visibility.Collapsed;
                     // The project map is the shared SysteemKaart on LocatieSelectie. It is bound
@@ -70,6 +73,7 @@ namespace RalsaTec
                 }
                 else
                 {
+                    LocatieOffline.Visibility = Visibility.Collapsed;
                     LocatieContent.Visibility = Visibility.Collapsed;
                     LocatieLeeg.Visibility = Visibility.Visible;
                     // Clearing the content as well as hiding it lets go of any map left over from
