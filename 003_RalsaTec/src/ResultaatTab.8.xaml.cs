@@ -850,7 +850,7 @@ namespace RalsaTec
                                                         {
                                                             ToolTip = VoorzieningGroep.Omschrijving,
                                                             Width = ActualWidth / AantalVakken,
-                                                            Height = VullingsPercentageWos * WaterMeterScala,
+                                                            Height = VullingsPercentageWos * SubstraatMeterScala,
                                                             HorizontalAlignment = HorizontalAlignment.Left,
                                                             VerticalAlignment = VerticalAlignment.Top,
                                                             Fill = kleur,
