@@ -175,8 +175,7 @@ namespace RalsaTec
                                                         // test, so the starting 0 never wins against levels
                                                         // that are all below 0. The first well gives the
                                                         // left level and the last well gives the right
-                                                        // level. With only one well, the right level is not
-                                                        // set here.
+                                                        // level. With only one well, that well gives both.
                                                         for (int i = 0; i < materialenTabelInfiltratiesLaag.Onderdeel.Putten; i++)
                                                         {
                                                             // TryParse with the invariant culture reads a
@@ -192,7 +191,7 @@ namespace RalsaTec
                                                             {
                                                                 AanvangspeilMvdLinks = infiltratieLaagMaterialenTabelMvdNiv;
                                                             }
-                                                            else if (i.Equals(materialenTabelInfiltratiesLaag.Onderdeel.Putten - 1))
+                                                            if (i.Equals(materialenTabelInfiltratiesLaag.Onderdeel.Putten - 1))
                                                             {
                                                                 AanvangspeilMvdRechts = infiltratieLaagMaterialenTabelMvdNiv;
                                                             }
@@ -256,7 +255,7 @@ namespace RalsaTec
                                                         {
                                                             topLaagMaterialenTabelBodemniveauLinks = infiltratieLaagMaterialenTabelBodemniveau;
                                                         }
-                                                        else if (i.Equals(materialenTabelTopLaagObject.Onderdeel.Putten - 1))
+                                                        if (i.Equals(materialenTabelTopLaagObject.Onderdeel.Putten - 1))
                                                         {
                                                             topLaagMaterialenTabelBodemniveauRechts = infiltratieLaagMaterialenTabelBodemniveau;
                                                         }
@@ -330,7 +329,7 @@ namespace RalsaTec
                                                             topLaagMaterialenTabelMaaiveldLinks = infiltratieLaagMaterialenTabelMaaiveld;
                                                             topLaagMaterialenTabelBodemniveauLinks = infiltratieLaagMaterialenTabelBodemniveau;
                                                         }
-                                                        else if (i.Equals(materialenTabelTopLaagObject.Onderdeel.Putten - 1))
+                                                        if (i.Equals(materialenTabelTopLaagObject.Onderdeel.Putten - 1))
                                                         {
                                                             AanvangspeilMvdRechts = infiltratieLaagMaterialenTabelMvdNiv;
                                                             topLaagMaterialenTabelMaaiveldRechts = infiltratieLaagMaterialenTabelMaaiveld;
@@ -360,6 +359,33 @@ namespace RalsaTec
                                                         topLaagMaterialenTabelMaaiveldRechts = infiltratieLaagMaterialenTabelMvdNiv - infiltratieLaagMaterialenTabelHoogte / 1000;
                                                     }
                                                 }
+                                                // Looks for the facility that has this one as its
+                                                // TopLaag, which is the layer underneath. If one is
+                                                // found, its bottom levels can lower minimaalPeil,
+                                                // so the drawing's depth range also covers that
+                                                // layer.
+                                                Voorziening materialenTabelTopLaag = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(materialenTabelTopLaagObject.Omschrijving)).FirstOrDefault();
+                                                if (materialenTabelTopLaag != null)
+                                                {
+                                                    if (infiltratieLaagMaterialenTabelElementType.Equals(0))
+                                                    {
+                                                        for (int i = 0; i < materialenTabelTopLaag.Onderdeel.Putten; i++)
+                                                        {
+                                                            Double.TryParse(materialenTabelTopLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out infiltratieLaagMaterialenTabelBodemniveau);
+                                                            if (infiltratieLaagMaterialenTabelBodemniveau < minimaalPeil || i.Equals(0))
+                                                            {
+                                                                minimaalPeil = infiltratieLaagMaterialenTabelBodemniveau;
+                                                            }
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        Double.TryParse(materialenTabelTopLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out infiltratieLaagMaterialenTabelBodemniveau);
+                                                        minimaalPeil = infiltratieLaagMaterialenTabelBodemniveau;
+                                                    }
+                                                }
+                                                peilVerschil = AanvangspeilHoogste - minimaalPeil;
+
                                                 // The overflow markers are drawn only when ovl_niv
                                                 // holds text. The lookup here expects the parameter
                                                 // to exist.
@@ -419,32 +445,6 @@ namespace RalsaTec
                                                     RenderOptions.SetEdgeMode(OverlaatRechtsHorizontaal, EdgeMode.Aliased);
                                                     Panel.SetZIndex(OverlaatRechtsHorizontaal, 97);
                                                     canvas.Children.Add(OverlaatRechtsHorizontaal);
-                                                }
-
-                                                // Looks for the facility that has this one as its
-                                                // TopLaag, which is the layer underneath. If one is
-                                                // found, its bottom levels can lower minimaalPeil,
-                                                // so the drawing's depth range also covers that
-                                                // layer.
-                                                Voorziening materialenTabelTopLaag = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(materialenTabelTopLaagObject.Omschrijving)).FirstOrDefault();
-                                                if (materialenTabelTopLaag != null)
-                                                {
-                                                    if (infiltratieLaagMaterialenTabelElementType.Equals(0))
-                                                    {
-                                                        for (int i = 0; i < materialenTabelTopLaag.Onderdeel.Putten; i++)
-                                                        {
-                                                            Double.TryParse(materialenTabelTopLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out infiltratieLaagMaterialenTabelBodemniveau);
-                                                            if (infiltratieLaagMaterialenTabelBodemniveau < minimaalPeil || i.Equals(0))
-                                                            {
-                                                                minimaalPeil = infiltratieLaagMaterialenTabelBodemniveau;
-                                                            }
-                                                        }
-                                                    }
-                                                    else
-                                                    {
-                                                        Double.TryParse(materialenTabelTopLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out infiltratieLaagMaterialenTabelBodemniveau);
-                                                        minimaalPeil = infiltratieLaagMaterialenTabelBodemniveau;
-                                                    }
                                                 }
                                             }
                                         }
