@@ -47,11 +47,11 @@ namespace RalsaTec {
                     double canvasBreedte = MeetwaardenGrafiekCanvas.ActualWidth;
                     double canvasHoogte = MeetwaardenGrafiekCanvas.ActualHeight;
                     DateTime minduur = new DateTime();
-                    // maxwaterstand starts at 0 and minwaterstand at -1 as "not set yet" markers.
-                    // A real maximum of exactly 0 or a real minimum of exactly -1 is treated as
-                    // unset and gets overwritten by the next measurement point.
+                    // maxwaterstand starts at 0 and minwaterstand at -1. Both count as unset only
+                    // until the first measurement point with data has set them.
                     double maxwaterstand = 0.0;
                     double minwaterstand = -1.0;
+                    bool grenzenGezet = false;
                     double scrollWidth = 0.0;
 
                     foreach(Meetpunt meetpunt in ViewModel.Static.Instellingen.LocatieSelectie.Meetpunten.Where(Parameter => Parameter.Zichtbaar)) {
@@ -62,19 +62,20 @@ namespace RalsaTec {
                             // above the measured values. A reference level that does not parse
                             // becomes 0 and has no effect.
                             foreach(Sensor sensor in meetpunt.Sensoren) {
-                                Double.TryParse(sensor.ReferentieNiveau, NumberStyles.Any, CultureInfo.InvariantCulture, out maxreferentieniveau);
+                                Double.TryParse(sensor.ReferentieNiveau?.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out maxreferentieniveau);
                                 if(maxreferentieniveau > maxwaterstand) { maxwaterstand = maxreferentieniveau; }
                             }
                             // The vertical range is widened to whole units: floor for the minimum
                             // and ceiling for the maximum. For example, values from 1.3 to 4.2
                             // give a range of 1 to 5.
-                            if((Math.Floor(meetpunt.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP)) < minwaterstand) || minwaterstand.Equals(-1.0)) { 
+                            if((Math.Floor(meetpunt.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP)) < minwaterstand) || !grenzenGezet) { 
                                 minwaterstand = Math.Floor(meetpunt.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP));
                             }
-                            if((Math.Ceiling(meetpunt.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP)) > maxwaterstand) || maxwaterstand.Equals(0.0)) {
+                            if((Math.Ceiling(meetpunt.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP)) > maxwaterstand) || (!grenzenGezet && maxwaterstand.Equals(0.0))) {
                                 maxwaterstand = Math.Ceiling(meetpunt.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP));
                             }
                             if(meetpunt.Meetwaarden.Min(Parameter => Parameter.Datum) < minduur || minduur.Equals(new DateTime())) { minduur = meetpunt.Meetwaarden.Min(Parameter => Parameter.Datum); }
+                            grenzenGezet = true;
                         }
                     }
                     // Reserves 30 pixels at the bottom for the start-date labels, which are 25
@@ -130,13 +131,13 @@ namespace RalsaTec {
                                         Breedtes[SegmentenLijst.IndexOf(Segment)] = Breedtes[SegmentenLijst.IndexOf(VorigSegment)] + (Segment.StartDatum - VorigSegment.StartDatum).TotalMinutes;
                                     }
                                     else {
-                                        // Otherwise the segment is placed after the last segment
-                                        // that ended before it starts, with a 10-pixel gap, and it
+                                        // Otherwise the segment is placed after the segment that
+                                        // ended latest before it starts, with a 10-pixel gap, and it
                                         // gets its own start-date line. For example, a previous
                                         // segment at x=0 that is 600 minutes long puts this one at
                                         // x=610. If no such earlier segment exists, the lookup is
                                         // null and the segment is skipped.
-                                        VorigSegment = SegmentenLijst.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).LastOrDefault();
+                                        VorigSegment = SegmentenLijst.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).OrderBy(Parameter => Parameter.EindDatum).LastOrDefault();
                                         Breedtes[SegmentenLijst.IndexOf(Segment)] = Breedtes[SegmentenLijst.IndexOf(VorigSegment)] + (VorigSegment.EindDatum - VorigSegment.StartDatum).TotalMinutes + 10;
                                         TekenStartdatum = true;
                                     }

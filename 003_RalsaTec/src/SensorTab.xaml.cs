@@ -179,19 +179,18 @@ namespace RalsaTec
                             writer.WriteAttributeString("id", Sensor.ID);
                             writer.WriteAttributeString("luchtdruk", Sensor.LuchtdrukGecompenseerd.ToString());
                             // Numeric sensor fields are normalized before writing. Text that fails
-                            // to parse is stored as 0. Under invariant rules with
-                            // NumberStyles.Any, a comma is read as a group separator, so "1,5" is
-                            // stored as 15.
+                            // to parse is stored as 0. A comma is read as the decimal separator,
+                            // so "1,5" is stored as 1.5.
                             double SoortelijkGewicht = 0;
-                            double.TryParse(Sensor.SoortelijkGewicht, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out SoortelijkGewicht);
+                            double.TryParse(Sensor.SoortelijkGewicht?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out SoortelijkGewicht);
                             double ReferentieNiveau = 0;
-                            double.TryParse(Sensor.ReferentieNiveau, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                            double.TryParse(Sensor.ReferentieNiveau?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                             double InstallatieDiepte = 0;
-                            double.TryParse(Sensor.InstallatieDiepte, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
+                            double.TryParse(Sensor.InstallatieDiepte?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
                             double SensorDiepte = 0;
-                            double.TryParse(Sensor.SensorDiepte, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
+                            double.TryParse(Sensor.SensorDiepte?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
                             double HoogteCorrectie = 0;
-                            double.TryParse(Sensor.HoogteCorrectie, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
+                            double.TryParse(Sensor.HoogteCorrectie?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
 
                             writer.WriteAttributeString("soortelijkgewicht", SoortelijkGewicht.ToString(CultureInfo.InvariantCulture));
                             writer.WriteAttributeString("referentieniveau", ReferentieNiveau.ToString(CultureInfo.InvariantCulture));
@@ -311,13 +310,13 @@ namespace RalsaTec
                 if (SensorParameters != null)
                 {
                     double ReferentieNiveau = 0;
-                    double.TryParse(SensorParameters.ReferentieNiveau, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
+                    double.TryParse(SensorParameters.ReferentieNiveau?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out ReferentieNiveau);
                     double InstallatieDiepte = 0;
-                    double.TryParse(SensorParameters.InstallatieDiepte, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
+                    double.TryParse(SensorParameters.InstallatieDiepte?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out InstallatieDiepte);
                     double SensorDiepte = 0;
-                    double.TryParse(SensorParameters.SensorDiepte, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
+                    double.TryParse(SensorParameters.SensorDiepte?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out SensorDiepte);
                     double HoogteCorrectie = 0;
-                    double.TryParse(SensorParameters.HoogteCorrectie, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
+                    double.TryParse(SensorParameters.HoogteCorrectie?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteCorrectie);
 
                     // This converts the logger reading to the reference datum. Example:
                     // ReferentieNiveau 2.50, Waterstand 1.20, InstallatieDiepte 3.00, SensorDiepte
@@ -357,11 +356,12 @@ namespace RalsaTec
                             double GrafiekHoogte = CanvasMeetwaardengrafiek.ActualHeight;
 
                             DateTime GrafiekStart = new DateTime();
-                            // GrafiekHoogste starts at 0 and GrafiekLaagste at -1. Each one is
-                            // treated as still unset while it holds that starting value, so the
-                            // first measuring point always sets both bounds.
+                            // GrafiekHoogste starts at 0 and GrafiekLaagste at -1. Both are
+                            // treated as unset until GrenzenGezet is true, so the first measuring
+                            // point always sets both bounds.
                             double GrafiekHoogste = 0;
                             double GrafiekLaagste = -1;
+                            bool GrenzenGezet = false;
                             double TotaleGrafiekLengte = 0;
 
                             foreach (Meetpunt Meetpunt in this.ViewModel.Static.Instellingen.LocatieSelectie.Meetpunten)
@@ -374,7 +374,7 @@ namespace RalsaTec
                                     foreach (Sensor Sensors in Meetpunt.Sensoren)
                                     {
                                         double result = 0;
-                                        double.TryParse(Sensors.ReferentieNiveau, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out result);
+                                        double.TryParse(Sensors.ReferentieNiveau?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out result);
                                         if (result > GrafiekHoogste)
                                         {
                                             GrafiekHoogste = result;
@@ -383,11 +383,11 @@ namespace RalsaTec
                                     // The bounds are rounded outward to whole units. Example: a
                                     // lowest value of -0.3 and a highest of 1.2 give a scale from
                                     // -1 to 2.
-                                    if ((Math.Floor(Meetpunt.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP))) < (GrafiekLaagste) || GrafiekLaagste.Equals(-1))
+                                    if ((Math.Floor(Meetpunt.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP))) < (GrafiekLaagste) || !GrenzenGezet)
                                     {
                                         GrafiekLaagste = (Math.Floor(Meetpunt.Meetwaarden.Min(Parameter => Parameter.WaterstandNAP)));
                                     }
-                                    if ((Math.Ceiling(Meetpunt.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP))) > (GrafiekHoogste) || GrafiekHoogste.Equals(0))
+                                    if ((Math.Ceiling(Meetpunt.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP))) > (GrafiekHoogste) || (!GrenzenGezet && GrafiekHoogste.Equals(0)))
                                     {
                                         GrafiekHoogste = (Math.Ceiling(Meetpunt.Meetwaarden.Max(Parameter => Parameter.WaterstandNAP)));
                                     }
@@ -395,6 +395,7 @@ namespace RalsaTec
                                     {
                                         GrafiekStart = Meetpunt.Meetwaarden.Min(Parameter => Parameter.Datum);
                                     }
+                                    GrenzenGezet = true;
                                 }
                             }
 
@@ -478,13 +479,13 @@ namespace RalsaTec
                                             else
                                             {
                                                 // No earlier segment overlaps, so this one goes 10
-                                                // px after the last segment (in start order) that
-                                                // ends before it starts. Example: the previous
+                                                // px after the segment that ends latest among
+                                                // those ending before it starts. Example: the previous
                                                 // segment is at X 0 and spans 1440 minutes, so this
                                                 // one lands at 1450. A gap in time always shrinks to
                                                 // 10 px, so X is only proportional to time inside a
                                                 // run of overlapping segments.
-                                                VorigeSegment = MeetreeksSegmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).LastOrDefault();
+                                                VorigeSegment = MeetreeksSegmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).OrderBy(Parameter => Parameter.EindDatum).LastOrDefault();
                                                 GrafiekPositie[MeetreeksSegmenten.IndexOf(Segment)] = GrafiekPositie[MeetreeksSegmenten.IndexOf(VorigeSegment)] + (VorigeSegment.EindDatum - VorigeSegment.StartDatum).TotalMinutes + 10;
                                                 Logger = true;
                                             }
