@@ -155,7 +155,9 @@ namespace RalsaTec
             {
                 if (ViewModel.Input.Voorzieningen.Count > 0)
                 {
-                    VoorzieningIndex = 1;
+                    // Substance results are stored at Voorzieningen[1] (see the concentration
+                    // reading in MainWindow.ResultaatInlezen); 0 only when there is one provision.
+                    VoorzieningIndex = Math.Min(1, ViewModel.Input.Voorzieningen.Count - 1);
                 }
             }
             if (ViewModel.Static.Instellingen.ActieveRekentool != null)
@@ -1006,9 +1008,9 @@ namespace RalsaTec
         /// </summary>
         private void ConcentratieGrafiekTekenen(Canvas ActieveCanvas)
         {
-            try
+            Dispatcher.BeginInvoke(new Action(() =>
             {
-                Dispatcher.BeginInvoke(new Action(() =>
+                try
                 {
                     #region Variabelen: inlezen
                     // Runs deferred so ActualWidth and ActualHeight reflect finished layout. A
@@ -1199,17 +1201,17 @@ namespace RalsaTec
                             }
                         }
                     }
-                }), DispatcherPriority.ContextIdle, null);
-            }
-            catch (NullReferenceException)
-            {
-            }
-            catch (ArgumentOutOfRangeException)
-            {
-            }
-            catch (ArgumentException)
-            {
-            }          
+                }
+                catch (NullReferenceException)
+                {
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                }
+                catch (ArgumentException)
+                {
+                }
+            }), DispatcherPriority.ContextIdle, null);
         }
 
         /// <summary>
@@ -1375,11 +1377,15 @@ namespace RalsaTec
                                 // Maps the log concentration onto 0..1 of the plot height between
                                 // the two reference exponents. Example: Waarde 1 and Inslikken
                                 // 0.01 give WaterVolume 1E8, which is 1E4 per 100 ml, log 4, and
-                                // (4 - 2) / (7 - 2) = 0.4. Only the upper end is capped, at 1.
+                                // (4 - 2) / (7 - 2) = 0.4. The result is kept between 0 and 1.
                                 double ActualY = (WaterConcentratie - BeginReferentieHoogte) / ((double)EindReferentieHoogte - (double)BeginReferentieHoogte);
                                 if (ActualY > 1)
                                 {
                                     ActualY = 1;
+                                }
+                                else if (ActualY < 0)
+                                {
+                                    ActualY = 0;
                                 }
                                 #endregion
 
