@@ -202,7 +202,7 @@ namespace RalsaTec
 
                                                     if (GrafiekControl.SelectedIndex.Equals(1))
                                                     {
-                                                        for (int i = 0; i < ViewModel.Input.ResultatenCollectie[ResultaatNummer].Som.Count; i++)
+                                                        for (int i = 0; i < Resultaat.Som.Count; i++)
                                                         {
                                                             double bergingVolume = 0;
 
