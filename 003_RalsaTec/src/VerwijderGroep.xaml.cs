@@ -68,9 +68,9 @@ namespace RalsaTec
             if(succes)
             {
                 // The matches are copied into a new collection first, because removing items while
-                // enumerating the live list would throw. Contains is a substring test, so a
-                // project whose path merely includes this group path as text is also removed.
-                ObservableCollection<Project> ToRemove = new ObservableCollection<Project>(VM.Static.Projecten.Where(Parameter => Parameter.Pad.Contains(GroepPad)));
+                // enumerating the live list would throw. The group path is matched with a trailing
+                // separator, so only projects inside this group folder are removed.
+                ObservableCollection<Project> ToRemove = new ObservableCollection<Project>(VM.Static.Projecten.Where(Parameter => Parameter.Pad.Contains(GroepPad + System.IO.Path.DirectorySeparatorChar)));
                 foreach(Project Project in ToRemove)
                 {
                     VM.Static.Projecten.Remove(Project);
