@@ -66,8 +66,8 @@ namespace RalsaTec
             {
                 // The matches are copied first so that removing them does not alter the collection
                 // being enumerated. Matching uses Contains on the path text, so any location whose
-                // path includes the group path anywhere is removed.
-                ObservableCollection<Project> ToRemove = new ObservableCollection<Project>(VM.Static.Locaties.Where(Parameter => Parameter.Pad.Contains(GroepPad)));
+                // path includes the group path followed by a directory separator is removed.
+                ObservableCollection<Project> ToRemove = new ObservableCollection<Project>(VM.Static.Locaties.Where(Parameter => Parameter.Pad.Contains(GroepPad + System.IO.Path.DirectorySeparatorChar)));
                 foreach (Project Project in ToRemove)
                 {
                     VM.Static.Locaties.Remove(Project);
