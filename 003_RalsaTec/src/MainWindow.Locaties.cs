@@ -483,14 +483,24 @@ namespace RalsaTec
                     string Bestand = Path.Combine(Locatie.Pad, "meetpunten", Meetpunt.Code.ToLower() + ".xml");
                     string Map = Path.Combine(Locatie.Pad, "meetpunten", Meetpunt.Code);
 
+                    // The folder with the imported files goes first, so a locked file stops the
+                    // removal before the measuring point's own file is deleted.
+                    try
+                    {
+                        if (Directory.Exists(Map))
+                        {
+                            Directory.Delete(Map, true);
+                        }
+                    }
+                    catch (IOException)
+                    {
+                        await ShowMessage("MEETPUNT VERWIJDEREN", "Sluit alle bestanden en mappen.");
+                        return;
+                    }
+
                     if (File.Exists(Bestand))
                     {
                         File.Delete(Bestand);
-                    }
-
-                    if (Directory.Exists(Map))
-                    {
-                        Directory.Delete(Map, true);
                     }
 
                     MeetpuntControl.SelectedIndex = 0;

@@ -43,6 +43,24 @@ namespace RalsaTec
 
             foreach (Segment Segment in SelectieSegmenten)
             {
+                // A segment without a file is still removed. If the delete fails, the segment and
+                // its values stay.
+                try
+                {
+                    if (File.Exists(Path.Combine(ViewModel.Static.Instellingen.LocatieSelectie.Pad, "meetpunten", Meetpunt.Code, Segment.Bestand + ".txt")))
+                    {
+                        File.Delete(Path.Combine(ViewModel.Static.Instellingen.LocatieSelectie.Pad, "meetpunten", Meetpunt.Code, Segment.Bestand + ".txt"));
+                    }
+                }
+                catch (IOException)
+                {
+                    continue;
+                }
+                catch (System.UnauthorizedAccessException)
+                {
+                    continue;
+                }
+
                 // Both dates are inclusive, so values dated exactly on a segment's start or end
                 // are removed too.
                 ObservableCollection<Meetwaarde> SelectieMeetwaarden = new ObservableCollection<Meetwaarde>(Meetpunt.Meetwaarden.Where(Parameter => Parameter.Datum >= Segment.StartDatum && Parameter.Datum <= Segment.EindDatum));
@@ -53,13 +71,6 @@ namespace RalsaTec
                 }
 
                 Meetpunt.Meetwaarden = new ObservableCollection<Meetwaarde>(Meetpunt.Meetwaarden);
-
-                // A segment without a file is still removed. If the delete throws, its values are
-                // already gone but the segment stays listed.
-                if (File.Exists(Path.Combine(ViewModel.Static.Instellingen.LocatieSelectie.Pad, "meetpunten", Meetpunt.Code, Segment.Bestand + ".txt")))
-                {
-                    File.Delete(Path.Combine(ViewModel.Static.Instellingen.LocatieSelectie.Pad, "meetpunten", Meetpunt.Code, Segment.Bestand + ".txt"));
-                }
 
                 Meetpunt.Segmenten.Remove(Segment);
             }
