@@ -387,7 +387,7 @@ namespace RalsaTec
                                                         if (
                                                             resultaat.Resultaten.Where(
                                                                 Parameter =>
-                                                                    Parameter.Naam.Equals(ReferentieParameter))
+                                                                    Parameter.Naam.Equals(ReeksReferentieParameter))
                                                                 .FirstOrDefault() != null)
                                                         {
                                                             if (
