@@ -55,17 +55,12 @@ namespace RalsaTec
         #endregion
 
         /// <summary>
-        /// DataContext must be a ViewModel at load time, or the drawing methods do nothing. The
-        /// gauge window is created once here, owned by the main window and sharing this
-        /// DataContext.
+        /// DataContext must be a ViewModel at load time, or the drawing methods do nothing.
         /// </summary>
         private void GrafiekLoaded(object sender, RoutedEventArgs e)
         {
             ViewModel = DataContext as ViewModel;
             MainWindow = Window.GetWindow(this) as MainWindow;
-
-            MeetpuntLegenda = new MeetpuntenSelecteren() { DataContext = DataContext, Owner = MainWindow };
-            MeetpuntLegenda.Closed += (s, a) => MeetpuntLegendaOpen = false;
         }
 
         /// <summary>
@@ -163,7 +158,7 @@ namespace RalsaTec
 
                                         #region Lengendes
                                         // Maak een grid aan zodat de legenda op de juiste plek getekend kan worden
-                                        Grid LegendaGrid = new Grid();
+                                        Grid LegendaGrid = new Grid() { Name = "LegendaGrid" };
                                         LegendaGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
                                         LegendaGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                                         LegendaGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
@@ -284,7 +279,7 @@ namespace RalsaTec
                                             // Results are matched to Voorzieningen through the
                                             // text in Resultaten[2], not by position.
                                             VoorzieningResultaat InfiltratieVoorzieningResultaat = Voorzieningen.Where(Parameter => Parameter.Resultaten[2].String.Equals(InfiltratieVoorziening.Omschrijving)).FirstOrDefault();
-                                            VoorzieningResultaat OnderLaagResultaat = Voorzieningen.Where(Parameter => Parameter.Resultaten[2].String.Equals(OnderLaag.Omschrijving)).FirstOrDefault();
+                                            VoorzieningResultaat OnderLaagResultaat = OnderLaag == null ? null : Voorzieningen.Where(Parameter => Parameter.Resultaten[2].String.Equals(OnderLaag.Omschrijving)).FirstOrDefault();
 
                                             if (OnderLaag != null)
                                             {
@@ -707,6 +702,10 @@ namespace RalsaTec
                                         // row as the gauge button.
                                         Grid.SetColumnSpan(LegendaGrid, 3);
 
+                                        foreach (UIElement El in Grid.Children.OfType<Grid>().Where(Parameter => Parameter.Name.Equals("LegendaGrid")).ToList())
+                                        {
+                                            Grid.Children.Remove(El);
+                                        }
                                         Grid.Children.Add(LegendaGrid);
                                     }
                                 }
@@ -1020,7 +1019,7 @@ namespace RalsaTec
                                             double BodemNiveau = 0;
                                             // Here LaagsteNiveau starts at the current element
                                             // water level, not at ground level as in Tekenen. It
-                                            // is then lowered to the lowest bob or to BodemNiveau.
+                                            // is then set to the lowest bob or lowered to BodemNiveau.
                                             double LaagsteNiveau = InfiltratieWaterstandNAP;
                                             if (elm_pos.Equals(0))
                                             {
@@ -1035,7 +1034,7 @@ namespace RalsaTec
                                                 for (int i = 0; i < InfiltratieVoorziening.Onderdeel.Putten; i++)
                                                 {
                                                     double.TryParse(InfiltratieVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("pt" + (i + 1).ToString() + "_bob")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Put);
-                                                    if (Put < LaagsteNiveau)
+                                                    if (Put < LaagsteNiveau || i.Equals(0))
                                                     {
                                                         LaagsteNiveau = Put;
                                                     }
@@ -1205,14 +1204,18 @@ namespace RalsaTec
         }
 
         /// <summary>
-        /// Opens the gauge window built in GrafiekLoaded. Visibility and colour choices made there
-        /// reach the gauge lines through their bindings.
+        /// Opens a new gauge window, owned by the main window and sharing this DataContext, unless
+        /// one is already open. Visibility and colour choices made there reach the gauge lines
+        /// through their bindings.
         /// </summary>
         private void MeetpuntenSelecteren(object sender, RoutedEventArgs e)
         {
             if (!MeetpuntLegendaOpen)
             {
+                MeetpuntLegenda = new MeetpuntenSelecteren() { DataContext = DataContext, Owner = MainWindow };
+                MeetpuntLegenda.Closed += (s, a) => MeetpuntLegendaOpen = false;
                 MeetpuntLegenda.Show();
+                MeetpuntLegendaOpen = true;
             }
         }
 
@@ -1230,7 +1233,7 @@ namespace RalsaTec
 
             // Only results that contain at least one Voorziening timeline can map the pointer to a
             // time step.
-            if (ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen.Count > 0)
+            if (ViewModel != null && ResultaatNummer >= 0 && ViewModel.Input.ResultatenCollectie.Count > ResultaatNummer && ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen != null && ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen.Count > 0)
             {
                 // Bereken het correcte tijdstip
                 int Tijd = (int)Math.Floor(p.X / ActualGraphWidth * (ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen[0].TijdVerloop.Count - 1));
@@ -1243,7 +1246,7 @@ namespace RalsaTec
                     #region InfiltratieVoorziening
                     // Zoek informatie op over de infiltratievoorziening
                     Voorziening InfiltratieVoorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Omschrijving.Equals("element")).FirstOrDefault();
-                    Voorziening Laag2Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(InfiltratieVoorziening.Omschrijving)).FirstOrDefault();
+                    Voorziening Laag2Voorziening = InfiltratieVoorziening == null ? null : ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Onderdeel.TopLaag.Equals(InfiltratieVoorziening.Omschrijving)).FirstOrDefault();
 
                     // When either the element or the layer beneath is missing, the tooltips keep
                     // their previous content.
