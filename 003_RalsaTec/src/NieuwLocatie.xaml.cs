@@ -47,7 +47,7 @@ namespace RalsaTec
         {
             ViewModel ViewModel = (ViewModel) DataContext;
 
-            if (!string.IsNullOrEmpty(Locatie.Naam))
+            if (!string.IsNullOrEmpty(Locatie.Naam) && Locatie.Naam.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
             {
                 string Directory = string.Empty;
                 string Root = string.Empty;

@@ -109,6 +109,12 @@ namespace RalsaTec
                 }
                 catch (IOException)
                 {
+                    // If the first move of a rename succeeded and the second failed, the folder is
+                    // moved back from the "_temp" name.
+                    if (!string.IsNullOrEmpty(this.Simulatie.Pad) && Directory.Exists(this.Simulatie.Pad + "_temp") && !Directory.Exists(this.Simulatie.Pad))
+                    {
+                        Directory.Move(this.Simulatie.Pad + "_temp", this.Simulatie.Pad);
+                    }
                     this.ShowMessage("FOUT", "Sluit alle bestanden en mappen.", MessageDialogStyle.Affirmative).ConfigureAwait(false);
                 }
             }

@@ -42,7 +42,7 @@ namespace RalsaTec
         {
             ViewModel Static = (ViewModel)DataContext;
 
-            if (!string.IsNullOrEmpty(Locatie.Naam))
+            if (!string.IsNullOrEmpty(Locatie.Naam) && Locatie.Naam.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0)
             {
                 string Directory = string.Empty;
 
@@ -88,7 +88,11 @@ namespace RalsaTec
                             catch (IOException)
                             {
                                 // If the first move succeeded and the second failed, the folder is
-                                // left under the "_temp" name.
+                                // moved back from the "_temp" name.
+                                if (System.IO.Directory.Exists(Locatie.Pad + "_temp") && !System.IO.Directory.Exists(Locatie.Pad))
+                                {
+                                    System.IO.Directory.Move(Locatie.Pad + "_temp", Locatie.Pad);
+                                }
                                 ShowMessage("FOUT", "Sluit alle bestanden en mappen.", MessageDialogStyle.Affirmative).ConfigureAwait(false);
                                 Succes = false;
                             }

@@ -88,6 +88,12 @@ namespace RalsaTec
                 }
                 catch (IOException)
                 {
+                    // If the first move succeeded and the second failed, the folder is moved back
+                    // from the "_temp" name.
+                    if (Directory.Exists(Systeem.Pad + "_temp") && !Directory.Exists(Systeem.Pad))
+                    {
+                        Directory.Move(Systeem.Pad + "_temp", Systeem.Pad);
+                    }
                     ShowMessage("FOUT", "Sluit alle bestanden en mappen.").ConfigureAwait(false);
                     return;
                 }
