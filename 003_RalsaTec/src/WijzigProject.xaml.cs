@@ -28,7 +28,7 @@ namespace RalsaTec
 
             // An empty name is rejected first, because combining it would yield the parent folder
             // itself as the target.
-            if (!string.IsNullOrEmpty(Project.Naam))
+            if (!string.IsNullOrEmpty(Project.Naam) && Project.Naam.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
             {
                 string pad = string.Empty;
                 string padGroep = string.Empty;
@@ -47,7 +47,7 @@ namespace RalsaTec
                 }
                 try
                 {
-                    if(!vm.Static.ZwarteLijst.Contains(new DirectoryInfo(pad).Name) || Project.Naam.Contains("/"))
+                    if(!vm.Static.ZwarteLijst.Contains(new DirectoryInfo(pad).Name) && !Project.Naam.Contains("/"))
                     {
                         // An existing folder only counts as a duplicate when it is not the
                         // project's own folder, compared ignoring case so a case-only rename is
@@ -68,6 +68,12 @@ namespace RalsaTec
                             }
                             catch (IOException)
                             {
+                                // If the first move succeeded and the second failed, the folder is
+                                // moved back from the "_temp" name.
+                                if (Directory.Exists(Project.Pad + "_temp") && !Directory.Exists(Project.Pad))
+                                {
+                                    Directory.Move(Project.Pad + "_temp", Project.Pad);
+                                }
                                 ShowMessage("FOUT", "Sluit alle bestanden en mappen.", MessageDialogStyle.Affirmative);
                                 doorgaan = false;
                             }
