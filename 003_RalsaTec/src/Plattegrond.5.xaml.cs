@@ -91,7 +91,7 @@ namespace RalsaTec
                             if (Rechthoek.Rij >= RijMin && Rechthoek.Rij <= RijMax &&
                                 Rechthoek.Kolom >= KolomMin && Rechthoek.Kolom <= KolomMax)
                             {
-                                if (!Rechthoek.AlleenLezen)
+                                if (!Rechthoek.AlleenLezen && Rechthoek.Selectie != PlattegrondSelectieNieuw)
                                 {
                                     // AlleenLezen marks cells that have already been toggled
                                     // during this drag. Later mouse-move events then leave them

@@ -412,7 +412,7 @@ namespace RalsaTec
                             if (Rechthoek.Rij >= Minimum_Rij && Rechthoek.Rij <= Maximum_Rij
                                 && Rechthoek.Kolom >= Minimum_Kolom && Rechthoek.Kolom <= Maximum_Kolom)
                             {
-                                if (!Rechthoek.AlleenLezen)
+                                if (!Rechthoek.AlleenLezen && Rechthoek.Selectie != this.PlattegrondSelectieNieuw)
                                 {
                                     Rechthoek.Selectie = this.PlattegrondSelectieNieuw;
                                     Rechthoek.AlleenLezen = true;
@@ -432,9 +432,9 @@ namespace RalsaTec
                             else
                             {
                                 // A cell that was inside the rectangle earlier in this drag but is
-                                // outside it now gets the opposite state back. This assumes its
-                                // state before the drag was the opposite of the drag value, so a
-                                // cell that already had the drag value ends up flipped.
+                                // outside it now gets the opposite state back. Only cells whose
+                                // state this drag changed are marked, so cells that already had
+                                // the drag value are left as they were.
                                 if (Rechthoek.AlleenLezen)
                                 {
                                     Rechthoek.Selectie = !this.PlattegrondSelectieNieuw;
