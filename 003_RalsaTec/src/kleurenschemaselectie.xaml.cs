@@ -193,7 +193,7 @@ namespace RalsaTec {
                         });
                     }
                 }
-            }, TaskScheduler.Current);
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void Verwijderen(object sender, RoutedEventArgs e) {
