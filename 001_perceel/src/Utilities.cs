@@ -17,8 +17,7 @@ namespace perceel
         /// </summary>
         public static Settings Initialize()
         {
-            Settings settings = new Settings();
-            return settings;
+            return new Settings();
 
         }
 
@@ -36,20 +35,20 @@ namespace perceel
             int dd = 0;
             int j;
             dag_tel = 0;
-            bool x;
-            string xx = "";
-            x = false;
-            xx = dat.Substring(0, 4);
-            x = int.TryParse(xx, out j);
-            if (x) jjjj = j;
-            x = false;
-            xx = dat.Substring(4, 2);
-            x = int.TryParse(xx, out j);
-            if (x) mm = j;
-            x = false;
-            xx = dat.Substring(6, 2);
-            x = int.TryParse(xx, out j);
-            if (x) dd = j;
+            bool is_getal;
+            string getal = "";
+            is_getal = false;
+            getal = dat.Substring(0, 4);
+            is_getal = int.TryParse(getal, out j);
+            if (is_getal) jjjj = j;
+            is_getal = false;
+            getal = dat.Substring(4, 2);
+            is_getal = int.TryParse(getal, out j);
+            if (is_getal) mm = j;
+            is_getal = false;
+            getal = dat.Substring(6, 2);
+            is_getal = int.TryParse(getal, out j);
+            if (is_getal) dd = j;
 
             // Each whole year adds 365, plus 1 when its offset from 1900 is divisible by 4, and
             // 1900 itself counts as such a year. Example: "19010301" gives 366 + 31 + 28 + 0 =
@@ -80,8 +79,8 @@ namespace perceel
         /// </summary>
         public static void Dagvdweek(string dat, out int dag_tel, out string dag, out int dag_nr)
         {
-            string xx = "";
-            bool x = false;
+            string getal = "";
+            bool is_getal = false;
             int toev_jj = 0;
             int j, jaar_bijzonder, dag_bijzonder, j_mnd = 0, j_dag = 0;
             int j_bs;
@@ -95,21 +94,21 @@ namespace perceel
             if (dat.Substring(0, 2) == "19") toev_jj = 1900;
             if (dat.Substring(0, 2) == "20") toev_jj = 2000;
             if (toev_jj == 0) return;
-            xx = dat.Substring(2, 2);
-            x = int.TryParse(xx, out j);
-            if (x) j_bs = j; else return;
-            if (x)
+            getal = dat.Substring(2, 2);
+            is_getal = int.TryParse(getal, out j);
+            if (is_getal) j_bs = j; else return;
+            if (is_getal)
             {
-                x = false;
-                xx = dat.Substring(4, 2);
-                x = int.TryParse(xx, out j);
-                if (x) j_mnd = j;
-                if (x)
+                is_getal = false;
+                getal = dat.Substring(4, 2);
+                is_getal = int.TryParse(getal, out j);
+                if (is_getal) j_mnd = j;
+                if (is_getal)
                 {
-                    x = false;
-                    xx = dat.Substring(6, 2);
-                    x = int.TryParse(xx, out j);
-                    if (x) j_dag = j;
+                    is_getal = false;
+                    getal = dat.Substring(6, 2);
+                    is_getal = int.TryParse(getal, out j);
+                    if (is_getal) j_dag = j;
 
                 }
                 else return;
@@ -518,17 +517,17 @@ namespace perceel
             succes = false;
             if (lezen)
             {
-                string maand;
-                string pos;
+                string hoogte;
+                string getal;
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.Load(fnm);
                 XmlElement root = xDoc.DocumentElement;
                 XmlNodeList nodes = root.SelectNodes("//Verdamping/Maand");
-                string gg = "";
-                gg = root.GetAttribute("factor");
+                string factor = "";
+                factor = root.GetAttribute("factor");
                 Verdamping fac = new Verdamping();
                 fac.Maand = "factor";
-                fac.Hoogte = Convert.ToDouble(gg);
+                fac.Hoogte = Convert.ToDouble(factor);
                 vdp_variant.Add(fac);
                 foreach (XmlNode node in nodes)
                 {
@@ -538,9 +537,9 @@ namespace perceel
 
                     try
                     {
-                        maand = node.SelectSingleNode("Hoogte").InnerText;
-                        perceel.Perceel.Verv_puntkomma(maand, out pos, Settings.sep);
-                        vdp_h.Hoogte = Convert.ToDouble(pos);
+                        hoogte = node.SelectSingleNode("Hoogte").InnerText;
+                        perceel.Perceel.Verv_puntkomma(hoogte, out getal, Settings.sep);
+                        vdp_h.Hoogte = Convert.ToDouble(getal);
                     }
                     catch { vdp_h.Hoogte = 0.0; }
                     vdp_variant.Add(vdp_h);
@@ -597,7 +596,7 @@ namespace perceel
         public static List<Debiet_h> Fh_debiet_h(string fnm, List<Debiet_h> debiet_h_variant, bool lezen, bool succes)
         {
             string xx, xy;
-            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             succes = false;
             if (lezen)
             {
@@ -612,14 +611,14 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("F_hoogte").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         debiet_h.F_hoogte = Convert.ToDouble(xy);
                     }
                     catch { debiet_h.F_hoogte = 0.0; }
                     try
                     {
                         xx = node.SelectSingleNode("F_debiet").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         debiet_h.F_Qh = Convert.ToDouble(xy);
                     }
                     catch { debiet_h.F_Qh = 0.0; }
@@ -666,9 +665,9 @@ namespace perceel
         public static List<Volume_h> Fh_volume(string fnm,  List<Volume_h> volume_h_variant, Voorziening vz_s, bool lezen, bool succes)
         {
             string xx,xy;
-            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            double vptx = 0.0;
-            double vptz = 0.0;
+            string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            double vol_max = 0.0;
+            double h_max = 0.0;
             succes = false;
             if (lezen)
             {
@@ -683,16 +682,16 @@ namespace perceel
                 foreach (XmlNode node in nodes)
                 {
                     xx = node.SelectSingleNode("Vol_max").InnerText;
-                    perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
-                    vptx = Convert.ToDouble(xy);
+                    perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
+                    vol_max = Convert.ToDouble(xy);
 
                     xx = node.SelectSingleNode("H_max").InnerText;
-                    perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
-                    vptz = Convert.ToDouble(xy);
+                    perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
+                    h_max = Convert.ToDouble(xy);
                 }
 
-                vz_s.H_max = vptz;
-                vz_s.Vol_max = vptx * vz_s.Fm3;
+                vz_s.H_max = h_max;
+                vz_s.Vol_max = vol_max * vz_s.Fm3;
 
                 XmlNodeList nodes2 = root.SelectNodes("//Volume_h/Stap");
                 foreach (XmlNode node in nodes2)
@@ -702,14 +701,14 @@ namespace perceel
                     {
                         
                         xx = node.SelectSingleNode("F_volume").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         volume_h.F_volume = Convert.ToDouble(xy);
                     }
                     catch { volume_h.F_volume = 0.0; }
                     try
                     {
                         xx = node.SelectSingleNode("F_hoogte").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         volume_h.F_Vh = Convert.ToDouble(xy);
                     }
                     catch { volume_h.F_Vh = 0.0; }
@@ -726,11 +725,11 @@ namespace perceel
                 // Maxima and Volume_h are nested under this root. The descendant paths used on
                 // read ("//Maxima", "//Volume_h/Stap") still find them.
                 w.WriteStartElement("Volume_hoogte_relatie");
-                vptx = vz_s.Vol_max / vz_s.Fm3;
-                vptz = vz_s.H_max;
+                vol_max = vz_s.Vol_max / vz_s.Fm3;
+                h_max = vz_s.H_max;
                 w.WriteStartElement("Maxima");
-                w.WriteElementString("Vol_max", vptx.ToString("f6", (System.Globalization.CultureInfo.InvariantCulture)));
-                w.WriteElementString("H_max", vptz.ToString("f6", (System.Globalization.CultureInfo.InvariantCulture)));
+                w.WriteElementString("Vol_max", vol_max.ToString("f6", (System.Globalization.CultureInfo.InvariantCulture)));
+                w.WriteElementString("H_max", h_max.ToString("f6", (System.Globalization.CultureInfo.InvariantCulture)));
                 w.WriteEndElement();
                 w.WriteStartElement("Volume_h");
                 int i = 0;
@@ -763,7 +762,7 @@ namespace perceel
         public static List<Tabel_vz_vol_opp> Fh_vol_opp(string fnm, int vrz_nr, List<Tabel_vz_vol_opp> h_vol_opp_tabel, Voorziening vz_s, bool lezen, bool succes)
         {
             string xx, xy;
-            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             int xx_aant;
             succes = false;
             if (lezen)
@@ -783,14 +782,14 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("H_max").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Hgt_max = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Hgt_max = -1.0; }
                     try
                     {
                         xx = node.SelectSingleNode("Vol_max").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Vol_max = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Vol_max = -1.0; }
@@ -799,7 +798,7 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("Ref_p0").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Prs_ref = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Prs_ref = 1.0; }
@@ -808,7 +807,7 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("Ref_p_exp").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Prs_exp = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Prs_exp = 1.0; }
@@ -824,21 +823,21 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("Opp_hor_max").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Opp_h_max = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Opp_h_max = -1.0; }
                     try
                     {
                         xx = node.SelectSingleNode("Opp_hor2_max").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Opp_h2_max = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Opp_h2_max = -1.0; }
                     try
                     {
                         xx = node.SelectSingleNode("Opp_vrt_max").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Opp_v_max = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Opp_v_max = -1.0; }
@@ -864,7 +863,7 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("F_hoogte_NAP").InnerText;
-                        Perceel.Verv_puntkomma(xx, out xy, sum);
+                        Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Hgt_stp_NAP[ii] = Convert.ToDouble(xy);
                         // Ref_NAP is the NAP level of the first step. If the first step fails it
                         // is -999, and any later failing step overwrites it with -99.
@@ -878,7 +877,7 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("F_hoogte").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Hgt_stp[ii] = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Hgt_stp[ii] = 0.0; }
@@ -886,7 +885,7 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("F_volume").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Vol_stp[ii] = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Vol_stp[ii] = 0.0; }
@@ -894,7 +893,7 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("F_druk").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Prs_stp[ii] = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Prs_stp[ii] = 1.0; }
@@ -902,21 +901,21 @@ namespace perceel
                     try
                     {
                         xx = node.SelectSingleNode("F_oppervlak_hor").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Opp_h_stp[ii] = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Opp_h_stp[ii] = 0.0; }
                     try
                     {
                         xx = node.SelectSingleNode("F_oppervlak_hor2").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Opp_h2_stp[ii] = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Opp_h2_stp[ii] = 0.0; }
                     try
                     {
                         xx = node.SelectSingleNode("F_oppervlak_vrt").InnerText;
-                        perceel.Perceel.Verv_puntkomma(xx, out xy, sum);
+                        perceel.Perceel.Verv_puntkomma(xx, out xy, sep);
                         inhoud_tabel.Opp_v_stp[ii] = Convert.ToDouble(xy);
                     }
                     catch { inhoud_tabel.Opp_v_stp[ii] = 0.0; }
@@ -969,7 +968,7 @@ namespace perceel
         public static List<Debiet_t> Fh_dbt_t(string fnm, List<Debiet_t> dbt_t_variant, bool lezen, bool succes)
         {
             string xx, xy;
-            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             succes = false;
             if (lezen)
             {
@@ -1004,7 +1003,7 @@ namespace perceel
                         for (int i = 3; i < aant_att; i++)
                         {
                             xx = Convert.ToString(results[i].Value);
-                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            Perceel.Verv_puntkomma(xx, out xy, sep);
                             dbt_t.F_tijd[i-3] = Convert.ToDouble(xy);
                         }
                     }
@@ -1057,7 +1056,7 @@ namespace perceel
         public static List<Debiet_t_ini> Fh_ini_deb_led(string fnm, List<Debiet_t_ini> ini_deb_variant, bool lezen, bool succes)
         {
             string xx, xy;
-            string sum = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             succes = false;
             if (lezen)
             {
@@ -1084,7 +1083,7 @@ namespace perceel
                         foreach (XmlAttribute i in results1)
                         {
                             xx = Convert.ToString(results1[ij].Value);
-                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            Perceel.Verv_puntkomma(xx, out xy, sep);
                             dbt_v.F_uur[ij] = Convert.ToDouble(xy);
                             ij++;
                         }
@@ -1114,7 +1113,7 @@ namespace perceel
                         foreach (XmlAttribute i in results1)
                         {
                             xx = Convert.ToString(results1[ij].Value);
-                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            Perceel.Verv_puntkomma(xx, out xy, sep);
                             dbt_v.F_dag[ij] = Convert.ToDouble(xy);
                             ij++;
                         }
@@ -1137,7 +1136,7 @@ namespace perceel
                         foreach (XmlAttribute i in results1)
                         {
                             xx = Convert.ToString(results1[ij].Value);
-                            Perceel.Verv_puntkomma(xx, out xy, sum);
+                            Perceel.Verv_puntkomma(xx, out xy, sep);
                             dbt_v.F_mnd[ij] = Convert.ToDouble(xy);
                             ij++;
                         }

@@ -127,7 +127,7 @@ namespace DalveNex
                         }
                         // The daily mean is the sum of all value attributes divided by their count
                         // (count - 2). Example: 24 values summing to 48 give 2.0.
-                        if (count > 0) conc.Dag_gem[j] = conc.Dag_gem[j] / (double)(count - 2);
+                        if (count > 0) conc.Dag_gem[j] = conc.Dag_gem[j] / (count - 2);
                     }
                     catch { }
 
@@ -595,7 +595,6 @@ namespace DalveNex
                                 {
                                     geval[1] = (1 - grenswrd_ziekt) * geval[0];
                                 }
-                                double geval_1 = geval[1];
 
                                 // This is the summed form: the daily risks are added rather than
                                 // compounded, per year, month and class. In switched-off months
@@ -613,7 +612,6 @@ namespace DalveNex
                                     if (fontein_switch[maand - 1])
                                     {
                                         ziek_n[d_jr, maand] = (1 - geval[1]) * blootstelling[act, 0] * blootstelling[act, maand];
-                                        double test = ziek_n[d_jr, maand];
                                     }
                                     else
                                     {
@@ -715,12 +713,10 @@ namespace DalveNex
                                     if (jrs[jr] % 4 == 0) is_ = true;
                                     if (i == 2 & is_) { bl_x = ziekte_grens[1] * blootstelling[act, 0] * blootstelling[act, i] * 1; dag_xx++; }
 
-                                    double dag_x = Convert.ToDouble(dag_xx);
-
                                     // The same base risk compounded over the days: 1 - (1 -
                                     // p)^days. Example: p 0.01 over 28 days gives about 0.245,
                                     // against 0.28 in the summed form.
-                                    basis_totalt[jr, i] = (1 - Math.Pow((1 - ziekte_grens[1]), dag_x)) * blootstelling[act, 0] * blootstelling[act, i];
+                                    basis_totalt[jr, i] = (1 - Math.Pow((1 - ziekte_grens[1]), dag_xx)) * blootstelling[act, 0] * blootstelling[act, i];
                                     // Row 0 of basis_totalt and basis_tot accumulates all years,
                                     // since the years start at index 1.
                                     basis_totalt[0, i] = basis_totalt[0, i] + basis_totalt[jr, i];
@@ -1120,7 +1116,7 @@ namespace DalveNex
                                             // Hour of day of the event start. i / 24 is integer
                                             // division, so i = 50 gives day 2 and hour 2.
                                             d = i / 24;
-                                            d = (int)Math.Floor(d);
+                                            d = Math.Floor(d);
                                             h = i - (d * 24);
                                             geb.Geb_Time = Convert.ToInt32(h);
 
@@ -1394,11 +1390,10 @@ namespace DalveNex
                                             geb.Geb_Top = a;
                                             geb.Geb_nr = dg;
                                             geb.Geb_datum = date[dag_indx[i]];
-                                            double d2 = i;
                                             // In the daily pass Geb_Time holds the day index of
                                             // the event start, not an hour. The "00" format widens
                                             // to three or more digits past day 99.
-                                            geb.Geb_Time = Convert.ToInt32(d2);
+                                            geb.Geb_Time = i;
 
                                             a = 0;
                                             ln = 0;

@@ -13,8 +13,7 @@ namespace DalveNex
         /// </summary>
         public static Settings Initialize()
         {
-            Settings instellingen = new Settings();
-            return instellingen;
+            return new Settings();
         }
         /// <summary>
         /// Reads dat as yyyymmdd: characters 0-1 century, 2-3 year, 4-5 month, 6-7 day. Fewer than
@@ -25,7 +24,7 @@ namespace DalveNex
         {
             string getal = "";
             bool is_getal = false;
-            int dag_taal = 0;
+            int eeuw = 0;
             int jaar = 0;
             int maand = 0;
             int dag_m = 0;
@@ -35,10 +34,10 @@ namespace DalveNex
             dag_nr = -1;
             // Only 19xx and 20xx pass; any other prefix returns with the defaults.
             if (dat.Substring(0, 2) == "19")
-                dag_taal = 1900;
+                eeuw = 1900;
             if (dat.Substring(0, 2) == "20")
-                dag_taal = 2000;
-            if (dag_taal == 0)     // geldige dag_taal opgegeven??? NEEN :     terug
+                eeuw = 2000;
+            if (eeuw == 0)     // geldige eeuw opgegeven??? NEEN :     terug
                 return;
             getal = dat.Substring(2, 2);
             is_getal = Int32.TryParse(getal, out getalt);
@@ -74,7 +73,7 @@ namespace DalveNex
             {
                 return;
             }
-            int jaart = dag_taal + jaar;
+            int jaart = eeuw + jaar;
             bool gev = false;
             int i = -1;
             // Takes the first of entries 1 to 20 that lies above the year, and gev stops later
