@@ -16,7 +16,7 @@ namespace RalsaTec
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             bool Visible;
-            Visibility Visible_2 = Visibility.Collapsed;
+            Visibility Zichtbaarheid = Visibility.Collapsed;
 
             // Only a value whose text parses as true shows the element. Anything else, including
             // unparsable text, collapses it.
@@ -27,12 +27,12 @@ namespace RalsaTec
 
             if (Visible == true)
             {
-                Visible_2 = Visibility.Visible;
+                Zichtbaarheid = Visibility.Visible;
             }
 
             
 
-            return Visible_2;
+            return Zichtbaarheid;
 
         }
 

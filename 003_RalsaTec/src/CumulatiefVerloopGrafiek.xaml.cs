@@ -141,8 +141,8 @@ namespace RalsaTec
                                     // axis setting. Any named parameter missing from a Resultaten
                                     // or Maxima list causes a NullReferenceException that ends the
                                     // drawing through the catch.
-                                    Double VaarwegVolume = TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ReferentieParameter)).FirstOrDefault().Double.Value + Math.Abs(TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Bal.dif")).FirstOrDefault().Double.Value);
-                                    Double VaarwegVolumeGrafiek = 0.0;
+                                    Double TotaalVolume = TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ReferentieParameter)).FirstOrDefault().Double.Value + Math.Abs(TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Bal.dif")).FirstOrDefault().Double.Value);
+                                    Double TotaalVolumeGrafiek = 0.0;
 
                                     // Sets the full-height reference used to scale every point.
                                     // Axis 0 scales to the selected item itself. Axis 1 scales to
@@ -167,13 +167,13 @@ namespace RalsaTec
                                                 {
                                                     if (GrafiekParameter.Berging)
                                                     {
-                                                        VaarwegVolumeGrafiek += TijdVerloop.LastOrDefault().Maxima.Where(Parameter => Parameter.Naam.Equals(GrafiekParameter.Naam)).FirstOrDefault().Double.Value;
+                                                        TotaalVolumeGrafiek += TijdVerloop.LastOrDefault().Maxima.Where(Parameter => Parameter.Naam.Equals(GrafiekParameter.Naam)).FirstOrDefault().Double.Value;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                VaarwegVolumeGrafiek = TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.in")).FirstOrDefault().Double.Value + Math.Abs(TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Bal.dif")).FirstOrDefault().Double.Value);
+                                                TotaalVolumeGrafiek = TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.in")).FirstOrDefault().Double.Value + Math.Abs(TijdVerloop.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Bal.dif")).FirstOrDefault().Double.Value);
                                             }
                                             break;
 
@@ -198,9 +198,9 @@ namespace RalsaTec
                                                         }
                                                     }
 
-                                                    if (TempVolumeGrafiek > VaarwegVolumeGrafiek)
+                                                    if (TempVolumeGrafiek > TotaalVolumeGrafiek)
                                                     {
-                                                        VaarwegVolumeGrafiek = TempVolumeGrafiek;
+                                                        TotaalVolumeGrafiek = TempVolumeGrafiek;
                                                     }
                                                 }
                                             }
@@ -208,7 +208,7 @@ namespace RalsaTec
                                             {
                                                 // Uses the result's Som series, which is the same
                                                 // whichever item is selected.
-                                                VaarwegVolumeGrafiek = ViewModel.Input.ResultatenCollectie[ResultaatNummer].Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ReferentieParameter)).FirstOrDefault().Double.Value + Math.Abs(ViewModel.Input.ResultatenCollectie[ResultaatNummer].Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Bal.dif")).FirstOrDefault().Double.Value);
+                                                TotaalVolumeGrafiek = ViewModel.Input.ResultatenCollectie[ResultaatNummer].Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ReferentieParameter)).FirstOrDefault().Double.Value + Math.Abs(ViewModel.Input.ResultatenCollectie[ResultaatNummer].Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Bal.dif")).FirstOrDefault().Double.Value);
                                             }
                                             break;
                                     }
@@ -280,7 +280,7 @@ namespace RalsaTec
                                                         // no polygon.
                                                         Voorziening Voorziening = null;
 
-                                                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(Rekentool.Soort.Grondgebruik))
                                                         {
                                                             Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Omschrijving.Equals(ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen[VoorzieningIndex].Resultaten[2].String) && Parameter.Groep.Omschrijving.Equals(ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen[VoorzieningIndex].Resultaten[1].String)).FirstOrDefault();
                                                         }
@@ -306,7 +306,7 @@ namespace RalsaTec
                                                         // downwards, hence Hoogte - Y. Example: with a
                                                         // reference of 200 m³ and a height of 300 px, 50 m³
                                                         // adds 75 px.
-                                                        Y[ResultaatIndex] += ResultaatVolume / VaarwegVolumeGrafiek * Hoogte;
+                                                        Y[ResultaatIndex] += ResultaatVolume / TotaalVolumeGrafiek * Hoogte;
                                                         Punten[GrafiekParameterIndex].Add(new Point() { X = X, Y = Hoogte - Y[ResultaatIndex] });
                                                     }
                                                 }
@@ -332,7 +332,7 @@ namespace RalsaTec
                                                 Points = Punten[index],
                                                 HorizontalAlignment = HorizontalAlignment.Left,
                                                 VerticalAlignment = VerticalAlignment.Top,
-                                                Fill = (System.Windows.Media.Brush)ViewModel.Static.TijdGrafiekParameters[index].Kleur
+                                                Fill = ViewModel.Static.TijdGrafiekParameters[index].Kleur
                                             };
 
                                             // Each polygon runs from its cumulative top edge down
@@ -372,7 +372,7 @@ namespace RalsaTec
                                         Height = 25,
                                         HorizontalAlignment = HorizontalAlignment.Left,
                                         VerticalAlignment = VerticalAlignment.Bottom,
-                                        Content = "volume: " + Math.Round(VaarwegVolume, 2, MidpointRounding.AwayFromZero).ToString() + " m³"
+                                        Content = "volume: " + Math.Round(TotaalVolume, 2, MidpointRounding.AwayFromZero).ToString() + " m³"
                                     };
 
                                     Canvas.SetLeft(LabelTotaalVolume, 0);

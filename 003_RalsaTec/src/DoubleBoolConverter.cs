@@ -10,14 +10,14 @@ namespace RalsaTec
         {
             bool Waarde = false;
 
-            double Z;
+            double Getal;
 
-            // A failed parse leaves Z at 0, so unparsable text converts to false. A null value
+            // A failed parse leaves Getal at 0, so unparsable text converts to false. A null value
             // throws on ToString.
-            double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out Z);
+            double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out Getal);
 
             // True only for strictly positive values.
-            if (Z > 0)
+            if (Getal > 0)
                 Waarde = true;
 
             return Waarde;

@@ -130,7 +130,7 @@ namespace RalsaTec
                     Voorziening Voorziening = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Parameters.Contains(Fout.Parameter)).FirstOrDefault();
                     // A parameter held by no facility is shown under a made-up "ondergrond"
                     // facility in group "bodem". That facility has no Onderdeel, which the lookup
-                    // at 218 depends on.
+                    // below depends on.
                     if (Voorziening == null)
                     {
                         Voorziening = new Voorziening()
@@ -535,7 +535,7 @@ namespace RalsaTec
 
             // The picker is owned by the floor-plan window rather than by this window, so it stays
             // with the plan while a destination is clicked there.
-            MainWindow.Window.Plattegrond.BestemmingKiezenWindow = new BestemmingKiezen(Title, BestemmingParameter.Source as Parameter, BestemmingWaardeParameter.Source as Parameter, VoorzieningIndex) { DataContext = this.DataContext, Owner = (Window)MainWindow.Window.Plattegrond };
+            MainWindow.Window.Plattegrond.BestemmingKiezenWindow = new BestemmingKiezen(Title, BestemmingParameter.Source as Parameter, BestemmingWaardeParameter.Source as Parameter, VoorzieningIndex) { DataContext = this.DataContext, Owner = MainWindow.Window.Plattegrond };
             MainWindow.Window.Plattegrond.BestemmingKiezenWindow.Show();
 
             // These flags and parameters put the floor plan into destination-selection mode. A

@@ -336,7 +336,7 @@ namespace RalsaTec
 
                                     // For calculation tool type 2, the afv_opp of every facility,
                                     // active or not, is added to the total area.
-                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(Rekentool.Soort.Grondgebruik))
                                     {
                                         foreach (Voorziening Voorziening in ViewModel.Input.Voorzieningen)
                                         {
