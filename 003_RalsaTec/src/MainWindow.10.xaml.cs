@@ -559,34 +559,34 @@ namespace RalsaTec
                                                 ViewModel.Input.Plattegrond.Rechthoeken.Where(Parameter => (Parameter.Niveau.Equals(Rechthoek.Niveau) && Parameter.Rij.Equals(Rechthoek.Rij) && Parameter.Kolom.Equals(Rechthoek.Kolom))).FirstOrDefault().Tooltip = Groep.Omschrijving;
                                             }
                                         }
-                                        foreach (Voorziening AfvoerendOppervlak in ViewModel.Input.Voorzieningen)
+                                        foreach (Voorziening Voorziening in ViewModel.Input.Voorzieningen)
                                         {
                                             // Each outlet selection is assigned to itself. This
                                             // fires the property-change notification again, so
                                             // lists that show group names refresh.
-                                            if (AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault() != null)
+                                            if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault() != null)
                                             {
-                                                AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int = AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int;
+                                                Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int;
                                             }
-                                            if (AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault() != null)
+                                            if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault() != null)
                                             {
-                                                AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault().Int = AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault().Int;
+                                                Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault().Int = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault().Int;
                                             }
-                                            if (AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("drl")).FirstOrDefault() != null)
+                                            if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("drl")).FirstOrDefault() != null)
                                             {
-                                                AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("drl")).FirstOrDefault().Int = AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("drl")).FirstOrDefault().Int;
+                                                Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("drl")).FirstOrDefault().Int = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("drl")).FirstOrDefault().Int;
                                             }
-                                            if (AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("drl2")).FirstOrDefault() != null)
+                                            if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("drl2")).FirstOrDefault() != null)
                                             {
-                                                AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("drl2")).FirstOrDefault().Int = AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("drl2")).FirstOrDefault().Int;
+                                                Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("drl2")).FirstOrDefault().Int = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("drl2")).FirstOrDefault().Int;
                                             }
-                                            if (AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault() != null)
+                                            if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault() != null)
                                             {
-                                                AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault().Int = AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault().Int;
+                                                Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault().Int = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault().Int;
                                             }
-                                            if (AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("wos")).FirstOrDefault() != null)
+                                            if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("wos")).FirstOrDefault() != null)
                                             {
-                                                AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("wos")).FirstOrDefault().Int = AfvoerendOppervlak.Parameters.Where(Parameter => Parameter.Naam.Equals("wos")).FirstOrDefault().Int;
+                                                Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("wos")).FirstOrDefault().Int = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("wos")).FirstOrDefault().Int;
                                             }
                                         }
                                         foreach (Gebied Gebied in ViewModel.Input.Gebieden)

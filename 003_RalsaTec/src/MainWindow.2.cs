@@ -122,11 +122,11 @@ namespace RalsaTec
                             .Where(Parameter => Parameter.Groep.Equals(GroepSelectie)).ToList();
                         // The matching projects were copied to a list first, so removing from
                         // Projecten does not disturb the enumeration.
-                        foreach (var add in ProjectVerwijderConfirmatie)
+                        foreach (var GroepProject in ProjectVerwijderConfirmatie)
                         {
                             // Group projects are removed from the collection, while their tree
                             // nodes go away with the group node.
-                            ViewModel.Static.Projecten.Remove(add);
+                            ViewModel.Static.Projecten.Remove(GroepProject);
                         }
 
                         // Same reset as for a single project.

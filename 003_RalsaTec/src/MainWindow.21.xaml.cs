@@ -43,7 +43,7 @@ namespace RalsaTec
             // a facility group with code "D" does not raise Value; every other rectangle does.
             foreach (PlattegrondRechthoek Rechthoek in ViewModel.Input.Plattegrond.Rechthoeken.Where(Parameter => (Parameter.GrondwaterIndex.Equals(-1) && Parameter.Niveau.Equals(byte.MinValue))))
             {
-                bool Increment = false;
+                bool DrainageGrond = false;
 
                 // The first facility group holding a rectangle at the same level, row and column
                 // decides whether the cell counts as drainage. Only a group coded "D" stops the
@@ -52,11 +52,11 @@ namespace RalsaTec
                 {
                     if (ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Rechthoeken.Where(SubParameter => SubParameter.Niveau.Equals(Rechthoek.Niveau) && SubParameter.Rij.Equals(Rechthoek.Rij) && SubParameter.Kolom.Equals(Rechthoek.Kolom)).Count() > 0).FirstOrDefault().Groep.Code.Equals("D"))
                     {
-                        Increment = true;
+                        DrainageGrond = true;
                     }
                 }
 
-                if (Increment == false)
+                if (DrainageGrond == false)
                 {
                     FloodFill(Rechthoek, Value);
                     Value += 1;
@@ -330,8 +330,7 @@ namespace RalsaTec
                     DataGrid OnderdeelVariantGrid = Grid.Children[1] as DataGrid;
                     ObservableCollection<SysteemOnderdeelVariant> OnderdeelVarianten = OnderdeelVariantGrid.ItemsSource as ObservableCollection<SysteemOnderdeelVariant>;
                     SysteemOnderdeelGroep OnderdeelGroep = ViewModel.Static.Rekentools.Where(Parameter => Parameter.Naam.Equals(OnderdeelTegel.Header.ToString(), StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault().SysteemOnderdeelGroepen.Where(SubParameter => SubParameter.SysteemOnderdeelVarianten.Equals(OnderdeelVarianten)).FirstOrDefault();
-                    object obj = OnderdeelVariantGrid.SelectedItem as object;
-                    SysteemOnderdeelVariant OnderdeelVariant1 = obj as SysteemOnderdeelVariant;
+                    SysteemOnderdeelVariant OnderdeelVariant1 = OnderdeelVariantGrid.SelectedItem as SysteemOnderdeelVariant;
 
 
                     if (OnderdeelVariant1 != null)

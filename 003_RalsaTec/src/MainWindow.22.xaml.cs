@@ -33,7 +33,7 @@ namespace RalsaTec
 			// every variant file is written, so an exception leaves it set for a retry.
 			if (StandaardOnderdelenGewijzigd)
 			{
-				foreach (Rekentool Tegel in ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(2)))
+				foreach (Rekentool Tegel in ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik)))
 				{
 					foreach (SysteemOnderdeelGroep Groep in Tegel.SysteemOnderdeelGroepen)
 					{
@@ -82,7 +82,7 @@ namespace RalsaTec
 
 		private void PlattegrondOnderdelenInlezen()
 		{
-			foreach(Rekentool Tegel in ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(2)))
+			foreach(Rekentool Tegel in ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik)))
 			{
 				foreach(SysteemOnderdeelGroep Groep in Tegel.SysteemOnderdeelGroepen)
 				{
@@ -210,15 +210,15 @@ namespace RalsaTec
 
 							if ((SysteemOnderdeelGroep.SysteemOnderdeelVarianten.Where(Parameter => Parameter.Code.Equals(Code)).FirstOrDefault()) != null)
 							{
-								SysteemOnderdeel WaarvoorPartJeAfOfOnderhoudt = SysteemOnderdeelGroep.SysteemOnderdeelVarianten.Where(Parameter => Parameter.Code.Equals(Code)).FirstOrDefault().BeginWaarden.Where(SubParameter => SubParameter.Omschrijving.Equals(OnderdeelOmschrijving)).FirstOrDefault();
+								SysteemOnderdeel BeginWaarde = SysteemOnderdeelGroep.SysteemOnderdeelVarianten.Where(Parameter => Parameter.Code.Equals(Code)).FirstOrDefault().BeginWaarden.Where(SubParameter => SubParameter.Omschrijving.Equals(OnderdeelOmschrijving)).FirstOrDefault();
 
-								if (WaarvoorPartJeAfOfOnderhoudt != null)
+								if (BeginWaarde != null)
 								{
 									foreach (XmlNode ParameterNode in Onderdeel.ChildNodes)
 									{
-										if (WaarvoorPartJeAfOfOnderhoudt.SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals(ParameterNode.Name)).FirstOrDefault() != null)
+										if (BeginWaarde.SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals(ParameterNode.Name)).FirstOrDefault() != null)
 										{
-											WaarvoorPartJeAfOfOnderhoudt.SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals(ParameterNode.Name)).FirstOrDefault().BeginWaarde = ParameterNode.InnerText;
+											BeginWaarde.SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals(ParameterNode.Name)).FirstOrDefault().BeginWaarde = ParameterNode.InnerText;
 										}
 									}
 								}
@@ -441,7 +441,7 @@ namespace RalsaTec
 					else
 					{
 						Kleurenschema Kleurenschema = new Kleurenschema { Code = Code, Naam = Naam, Default = DefaultBool, Rekentools = new ObservableCollection<RekentoolKleurenschema>() };
-						var Tegels = ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(2));
+						var Tegels = ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik));
 
 						foreach (Rekentool Tegel in Tegels)
 						{
@@ -472,7 +472,7 @@ namespace RalsaTec
 											// are used directly on the default scheme, so both
 											// must have been built in the same order with the same
 											// counts, or this throws or picks the wrong colour.
-											BeginKleur = DefaultKleurenschema.Rekentools[new ObservableCollection<Rekentool>(ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(2))).IndexOf(Tegel)].Groepen[Tegel.SysteemOnderdeelGroepen.IndexOf(Groep)].Soorten[Groep.SysteemOnderdeelSoorten.IndexOf(Soort)].Kleur;
+											BeginKleur = DefaultKleurenschema.Rekentools[new ObservableCollection<Rekentool>(ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))).IndexOf(Tegel)].Groepen[Tegel.SysteemOnderdeelGroepen.IndexOf(Groep)].Soorten[Groep.SysteemOnderdeelSoorten.IndexOf(Soort)].Kleur;
 										}
 									}
 

@@ -325,7 +325,7 @@ namespace RalsaTec {
 			Locatie.SysteemKaart.Center = LocatiePosition;
 			// Each project's system map is centred and zoomed up front, so selecting a site does
 			// not need to compute it.
-			Locatie.SysteemKaart.ZoomLevel = (double) Rekentool.LocatieZoom;
+			Locatie.SysteemKaart.ZoomLevel = Rekentool.LocatieZoom;
 			ViewModel.Static.Locaties.Add(Locatie);
 			Groep.Projecten.Add(Locatie);
 

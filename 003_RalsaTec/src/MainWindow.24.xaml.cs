@@ -81,7 +81,7 @@ namespace RalsaTec {
                     // Reserves 30 pixels at the bottom for the start-date labels, which are 25
                     // pixels high. Each chart sits 25 pixels above the bottom edge.
                     canvasHoogte -= 30;
-                    bool geenDataAanwezig = false;
+                    bool dataAanwezig = false;
                     ObservableCollection<Segment> SegmentenLijst = new ObservableCollection<Segment>();
 
                     foreach(Meetpunt meetpunt in ViewModel.Static.Instellingen.LocatieSelectie.Meetpunten.Where(Parameter => Parameter.Zichtbaar)) {
@@ -107,7 +107,7 @@ namespace RalsaTec {
                             if(SegmentMeetpunt.Meetwaarden.Count > 0) {
                                 // Set to true as soon as any segment's point has measurements.
                                 // When it stays false, the "no measurement" label is shown.
-                                geenDataAanwezig = true;
+                                dataAanwezig = true;
 
                                 Binding meetwaardeZichtbaarheidBinding = new Binding() { Source = SegmentMeetpunt, Path = new PropertyPath("Zichtbaar"), UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, 
                                                                                       Mode = BindingMode.TwoWay, Converter = new BoolVisibilityConverter() };
@@ -198,7 +198,7 @@ namespace RalsaTec {
                         MeetwaardenGrafiekCanvas.Width = scrollViewer.ActualWidth - 20;
                         canvasBreedte = scrollViewer.ActualWidth - 20;
                     }                    
-                    if(!geenDataAanwezig) {
+                    if(!dataAanwezig) {
                         Label GeenMetingLabel = new Label() {Content = "geen meting beschikbaar, importeer een meting", Height = MeetwaardenGrafiekCanvas.ActualHeight, Width = 
                                                 MeetwaardenGrafiekCanvas.ActualWidth, HorizontalContentAlignment = HorizontalAlignment.Center, VerticalContentAlignment = VerticalAlignment.Center,
                                                 FontStyle = FontStyles.Italic };

@@ -43,9 +43,9 @@ namespace RalsaTec
 
 				if (LocatieSelectie != null)
 				{
-					VerwijderLocatie x = new VerwijderLocatie(LocatieSelectie) { DataContext = DataContext, Owner = this };
+					VerwijderLocatie Invoerscherm = new VerwijderLocatie(LocatieSelectie) { DataContext = DataContext, Owner = this };
 
-					if (x.ShowDialog().Value)
+					if (Invoerscherm.ShowDialog().Value)
 					{
 						// Close the open tabs before the data they show is removed.
 						SluitSpecifiekeTabs();
@@ -63,9 +63,9 @@ namespace RalsaTec
 				{
 					var GroepSelectie = ViewModel.Static.LocatieGroepen.Where(Parameter => Parameter.Naam.Equals(MapSelectie.Header.ToString())).FirstOrDefault();
 
-					VerwijderLocatieGroep x = new VerwijderLocatieGroep(GroepSelectie) { DataContext = DataContext, Owner = this };
+					VerwijderLocatieGroep Invoerscherm = new VerwijderLocatieGroep(GroepSelectie) { DataContext = DataContext, Owner = this };
 
-					if (x.ShowDialog().Value)
+					if (Invoerscherm.ShowDialog().Value)
 					{
 						SluitSpecifiekeTabs();
 						ViewModel.Static.LocatieGroepen.Remove(GroepSelectie);
@@ -117,31 +117,31 @@ namespace RalsaTec
 				else
 				{ GroepSelectie = ViewModel.Static.LocatieGroepen[0]; }
 
-				NieuwSysteem x = new NieuwSysteem(GroepSelectie, LocatieSelectie) { DataContext = DataContext, Owner = this };
+				NieuwSysteem Invoerscherm = new NieuwSysteem(GroepSelectie, LocatieSelectie) { DataContext = DataContext, Owner = this };
 
-				if (x.ShowDialog().Value)
+				if (Invoerscherm.ShowDialog().Value)
 				{
-					x.Locatie.Simulaties.Add(x.Systeem);
+					Invoerscherm.Locatie.Simulaties.Add(Invoerscherm.Systeem);
 					// Rebuild the list sorted with filtered simulations first, then most recently
 					// modified. The collection is replaced rather than sorted in place.
-					x.Locatie.Simulaties = new ObservableCollection<Simulatie>(x.Locatie.Simulaties.OrderByDescending(Parameter => Parameter.Filter).ThenByDescending(Parameter => Parameter.DatumGewijzigd));
+					Invoerscherm.Locatie.Simulaties = new ObservableCollection<Simulatie>(Invoerscherm.Locatie.Simulaties.OrderByDescending(Parameter => Parameter.Filter).ThenByDescending(Parameter => Parameter.DatumGewijzigd));
 
-					if (x.Systeem.Filter)
+					if (Invoerscherm.Systeem.Filter)
 					{
-						if (x.Locatie.Equals(LocatieSelectie))
+						if (Invoerscherm.Locatie.Equals(LocatieSelectie))
 						{ MapSelectie.FontWeight = FontWeights.SemiBold; }
 						else
 						{
 							// Locations in group 0 are shown as top-level tree items, so their
 							// path is the test directory plus the item header. Other locations are
 							// nested one level under a group node.
-							if (ViewModel.Static.LocatieGroepen.IndexOf(x.Locatie.Groep).Equals(0))
+							if (ViewModel.Static.LocatieGroepen.IndexOf(Invoerscherm.Locatie.Groep).Equals(0))
 							{
 								foreach (var Groep in ProevenBoom.Items)
 								{
 									String GroepMap = Path.Combine(ViewModel.Static.Instellingen.ProevenDirectory, ((TreeViewItem)Groep).Header.ToString());
 
-									if (GroepMap.Equals(x.Locatie.Pad))
+									if (GroepMap.Equals(Invoerscherm.Locatie.Pad))
 									{ ((TreeViewItem)Groep).FontWeight = FontWeights.SemiBold; }
 								}
 							}
@@ -155,7 +155,7 @@ namespace RalsaTec
 									{
 										String LocatieMap = Path.Combine(GroepMap, ((TreeViewItem)Locatie).Header.ToString());
 
-										if (LocatieMap.Equals(x.Locatie.Pad))
+										if (LocatieMap.Equals(Invoerscherm.Locatie.Pad))
 										{ ((TreeViewItem)Locatie).FontWeight = FontWeights.SemiBold; }
 									}
 								}
@@ -168,7 +168,7 @@ namespace RalsaTec
 					SysteemTabel.GetBindingExpression(ItemsControl.ItemsSourceProperty).UpdateSource();
 					// The new simulation is passed as sender; SysteemOpenen recognises a Simulatie
 					// sender by its type.
-					SysteemOpenen(x.Systeem, e);
+					SysteemOpenen(Invoerscherm.Systeem, e);
 				}
 			}
 			else
@@ -293,9 +293,9 @@ namespace RalsaTec
 				// untouched.
 				var Systeem = Selectie.Clone() as Simulatie;
 
-				WijzigSysteem x = new WijzigSysteem(GroepSelectie, LocatieSelectie, Systeem) { DataContext = DataContext, Owner = this };
+				WijzigSysteem Invoerscherm = new WijzigSysteem(GroepSelectie, LocatieSelectie, Systeem) { DataContext = DataContext, Owner = this };
 
-				if (x.ShowDialog().Value)
+				if (Invoerscherm.ShowDialog().Value)
 				{
 					SluitSpecifiekeTabs();
 					// The original is removed and the edited clone added further on. The clone may
@@ -313,25 +313,25 @@ namespace RalsaTec
 						{ ((TreeViewItem)MapSelectie.Parent).FontWeight = FontWeights.Normal; }
 					}
 
-					x.Locatie.Simulaties.Add(x.Systeem);
-					x.Locatie.Simulaties = new ObservableCollection<Simulatie>(x.Locatie.Simulaties.OrderByDescending(Parameter => Parameter.Filter).ThenByDescending(Parameter => Parameter.DatumGewijzigd));
+					Invoerscherm.Locatie.Simulaties.Add(Invoerscherm.Systeem);
+					Invoerscherm.Locatie.Simulaties = new ObservableCollection<Simulatie>(Invoerscherm.Locatie.Simulaties.OrderByDescending(Parameter => Parameter.Filter).ThenByDescending(Parameter => Parameter.DatumGewijzigd));
 
-					if (x.ResultatenVerwijderen)
-					{ ResultatenVerwijderen(x.Systeem); }
+					if (Invoerscherm.ResultatenVerwijderen)
+					{ ResultatenVerwijderen(Invoerscherm.Systeem); }
 
-					if (x.Systeem.Filter)
+					if (Invoerscherm.Systeem.Filter)
 					{
-						if (x.Locatie.Equals(LocatieSelectie))
+						if (Invoerscherm.Locatie.Equals(LocatieSelectie))
 						{ MapSelectie.FontWeight = FontWeights.SemiBold; }
 						else
 						{
-							if (ViewModel.Static.LocatieGroepen.IndexOf(x.Locatie.Groep).Equals(0))
+							if (ViewModel.Static.LocatieGroepen.IndexOf(Invoerscherm.Locatie.Groep).Equals(0))
 							{
 								foreach (var Groep in ProevenBoom.Items)
 								{
 									String GroepMap = Path.Combine(ViewModel.Static.Instellingen.ProevenDirectory, ((TreeViewItem)Groep).Header.ToString());
 
-									if (GroepMap.Equals(x.Locatie.Pad))
+									if (GroepMap.Equals(Invoerscherm.Locatie.Pad))
 									{ ((TreeViewItem)Groep).FontWeight = FontWeights.SemiBold; }
 								}
 							}
@@ -345,7 +345,7 @@ namespace RalsaTec
 									{
 										String LocatieMap = Path.Combine(GroepMap, ((TreeViewItem)Locatie).Header.ToString());
 
-										if (LocatieMap.Equals(x.Locatie.Pad))
+										if (LocatieMap.Equals(Invoerscherm.Locatie.Pad))
 										{
 											((TreeViewItem)Groep).FontWeight = FontWeights.SemiBold;
 											((TreeViewItem)Locatie).FontWeight = FontWeights.SemiBold;
@@ -383,9 +383,9 @@ namespace RalsaTec
 			{
 				if (SysteemTabel.SelectedItem != null)
 				{
-					VerwijderSysteem x = new VerwijderSysteem(SysteemTabel.SelectedItem as Simulatie) { DataContext = DataContext, Owner = this };
+					VerwijderSysteem Invoerscherm = new VerwijderSysteem(SysteemTabel.SelectedItem as Simulatie) { DataContext = DataContext, Owner = this };
 
-					if (x.ShowDialog().Value)
+					if (Invoerscherm.ShowDialog().Value)
 					{
 						SluitSpecifiekeTabs();
 						LocatieSelectie.Simulaties.Remove(SysteemTabel.SelectedItem as Simulatie);

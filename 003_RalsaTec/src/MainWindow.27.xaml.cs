@@ -55,9 +55,7 @@ namespace RalsaTec
                             // and bindings to other sources are ignored.
                             if (TextBox.GetBindingExpression(TextBox.TextProperty) != null)
                             {
-                                object test = TextBox.GetBindingExpression(TextBox.TextProperty).ResolvedSource;
-
-                                Parameter FoutParameter = test as Parameter;
+                                Parameter FoutParameter = TextBox.GetBindingExpression(TextBox.TextProperty).ResolvedSource as Parameter;
                                 if (FoutParameter != null)
                                 {
                                     // The parse result is ignored: an empty or unparsable text
@@ -421,15 +419,15 @@ namespace RalsaTec
                                                 if (V.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault() != null)
                                                 {
                                                     // As above, a missing "_aan" flag counts as on.
-                                                    bool c = true;
+                                                    bool LedAan = true;
                                                     if (V.Parameters.Where(Parameter => Parameter.Naam.Equals("led_aan")).FirstOrDefault() != null)
                                                     {
-                                                        c = V.Parameters.Where(Parameter => Parameter.Naam.Equals("led_aan")).FirstOrDefault().Bool.Value;
+                                                        LedAan = V.Parameters.Where(Parameter => Parameter.Naam.Equals("led_aan")).FirstOrDefault().Bool.Value;
                                                     }
                                                     // The current facility is counted too, so one other
                                                     // active link to the same target is enough to exceed
                                                     // 1.
-                                                    if (Int.Equals(V.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int.Value) && c)
+                                                    if (Int.Equals(V.Parameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int.Value) && LedAan)
                                                     {
                                                         aantal++;
                                                     }
@@ -437,12 +435,12 @@ namespace RalsaTec
 
                                                 if (V.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault() != null)
                                                 {
-                                                    bool b = true;
+                                                    bool Led2Aan = true;
                                                     if (V.Parameters.Where(Parameter => Parameter.Naam.Equals("led2_aan")).FirstOrDefault() != null)
                                                     {
-                                                        b = V.Parameters.Where(Parameter => Parameter.Naam.Equals("led2_aan")).FirstOrDefault().Bool.Value;
+                                                        Led2Aan = V.Parameters.Where(Parameter => Parameter.Naam.Equals("led2_aan")).FirstOrDefault().Bool.Value;
                                                     }
-                                                    if (Int.Equals(V.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault().Int.Value) && b)
+                                                    if (Int.Equals(V.Parameters.Where(Parameter => Parameter.Naam.Equals("led2")).FirstOrDefault().Int.Value) && Led2Aan)
                                                     {
                                                         aantal++;
                                                     }
@@ -462,14 +460,14 @@ namespace RalsaTec
 
                                             if (!Int.Equals(ViewModel.Input.Voorzieningen.IndexOf(Huidige)))
                                             {
-                                                bool b = true;
+                                                bool WosAan = true;
                                                 // The target's "ovl" link is switched by "wos_aan",
                                                 // matching the pairing in the lists above.
                                                 if (ViewModel.Input.Voorzieningen[Int].Parameters.Where(Parameter => Parameter.Naam.Equals("wos_aan")).FirstOrDefault() != null)
                                                 {
-                                                    b = ViewModel.Input.Voorzieningen[Int].Parameters.Where(Parameter => Parameter.Naam.Equals("wos_aan")).FirstOrDefault().Bool.Value;
+                                                    WosAan = ViewModel.Input.Voorzieningen[Int].Parameters.Where(Parameter => Parameter.Naam.Equals("wos_aan")).FirstOrDefault().Bool.Value;
                                                 }
-                                                if (b)
+                                                if (WosAan)
                                                 {
                                                     // terwijl bodemverbetering wel actief is
                                                     if (!ViewModel.Input.Voorzieningen[Int].Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault().Int.Equals(-1))

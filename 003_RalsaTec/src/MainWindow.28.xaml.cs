@@ -120,7 +120,7 @@ namespace RalsaTec
             if (instellingen.ShowDialog().Value)
             {
                 var dir = Path.Combine(this.ViewModel.Static.Instellingen.ProjectenDirectory, "_animaties");
-                var perf = Path.Combine(dir, "temp");
+                var temp = Path.Combine(dir, "temp");
                 
                 if (!Directory.Exists(dir))
                 {
@@ -128,14 +128,14 @@ namespace RalsaTec
                 }
                 // The temp folder is emptied on each run so frames from an earlier animation
                 // cannot end up in the new GIF.
-                if (!Directory.Exists(perf))
+                if (!Directory.Exists(temp))
                 {
-                    Directory.CreateDirectory(perf);
+                    Directory.CreateDirectory(temp);
                 }
                 else
                 {
-                    Directory.Delete(perf,true);
-                    Directory.CreateDirectory(perf);
+                    Directory.Delete(temp,true);
+                    Directory.CreateDirectory(temp);
                 }
                 // Shows the chosen start time in the window before the background work begins;
                 // negative or unparsable input starts at 0.

@@ -728,13 +728,13 @@ namespace RalsaTec {
         /// missing file is skipped without a message.
         /// </summary>
         private void StandaardBuienInlezen() {
-            string[] FileEsComponenten = new string[] { "regulier", "extreem" };
+            string[] BuiBestanden = new string[] { "regulier", "extreem" };
             System.Collections.ObjectModel.ObservableCollection<Bui>[] BuienComponenten = new System.Collections.ObjectModel.ObservableCollection<Bui>[] { this.ViewModel.Static.BuienRegulier, this.ViewModel.Static.BuienExtreem };
             System.Windows.Controls.TabControl[] BuiControls = { this.RegulierBuiControl, this.ExtreemBuiControl };
             string[] BuiTypen = { "Regulier", "Extreem" };
 
             for (int i = 0; i < BuienComponenten.Count(); i++) {
-                string DocumentPad = System.IO.Path.Combine(this.ViewModel.Static.Instellingen.DefaultDirectory, FileEsComponenten[i] + ".xml");
+                string DocumentPad = System.IO.Path.Combine(this.ViewModel.Static.Instellingen.DefaultDirectory, BuiBestanden[i] + ".xml");
 
                 try {
                     if (System.IO.File.Exists(DocumentPad)) {
@@ -745,7 +745,7 @@ namespace RalsaTec {
                         System.Xml.XmlNodeList Nodes = BuienDocument.SelectNodes("//buien//bui");
 
                         foreach (System.Xml.XmlNode Node in Nodes) {
-                            this.BuiInlezen(DocumentPad, Node, BuienComponenten[i], FileEsComponenten[i]);
+                            this.BuiInlezen(DocumentPad, Node, BuienComponenten[i], BuiBestanden[i]);
                         }
 
                         // A read-only storm tab per storm, in list order, as SelecteerReguliereBui and

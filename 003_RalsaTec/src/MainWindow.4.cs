@@ -60,16 +60,16 @@ namespace RalsaTec
                 var SimulatieKopie = SimulatieSelectie.Clone() as Simulatie;
                 // The suffix grows until the folder name is free, e.g. "A kopie" taken gives "A
                 // kopie kopie".
-                var SimulatieNaam = " kopie";
+                var NaamSuffix = " kopie";
                 // The test is on the folder, so a name already used by another simulation but
                 // without a folder on disk is not detected.
-                while (Directory.Exists(Path.Combine(Directory.GetParent(SimulatieSelectie.Pad).FullName, SimulatieSelectie.Naam + SimulatieNaam)))
+                while (Directory.Exists(Path.Combine(Directory.GetParent(SimulatieSelectie.Pad).FullName, SimulatieSelectie.Naam + NaamSuffix)))
                 {
-                    SimulatieNaam += " kopie";
+                    NaamSuffix += " kopie";
                 }
                 // The copy lives beside the original, in the same parent folder.
-                var SimulatieDestinatie = Path.Combine(Directory.GetParent(SimulatieSelectie.Pad).FullName, SimulatieSelectie.Naam + SimulatieNaam);
-                SimulatieKopie.Naam = SimulatieSelectie.Naam + SimulatieNaam;
+                var SimulatieDestinatie = Path.Combine(Directory.GetParent(SimulatieSelectie.Pad).FullName, SimulatieSelectie.Naam + NaamSuffix);
+                SimulatieKopie.Naam = SimulatieSelectie.Naam + NaamSuffix;
                 SimulatieKopie.Pad = SimulatieDestinatie;
                 // Result flags are cleared because result files are not copied.
                 SimulatieKopie.Resultaten = false;
@@ -111,13 +111,13 @@ namespace RalsaTec
                         SimulatieXmlDoc.Load(SimulatieInfoPad);
                         // The "//" axes match these elements at any depth below a simulatie
                         // element, taking the first match.
-                        XmlNode DatumGewijzigd = SimulatieXmlDoc.SelectSingleNode("//simulatie//datum_simulatie");
+                        XmlNode DatumSimulatie = SimulatieXmlDoc.SelectSingleNode("//simulatie//datum_simulatie");
                         XmlNode Resultaten = SimulatieXmlDoc.SelectSingleNode("//simulatie//resultaten");
                         XmlNode ReeksResultaten = SimulatieXmlDoc.SelectSingleNode("//simulatie//reeks_resultaten");
                         XmlNode BuienResultaten = SimulatieXmlDoc.SelectSingleNode("//simulatie//buien_resultaten");
                         XmlNode LozingResultaten = SimulatieXmlDoc.SelectSingleNode("//simulatie//lozing_resultaten");
                         // De datum wordt leeggemaakt en de resultaten op false gezet.
-                        DatumGewijzigd.InnerText = null;
+                        DatumSimulatie.InnerText = null;
                         // Stored as "False", the text bool.ToString gives.
                         Resultaten.InnerText = false.ToString();
                         ReeksResultaten.InnerText = false.ToString();

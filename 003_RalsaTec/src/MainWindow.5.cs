@@ -23,7 +23,7 @@ namespace RalsaTec
         private void PlattegrondOnderdelenLaden()
         {
             // Only calculation tools of Type 2 get a tab on this screen.
-            foreach (Rekentool Rekentool in ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(2)))
+            foreach (Rekentool Rekentool in ViewModel.Static.Rekentools.Where(Parameter => Parameter.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik)))
             {
                 //Tabitem bepalen middels systeemcode
                 Controls.TabItem TabOnderdeelGroep = new Controls.TabItem

@@ -40,10 +40,9 @@ namespace RalsaTec
             ObservableCollection<ResultaatParameter> VoorzieningGroepResultaatParameters = null;
             ObservableCollection<ResultaatParameter> VoorzieningGroepMaximaParameters = null;
             bool ControleerMaxima = false;
-            // The name reads "public", but where the flag is used, true sends values to
-            // ParticulierSom and false sends them to OpenbaarSom. Follow the assignments below
-            // rather than the name.
-            bool OpenbareVoorziening = true;
+            // Where the flag is used, true sends values to ParticulierSom and false sends them to
+            // OpenbaarSom.
+            bool ParticuliereVoorziening = true;
             // Running sum of the street-flooding values (Vrz.brg_wos plus Vrz.brg_lst) for this
             // one node. It starts at zero on every call, so the facility maximum compares a single
             // node's total.
@@ -101,14 +100,14 @@ namespace RalsaTec
                 // that parameter is absent.
                 if (Voorziening.Groep != null)
                 {
-                    OpenbareVoorziening = Voorziening.Groep.Particulier;
+                    ParticuliereVoorziening = Voorziening.Groep.Particulier;
                 }
                 else
                 {
                     if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("open")).FirstOrDefault() != null)
                     {
                         // Bool.Value throws when the "open" parameter exists but has no value.
-                        OpenbareVoorziening = !Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("open")).FirstOrDefault().Bool.Value;
+                        ParticuliereVoorziening = !Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("open")).FirstOrDefault().Bool.Value;
                     }
                 }
             }
@@ -189,9 +188,8 @@ namespace RalsaTec
                         // must append that entry before calling.
                         WosParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault();
                         WosParameter.Double = WosParameter.Double + Waarde;
-                        // True routes to ParticulierSom; see the note at the declaration of
-                        // OpenbareVoorziening.
-                        if (OpenbareVoorziening)
+                        // True routes to ParticulierSom.
+                        if (ParticuliereVoorziening)
                         {
                             WosParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault();
                             WosParameter.Double = WosParameter.Double + Waarde;
@@ -384,7 +382,7 @@ namespace RalsaTec
                         {
                             DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault();
                             DoelParameter.Double = DoelParameter.Double + Waarde;
-                            if (OpenbareVoorziening)
+                            if (ParticuliereVoorziening)
                             {
                                 DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + Waarde;
@@ -400,7 +398,7 @@ namespace RalsaTec
                             {
                                 DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.led")).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + Waarde;
-                                if (OpenbareVoorziening)
+                                if (ParticuliereVoorziening)
                                 {
                                     DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.led")).FirstOrDefault();
                                     DoelParameter.Double = DoelParameter.Double + Waarde;
@@ -439,7 +437,7 @@ namespace RalsaTec
 
                                 DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.drl")).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + Dbt_vol;
-                                if (OpenbareVoorziening)
+                                if (ParticuliereVoorziening)
                                 {
                                     DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.drl")).FirstOrDefault();
                                     DoelParameter.Double = DoelParameter.Double + Dbt_vol;
@@ -499,7 +497,7 @@ namespace RalsaTec
                             DoelParameter.Double = DoelParameter.Double + BergingVocht;
                             DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault();
                             DoelParameter.Double = DoelParameter.Double - BergingVocht;
-                            if (OpenbareVoorziening)
+                            if (ParticuliereVoorziening)
                             {
                                 DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + BergingVocht;
@@ -520,7 +518,7 @@ namespace RalsaTec
                         {
                             DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.in")).FirstOrDefault();
                             DoelParameter.Double = DoelParameter.Double + Waarde;
-                            if (OpenbareVoorziening)
+                            if (ParticuliereVoorziening)
                             {
                                 DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.in")).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + Waarde;
@@ -567,7 +565,7 @@ namespace RalsaTec
                             DoelParameter.Double = DoelParameter.Double + Waarde;
                             DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.in")).FirstOrDefault();
                             DoelParameter.Double = DoelParameter.Double + Waarde;
-                            if (OpenbareVoorziening)
+                            if (ParticuliereVoorziening)
                             {
                                 DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vdp")).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + Waarde;
@@ -617,7 +615,7 @@ namespace RalsaTec
                             DoelParameter.Double = DoelParameter.Double + Waarde;
                             DoelParameter = Resultaat.Som.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.in")).FirstOrDefault();
                             DoelParameter.Double = DoelParameter.Double + Waarde;
-                            if (OpenbareVoorziening)
+                            if (ParticuliereVoorziening)
                             {
                                 DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault();
                                 DoelParameter.Double = DoelParameter.Double + Waarde;
@@ -752,7 +750,7 @@ namespace RalsaTec
                         // The public or private flag stays at its default of true on this path,
                         // because Voorziening is null. Every construction value therefore goes to
                         // ParticulierSom.
-                        if (OpenbareVoorziening)
+                        if (ParticuliereVoorziening)
                         {
                             DoelParameter = Resultaat.ParticulierSom.LastOrDefault().Resultaten.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault();
                             DoelParameter.Double = DoelParameter.Double + Waarde;

@@ -881,19 +881,19 @@ namespace RalsaTec
                                                                 //Waarden 2 en 4 omwisselen bij oude simulaties.
                                                                 if ((VoorzieningParameter.Name.Equals("led") || VoorzieningParameter.Name.Equals("ovl")) && SimulatieOud)
                                                                 {
-                                                                    int BuiParameter = ResultaatInt;
+                                                                    int Bestemming = ResultaatInt;
 
                                                                     if (ResultaatInt.Equals(2))
                                                                     {
-                                                                        BuiParameter = 4;
+                                                                        Bestemming = 4;
                                                                     }
 
                                                                     if (ResultaatInt.Equals(4))
                                                                     {
-                                                                        BuiParameter = 2;
+                                                                        Bestemming = 2;
                                                                     }
 
-                                                                    ResultaatInt = BuiParameter;
+                                                                    ResultaatInt = Bestemming;
                                                                 }
 
                                                                 // The final integer value is stored after the -1
@@ -1429,9 +1429,9 @@ namespace RalsaTec
                         //XML: buienparameters categorie
                         try
                         {
-                            XmlNode BuienCategorieÜbergangscategorie = Document.SelectSingleNode("//gegevens//belasting//buien");
+                            XmlNode BuienCategorie = Document.SelectSingleNode("//gegevens//belasting//buien");
 
-                            foreach (XmlAttribute Parameter in BuienCategorieÜbergangscategorie.Attributes)
+                            foreach (XmlAttribute Parameter in BuienCategorie.Attributes)
                             {
                                 try
                                 {

@@ -25,19 +25,19 @@ namespace RalsaTec
                 // active regimes do not change the selection.
                 foreach (var Buien in BuiParameters) // Kijkt naar welke buien actief zijn zodat de resultaten opgetoont kunnen worden in de correcte tabs
                 {
-                    bool NietPresent = false;
+                    bool Gevonden = false;
 
                     foreach (var Regime in Buien)
                     {
                         if (Regime.Actief)
                         {
-                            if (NietPresent == false)
+                            if (Gevonden == false)
                             {
                                 BuienTabControl[(BuiParameters.IndexOf(Buien))].SelectedIndex = Buien.IndexOf(Regime);
                                 StoffenBuienTabControl[(BuiParameters.IndexOf(Buien))].SelectedIndex = Buien.IndexOf(Regime);
                             }
 
-                            NietPresent = true;
+                            Gevonden = true;
                         }
                     }
                 }

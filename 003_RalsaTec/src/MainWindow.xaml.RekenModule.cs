@@ -22,15 +22,14 @@ namespace RalsaTec
           // Runs only when both levels exist. brg_bak is not checked and must exist.
           if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null && Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault() != null)
           {
-            var Diepte = 0d;
-            // Despite its name, Diepte holds the ground level mvd_niv.
-            double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Diepte);
+            var MvdNiveau = 0d;
+            double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out MvdNiveau);
             var Bodemniveau = 0d;
             double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("bod_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Bodemniveau);
             var Toplaag = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault();
             // The difference is multiplied by 1000, so levels are taken in metres and the height
             // is stored in mm. Example: (2.5 - 1.0) * 1000 = 1500. Unparseable levels count as 0.
-            Toplaag.Double = ((Diepte - Bodemniveau) * 1000).ToString(CultureInfo.InvariantCulture);
+            Toplaag.Double = ((MvdNiveau - Bodemniveau) * 1000).ToString(CultureInfo.InvariantCulture);
           }
         }
       }
@@ -166,17 +165,17 @@ namespace RalsaTec
         // kept here and handled by the guards below.
         var OpppervlakTotaalVoorVerderop = ElementBreedte * (ElementLengte + AansluitvakLengteLinks + AansluitvakLengteRechts - OverbruggingLengte) + Extra;
 
-        var Referentieoppervlak = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("afv_opp")).FirstOrDefault();
+        var AfvoerendOppervlak = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("afv_opp")).FirstOrDefault();
         // Each value is written twice: as a number into the matching VoorzieningGegevens entry,
         // looked up by the facility's position in Voorzieningen, and as an invariant-culture
         // string on the parameter itself. Both copies must be updated together.
         ViewModel.Input.VoorzieningGegevens[ViewModel.Input.Voorzieningen.IndexOf(Voorziening)].Gegevens.Where(Parameter => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double = OpppervlakTotaalVoorVerderop;
-        Referentieoppervlak.Double = OpppervlakTotaalVoorVerderop.ToString(CultureInfo.InvariantCulture);
-        var HalveLangstLijn = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault();
+        AfvoerendOppervlak.Double = OpppervlakTotaalVoorVerderop.ToString(CultureInfo.InvariantCulture);
+        var Referentieoppervlak = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault();
         // ref_opp gets the same area as afv_opp, so the tunnel's own reference area equals its
         // drained area.
         ViewModel.Input.VoorzieningGegevens[ViewModel.Input.Voorzieningen.IndexOf(Voorziening)].Gegevens.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault().Double = OpppervlakTotaalVoorVerderop;
-        HalveLangstLijn.Double = OpppervlakTotaalVoorVerderop.ToString(CultureInfo.InvariantCulture);
+        Referentieoppervlak.Double = OpppervlakTotaalVoorVerderop.ToString(CultureInfo.InvariantCulture);
 
         // Only a positive area is divided by, and the level falls back to 0 otherwise.
         if (OpppervlakTotaalVoorVerderop > 0)

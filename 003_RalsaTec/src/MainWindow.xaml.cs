@@ -135,7 +135,7 @@ namespace RalsaTec
         /// <summary>
         /// De tooltip die standaard wordt gebruikt als er muisbeweging wordt gedetecteerd boven NORMEZA-invoer.
         /// </summary>
-        public StackPanel NormezaTooltipr
+        public StackPanel NormezaTooltip
         {
             get => _normezaTooltip;
 

@@ -520,10 +520,8 @@ namespace RalsaTec
                 StringBuilder sb = new StringBuilder();
                 StringBuilder sbUur = new StringBuilder();
                 double Uurwaarde = 0;
-                // Despite the names, NewLinePerUur collects each interval value for the day, and
-                // NewLinePerTijdvak collects the hourly totals.
-                string NewLinePerUur = NewDatum.ToString("yyyyMMdd");
                 string NewLinePerTijdvak = NewDatum.ToString("yyyyMMdd");
+                string NewLinePerUur = NewDatum.ToString("yyyyMMdd");
                 foreach (string item in ReekswaardenArray)
                 {
                     double.TryParse(item, NumberStyles.Any, CultureInfo.InvariantCulture, out double gelezenWaarde);
@@ -532,7 +530,7 @@ namespace RalsaTec
                     // and added to the running hourly sum.
                     if (gelezenWaarde > 0)
                     {
-                        NewLinePerUur += ";" + (gelezenWaarde / Factor).ToString(CultureInfo.InvariantCulture);
+                        NewLinePerTijdvak += ";" + (gelezenWaarde / Factor).ToString(CultureInfo.InvariantCulture);
                         Totaalvand++;
                         Uurwaarde += gelezenWaarde;
 
@@ -541,18 +539,18 @@ namespace RalsaTec
                         // 0.6. For 60-minute series no hourly column is built.
                         if ((Totaalvand % Intervalstappen).Equals(0) && !Tijdvak.Equals(60))
                         {
-                            NewLinePerTijdvak += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
+                            NewLinePerUur += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
                             Uurwaarde = 0;
                         }
                     }
                     else if (gelezenWaarde.Equals(0))
                     {
-                        NewLinePerUur += ";0";
+                        NewLinePerTijdvak += ";0";
                         Totaalvand++;
 
                         if ((Totaalvand % Intervalstappen).Equals(0) && !Tijdvak.Equals(60))
                         {
-                            NewLinePerTijdvak += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
+                            NewLinePerUur += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
                             Uurwaarde = 0;
                         }
                     }
@@ -562,23 +560,23 @@ namespace RalsaTec
                         // a 15-minute series writes eight ";0" and closes two hours.
                         for (int i = 0; i < Math.Abs(gelezenWaarde); i++)
                         {
-                            NewLinePerUur += ";0";
+                            NewLinePerTijdvak += ";0";
                             Totaalvand++;
 
                             if ((Totaalvand % Intervalstappen).Equals(0) && !Tijdvak.Equals(60))
                             {
-                                NewLinePerTijdvak += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
+                                NewLinePerUur += ";" + (Uurwaarde / Factor).ToString(CultureInfo.InvariantCulture);
                                 Uurwaarde = 0;
                             }
 
                             if (Totaalvand.Equals(24 * Intervalstappen))
                             {
-                                sb.AppendLine(NewLinePerUur);
-                                sbUur.AppendLine(NewLinePerTijdvak);
+                                sb.AppendLine(NewLinePerTijdvak);
+                                sbUur.AppendLine(NewLinePerUur);
                                 Totaalvand = 0;
                                 NewDatum = NewDatum.AddDays(1);
-                                NewLinePerUur = NewDatum.ToString("yyyyMMdd");
                                 NewLinePerTijdvak = NewDatum.ToString("yyyyMMdd");
+                                NewLinePerUur = NewDatum.ToString("yyyyMMdd");
                             }
                         }
                     }
@@ -588,14 +586,14 @@ namespace RalsaTec
                     // each item and, within a run of dry intervals, after each interval.
                     if (Totaalvand.Equals(24 * Intervalstappen))
                     {
-                        sb.AppendLine(NewLinePerUur);
-                        sbUur.AppendLine(NewLinePerTijdvak);
+                        sb.AppendLine(NewLinePerTijdvak);
+                        sbUur.AppendLine(NewLinePerUur);
                         Totaalvand = 0;
                         // The date moves forward one day per completed row. Rows are never written
                         // for dates that have no values.
                         NewDatum = NewDatum.AddDays(1);
-                        NewLinePerUur = NewDatum.ToString("yyyyMMdd");
                         NewLinePerTijdvak = NewDatum.ToString("yyyyMMdd");
+                        NewLinePerUur = NewDatum.ToString("yyyyMMdd");
                     }
                 }
 

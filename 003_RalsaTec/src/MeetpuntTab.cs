@@ -771,7 +771,7 @@ namespace RalsaTec
                                     else
                                     {
                                         VorigeSegment = GesorteerdeSegmenten.Where(Parameter => Parameter.EindDatum <= Segment.StartDatum).OrderBy(Parameter => Parameter.EindDatum).LastOrDefault();
-                                        SegmentenPositie[GesorteerdeSegmenten.IndexOf(Segment)] = SegmentenPositie[GesorteerdeSegmenten.IndexOf(VorigeSegment)] + (VorigeSegment.EindDatum - VorigeSegment.StartDatum).TotalMinutes + 10;
+                                        SegmentenPositie[GesorteerdeSegmenten.IndexOf(Segment)] = SegmentenPositie[GesorteerdeSegmenten.IndexOf(VorigeSegment)] + (VorigeSegment.EindDatum - VorigeSegment.StartDatum).TotalMinutes + BreedteKleurLaag;
                                         ResetX = true;
                                     }
                                 }

@@ -227,16 +227,16 @@ namespace RalsaTec
                                         // The arrowhead is only built when the last segment is
                                         // exactly vertical or horizontal. Otherwise the point list
                                         // stays empty and an invisible polygon is still added.
-                                        double Pijlraus = 0;
+                                        double PijlRichting = 0;
                                         if (MiddelXOverloop.Equals(XOverloop))
                                         {
                                             if (MiddelYOverloop > YOverloop)
                                             {
-                                                Pijlraus = 1;
+                                                PijlRichting = 1;
                                             }
                                             else
                                             {
-                                                Pijlraus = -1;
+                                                PijlRichting = -1;
                                             }
                                             // The triangle has a base 20 px wide centred on the
                                             // line's end point and a tip 15 px further on in the
@@ -244,22 +244,22 @@ namespace RalsaTec
                                             // the end to close the outline.
                                             PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop - (10), Y = MiddelYOverloop });
                                             PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop + (10), Y = MiddelYOverloop });
-                                            PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop, Y = MiddelYOverloop + (Pijlraus * 15) });
+                                            PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop, Y = MiddelYOverloop + (PijlRichting * 15) });
                                             PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop - (10), Y = MiddelYOverloop });
                                         }
                                         else if (MiddelYOverloop.Equals(YOverloop))
                                         {
                                             if (MiddelXOverloop > XOverloop)
                                             {
-                                                Pijlraus = 1;
+                                                PijlRichting = 1;
                                             }
                                             else
                                             {
-                                                Pijlraus = -1;
+                                                PijlRichting = -1;
                                             }
                                             PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop, Y = MiddelYOverloop - (10) });
                                             PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop, Y = MiddelYOverloop + (10) });
-                                            PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop + (Pijlraus * 15), Y = MiddelYOverloop });
+                                            PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop + (PijlRichting * 15), Y = MiddelYOverloop });
                                             PointsLedEnOverloopPijl.Add(new Point() { X = MiddelXOverloop, Y = MiddelYOverloop - (10) });
                                         }
 
@@ -426,7 +426,7 @@ namespace RalsaTec
                                             double XLedigingbestemming = PointsLed[PointsLed.Count - 2].X;
                                             double YLedigingbestemming = PointsLed[PointsLed.Count - 2].Y;
 
-                                            double Pijlraus = 0;
+                                            double PijlRichting = 0;
                                             // The arrowhead rules are the same as for overflow: a
                                             // 20 px base and a 15 px tip, and only for a purely
                                             // vertical or horizontal last segment.
@@ -434,30 +434,30 @@ namespace RalsaTec
                                             {
                                                 if (MiddelYLedigingbestemming > YLedigingbestemming)
                                                 {
-                                                    Pijlraus = 1;
+                                                    PijlRichting = 1;
                                                 }
                                                 else
                                                 {
-                                                    Pijlraus = -1;
+                                                    PijlRichting = -1;
                                                 }
                                                 PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming - (10), Y = MiddelYLedigingbestemming });
                                                 PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming + (10), Y = MiddelYLedigingbestemming });
-                                                PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming, Y = MiddelYLedigingbestemming + (Pijlraus * 15) });
+                                                PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming, Y = MiddelYLedigingbestemming + (PijlRichting * 15) });
                                                 PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming - (10), Y = MiddelYLedigingbestemming });
                                             }
                                             else if (MiddelYLedigingbestemming.Equals(YLedigingbestemming))
                                             {
                                                 if (MiddelXLedigingbestemming > XLedigingbestemming)
                                                 {
-                                                    Pijlraus = 1;
+                                                    PijlRichting = 1;
                                                 }
                                                 else
                                                 {
-                                                    Pijlraus = -1;
+                                                    PijlRichting = -1;
                                                 }
                                                 PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming, Y = MiddelYLedigingbestemming - (10) });
                                                 PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming, Y = MiddelYLedigingbestemming + (10) });
-                                                PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming + (Pijlraus * 15), Y = MiddelYLedigingbestemming });
+                                                PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming + (PijlRichting * 15), Y = MiddelYLedigingbestemming });
                                                 PointsLedPijl.Add(new Point() { X = MiddelXLedigingbestemming, Y = MiddelYLedigingbestemming - (10) });
                                             }
 
