@@ -133,10 +133,10 @@ namespace RalsaTec
                     foreach (NeerslagGebeurtenis NeerslagGebeurtenis in NeerslagReeksGebeurtenissen)
                     {
                         // Update het voortgangsbalkje elke 1%
-                        if ((int)Math.Floor(((double)Index / (double)Totaal) * 100) > Voortgang)
+                        if ((int)Math.Floor(((double)Index / Totaal) * 100) > Voortgang)
                         {
-                            Voortgang = (int)Math.Round(((double)Index / (double)Totaal) * 100);
-                            ReeksVoortgangsDialoog.SetProgress((double)Index / (double)Totaal);
+                            Voortgang = (int)Math.Round(((double)Index / Totaal) * 100);
+                            ReeksVoortgangsDialoog.SetProgress((double)Index / Totaal);
                         }
 
                         /* Bereken relatieve breedte en hoogte van de staven.
@@ -148,11 +148,11 @@ namespace RalsaTec
                             // Bar height is scaled so the largest event fills the height above the
                             // bottom 25 pixels, which are kept free for the year labels.
                             double Hoogte = (NeerslagGebeurtenis.Neerslag / MaximumAs) * (CanvasHoogte - 25);
-                            double Breedte = ((double)NeerslagGebeurtenis.BrutoDuur / (double)TotaalStappen) * CanvasBreedte;
+                            double Breedte = (NeerslagGebeurtenis.BrutoDuur / TotaalStappen) * CanvasBreedte;
                             // Left position and width share one scale, steps divided by total
                             // steps times the canvas width, so bars sit in proportion on the time
                             // axis.
-                            double Links = ((double)NeerslagGebeurtenis.TijdStap / (double)TotaalStappen) * (double)CanvasBreedte;
+                            double Links = (NeerslagGebeurtenis.TijdStap / TotaalStappen) * CanvasBreedte;
 
                             Rectangle NeerslagRechthoek = new Rectangle()
                             {
@@ -185,7 +185,7 @@ namespace RalsaTec
                             // Each year gets an equal share of the axis, and leap years or a
                             // partial first year are not taken into account. The label position is
                             // an approximation of the real position of 1 January.
-                            double Links = (((double)Jaar - (double)StartDatum.Year) / (double)((EindAsDatum.Year - StartDatum.Year) + 1)) * (double)CanvasBreedte * AsFactor;
+                            double Links = (((double)Jaar - StartDatum.Year) / ((EindAsDatum.Year - StartDatum.Year) + 1)) * CanvasBreedte * AsFactor;
                             Label Label = new Label()
                             {
                                 Content = Jaar,
@@ -274,14 +274,14 @@ namespace RalsaTec
                 int AantalNulStappen = 0; // Het aantal opeenvolgende nulstappen sinds de laatste neerslag in de gebeurtenis
                 int TijdStappenInGebeurtenis = 0; // Het brute aantal stappen van de gebeurtenis, inclusief nulstappen
 
-                int AantalNulStappenInGebeurtenis = 0; // Het aantal stappen met neerslag in een regenvalgebeurtenis (netto duur)
-                int TijdStappenTussenGebeurtenissen = 0; // De tijdstap in de reeks waarop de huidige regenvalgebeurtenis begint
+                int NatteStappenInGebeurtenis = 0; // Het aantal stappen met neerslag in een regenvalgebeurtenis (netto duur)
+                int StartTijdStapGebeurtenis = 0; // De tijdstap in de reeks waarop de huidige regenvalgebeurtenis begint
                 bool GebeurtenisActief = false; // Bool om bij te houden of de huidige inleesactie zich in een regenval gebeurtenis bevindt
 
-                int MinimaleStappenTijdensNul = 0; // Aantal tijdstappen sinds het begin van de huidige dag
+                int StappenSindsBeginDag = 0; // Aantal tijdstappen sinds het begin van de huidige dag
                 double Optellen = 0; // Totale gebeurtenisoptelling (som van de neerslag in de gebeurtenis)
                 double OptellenDelen = 0; // Totale gebeurtenisoptelling gedeeld door de neerslagfactor
-                string LengteJaarMaandDag = string.Empty; // String met jaar/maand/dag van de gebeurtenissen datum
+                string DatumJaarMaandDag = string.Empty; // String met jaar/maand/dag van de gebeurtenissen datum
 
                 using (StreamReader SR = new StreamReader(NeerslagReeks.Pad))
                 {
@@ -295,7 +295,7 @@ namespace RalsaTec
                     // All values in the rest of the file are split on spaces and line breaks, so a
                     // value at the end of one line and the first value on the next stay separate
                     // tokens.
-                    string[] DitBron = Overig.Split(Delimiters, StringSplitOptions.RemoveEmptyEntries);
+                    string[] Waarden = Overig.Split(Delimiters, StringSplitOptions.RemoveEmptyEntries);
 
                     int Jaar = NeerslagReeks.StartDatum.Year;
                     int Maand = NeerslagReeks.StartDatum.Month;
@@ -312,11 +312,11 @@ namespace RalsaTec
 
                     int Teller = 0;
 
-                    foreach (string Regel in DitBron)
+                    foreach (string Regel in Waarden)
                     {
                         // This runs on the BackgroundWorker thread and calls the dialog controller
                         // directly, without going through ReportProgress.
-                        ReeksVoortgangsDialoog.SetProgress((double)Teller / DitBron.Length);
+                        ReeksVoortgangsDialoog.SetProgress((double)Teller / Waarden.Length);
                         // If a value cannot be parsed, Waarde stays 0 and the step counts as a dry
                         // step of zero length. It adds no time and, because the threshold is zero,
                         // it closes any open event.
@@ -328,26 +328,26 @@ namespace RalsaTec
                             // Pak de eerste datum van de gebeurtenis
                             if (!GebeurtenisActief)
                             {
-                                LengteJaarMaandDag = Jaar.ToString() + Maand.ToString("D2") + Dag.ToString("D2");
+                                DatumJaarMaandDag = Jaar.ToString() + Maand.ToString("D2") + Dag.ToString("D2");
                                 // TijdStap stores the event start as a step offset from the first
                                 // step of the series; the drawing code turns this into a left
                                 // position on the canvas.
-                                TijdStappenTussenGebeurtenissen = TotaalAantalTijdStappen;
+                                StartTijdStapGebeurtenis = TotaalAantalTijdStappen;
                             }
 
                             GebeurtenisActief = true;
 
                             AantalNulStappen = 0; // Aantal opeenvolgende stappen met 0 neerslag
                             Optellen += Waarde; // Neerslag van de gebeurtenis optellen
-                            AantalNulStappenInGebeurtenis++;
+                            NatteStappenInGebeurtenis++;
                             TijdStappenInGebeurtenis++;
                             TotaalAantalTijdStappen++; // Totaal aantal 'stappen' van de reeks
-                            MinimaleStappenTijdensNul++; // Tel de stappen van de dag op, om de juiste regenval-gebeurtenisdatum te bepalen
+                            StappenSindsBeginDag++; // Tel de stappen van de dag op, om de juiste regenval-gebeurtenisdatum te bepalen
                             
                             // Als een hele dag aan tijdstappen is verstreken, ga naar de volgende dag
-                            if (MinimaleStappenTijdensNul.Equals(24*DelingsFactor))
+                            if (StappenSindsBeginDag.Equals(24*DelingsFactor))
                             {
-                                MinimaleStappenTijdensNul = 0;
+                                StappenSindsBeginDag = 0;
                                 Dag++;
                                 
                                 // Controleer of de maand voorbij is; februari heeft in schrikkeljaren 29 dagen
@@ -387,7 +387,7 @@ namespace RalsaTec
                         else
                         {
                             // Bereken ook (als het aan het einde van de dag is) wat de volgende dag is.
-                            MinimaleStappenTijdensNul = MinimaleStappenTijdensNul + ((int)(Waarde * -1));
+                            StappenSindsBeginDag = StappenSindsBeginDag + ((int)(Waarde * -1));
                             
                             // Tel het aantal gebeurtenisloze 5/10/15-minuten stappen op.
                             TotaalAantalTijdStappen = TotaalAantalTijdStappen + ((int)(Waarde * -1));
@@ -395,9 +395,9 @@ namespace RalsaTec
                             // A dry run can span several days, so whole days are removed in a loop
                             // until less than one day is left. For example 200 steps at 15 minutes
                             // gives 200 - 96 - 96 = 8 and moves the date two days on.
-                            while (MinimaleStappenTijdensNul >= 24 * DelingsFactor)
+                            while (StappenSindsBeginDag >= 24 * DelingsFactor)
                             {
-                                MinimaleStappenTijdensNul -= 24 * DelingsFactor;
+                                StappenSindsBeginDag -= 24 * DelingsFactor;
                                 Dag++;
                             
                                 // Controleer of de maand voorbij is; februari heeft in schrikkeljaren 29 dagen
@@ -442,7 +442,7 @@ namespace RalsaTec
                                     TijdStappenInGebeurtenis = TijdStappenInGebeurtenis - ((int)(Waarde * -1));
                                     // The event is dated by the day on which its first wet step
                                     // fell, not by the day it ended.
-                                    Datum = LengteJaarMaandDag;
+                                    Datum = DatumJaarMaandDag;
                                     // The summed file values are divided by NeerslagFactor to give
                                     // millimetres. A NeerslagFactor of 0 gives infinity or NaN as
                                     // the depth.
@@ -451,15 +451,15 @@ namespace RalsaTec
                                     NeerslagReeksGebeurtenissen.Add(new NeerslagGebeurtenis
                                     {
                                         Neerslag = OptellenDelen,
-                                        NettoDuur = AantalNulStappenInGebeurtenis,
+                                        NettoDuur = NatteStappenInGebeurtenis,
                                         BrutoDuur = TijdStappenInGebeurtenis,
                                         Datum = Datum,
-                                        TijdStap = TijdStappenTussenGebeurtenissen
+                                        TijdStap = StartTijdStapGebeurtenis
                                     });
 
                                     GebeurtenisActief = false;
                                     Optellen = 0;
-                                    AantalNulStappenInGebeurtenis = 0;
+                                    NatteStappenInGebeurtenis = 0;
                                     TijdStappenInGebeurtenis = 0;
                                 }
                             }
@@ -475,10 +475,10 @@ namespace RalsaTec
                         NeerslagReeksGebeurtenissen.Add(new NeerslagGebeurtenis
                         {
                             Neerslag = OptellenDelen,
-                            NettoDuur = AantalNulStappenInGebeurtenis,
+                            NettoDuur = NatteStappenInGebeurtenis,
                             BrutoDuur = TijdStappenInGebeurtenis,
-                            Datum = LengteJaarMaandDag,
-                            TijdStap = TijdStappenTussenGebeurtenissen
+                            Datum = DatumJaarMaandDag,
+                            TijdStap = StartTijdStapGebeurtenis
                         });
                     }
                 }

@@ -200,19 +200,19 @@ namespace RalsaTec
                     {
                         // Mirrors the first pass, except that an onderdeel switched off by the
                         // type never reaches this loop.
-                        bool onder = true;
+                        bool ParameterToevoegen = true;
                         if (SysteemOnderdeelSoort.SysteemOnderdelen != null)
                         {
                             if (SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault() != null)
                             {
                                 if (SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(SysteemOnderdeelParameter.Code)).FirstOrDefault() != null)
                                 {
-                                    onder = SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(SysteemOnderdeelParameter.Code)).FirstOrDefault().Default;
+                                    ParameterToevoegen = SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(SysteemOnderdeelParameter.Code)).FirstOrDefault().Default;
                                 }
                             }
                         }
 
-                        if (onder)
+                        if (ParameterToevoegen)
                         {
                             // This row is added to the grid only after its controls, so RijTeller
                             // always equals the index the row will get.

@@ -108,8 +108,8 @@ namespace RalsaTec
                 OmschrijvingBepalen(this.AangepastOppervlak);
                 // Names are compared with Equals, so the check is case-sensitive and "Dak" and
                 // "dak" both get in.
-                Inloop Adres = ViewModel.Input.InloopAangepast.Where(Parameter => Parameter.Omschrijving.Equals(this.AangepastOppervlak.Omschrijving)).FirstOrDefault();
-                if (Adres == null)
+                Inloop Bestaand = ViewModel.Input.InloopAangepast.Where(Parameter => Parameter.Omschrijving.Equals(this.AangepastOppervlak.Omschrijving)).FirstOrDefault();
+                if (Bestaand == null)
                 {
                     ViewModel.Input.InloopAangepast.Add(this.AangepastOppervlak);
                     // Setting DialogResult closes the window; on any error it stays open so the

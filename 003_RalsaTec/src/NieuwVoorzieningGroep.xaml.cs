@@ -252,7 +252,7 @@ namespace RalsaTec
                     // with three counted parameters each gives 6 * 35 + 2 * 35 = 280.
                     double RijenHoogte = AantalElementen * 35;
                     int Rij = 0;
-                    int Waarde = 0;
+                    int OnderdeelIndex = 0;
                     foreach (SysteemOnderdeel SysteemOnderdeel in SysteemOnderdeelVariant.BeginWaarden)
                     {
                         // A component listed in the type overrides its own Toevoegen flag.
@@ -323,7 +323,7 @@ namespace RalsaTec
                                     Binding BeginWaardeBinding = new Binding()
                                     {
                                         Source = this,
-                                        Path = new PropertyPath("SysteemOnderdeelVariant.BeginWaarden[" + Waarde + "].SysteemOnderdeelParameters[" + SysteemOnderdeel.SysteemOnderdeelParameters.IndexOf(OnderdeelParameter) + "].BeginWaarde"),
+                                        Path = new PropertyPath("SysteemOnderdeelVariant.BeginWaarden[" + OnderdeelIndex + "].SysteemOnderdeelParameters[" + SysteemOnderdeel.SysteemOnderdeelParameters.IndexOf(OnderdeelParameter) + "].BeginWaarde"),
                                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                                         Mode = BindingMode.TwoWay
                                     };
@@ -371,15 +371,15 @@ namespace RalsaTec
                                         // "elm_vrm" parameter. Its position becomes HoogteIndex,
                                         // so these rows follow that parameter's value and not
                                         // their own.
-                                        if (SysteemOnderdeelVariant.BeginWaarden[Waarde].SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals("elm_vrm")).FirstOrDefault() != null)
+                                        if (SysteemOnderdeelVariant.BeginWaarden[OnderdeelIndex].SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals("elm_vrm")).FirstOrDefault() != null)
                                         {
                                             MultiBinding HoogteBinding = new MultiBinding() { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay, Converter = new HoogteConverter() };
                                             MultiBinding GroepBinding = new MultiBinding() { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay, Converter = new BoolStringVisibilityConverter() };
-                                            int HoogteIndex = SysteemOnderdeelVariant.BeginWaarden[Waarde].SysteemOnderdeelParameters.IndexOf(SysteemOnderdeelVariant.BeginWaarden[Waarde].SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals("elm_vrm")).FirstOrDefault());
+                                            int HoogteIndex = SysteemOnderdeelVariant.BeginWaarden[OnderdeelIndex].SysteemOnderdeelParameters.IndexOf(SysteemOnderdeelVariant.BeginWaarden[OnderdeelIndex].SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals("elm_vrm")).FirstOrDefault());
                                             Binding HoogteNulBinding = new Binding()
                                             {
                                                 Source = this,
-                                                Path = new PropertyPath("SysteemOnderdeelVariant.BeginWaarden[" + Waarde + "].SysteemOnderdeelParameters[" + HoogteIndex + "].BeginWaarde"),
+                                                Path = new PropertyPath("SysteemOnderdeelVariant.BeginWaarden[" + OnderdeelIndex + "].SysteemOnderdeelParameters[" + HoogteIndex + "].BeginWaarde"),
                                                 ValidatesOnExceptions = true,
                                                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                                                 Mode = BindingMode.TwoWay
@@ -416,11 +416,11 @@ namespace RalsaTec
                                 }
                             }
                         }
-                        // Waarde counts every entry of BeginWaarden, including those skipped
+                        // OnderdeelIndex counts every entry of BeginWaarden, including those skipped
                         // because Toevoegen is false. That keeps the "BeginWaarden[n]" binding
                         // paths pointing at the right entry, so it must stay outside the Toevoegen
                         // block.
-                        Waarde++;
+                        OnderdeelIndex++;
                     }
                     // The base 350 matches the Height set in XAML, so the fixed rows keep their
                     // space. With the 280 from the example the window becomes 630 high.

@@ -62,13 +62,13 @@ namespace RalsaTec
                                         int Index = -1;
 
                                         // Loop tot index is gevonden
-                                        for (int Parameter = Rechthoek.Kolom; Parameter >= 0; Parameter--)
+                                        for (int Kolom = Rechthoek.Kolom; Kolom >= 0; Kolom--)
                                         {
                                             // Controle of voorziening is gevonden met actuele index
-                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter_ => Parameter_.Rij.Equals(Rechthoek.Rij) && Parameter_.Kolom.Equals(Parameter) && Parameter_.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
+                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter => Parameter.Rij.Equals(Rechthoek.Rij) && Parameter.Kolom.Equals(Kolom) && Parameter.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
                                             {
                                                 // Voorziening is gevonden, dus onderbreek lus
-                                                Index = Parameter;
+                                                Index = Kolom;
                                                 break;
                                             }
                                         }
@@ -87,13 +87,13 @@ namespace RalsaTec
                                         int Index = -1;
 
                                         // Loop tot index is gevonden
-                                        for (int Parameter = Rechthoek.Kolom; Parameter < ViewModel.Input.Plattegrond.AantalKolommen; Parameter++)
+                                        for (int Kolom = Rechthoek.Kolom; Kolom < ViewModel.Input.Plattegrond.AantalKolommen; Kolom++)
                                         {
                                             // Controle of voorziening is gevonden met actuele index
-                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter_ => Parameter_.Rij.Equals(Rechthoek.Rij) && Parameter_.Kolom.Equals(Parameter) && Parameter_.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
+                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter => Parameter.Rij.Equals(Rechthoek.Rij) && Parameter.Kolom.Equals(Kolom) && Parameter.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
                                             {
                                                 // Voorziening is gevonden, dus onderbreek lus
-                                                Index = Parameter;
+                                                Index = Kolom;
                                                 break;
                                             }
                                         }
@@ -112,13 +112,13 @@ namespace RalsaTec
                                         int Index = -1;
 
                                         // Loop tot index is gevonden
-                                        for (int Parameter = Rechthoek.Rij; Parameter >= 0; Parameter--)
+                                        for (int Rij = Rechthoek.Rij; Rij >= 0; Rij--)
                                         {
                                             // Controle of voorziening is gevonden met actuele index
-                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter_ => Parameter_.Rij.Equals(Parameter) && Parameter_.Kolom.Equals(Rechthoek.Kolom) && Parameter_.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
+                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter => Parameter.Rij.Equals(Rij) && Parameter.Kolom.Equals(Rechthoek.Kolom) && Parameter.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
                                             {
                                                 // Voorziening is gevonden, dus onderbreek lus
-                                                Index = Parameter;
+                                                Index = Rij;
                                                 break;
                                             }
                                         }
@@ -137,13 +137,13 @@ namespace RalsaTec
                                         int Index = -1;
 
                                         // Loop tot index is gevonden
-                                        for (int Parameter = Rechthoek.Rij; Parameter < ViewModel.Input.Plattegrond.AantalRijen; Parameter++)
+                                        for (int Rij = Rechthoek.Rij; Rij < ViewModel.Input.Plattegrond.AantalRijen; Rij++)
                                         {
                                             // Controle of voorziening is gevonden met actuele index
-                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter_ => Parameter_.Rij.Equals(Parameter) && Parameter_.Kolom.Equals(Rechthoek.Kolom) && Parameter_.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
+                                            if (BeginVoorziening.Groep.Rechthoeken.Where(Parameter => Parameter.Rij.Equals(Rij) && Parameter.Kolom.Equals(Rechthoek.Kolom) && Parameter.Niveau.Equals(Rechthoek.Niveau)).FirstOrDefault() != null)
                                             {
                                                 // Voorziening is gevonden, dus onderbreek lus
-                                                Index = Parameter;
+                                                Index = Rij;
                                                 break;
                                             }
                                         }
@@ -239,7 +239,7 @@ namespace RalsaTec
                             Double.TryParse(MatchedVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BermOpslagVerkeer);
 
                             // Controle of randen aan elkaar zitten indien het een extra voorziening betreft
-                            if (MatchedVoorziening.Onderdeel.KoppelingMogelijk && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                            if (MatchedVoorziening.Onderdeel.KoppelingMogelijk && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(Rekentool.Soort.Grondgebruik))
                             {
                                 Double MaximaleVullingsdiepte = 0;
                                 Double.TryParse(MatchedVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out MaximaleVullingsdiepte);
@@ -329,27 +329,27 @@ namespace RalsaTec
 
         private void TijdstipScroll(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
-            int t = ViewModel.Input.ResultaatInstellingen.Tijdstip;
+            int Tijdstip = ViewModel.Input.ResultaatInstellingen.Tijdstip;
 
             // Verhoog
             if (e.Delta > 0)
             {
                 // One wheel notch moves the time by 5 steps, clamped to the slider range.
-                t = t + 5;
-                if (t > TijdstipSlider.Maximum)
+                Tijdstip = Tijdstip + 5;
+                if (Tijdstip > TijdstipSlider.Maximum)
                 {
-                    t = (int)TijdstipSlider.Maximum;
+                    Tijdstip = (int)TijdstipSlider.Maximum;
                 }
             }
             else // Verlaag
             {
-                t = t - 5;
-                if (t < TijdstipSlider.Minimum)
+                Tijdstip = Tijdstip - 5;
+                if (Tijdstip < TijdstipSlider.Minimum)
                 {
-                    t = (int)TijdstipSlider.Minimum;
+                    Tijdstip = (int)TijdstipSlider.Minimum;
                 }
             }
-            ViewModel.Input.ResultaatInstellingen.Tijdstip = t;
+            ViewModel.Input.ResultaatInstellingen.Tijdstip = Tijdstip;
         }
 
         private void PlattegrondVullingAangepast(object sender, EventArgs e)
@@ -368,8 +368,7 @@ namespace RalsaTec
 
         private void Indexeren(int SecundaireVoorzieningGroepIndex, List<int> SecundaireVoorzieningen, int Factor)
         {
-            object SelectedItem = VoorzieningGroepenTabel.SelectedItem as object;
-            VoorzieningGroep PrimaireVoorzieningGroep = SelectedItem as VoorzieningGroep;
+            VoorzieningGroep PrimaireVoorzieningGroep = VoorzieningGroepenTabel.SelectedItem as VoorzieningGroep;
 
             if (PrimaireVoorzieningGroep != null)
             {
@@ -534,8 +533,7 @@ namespace RalsaTec
                     int Factor = -1;
 
                     // Primaire voorzieningengroep
-                    object SelectedItem = VoorzieningGroepenTabel.SelectedItem as object;
-                    VoorzieningGroep PrimaireVoorzieningGroep = SelectedItem as VoorzieningGroep;
+                    VoorzieningGroep PrimaireVoorzieningGroep = VoorzieningGroepenTabel.SelectedItem as VoorzieningGroep;
                     int PrimaireVoorzieningGroepIndex = ViewModel.Input.VoorzieningGroepen.IndexOf(PrimaireVoorzieningGroep);
 
                     // Secundaire voorzieningengroep
@@ -585,8 +583,7 @@ namespace RalsaTec
                 int Factor = 1;
 
                 // Primaire voorzieningengroep
-                object SelectedItem = VoorzieningGroepenTabel.SelectedItem as object;
-                VoorzieningGroep PrimaireVoorzieningGroep = SelectedItem as VoorzieningGroep;
+                VoorzieningGroep PrimaireVoorzieningGroep = VoorzieningGroepenTabel.SelectedItem as VoorzieningGroep;
                 int PrimaireVoorzieningGroepIndex = ViewModel.Input.VoorzieningGroepen.IndexOf(PrimaireVoorzieningGroep);
 
                 // Secundaire voorzieningengroep

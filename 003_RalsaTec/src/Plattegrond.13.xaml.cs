@@ -54,28 +54,26 @@ namespace RalsaTec
                 foreach (var systeemOnderdeelGroep in ViewModel.Static.Instellingen.ActieveRekentool
                     .SysteemOnderdeelGroepen)
                 {
-                    var teller = systeemOnderdeelGroep;
                     // IndexOf is used instead of a counter. The slot therefore follows the list
                     // position, and the later loops find the same slot the same way.
                     var r = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen.IndexOf(
-                        teller);
+                        systeemOnderdeelGroep);
                     komtVoor[r] = new bool[6];
                     bestemmingen[r] = new string[6];
                     kleuren[r] = new SolidColorBrush[6];
                     foreach (
                         var voorzieningGroep in
-                        ViewModel.Input.VoorzieningGroepen.Where(g => g.SysteemOnderdeelGroep.Equals(teller))
+                        ViewModel.Input.VoorzieningGroepen.Where(g => g.SysteemOnderdeelGroep.Equals(systeemOnderdeelGroep))
                         )
                     {
-                        var voorziening = voorzieningGroep;
                         // The secondary facility may be absent. The null-conditional checks below
                         // treat it as "route not variable". The primary is dereferenced without
                         // such a check.
                         var voorzieningPrimair =
-                            ViewModel.Input.Voorzieningen.Where(v => v.Equals(voorziening.VoorzieningPrimair))
+                            ViewModel.Input.Voorzieningen.Where(v => v.Equals(voorzieningGroep.VoorzieningPrimair))
                                 .FirstOrDefault();
                         var voorzieningSecundair =
-                            ViewModel.Input.Voorzieningen.Where(v => v.Equals(voorziening.VoorzieningSecundair))
+                            ViewModel.Input.Voorzieningen.Where(v => v.Equals(voorzieningGroep.VoorzieningSecundair))
                                 .LastOrDefault();
                         // Only the first facility in the group that has a variable emptying fills
                         // this slot. Later facilities in the same group are skipped once komtVoor
@@ -92,7 +90,7 @@ namespace RalsaTec
                                     // "#B_LEDIGING#" parameter, with the prefix "bestemming "
                                     // removed.
                                     bestemmingen[r][0] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(sop=>sop.ParameterCode.Contains("#B_LEDIGING#"))
                                             .FirstOrDefault()
@@ -102,7 +100,7 @@ namespace RalsaTec
                                 // secondary are variable, the secondary's destination wins.
                                 if (voorzieningSecundair?.Onderdeel.LedigingVariabel ?? false) {
                                     bestemmingen[r][0] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(sop=>sop.ParameterCode.Contains("#B_LEDIGING#"))
                                             .FirstOrDefault()
@@ -126,7 +124,7 @@ namespace RalsaTec
                                 komtVoor[r][1] = true;
                                 if (voorzieningPrimair.Onderdeel.ExtraLedigingVariabel) {
                                     bestemmingen[r][1] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_NOODLEDIGING#"))
@@ -135,7 +133,7 @@ namespace RalsaTec
                                 }
                                 if (voorzieningSecundair?.Onderdeel.ExtraLedigingVariabel ?? false) {
                                     bestemmingen[r][1] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_NOODLEDIGING#"))
@@ -158,7 +156,7 @@ namespace RalsaTec
                                 komtVoor[r][2] = true;
                                 if (voorzieningPrimair.Onderdeel.DoorlaatVariabel) {
                                     bestemmingen[r][2] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_DOORLAAT#"))
@@ -167,7 +165,7 @@ namespace RalsaTec
                                 }
                                 if (voorzieningSecundair?.Onderdeel.DoorlaatVariabel ?? false) {
                                     bestemmingen[r][2] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_DOORLAAT#"))
@@ -191,7 +189,7 @@ namespace RalsaTec
                                 komtVoor[r][3] = true;
                                 if (voorzieningPrimair.Onderdeel.ExtraDoorlaatVariabel) {
                                     bestemmingen[r][3] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_NOODDOORLAAT#"))
@@ -200,7 +198,7 @@ namespace RalsaTec
                                 }
                                 if (voorzieningSecundair?.Onderdeel.ExtraDoorlaatVariabel ?? false) {
                                     bestemmingen[r][3] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_NOODDOORLAAT#"))
@@ -223,7 +221,7 @@ namespace RalsaTec
                                 komtVoor[r][4] = true;
                                 if (voorzieningPrimair.Onderdeel.OverloopVariabel) {
                                     bestemmingen[r][4] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_OVERSTORT#"))
@@ -232,7 +230,7 @@ namespace RalsaTec
                                 }
                                 if (voorzieningSecundair?.Onderdeel.OverloopVariabel ?? false) {
                                     bestemmingen[r][4] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_OVERSTORT#"))
@@ -274,7 +272,7 @@ namespace RalsaTec
                                 komtVoor[r][5] = true;
                                 if (voorzieningPrimair.Onderdeel.NooduitlaatMogelijk) {
                                     bestemmingen[r][5] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningPrimair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_NOODOVERSTORT#"))
@@ -283,7 +281,7 @@ namespace RalsaTec
                                 }
                                 if (voorzieningSecundair?.Onderdeel.NooduitlaatMogelijk ?? false) {
                                     bestemmingen[r][5] =
-                                        teller.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
+                                        systeemOnderdeelGroep.SysteemOnderdelen.Where(p => p.Equals(voorzieningSecundair.Onderdeel))
                                             .FirstOrDefault()
                                             .SysteemOnderdeelParameters.Where(
                                                 sop => sop.ParameterCode.Contains("#B_NOODOVERSTORT#"))
@@ -300,9 +298,9 @@ namespace RalsaTec
                     }
                 }
 
-                foreach (var teller in ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen)
+                foreach (var systeemOnderdeelGroep in ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen)
                 {
-                    var i = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen.IndexOf(teller);
+                    var i = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen.IndexOf(systeemOnderdeelGroep);
                     // (Count - 1) / 2 is the number of route columns currently defined. At the
                     // start Count is 0, and integer division gives (0 - 1) / 2 = 0. The column
                     // layout is rebuilt only when a group needs more routes, so the group with the
@@ -334,16 +332,16 @@ namespace RalsaTec
                     }
                 }
 
-                foreach (var teller in ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen)
+                foreach (var systeemOnderdeelGroep in ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen)
                 {
-                    var r = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen.IndexOf(teller);
+                    var r = ViewModel.Static.Instellingen.ActieveRekentool.SysteemOnderdeelGroepen.IndexOf(systeemOnderdeelGroep);
                     // Counts the facility rows of this group. It is used to place the grey
                     // background and to decide whether the header row is drawn at all.
                     var sub = 0;
                     
                     foreach (
                         var voorzieningGroep in
-                        ViewModel.Input.VoorzieningGroepen.Where(g => g.SysteemOnderdeelGroep.Equals(teller))
+                        ViewModel.Input.VoorzieningGroepen.Where(g => g.SysteemOnderdeelGroep.Equals(systeemOnderdeelGroep))
                         )
                     {
                         // The header row, with the coloured route bars, is drawn only before the
@@ -398,13 +396,12 @@ namespace RalsaTec
                         }
 
                         
-                        var voorziening = voorzieningGroep;
                         
                         // Two-way binding, so the facility's description stays in sync with the
                         // object rather than being copied once.
                         var omschrijvingBinding = new Binding()
                         {
-                            Source = voorziening,
+                            Source = voorzieningGroep,
                             Path = new PropertyPath("Omschrijving", new object[0]),
                             ValidatesOnExceptions = true,
                             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -435,7 +432,7 @@ namespace RalsaTec
                                 // The matching facility is found by comparing ToString() against
                                 // VoorzieningenToString(), not by reference. When nothing matches,
                                 // IndexOf gives -1 and no cell is created.
-                                var key = ViewModel.Input.Voorzieningen.Where(vz => vz.ToString().Equals(voorziening.VoorzieningenToString())).FirstOrDefault();
+                                var key = ViewModel.Input.Voorzieningen.Where(vz => vz.ToString().Equals(voorzieningGroep.VoorzieningenToString())).FirstOrDefault();
                                 var v = ViewModel.Input.Voorzieningen.IndexOf(key);
 
                                 if (!v.Equals(-1))

@@ -233,10 +233,10 @@ namespace RalsaTec
                                                         // arrowhead base lies. The row centre is Rij + 0.5.
                                                         Line Line = new Line
                                                         {
-                                                            X1 = (double)Rechthoek.Kolom / (double)ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            X2 = ((double)RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            Y1 = ((double)Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
-                                                            Y2 = ((double)Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            X1 = (double)Rechthoek.Kolom / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            X2 = (RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            Y1 = (Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            Y2 = (Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
                                                             Stroke = ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz." + Kleuren[Index])).FirstOrDefault().Kleur,
                                                             StrokeThickness = 1,
                                                             UseLayoutRounding = true
@@ -259,18 +259,18 @@ namespace RalsaTec
                                                         {
                                                             new Point()
                                                             {
-                                                                X = ((double)RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)Rechthoek.Rij + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (Rechthoek.Rij + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)Rechthoek.Rij + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (Rechthoek.Rij + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             }
                                                         };
                                                         Polygon Pijl = new Polygon
@@ -304,9 +304,9 @@ namespace RalsaTec
                                                         Line Line = new Line
                                                         {
                                                             X1 = ((double)Rechthoek.Kolom + 1) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            X2 = ((double)RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            Y1 = ((double)Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
-                                                            Y2 = ((double)Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            X2 = (RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            Y1 = (Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            Y2 = (Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height,
                                                             Stroke = ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz." + Kleuren[Index])).FirstOrDefault().Kleur,
                                                             StrokeThickness = 1,
                                                             UseLayoutRounding = true
@@ -322,18 +322,18 @@ namespace RalsaTec
                                                         {
                                                             new Point()
                                                             {
-                                                                X = ((double)RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)Rechthoek.Rij + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (Rechthoek.Rij + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (RechthoekBestemmingKolomIndex + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (Rechthoek.Rij + 0.5) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)Rechthoek.Rij + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (RechthoekBestemmingKolomIndex + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (Rechthoek.Rij + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             }
                                                         };
                                                         Polygon Pijl = new Polygon
@@ -365,10 +365,10 @@ namespace RalsaTec
                                                         // Height 400 and Rij 3: from Y 150 to Y 137.5.
                                                         Line Line = new Line
                                                         {
-                                                            X1 = ((double)Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            X2 = ((double)Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            Y1 = (double)Rechthoek.Rij / (double)ViewModel.Input.Plattegrond.AantalRijen * Height,
-                                                            Y2 = ((double)RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            X1 = (Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            X2 = (Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            Y1 = (double)Rechthoek.Rij / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            Y2 = (RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height,
                                                             Stroke = ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz." + Kleuren[Index])).FirstOrDefault().Kleur,
                                                             StrokeThickness = 1,
                                                             UseLayoutRounding = true
@@ -384,18 +384,18 @@ namespace RalsaTec
                                                         {
                                                             new Point()
                                                             {
-                                                                X = ((double)Rechthoek.Kolom + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (Rechthoek.Kolom + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)Rechthoek.Kolom + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (Rechthoek.Kolom + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             }
                                                         };
                                                         Polygon Pijl = new Polygon
@@ -427,10 +427,10 @@ namespace RalsaTec
                                                         // 212.5, tip at Y 237.5.
                                                         Line Line = new Line
                                                         {
-                                                            X1 = ((double)Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                            X2 = ((double)Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            X1 = (Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                            X2 = (Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
                                                             Y1 = ((double)Rechthoek.Rij + 1) / ViewModel.Input.Plattegrond.AantalRijen * Height,
-                                                            Y2 = ((double)RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height,
+                                                            Y2 = (RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height,
                                                             Stroke = ViewModel.Static.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz." + Kleuren[Index])).FirstOrDefault().Kleur,
                                                             StrokeThickness = 1,
                                                             UseLayoutRounding = true
@@ -446,18 +446,18 @@ namespace RalsaTec
                                                         {
                                                             new Point()
                                                             {
-                                                                X = ((double)Rechthoek.Kolom + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (Rechthoek.Kolom + 0.25) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (Rechthoek.Kolom + 0.5) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (RechthoekBestemmingRijIndex + 0.75) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             },
                                                             new Point()
                                                             {
-                                                                X = ((double)Rechthoek.Kolom + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
-                                                                Y = ((double)RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
+                                                                X = (Rechthoek.Kolom + 0.75) / ViewModel.Input.Plattegrond.AantalKolommen * Width,
+                                                                Y = (RechthoekBestemmingRijIndex + 0.25) / ViewModel.Input.Plattegrond.AantalRijen * Height
                                                             }
                                                         };
                                                         Polygon Pijl = new Polygon

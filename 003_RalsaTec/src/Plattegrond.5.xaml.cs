@@ -84,8 +84,8 @@ namespace RalsaTec
                     {
                         // Only cells that no facility group occupies on any level at this row and
                         // column can be marked for a new facility.
-                        if (ViewModel.Input.VoorzieningGroepen.Where(Request => Request.Rechthoeken.Any(subRequest =>
-                            subRequest.Niveau.Equals(Rechthoek.Niveau) && subRequest.Rij.Equals(Rechthoek.Rij) && subRequest.Kolom.Equals(Rechthoek.Kolom))).Count().Equals(0))
+                        if (ViewModel.Input.VoorzieningGroepen.Where(Parameter => Parameter.Rechthoeken.Any(subParameter =>
+                            subParameter.Niveau.Equals(Rechthoek.Niveau) && subParameter.Rij.Equals(Rechthoek.Rij) && subParameter.Kolom.Equals(Rechthoek.Kolom))).Count().Equals(0))
                         {//Alleen rechthoeken waar nog geen voorziening ligt
                             //Alleen binnenin het geselecteerde vlak
                             if (Rechthoek.Rij >= RijMin && Rechthoek.Rij <= RijMax &&

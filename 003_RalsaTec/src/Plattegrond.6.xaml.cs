@@ -421,7 +421,7 @@ namespace RalsaTec
                                     {
                                         // Area is the cell count times RasterLengte squared. For
                                         // example, 12 cells with RasterLengte 0.5 give 3.
-                                        Parameter.Double = Convert.ToString((ViewModel.Input.Plattegrond.Selectie[0].Rechthoeken.Count * (double)ViewModel.Input.Plattegrond.RasterLengte.Value * (double)ViewModel.Input.Plattegrond.RasterLengte.Value), CultureInfo.InvariantCulture);
+                                        Parameter.Double = Convert.ToString((ViewModel.Input.Plattegrond.Selectie[0].Rechthoeken.Count * ViewModel.Input.Plattegrond.RasterLengte.Value * ViewModel.Input.Plattegrond.RasterLengte.Value), CultureInfo.InvariantCulture);
                                         Voorziening.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ref_opp")).FirstOrDefault().Double = Parameter.Double;
                                     }
                                 }
@@ -454,7 +454,7 @@ namespace RalsaTec
                                         {
                                             Count = NewKolommen.Count;
                                         }
-                                        Count = (Count * (double)ViewModel.Input.Plattegrond.RasterLengte.Value) * 1000d;
+                                        Count = (Count * ViewModel.Input.Plattegrond.RasterLengte.Value) * 1000d;
                                         Parameter.Double = Convert.ToString(Count, CultureInfo.InvariantCulture);
                                     }
                                 }
@@ -487,7 +487,7 @@ namespace RalsaTec
                                         {
                                             Count = NewKolommen.Count;
                                         }
-                                        Count = (Count * (double)ViewModel.Input.Plattegrond.RasterLengte.Value) * 1000d;
+                                        Count = (Count * ViewModel.Input.Plattegrond.RasterLengte.Value) * 1000d;
                                         Parameter.Double = Convert.ToString(Count, CultureInfo.InvariantCulture);
                                     }
                                 }
@@ -537,8 +537,8 @@ namespace RalsaTec
                     {
                         AantalString = "onderdelen";
                     }
-                    MessageDialogResult RekenenDoorgaan = await ShowMessage(AantalString.ToUpper() + " VERWIJDEREN", "U staat op het punt " + Aantal + " " + AantalString + " te verwijderen." + Environment.NewLine + Environment.NewLine + "Wilt u doorgaan?", MessageDialogStyle.AffirmativeAndNegative);
-                    if (RekenenDoorgaan.Equals(MessageDialogResult.Affirmative))
+                    MessageDialogResult VerwijderenDoorgaan = await ShowMessage(AantalString.ToUpper() + " VERWIJDEREN", "U staat op het punt " + Aantal + " " + AantalString + " te verwijderen." + Environment.NewLine + Environment.NewLine + "Wilt u doorgaan?", MessageDialogStyle.AffirmativeAndNegative);
+                    if (VerwijderenDoorgaan.Equals(MessageDialogResult.Affirmative))
                     {
                         // The selected groups' cells are cleared from the drawing before the
                         // groups are removed.

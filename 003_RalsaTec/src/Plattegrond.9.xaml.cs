@@ -46,14 +46,14 @@ namespace RalsaTec
                     // becomes "2.5" and reads as a decimal whatever the current culture's decimal
                     // separator. If the dialog is cancelled, Invoer is null and TryParse gets
                     // null, so it fails without throwing.
-                    bool PassieftdTalig = double.TryParse(Invoer?.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double gLengte);
+                    bool IsGetal = double.TryParse(Invoer?.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double gLengte);
                     // A cancelled dialog is checked before the parse result so that cancelling
                     // shows no error message.
                     if (Invoer == null)
                     {
                         return;
                     }
-                    else if (!PassieftdTalig)
+                    else if (!IsGetal)
                     {
                         await DialogManager.ShowMessageAsync(this, "IMPORTEREN", $"{Invoer} komt niet overeen met een getal in meters, gebruik punt of komma als desimaalteken");
                         return;

@@ -98,14 +98,14 @@ namespace RalsaTec
                                 // Offset example: the selection's origin is row 2, column 3 and
                                 // the first selected cell is row 5, column 4. Every copied cell
                                 // then shifts by +3 rows and +1 column.
-                                int OplagerRij = ViewModel.Input.Plattegrond.Rechthoeken.Where(n => n.Geselecteerd).FirstOrDefault().Rij;
-                                int OplagerKolom = ViewModel.Input.Plattegrond.Rechthoeken.Where(n => n.Geselecteerd).FirstOrDefault().Kolom;
-                                // Legacy starts true and is cleared as soon as any shifted cell
+                                int PlakRij = ViewModel.Input.Plattegrond.Rechthoeken.Where(n => n.Geselecteerd).FirstOrDefault().Rij;
+                                int PlakKolom = ViewModel.Input.Plattegrond.Rechthoeken.Where(n => n.Geselecteerd).FirstOrDefault().Kolom;
+                                // PlakkenMogelijk starts true and is cleared as soon as any shifted cell
                                 // falls on an occupied cell or outside the grid. In either case
                                 // nothing is pasted at all.
-                                bool Legacy = true;
-                                int RijVerplaatsing = OplagerRij - RijOorsprong;
-                                int KolomVerplaatsing = OplagerKolom - KolomOorsprong;
+                                bool PlakkenMogelijk = true;
+                                int RijVerplaatsing = PlakRij - RijOorsprong;
+                                int KolomVerplaatsing = PlakKolom - KolomOorsprong;
                                 foreach (VoorzieningGroep Selectie in ViewModel.Input.Plattegrond.Selectie)
                                 {
                                     foreach (PlattegrondRechthoek Rechthoek in Selectie.Rechthoeken)
@@ -116,21 +116,21 @@ namespace RalsaTec
 										int AantalBezet = ViewModel.Input.VoorzieningGroepen.Where(n => n.Rechthoeken.Where(m => m.Niveau == Rechthoek.Niveau && m.Rij == Rechthoek.Rij + RijVerplaatsing && m.Kolom == Rechthoek.Kolom + KolomVerplaatsing).Count() > 0).Count();
 										if (!AantalBezet.Equals(0))
                                         {
-                                            Legacy = false;
+                                            PlakkenMogelijk = false;
                                         }
                                         // Valid rows run from 0 to AantalRijen - 1, and valid
                                         // columns from 0 to AantalKolommen - 1.
                                         if (Rechthoek.Rij + RijVerplaatsing < 0 || Rechthoek.Rij + RijVerplaatsing >= ViewModel.Input.Plattegrond.AantalRijen)
 										{
-											Legacy = false;
+											PlakkenMogelijk = false;
 										}
 										if (Rechthoek.Kolom + KolomVerplaatsing < 0 || Rechthoek.Kolom + KolomVerplaatsing >= ViewModel.Input.Plattegrond.AantalKolommen)
 										{
-											Legacy = false;
+											PlakkenMogelijk = false;
 										}
                                     }
                                 }
-                                if (Legacy)
+                                if (PlakkenMogelijk)
                                 {
                                     ObservableCollection<VoorzieningGroep> NieuweVoorzieningGroepen = new ObservableCollection<VoorzieningGroep>();
                                     // The old selection is copied before Selectie is cleared,
@@ -170,8 +170,8 @@ namespace RalsaTec
                                             // For each piece of equipment in the original group,
                                             // the new group's equipment of the same VoorzieningType receives
                                             // its settings.
-                                            Voorziening OudeVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.VoorzieningType == Voorziening.VoorzieningType).FirstOrDefault();
-                                            if (OudeVoorziening != null)
+                                            Voorziening NieuweVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.VoorzieningType == Voorziening.VoorzieningType).FirstOrDefault();
+                                            if (NieuweVoorziening != null)
                                             {
                                                 foreach (Parameter Para in Voorziening.Parameters)
                                                 {
@@ -187,22 +187,22 @@ namespace RalsaTec
                                                         if (Para.Bool != null)
                                                         {
                                                             // Boolean parameter
-                                                            OudeVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Bool = Para.Bool;
+                                                            NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Bool = Para.Bool;
                                                         }
                                                         else if (Para.Int != null)
                                                         {
                                                             // Integer parameter
-                                                            OudeVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = Para.Int;
+                                                            NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = Para.Int;
                                                         }
                                                         else if (Para.Naam.Contains("bst"))
                                                         {
                                                             // String parameter
-                                                            OudeVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().String = Para.String;
+                                                            NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().String = Para.String;
                                                         }
                                                         else
                                                         {
                                                             // Double parameter
-                                                            OudeVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Double = Para.Double;
+                                                            NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Double = Para.Double;
                                                         }
                                                     }
                                                 }
@@ -223,8 +223,8 @@ namespace RalsaTec
                                         VoorzieningGroep NieuweVoorzieningGroep = this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Omschrijving.Equals(SelectieOudElement.Omschrijving + " kopie")).FirstOrDefault();
                                         foreach (Voorziening Voorziening in this.ViewModel.Input.Voorzieningen.Where(x => x.Groep.Equals(SelectieOudElement)))
                                         {
-                                            Voorziening OudeVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.VoorzieningType == Voorziening.VoorzieningType).FirstOrDefault();
-                                            if (OudeVoorziening != null)
+                                            Voorziening NieuweVoorziening = this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(NieuweVoorzieningGroep) && n.VoorzieningType == Voorziening.VoorzieningType).FirstOrDefault();
+                                            if (NieuweVoorziening != null)
                                             {
                                                 foreach (Parameter Para in Voorziening.Parameters)
                                                 {
@@ -234,18 +234,18 @@ namespace RalsaTec
                                                         // to point to the copy itself.
                                                         if (Para.Int.Value == this.ViewModel.Input.Voorzieningen.IndexOf(Voorziening))
                                                         {
-                                                            OudeVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam)).FirstOrDefault().Int = this.ViewModel.Input.Voorzieningen.IndexOf(OudeVoorziening);
+                                                            NieuweVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam)).FirstOrDefault().Int = this.ViewModel.Input.Voorzieningen.IndexOf(NieuweVoorziening);
                                                         }
                                                         else if (Para.Int.Value == -1)
                                                         {
-                                                            OudeVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam)).FirstOrDefault().Int = Para.Int;
+                                                            NieuweVoorziening.Parameters.Where(n => n.Naam.Equals(Para.Naam)).FirstOrDefault().Int = Para.Int;
                                                             if (Para.Naam.Equals("led") || Para.Naam.Equals("led2"))
                                                             {
-                                                                OudeVoorziening.Parameters.Where(n => n.Naam.Equals("bst_" + Para.Naam)).FirstOrDefault().String = "R";
+                                                                NieuweVoorziening.Parameters.Where(n => n.Naam.Equals("bst_" + Para.Naam)).FirstOrDefault().String = "R";
                                                             }
                                                             else
                                                             {
-                                                                OudeVoorziening.Parameters.Where(n => n.Naam.Equals("bst_" + Para.Naam)).FirstOrDefault().String = "O";
+                                                                NieuweVoorziening.Parameters.Where(n => n.Naam.Equals("bst_" + Para.Naam)).FirstOrDefault().String = "O";
                                                             }
                                                         }
                                                         else
@@ -259,11 +259,11 @@ namespace RalsaTec
                                                             if (this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Alpha.Equals(Bestemming.Groep.Alpha)).FirstOrDefault() != null)
                                                             {
                                                                 VoorzieningGroep BestemmingGroep = this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Alpha.Equals(Bestemming.Groep.Alpha)).FirstOrDefault();
-                                                                OudeVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = this.ViewModel.Input.Voorzieningen.IndexOf(this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(BestemmingGroep)).FirstOrDefault());
+                                                                NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = this.ViewModel.Input.Voorzieningen.IndexOf(this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(BestemmingGroep)).FirstOrDefault());
                                                             }
                                                             else
                                                             {
-                                                                OudeVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = Para.Int;
+                                                                NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = Para.Int;
                                                             }
                                                         }
                                                     }

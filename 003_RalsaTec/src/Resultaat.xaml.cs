@@ -122,7 +122,7 @@ namespace RalsaTec
                 }
                 Voorziening tempVoorziening;
                 tempVoorziening = ViewModel.Input.Voorzieningen.Where(t => String.Equals(t.Omschrijving, ((VoorzieningType)InvoerWaarden.InspectieputCbx.SelectedItem).Naam, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
-                double tempMaximum = 0;
+                double BuisNiveauHoog = 0;
                 double BuisNiveauLaag = 0;
                 // The loop checks the "NeerwaartsHoogte" parameter once per pit. Index 0 seeds
                 // both the minimum and the maximum, so a first value above zero is not held back
@@ -136,24 +136,24 @@ namespace RalsaTec
                         BuisNiveauLaag = tempDouble;
                     }
 
-                    if (tempDouble > tempMaximum||i.Equals(0))
+                    if (tempDouble > BuisNiveauHoog||i.Equals(0))
                     {
-                        tempMaximum = tempDouble;
+                        BuisNiveauHoog = tempDouble;
                     }
                 }
             
                 #region lineaire interpolatie Buis niveau laag
-                Double tempInt = 0.0;
+                Double BuisDiameter = 0.0;
                 int uitlaat = 0;
                 if (tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Uitlaat", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() != null)
                 {
                     uitlaat = tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Uitlaat", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Int.Value;
                 }
 
-                double tempKanaal = 0.0;
+                double EffectiefVolume = 0.0;
                 if (tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "EffectiefVolume", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() != null)
                 {
-                    tempKanaal = tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "EffectiefVolume", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Int.Value;
+                    EffectiefVolume = tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "EffectiefVolume", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Int.Value;
                 }
 
                 // Without an outlet, the pipe size comes from "Buisdiameter" when there is no
@@ -163,18 +163,18 @@ namespace RalsaTec
                 {
                     for (int i = 0; i < tempVoorziening.Onderdeel.Putten; i++)
                     {
-                        if (tempKanaal.Equals(0))
+                        if (EffectiefVolume.Equals(0))
                         {
                             if (tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Buisdiameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() != null)
                             {
-                                double.TryParse(tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Buisdiameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out tempInt);
+                                double.TryParse(tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Buisdiameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BuisDiameter);
                             }
                         }
                         else
                         {
                             if (tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Diameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() != null)
                             {
-                                double.TryParse(tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Diameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out tempInt);
+                                double.TryParse(tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Diameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BuisDiameter);
                             }
                         }
                     }
@@ -183,7 +183,7 @@ namespace RalsaTec
                 {
                     if (tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Diameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() != null)
                     {
-                        double.TryParse(tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Diameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out tempInt);
+                        double.TryParse(tempVoorziening.Parameters.Where(p => String.Equals(p.GUID, tempVoorziening.Onderdeel.Input.Where(v => String.Equals(v.Type, "Diameter", StringComparison.OrdinalIgnoreCase)).First().ParameterGUID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BuisDiameter);
                     }
                 }
 
@@ -212,7 +212,7 @@ namespace RalsaTec
                 double volumeLaag = Below.Volume + (Above.Volume - Below.Volume) * interpolate;
                 // The top of the pipe is the highest level plus the diameter in metres, for
                 // example 1.20 + 300/1000 = 1.50.
-                double BovenkantBuis = tempMaximum + tempInt / 1000.0;
+                double BovenkantBuis = BuisNiveauHoog + BuisDiameter / 1000.0;
                 interpolate = 0.0;
                 Below = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP <= BovenkantBuis).LastOrDefault();
                 Above = tempVoorziening.HoogteRelaties.Where(p => p.HoogteNAP >= BovenkantBuis).FirstOrDefault();

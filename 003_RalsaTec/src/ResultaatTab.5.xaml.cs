@@ -26,7 +26,7 @@ namespace RalsaTec
                 if (ViewModel.Static.Instellingen.ActieveRekentool.Schematisering != null && ActieveCanvas.ActualWidth > 0 && ActieveCanvas.ActualHeight > 0)
                 {
                     Double CanvasHoogte = ActieveCanvas.ActualHeight;
-                    Double IntCanvasBreedte = ActieveCanvas.ActualWidth;
+                    Double CanvasBreedte = ActieveCanvas.ActualWidth;
 
                     // One shared brush and opacity for all water, so overlapping fills darken
                     // where they stack.
@@ -127,8 +127,8 @@ namespace RalsaTec
                                         // else-branch. Every other type is treated as a tank with
                                         // storage on top. A facility without a "type" parameter
                                         // throws and ends the whole drawing through the catch.
-                                        String DblConstructie = VoorzieningOnderdeel.Parameters.Where(Parameter => Parameter.Naam.Equals("type")).FirstOrDefault().String;
-                                        if (!DblConstructie.Equals("N") && !DblConstructie.Equals("G"))
+                                        String StrConstructie = VoorzieningOnderdeel.Parameters.Where(Parameter => Parameter.Naam.Equals("type")).FirstOrDefault().String;
+                                        if (!StrConstructie.Equals("N") && !StrConstructie.Equals("G"))
                                         {
                                             if (VoorzieningOnderdeel.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault() != null)
                                             {
@@ -320,7 +320,7 @@ namespace RalsaTec
 
                                         if (DblMaximaal > 0)
                                         {
-                                            DblGrondhoogte = (DblOppervlakRechts - DblOppervlakLinks) * IntCanvasBreedte;
+                                            DblGrondhoogte = (DblOppervlakRechts - DblOppervlakLinks) * CanvasBreedte;
                                             DblIndex = 0;
                                             if (!DblFrameBreedte.Equals(0))
                                             {
@@ -344,7 +344,7 @@ namespace RalsaTec
                                             Rectangle.Fill = BrushKleur;
                                             Rectangle.Opacity = DblKleurOpacity;
                                             Rectangle.SnapsToDevicePixels = false;
-                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblOppervlakLinks) * IntCanvasBreedte);
+                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblOppervlakLinks) * CanvasBreedte);
                                             System.Windows.Controls.Canvas.SetBottom(Rectangle, (1 - DblOppervlakRechtsWaterdicht) * CanvasHoogte * DblSchaal);
                                             ActieveCanvas.Children.Add(Rectangle);
                                         }
@@ -356,7 +356,7 @@ namespace RalsaTec
                                             // from the inner level DblFrameBreedte toward the top.
                                             // They share one height because the ring fills evenly
                                             // on both sides.
-                                            DblGrondhoogte = (DblWandLinks - DblOppervlakLinks) * IntCanvasBreedte;
+                                            DblGrondhoogte = (DblWandLinks - DblOppervlakLinks) * CanvasBreedte;
                                             DblIndex = DblIndexAbsoluut * (DblFrameBreedte - DblOppervlakLinksWaterdicht) * CanvasHoogte * DblSchaal;
                                             Rectangle = new System.Windows.Shapes.Rectangle();
                                             Rectangle.Width = DblGrondhoogte;
@@ -366,10 +366,10 @@ namespace RalsaTec
                                             Rectangle.Fill = BrushKleur;
                                             Rectangle.Opacity = DblKleurOpacity;
                                             Rectangle.SnapsToDevicePixels = false;
-                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblOppervlakLinks) * IntCanvasBreedte);
+                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblOppervlakLinks) * CanvasBreedte);
                                             System.Windows.Controls.Canvas.SetBottom(Rectangle, (1 - DblFrameBreedte) * CanvasHoogte * DblSchaal);
                                             ActieveCanvas.Children.Add(Rectangle);
-                                            DblGrondhoogte = (DblOppervlakRechts - DblWandRechts) * IntCanvasBreedte;
+                                            DblGrondhoogte = (DblOppervlakRechts - DblWandRechts) * CanvasBreedte;
                                             Rectangle = new System.Windows.Shapes.Rectangle();
                                             Rectangle.Width = DblGrondhoogte;
                                             Rectangle.Height = DblIndex;
@@ -378,7 +378,7 @@ namespace RalsaTec
                                             Rectangle.Fill = BrushKleur;
                                             Rectangle.Opacity = DblKleurOpacity;
                                             Rectangle.SnapsToDevicePixels = false;
-                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblWandRechts) * IntCanvasBreedte);
+                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblWandRechts) * CanvasBreedte);
                                             System.Windows.Controls.Canvas.SetBottom(Rectangle, (1 - DblFrameBreedte) * CanvasHoogte * DblSchaal);
                                             ActieveCanvas.Children.Add(Rectangle);
                                         }
@@ -412,7 +412,7 @@ namespace RalsaTec
                                                 }
 
                                             }
-                                            DblGrondhoogte = (DblOppervlakRechts - DblOppervlakLinks) * IntCanvasBreedte;
+                                            DblGrondhoogte = (DblOppervlakRechts - DblOppervlakLinks) * CanvasBreedte;
                                             DblIndex = DblIndexAbsoluutBuiten * (DblOppervlakRechtsWaterdicht - DblOppervlakLinksWaterdicht) * CanvasHoogte * DblSchaal;
                                             // Overflow storage stacks on top of the storage fill.
                                             // The sum is capped so the rectangle's top does not
@@ -434,7 +434,7 @@ namespace RalsaTec
                                             Rectangle.Fill = BrushKleur;
                                             Rectangle.Opacity = DblKleurOpacity;
                                             Rectangle.SnapsToDevicePixels = false;
-                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblOppervlakLinks) * IntCanvasBreedte);
+                                            System.Windows.Controls.Canvas.SetLeft(Rectangle, (DblOppervlakLinks) * CanvasBreedte);
                                             System.Windows.Controls.Canvas.SetBottom(Rectangle, (1 - DblOppervlakRechtsWaterdicht) * CanvasHoogte * DblSchaal);
                                             ActieveCanvas.Children.Add(Rectangle);
                                         }
@@ -512,7 +512,7 @@ namespace RalsaTec
                                             IntZIndex = SchematiseringOnderdeel.Index;
                                         }
 
-                                        DblGrondhoogte = (DblOppervlakRechts - DblOppervlakLinks) * IntCanvasBreedte;
+                                        DblGrondhoogte = (DblOppervlakRechts - DblOppervlakLinks) * CanvasBreedte;
                                         DblIndex = 0;
                                         if (!DblFrameBreedte.Equals(0))
                                         {
@@ -537,7 +537,7 @@ namespace RalsaTec
                                         Label.VerticalContentAlignment = System.Windows.VerticalAlignment.Center;
                                         Label.Padding = new System.Windows.Thickness(0);
                                         System.Windows.Controls.Panel.SetZIndex(Label, IntZIndex);
-                                        System.Windows.Controls.Canvas.SetLeft(Label, (DblOppervlakLinks) * IntCanvasBreedte);
+                                        System.Windows.Controls.Canvas.SetLeft(Label, (DblOppervlakLinks) * CanvasBreedte);
                                         System.Windows.Controls.Canvas.SetBottom(Label, (1 - DblOppervlakRechtsWaterdicht) * CanvasHoogte * DblSchaal);
                                         ActieveCanvas.Children.Add(Label);
                                     }
@@ -579,12 +579,12 @@ namespace RalsaTec
                                     int IntVorm = 0;
                                     // Porosity defaults to 1, so a missing "elm_por" treats the
                                     // volume as gross volume.
-                                    Double DblPorction = 1;
-                                    Double DblVoltumeFactor = 1;
+                                    Double DblPorositeit = 1;
+                                    Double DblOnderlaagPorositeit = 1;
 
                                     if (InfiltratieVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault() != null)
                                     {
-                                        Double.TryParse(InfiltratieVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out DblPorction);
+                                        Double.TryParse(InfiltratieVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out DblPorositeit);
                                     }
                                     if (InfiltratieVoorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_pos")).FirstOrDefault() != null)
                                     {
@@ -689,7 +689,7 @@ namespace RalsaTec
                                         {
                                             if (OnderLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault() != null)
                                             {
-                                                Double.TryParse(OnderLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out DblVoltumeFactor);
+                                                Double.TryParse(OnderLaag.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out DblOnderlaagPorositeit);
                                             }
 
                                             if (IntPositie.Equals(0))
@@ -792,7 +792,7 @@ namespace RalsaTec
                                             // m) and (10, 0.0 m) with volume 4 give -1.0 + 1.0 *
                                             // 0.4 = -0.6. The lookup assumes the table is ordered
                                             // by ascending volume.
-                                            Volume = InfiltratieResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / DblPorction;
+                                            Volume = InfiltratieResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / DblPorositeit;
                                             HoogteRelatie OnderRelatie = InfiltratieVoorziening.HoogteRelaties.Where(Parameter => Parameter.Volume <= Volume).LastOrDefault();
                                             HoogteRelatie BovenRelatie = InfiltratieVoorziening.HoogteRelaties.Where(Parameter => Parameter.Volume >= Volume).FirstOrDefault();
                                             // When several rows share the lower row's volume, the
@@ -826,7 +826,7 @@ namespace RalsaTec
                                             // The same interpolation as for the current volume,
                                             // applied to the running maximum of brg_sys. It gives
                                             // the peak level, drawn as a dashed line.
-                                            Double MaximaVolume = InfiltratieResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Maxima.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / DblPorction;
+                                            Double MaximaVolume = InfiltratieResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Maxima.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / DblPorositeit;
                                             HoogteRelatie MaximaOnderRelatie = InfiltratieVoorziening.HoogteRelaties.Where(Parameter => Parameter.Volume <= MaximaVolume).LastOrDefault();
                                             HoogteRelatie MaximaBovenRelatie = InfiltratieVoorziening.HoogteRelaties.Where(Parameter => Parameter.Volume >= MaximaVolume).FirstOrDefault();
                                             ObservableCollection<HoogteRelatie> MaximaTemp = new ObservableCollection<HoogteRelatie>(InfiltratieVoorziening.HoogteRelaties.Where(Parameter => Parameter.Volume.Equals(MaximaOnderRelatie.Volume)));
@@ -857,8 +857,8 @@ namespace RalsaTec
                                                 System.Windows.Shapes.Polyline Polyline = new System.Windows.Shapes.Polyline();
                                                 Polyline.Points = new System.Windows.Media.PointCollection()
                                                 {
-                                                    new System.Windows.Point(DblLinksDeel * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - MaximaPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
-                                                    new System.Windows.Point((DblLinksDeel + BreedteDeel) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - MaximaPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte)
+                                                    new System.Windows.Point(DblLinksDeel * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - MaximaPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
+                                                    new System.Windows.Point((DblLinksDeel + BreedteDeel) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - MaximaPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte)
                                                 };
                                                 Polyline.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                                                 Polyline.VerticalAlignment = System.Windows.VerticalAlignment.Top;
@@ -876,10 +876,10 @@ namespace RalsaTec
                                             System.Windows.Shapes.Polygon Polygon = new System.Windows.Shapes.Polygon();
                                             Polygon.Points = new System.Windows.Media.PointCollection()
                                             {
-                                                new System.Windows.Point(DblLinksDeel * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
-                                                new System.Windows.Point(DblLinksDeel * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
-                                                new System.Windows.Point((DblLinksDeel + BreedteDeel) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
-                                                new System.Windows.Point((DblLinksDeel + BreedteDeel) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte)
+                                                new System.Windows.Point(DblLinksDeel * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
+                                                new System.Windows.Point(DblLinksDeel * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
+                                                new System.Windows.Point((DblLinksDeel + BreedteDeel) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
+                                                new System.Windows.Point((DblLinksDeel + BreedteDeel) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte)
                                             };
                                             Polygon.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                                             Polygon.VerticalAlignment = System.Windows.VerticalAlignment.Top;
@@ -898,10 +898,10 @@ namespace RalsaTec
                                             {
                                                 if (BlnLinks)
                                                 {
-                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
                                                 }
                                                 else
                                                 {
@@ -912,10 +912,10 @@ namespace RalsaTec
                                             {
                                                 if (BlnRechts)
                                                 {
-                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                                    PointsFence.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
                                                 }
                                                 else
                                                 {
@@ -992,8 +992,8 @@ namespace RalsaTec
                                                         System.Windows.Shapes.Polyline Polyline = new System.Windows.Shapes.Polyline();
                                                         Polyline.Points = new System.Windows.Media.PointCollection()
                                                         {
-                                                            new System.Windows.Point(DblLinksDeel * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - WaterstandNAP) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
-                                                            new System.Windows.Point((DblLinksDeel + BreedteDeel) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - WaterstandNAP) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte)
+                                                            new System.Windows.Point(DblLinksDeel * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - WaterstandNAP) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte),
+                                                            new System.Windows.Point((DblLinksDeel + BreedteDeel) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - WaterstandNAP) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte)
                                                         };
                                                         Polyline.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                                                         Polyline.VerticalAlignment = System.Windows.VerticalAlignment.Top;
@@ -1017,19 +1017,19 @@ namespace RalsaTec
                                             System.Windows.Media.PointCollection PointsBelow = new System.Windows.Media.PointCollection();
                                             System.Windows.Media.PointCollection PointsMaximaBelow = new System.Windows.Media.PointCollection();
 
-                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[0].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsBelow.Add(new System.Windows.Point(SchematiseringElement.Punten[2].X * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblNiveauLaag) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
 
-                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks - DblElementHoogte) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblMaaiveldLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblMaaiveldRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
-                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * IntCanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts - DblElementHoogte) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobLinks - DblElementHoogte) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[0].X + 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblMaaiveldLinks) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblMaaiveldRechts) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
+                                            PointsMaximaBelow.Add(new System.Windows.Point((SchematiseringElement.Punten[2].X - 0.15) * CanvasBreedte, (SchematiseringElement.Punten[0].Y + (DblMaaiveldHoog - DblBobRechts - DblElementHoogte) / BelowDifference * (SchematiseringElement.Punten[1].Y - SchematiseringElement.Punten[0].Y)) * CanvasHoogte));
                                             if (IntPositie.Equals(0))
                                             {
                                                 Polygon = new System.Windows.Shapes.Polygon();
@@ -1056,13 +1056,13 @@ namespace RalsaTec
 
                                         // The underlayer is filled like the element but at Z-index
                                         // 99, which puts it above everything drawn at 98. It uses
-                                        // its own porosity (DblVoltumeFactor, default 1) and its
+                                        // its own porosity (DblOnderlaagPorositeit, default 1) and its
                                         // own height table.
                                         if (SchematiseringOnderlaag != null)
                                         {
                                             if (OnderLaagResultaat != null)
                                             {
-                                                Volume = OnderLaagResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / DblVoltumeFactor;
+                                                Volume = OnderLaagResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / DblOnderlaagPorositeit;
                                                 HoogteRelatie OnderRelatie = OnderLaag.HoogteRelaties.Where(Parameter => Parameter.Volume <= Volume).LastOrDefault();
                                                 HoogteRelatie BovenRelatie = OnderLaag.HoogteRelaties.Where(Parameter => Parameter.Volume >= Volume).FirstOrDefault();
                                                 ObservableCollection<HoogteRelatie> Temp = new ObservableCollection<HoogteRelatie>(OnderLaag.HoogteRelaties.Where(Parameter => Parameter.Volume.Equals(OnderRelatie.Volume)));
@@ -1085,10 +1085,10 @@ namespace RalsaTec
                                                 OpperPhreaticLevel = OnderRelatie.HoogteNAP + (BovenRelatie.HoogteNAP - OnderRelatie.HoogteNAP) * DblFactor;
 
                                                 System.Windows.Media.PointCollection PointsBelow = new System.Windows.Media.PointCollection();
-                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - OpperPhreaticLevel) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsBelow.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
                                                 System.Windows.Shapes.Polygon Polygon = new System.Windows.Shapes.Polygon();
                                                 Polygon.Points = PointsBelow;
                                                 Polygon.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
@@ -1104,12 +1104,12 @@ namespace RalsaTec
                                                 // At position 0 it is drawn in the "grond" colour
                                                 // over the water fill.
                                                 System.Windows.Media.PointCollection PointsFence = new System.Windows.Media.PointCollection();
-                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLinks) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsFence.Add(new System.Windows.Point((SchematiseringOnderlaag.Punten[0].X + 0.225) * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLinks) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsFence.Add(new System.Windows.Point((SchematiseringOnderlaag.Punten[2].X - 0.225) * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagRechts) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagRechts) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
-                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * IntCanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[0].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLinks) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsFence.Add(new System.Windows.Point((SchematiseringOnderlaag.Punten[0].X + 0.225) * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLinks) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsFence.Add(new System.Windows.Point((SchematiseringOnderlaag.Punten[2].X - 0.225) * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagRechts) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagRechts) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
+                                                PointsFence.Add(new System.Windows.Point(SchematiseringOnderlaag.Punten[2].X * CanvasBreedte, (SchematiseringOnderlaag.Punten[0].Y + (DblMaaiveldHoog - DblOnderlaagLaag) / BelowDifference * (SchematiseringOnderlaag.Punten[1].Y - SchematiseringOnderlaag.Punten[0].Y)) * CanvasHoogte));
                                                 if (IntPositie.Equals(0))
                                                 {
                                                     Polygon = new System.Windows.Shapes.Polygon();

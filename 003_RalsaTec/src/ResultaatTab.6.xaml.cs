@@ -62,8 +62,8 @@ namespace RalsaTec
 
                     var LedigingPoints = new PointCollection();
 
-                    var HoogteRechtsPoints = new PointCollection();
-                    var HoogteLinksPoints = new PointCollection();
+                    var OverloopPijlPoints = new PointCollection();
+                    var LedigingPijlPoints = new PointCollection();
 
                     Voorziening OverloopBestemming = null;
 
@@ -209,54 +209,54 @@ namespace RalsaTec
                         var PToX = PolylinePoints.Last().X;
                         var PToY = PolylinePoints.Last().Y;
 
-                        var LiggendOfStaand = PolylinePoints[PolylinePoints.Count - 2].X;
-                        var LiggendOfStaand2 = PolylinePoints[PolylinePoints.Count - 2].Y;
+                        var PVanX = PolylinePoints[PolylinePoints.Count - 2].X;
+                        var PVanY = PolylinePoints[PolylinePoints.Count - 2].Y;
 
-                        double FillValue = default;
+                        double Richting = default;
 
                         // A vertical last segment gets a head pointing down (+1) when Y grows,
                         // because canvas Y increases downward, and pointing up otherwise. A
                         // horizontal last segment points right or left. If the last segment is
                         // neither exactly vertical nor exactly horizontal, the polygon stays empty
                         // and no head is drawn.
-                        if (PToX.Equals(LiggendOfStaand))
+                        if (PToX.Equals(PVanX))
                         {
-                            if (PToY > LiggendOfStaand2)
+                            if (PToY > PVanY)
                             {
-                                FillValue = 1;
+                                Richting = 1;
                             }
                             else
                             {
-                                FillValue = -1;
+                                Richting = -1;
                             }
 
                             // The head triangle is 20 px wide and 15 px long. Its first point is
                             // repeated at the end to close the outline.
-                            HoogteRechtsPoints.Add(new Point { X = PToX - 10, Y = PToY });
-                            HoogteRechtsPoints.Add(new Point { X = PToX + 10, Y = PToY });
-                            HoogteRechtsPoints.Add(new Point { X = PToX, Y = PToY + (FillValue * 15) });
-                            HoogteRechtsPoints.Add(new Point { X = PToX - 10, Y = PToY });
+                            OverloopPijlPoints.Add(new Point { X = PToX - 10, Y = PToY });
+                            OverloopPijlPoints.Add(new Point { X = PToX + 10, Y = PToY });
+                            OverloopPijlPoints.Add(new Point { X = PToX, Y = PToY + (Richting * 15) });
+                            OverloopPijlPoints.Add(new Point { X = PToX - 10, Y = PToY });
                         }
-                        else if (PToY.Equals(LiggendOfStaand2))
+                        else if (PToY.Equals(PVanY))
                         {
-                            if (PToX > LiggendOfStaand)
+                            if (PToX > PVanX)
                             {
-                                FillValue = 1;
+                                Richting = 1;
                             }
                             else
                             {
-                                FillValue = -1;
+                                Richting = -1;
                             }
 
-                            HoogteRechtsPoints.Add(new Point { X = PToX, Y = PToY - 10 });
-                            HoogteRechtsPoints.Add(new Point { X = PToX, Y = PToY + 10 });
-                            HoogteRechtsPoints.Add(new Point { X = PToX + (FillValue * 15), Y = PToY });
-                            HoogteRechtsPoints.Add(new Point { X = PToX, Y = PToY - 10 });
+                            OverloopPijlPoints.Add(new Point { X = PToX, Y = PToY - 10 });
+                            OverloopPijlPoints.Add(new Point { X = PToX, Y = PToY + 10 });
+                            OverloopPijlPoints.Add(new Point { X = PToX + (Richting * 15), Y = PToY });
+                            OverloopPijlPoints.Add(new Point { X = PToX, Y = PToY - 10 });
                         }
 
                         var PijlPolygon = new Polygon
                         {
-                            Points = HoogteRechtsPoints,
+                            Points = OverloopPijlPoints,
                             HorizontalAlignment = HorizontalAlignment.Left,
                             VerticalAlignment = VerticalAlignment.Top,
                             Fill = Brushes.Red
@@ -412,48 +412,48 @@ namespace RalsaTec
                                     var PToX = LedigingPoints.Last().X;
                                     var PToY = LedigingPoints.Last().Y;
 
-                                    var LiggendOfStaand = LedigingPoints[LedigingPoints.Count - 2].X;
-                                    var LiggendOfStaand2 = LedigingPoints[LedigingPoints.Count - 2].Y;
+                                    var PVanX = LedigingPoints[LedigingPoints.Count - 2].X;
+                                    var PVanY = LedigingPoints[LedigingPoints.Count - 2].Y;
 
-                                    double FillValue = default;
+                                    double Richting = default;
 
-                                    if (PToX.Equals(LiggendOfStaand))
+                                    if (PToX.Equals(PVanX))
                                     {
-                                        if (PToY > LiggendOfStaand2)
+                                        if (PToY > PVanY)
                                         {
-                                            FillValue = 1;
+                                            Richting = 1;
                                         }
                                         else
                                         {
-                                            FillValue = -1;
+                                            Richting = -1;
                                         }
 
-                                        HoogteLinksPoints.Add(new Point { X = PToX - 10, Y = PToY });
-                                        HoogteLinksPoints.Add(new Point { X = PToX + 10, Y = PToY });
-                                        HoogteLinksPoints.Add(new Point { X = PToX, Y = PToY + (FillValue * 15) });
-                                        HoogteLinksPoints.Add(new Point { X = PToX - 10, Y = PToY });
+                                        LedigingPijlPoints.Add(new Point { X = PToX - 10, Y = PToY });
+                                        LedigingPijlPoints.Add(new Point { X = PToX + 10, Y = PToY });
+                                        LedigingPijlPoints.Add(new Point { X = PToX, Y = PToY + (Richting * 15) });
+                                        LedigingPijlPoints.Add(new Point { X = PToX - 10, Y = PToY });
                                     }
-                                    else if (PToY.Equals(LiggendOfStaand2))
+                                    else if (PToY.Equals(PVanY))
                                     {
-                                        if (PToX > LiggendOfStaand)
+                                        if (PToX > PVanX)
                                         {
-                                            FillValue = 1;
+                                            Richting = 1;
                                         }
                                         else
                                         {
-                                            FillValue = -1;
+                                            Richting = -1;
                                         }
 
-                                        HoogteLinksPoints.Add(new Point { X = PToX, Y = PToY - 10 });
-                                        HoogteLinksPoints.Add(new Point { X = PToX, Y = PToY + 10 });
-                                        HoogteLinksPoints.Add(new Point { X = PToX + (FillValue * 15), Y = PToY });
-                                        HoogteLinksPoints.Add(new Point { X = PToX, Y = PToY - 10 });
+                                        LedigingPijlPoints.Add(new Point { X = PToX, Y = PToY - 10 });
+                                        LedigingPijlPoints.Add(new Point { X = PToX, Y = PToY + 10 });
+                                        LedigingPijlPoints.Add(new Point { X = PToX + (Richting * 15), Y = PToY });
+                                        LedigingPijlPoints.Add(new Point { X = PToX, Y = PToY - 10 });
                                     }
 
                                     var PijlPolygon = new Polygon
                                     {
                                         ToolTip = "lediging",
-                                        Points = HoogteLinksPoints,
+                                        Points = LedigingPijlPoints,
                                         HorizontalAlignment = HorizontalAlignment.Left,
                                         VerticalAlignment = VerticalAlignment.Top,
                                         Fill = Brushes.Black

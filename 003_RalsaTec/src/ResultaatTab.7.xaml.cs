@@ -153,7 +153,7 @@ namespace RalsaTec
                     }
                 }
 
-                double BuisStraal = 0;
+                double BuisMaat = 0;
                 int Ovaal = 0;
 
                 if (Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("ovaal")).FirstOrDefault() != null)
@@ -169,7 +169,7 @@ namespace RalsaTec
                 }
 
                 // For round pipes the diameter is used, for rectangular pipes rechthoekB, and for
-                // oval pipes ovaalH. The loop overwrites BuisStraal on each pass, so the value of
+                // oval pipes ovaalH. The loop overwrites BuisMaat on each pass, so the value of
                 // the last well that has the parameter is the one kept.
                 if (Ovaal.Equals(0))
                 {
@@ -179,14 +179,14 @@ namespace RalsaTec
                         {
                             if(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("buisDiameter" + (i + 1))).FirstOrDefault() != null)
                             {
-                                Double.TryParse(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("buisDiameter" + (i + 1))).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out BuisStraal);
+                                Double.TryParse(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("buisDiameter" + (i + 1))).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out BuisMaat);
                             }
                         }
                         else
                         {
                             if (Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("rechthoekB" + (i + 1))).FirstOrDefault() != null)
                             {
-                                Double.TryParse(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("rechthoekB" + (i + 1))).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out BuisStraal);
+                                Double.TryParse(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("rechthoekB" + (i + 1))).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out BuisMaat);
                             }
                         }
                     }
@@ -195,7 +195,7 @@ namespace RalsaTec
                 {
                     if (Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("ovaalH")).FirstOrDefault() != null)
                     {
-                        Double.TryParse(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("ovaalH")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out BuisStraal);
+                        Double.TryParse(Voorziening.Parameters.Where(_Parameter => _Parameter.Definition.Equals("ovaalH")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out BuisMaat);
                     }
                 }
                 
@@ -203,62 +203,61 @@ namespace RalsaTec
                 // The pipe top is the highest buisNiveauLaag plus the pipe size. The size is read
                 // in millimetres and divided by 1000 to get metres. For example, a level of 1.20
                 // with a size of 400 gives 1.60.
-                HoogteRelatie BovenRelatie1 = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP <= BuisNiveauHoog + (BuisStraal / 1000)).LastOrDefault();
-                HoogteRelatie _BovenRelatie1 = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP >= BuisNiveauHoog + ((BuisStraal / 1000))).FirstOrDefault();
+                HoogteRelatie OnderRelatie = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP <= BuisNiveauHoog + (BuisMaat / 1000)).LastOrDefault();
+                HoogteRelatie BovenRelatie = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP >= BuisNiveauHoog + ((BuisMaat / 1000))).FirstOrDefault();
 
-                ObservableCollection<HoogteRelatie> HoogteRelaties = new ObservableCollection<HoogteRelatie>(Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP.Equals(BuisNiveauHoog + (BuisStraal / 1000))));
+                ObservableCollection<HoogteRelatie> HoogteRelaties = new ObservableCollection<HoogteRelatie>(Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP.Equals(BuisNiveauHoog + (BuisMaat / 1000))));
 
                 // An exact match on HoogteNAP takes precedence as the lower row. When both rows
                 // are the same entry, the interpolation collapses to that row's values.
                 if (HoogteRelaties.Count > 0)
                 {
-                    BovenRelatie1 = HoogteRelaties.FirstOrDefault();
+                    OnderRelatie = HoogteRelaties.FirstOrDefault();
                 }
 
                 // Above the highest row there is no upper neighbour, so the last row is used as
                 // both ends. Fractie then becomes 0 and the top row's values are returned
-                // unchanged. Below the lowest row, BovenRelatie1 stays null.
-                if(_BovenRelatie1 == null && BuisNiveauHoog + (BuisStraal / 1000) >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
+                // unchanged. Below the lowest row, OnderRelatie stays null.
+                if(BovenRelatie == null && BuisNiveauHoog + (BuisMaat / 1000) >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
                 {
-                    _BovenRelatie1 = Voorziening.HoogteRelaties.LastOrDefault();
+                    BovenRelatie = Voorziening.HoogteRelaties.LastOrDefault();
                 }
 
                 // This guard keeps the interpolation from dividing by zero when both neighbours
                 // have the same height.
-                if (_BovenRelatie1.HoogteNAP.Equals(BovenRelatie1.HoogteNAP) == false)
+                if (BovenRelatie.HoogteNAP.Equals(OnderRelatie.HoogteNAP) == false)
                 {
                     // Linear interpolation between the table rows just below and just above the
                     // target height. With rows at 1.50 and 1.70 and a target of 1.60, Fractie is
                     // 0.5. The volume then lies halfway between the two rows' volumes.
-                    Fractie = ((BuisNiveauHoog + (BuisStraal / 1000)) - BovenRelatie1.HoogteNAP) / (_BovenRelatie1.HoogteNAP - BovenRelatie1.HoogteNAP);
+                    Fractie = ((BuisNiveauHoog + (BuisMaat / 1000)) - OnderRelatie.HoogteNAP) / (BovenRelatie.HoogteNAP - OnderRelatie.HoogteNAP);
                 }
                 else
                 {
                     Fractie = 0;
                 }
                             
-                double BovenkantBuisVolume = BovenRelatie1.Volume + ((_BovenRelatie1.Volume - BovenRelatie1.Volume) * Fractie);
+                double BovenkantBuisVolume = OnderRelatie.Volume + ((BovenRelatie.Volume - OnderRelatie.Volume) * Fractie);
 
-                double BovenHoogte1 = BuisNiveauLaag;
                 Fractie = 0;
 
-                BovenRelatie1 = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP <= BovenHoogte1).LastOrDefault();
-                _BovenRelatie1 = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP >= BovenHoogte1).FirstOrDefault();
+                OnderRelatie = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP <= BuisNiveauLaag).LastOrDefault();
+                BovenRelatie = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP >= BuisNiveauLaag).FirstOrDefault();
 
-                HoogteRelaties = new ObservableCollection<HoogteRelatie>(Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP.Equals(BovenHoogte1)));
+                HoogteRelaties = new ObservableCollection<HoogteRelatie>(Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP.Equals(BuisNiveauLaag)));
                 if (HoogteRelaties.Count > 0)
                 {
-                    BovenRelatie1 = HoogteRelaties.FirstOrDefault();
+                    OnderRelatie = HoogteRelaties.FirstOrDefault();
                 }
 
-                if (_BovenRelatie1 == null && BovenHoogte1 >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
+                if (BovenRelatie == null && BuisNiveauLaag >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
                 {
-                    _BovenRelatie1 = Voorziening.HoogteRelaties.LastOrDefault();
+                    BovenRelatie = Voorziening.HoogteRelaties.LastOrDefault();
                 }
 
-                if (_BovenRelatie1.HoogteNAP.Equals(BovenRelatie1.HoogteNAP) == false)
+                if (BovenRelatie.HoogteNAP.Equals(OnderRelatie.HoogteNAP) == false)
                 {
-                    Fractie = (BovenHoogte1 - BovenRelatie1.HoogteNAP) / (_BovenRelatie1.HoogteNAP - BovenRelatie1.HoogteNAP);
+                    Fractie = (BuisNiveauLaag - OnderRelatie.HoogteNAP) / (BovenRelatie.HoogteNAP - OnderRelatie.HoogteNAP);
                 }
                 else
                 {
@@ -266,7 +265,7 @@ namespace RalsaTec
                 }
 
 
-                double WaterNiveauLaagVolume = BovenRelatie1.Volume + ((_BovenRelatie1.Volume - BovenRelatie1.Volume) * Fractie);
+                double WaterNiveauLaagVolume = OnderRelatie.Volume + ((BovenRelatie.Volume - OnderRelatie.Volume) * Fractie);
 
                 ws.Cells[1, 1] = "datum";
                 ws.Cells[1, 2] = "waterstand (m+NAP)";
@@ -282,42 +281,42 @@ namespace RalsaTec
                 
                 foreach (Meetwaarde Meetwaarde in Meetwaarden)
                 {
-                    BovenRelatie1 = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP <= Meetwaarde.WaterstandNAP).LastOrDefault();
-                    _BovenRelatie1 = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP >= Meetwaarde.WaterstandNAP).FirstOrDefault();
+                    OnderRelatie = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP <= Meetwaarde.WaterstandNAP).LastOrDefault();
+                    BovenRelatie = Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP >= Meetwaarde.WaterstandNAP).FirstOrDefault();
                     HoogteRelaties = new ObservableCollection<HoogteRelatie>(Voorziening.HoogteRelaties.Where(_HoogteRelatie => _HoogteRelatie.HoogteNAP.Equals(Meetwaarde.WaterstandNAP)));
                     Fractie = 0;
 
                     if (HoogteRelaties.Count > 0)
                     {
-                        BovenRelatie1 = HoogteRelaties.FirstOrDefault();
+                        OnderRelatie = HoogteRelaties.FirstOrDefault();
                     }
 
-                    if (_BovenRelatie1 == null && Meetwaarde.WaterstandNAP >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
+                    if (BovenRelatie == null && Meetwaarde.WaterstandNAP >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
                     {
-                        _BovenRelatie1 = Voorziening.HoogteRelaties.LastOrDefault();
+                        BovenRelatie = Voorziening.HoogteRelaties.LastOrDefault();
                     }
 
-                    if (_BovenRelatie1.HoogteNAP.Equals(BovenRelatie1.HoogteNAP) == false)
+                    if (BovenRelatie.HoogteNAP.Equals(OnderRelatie.HoogteNAP) == false)
                     {
-                        Fractie = (Meetwaarde.WaterstandNAP - BovenRelatie1.HoogteNAP) / (_BovenRelatie1.HoogteNAP - BovenRelatie1.HoogteNAP);
+                        Fractie = (Meetwaarde.WaterstandNAP - OnderRelatie.HoogteNAP) / (BovenRelatie.HoogteNAP - OnderRelatie.HoogteNAP);
                     }
                     else
                     {
                         Fractie = 0;
                     }
 
-                    double Hoogte = BovenRelatie1.Hoogte + ((_BovenRelatie1.Hoogte - BovenRelatie1.Hoogte) * Fractie);
-                    double Volume = BovenRelatie1.Volume + ((_BovenRelatie1.Volume - BovenRelatie1.Volume) * Fractie);
+                    double Hoogte = OnderRelatie.Hoogte + ((BovenRelatie.Hoogte - OnderRelatie.Hoogte) * Fractie);
+                    double Volume = OnderRelatie.Volume + ((BovenRelatie.Volume - OnderRelatie.Volume) * Fractie);
                     // The exported surface is the interpolated wall area plus the interpolated
                     // bottom area.
-                    double Oppervlak = (BovenRelatie1.WandOppervlak + ((_BovenRelatie1.WandOppervlak - BovenRelatie1.WandOppervlak) * Fractie)) + (BovenRelatie1.BodemOppervlak + ((_BovenRelatie1.BodemOppervlak - BovenRelatie1.BodemOppervlak) * Fractie));
+                    double Oppervlak = (OnderRelatie.WandOppervlak + ((BovenRelatie.WandOppervlak - OnderRelatie.WandOppervlak) * Fractie)) + (OnderRelatie.BodemOppervlak + ((BovenRelatie.BodemOppervlak - OnderRelatie.BodemOppervlak) * Fractie));
 
                     double DeltaTijd = 0;
                     // Column 5 holds the seconds since the previous reading, with 0 for the first
                     // row. Column 6 holds the seconds since the first exported reading. IndexOf
                     // finds the first equal item, so duplicate readings get the gap of their first
                     // occurrence.
-                    double DeltaTijd2 = (Meetwaarde.Datum - Meetwaarden.FirstOrDefault().Datum).TotalSeconds;
+                    double DeltaTijdSom = (Meetwaarde.Datum - Meetwaarden.FirstOrDefault().Datum).TotalSeconds;
 
                     if (Meetwaarden.IndexOf(Meetwaarde) > 0)
                     {
@@ -335,7 +334,7 @@ namespace RalsaTec
                     // more than 100.
                     ws.Cells[k, 4] = ((int)((Volume - WaterNiveauLaagVolume) / (BovenkantBuisVolume - WaterNiveauLaagVolume) * 100)).ToString();
                     ws.Cells[k, 5] = DeltaTijd.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                    ws.Cells[k, 6] = DeltaTijd2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    ws.Cells[k, 6] = DeltaTijdSom.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     ws.Cells[k, 7] = Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     ws.Cells[k, 8] = Oppervlak.ToString(System.Globalization.CultureInfo.InvariantCulture);
 

@@ -93,27 +93,27 @@ namespace RalsaTec
                 // First pass over every group, not only those in the cross-section, so that all
                 // cross-sections share one vertical scale. HoogsteGrens keeps the largest roof
                 // storage (vocht_brg plus brg_bak), starting from a floor of 5 so that small roofs
-                // do not fill the whole roof band. ZondsteGrens keeps the lowest surface level in
+                // do not fill the whole roof band. LaagsteGrens keeps the lowest surface level in
                 // metres, and HoogsteSOB keeps the highest overflow level in millimetres.
                 double HoogsteGrens = 5;
-                double ZondsteGrens = 0;
+                double LaagsteGrens = 0;
                 double HoogsteSOB = 0;
-                // Makes the first group with a level set ZondsteGrens outright. Otherwise a
+                // Makes the first group with a level set LaagsteGrens outright. Otherwise a
                 // starting value of 0 would hide every level above 0.
                 bool eersteObject = false;
 
                 foreach (VoorzieningGroep Groep in ViewModel.Input.VoorzieningGroepen)
                 {
                     bool hit = false;
-                    double Obj = 0;
+                    double DakBerging = 0;
                     double SOB = 0;
-                    double GeluStart = 0;
+                    double StartNiveau = 0;
                     // Levels are entered in metres and worked in millimetres here, so 1.25 becomes
                     // 1250. If parsing fails, TryParse leaves 0.
                     if (Groep.Groep.Peil && !string.IsNullOrWhiteSpace(Groep.Peil))
                     {
-                        double.TryParse(Groep.Peil, NumberStyles.Any, CultureInfo.InvariantCulture, out GeluStart);
-                        GeluStart *= 1000;
+                        double.TryParse(Groep.Peil, NumberStyles.Any, CultureInfo.InvariantCulture, out StartNiveau);
+                        StartNiveau *= 1000;
                         hit = true;
                     }
                     foreach (Voorziening Voorziening in ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Groep.Equals(Groep)))
@@ -125,8 +125,8 @@ namespace RalsaTec
                         {
                             if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Zichtbaar)
                             {
-                                double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out GeluStart);
-                                GeluStart *= 1000;
+                                double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out StartNiveau);
+                                StartNiveau *= 1000;
                                 hit = true;
                             }
                         }
@@ -137,9 +137,9 @@ namespace RalsaTec
                         }
                         // The overflow level is never allowed below the starting level, so the
                         // storage height above the surface is never negative.
-                        if (SOB < GeluStart)
+                        if (SOB < StartNiveau)
                         {
-                            SOB = GeluStart;
+                            SOB = StartNiveau;
                         }
                         // Adds 100 mm headroom above the overflow when lst_aan is false, or when
                         // there is no lst_aan and the part can be coupled. This matches the lst
@@ -159,18 +159,18 @@ namespace RalsaTec
                         {
                             double VoorzieningVermogen;
                             double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out VoorzieningVermogen);
-                            // Roof storage adds up in Obj and sets the height of the roof band.
-                            // Storage in other groups lowers GeluStart instead, which pushes the
+                            // Roof storage adds up in DakBerging and sets the height of the roof band.
+                            // Storage in other groups lowers StartNiveau instead, which pushes the
                             // lowest level of the surface band down.
                             if (Groep.Groep.Omschrijving.Equals("dak"))
                             {
                                 // dak positief
-                                Obj = Obj + VoorzieningVermogen;
+                                DakBerging = DakBerging + VoorzieningVermogen;
                             }
                             else
                             {
                                 // maaiveld negatief
-                                GeluStart = GeluStart - VoorzieningVermogen;
+                                StartNiveau = StartNiveau - VoorzieningVermogen;
                             }
                         }
                         if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak") && Parameter.Zichtbaar).FirstOrDefault() != null)
@@ -180,12 +180,12 @@ namespace RalsaTec
                             if (Groep.Groep.Omschrijving.Equals("dak"))
                             {
                                 // dak positief
-                                Obj = Obj + VoorzieningVermogen;
+                                DakBerging = DakBerging + VoorzieningVermogen;
                             }
                             else
                             {
                                 // maaiveld negatief
-                                GeluStart = GeluStart - VoorzieningVermogen;
+                                StartNiveau = StartNiveau - VoorzieningVermogen;
                             }
                         }
                         if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault() != null)
@@ -198,7 +198,7 @@ namespace RalsaTec
                                 // level. The same "/ 4" is used when these layers are drawn in the
                                 // surface band, so the first pass and the drawing stay on one
                                 // scale.
-                                GeluStart = GeluStart - (VoorzieningMaaiveldBerging / 4);
+                                StartNiveau = StartNiveau - (VoorzieningMaaiveldBerging / 4);
                             }
                         }
                         if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo") && Parameter.Zichtbaar).FirstOrDefault() != null)
@@ -207,15 +207,15 @@ namespace RalsaTec
                             double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out VoorzieningMaaiveldBerging);
                             if (Groep.Groep.Niveau.Equals(0))
                             {
-                                GeluStart = GeluStart - (VoorzieningMaaiveldBerging / 4);
+                                StartNiveau = StartNiveau - (VoorzieningMaaiveldBerging / 4);
                             }
                         }
                     }
-                    // Obj is compared without the hit check, so roof groups still widen the roof
+                    // DakBerging is compared without the hit check, so roof groups still widen the roof
                     // scale even when they have no level.
-                    if (Obj > HoogsteGrens)
+                    if (DakBerging > HoogsteGrens)
                     {
-                        HoogsteGrens = Obj;
+                        HoogsteGrens = DakBerging;
                     }
                     if (hit)
                     {
@@ -223,11 +223,11 @@ namespace RalsaTec
                         {
                             HoogsteSOB = SOB;
                         }
-                        // Only groups with a level (hit) take part in the surface range. GeluStart
+                        // Only groups with a level (hit) take part in the surface range. StartNiveau
                         // is back in metres here, for example 250 mm becomes 0.25.
-                        if (GeluStart / 1000 < ZondsteGrens || !eersteObject)
+                        if (StartNiveau / 1000 < LaagsteGrens || !eersteObject)
                         {
-                            ZondsteGrens = GeluStart / 1000;
+                            LaagsteGrens = StartNiveau / 1000;
                             eersteObject = true;
                         }
                     }
@@ -236,7 +236,7 @@ namespace RalsaTec
                 // above the lowest level. For example, with a highest level of 1600 mm and a
                 // lowest level of 0.4 m, the band covers 1200 mm. Every surface height below is
                 // divided by this value, so it must not be 0.
-                HoogsteSOB = (HoogsteSOB - (ZondsteGrens * 1000));
+                HoogsteSOB = (HoogsteSOB - (LaagsteGrens * 1000));
 
                 double ActualWidth = ActieveCanvas.ActualWidth;
                 // Leaves 4 px as a bottom margin. The roof layers add the same 4 to their Bottom
@@ -303,17 +303,17 @@ namespace RalsaTec
                                             if (Voorziening.Onderdeel.HoogteRelatie)
                                             {
                                                 // wateroppervlak voor vullingsgraad
-                                                double WaterOppervlakte = 1;
+                                                double Porositeit = 1;
                                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault() != null)
                                                 {
-                                                    double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out WaterOppervlakte);
+                                                    double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Porositeit);
                                                 }
                                                 // The stored volume is divided by the porosity
                                                 // (elm_por, default 1) so that it reads as a gross
                                                 // volume on the height relation. For example, 0.3 m³
                                                 // at a porosity of 0.3 gives 1 m³.
-                                                double VoorzieningVolume = VoorzieningResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / WaterOppervlakte;
-                                                double VoorzieningTotaalVolume = 0;
+                                                double VoorzieningVolume = VoorzieningResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / Porositeit;
+                                                double Fractie = 0;
                                                 double VoorzieningTotaleHoogte = 0;
 
                                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("afv_opp")).FirstOrDefault() != null)
@@ -380,13 +380,13 @@ namespace RalsaTec
                                                     // gives 0.25. When both points have the same volume
                                                     // this falls back to 0, so the lower height is used
                                                     // and no division by zero happens.
-                                                    VoorzieningTotaalVolume = (VoorzieningVolume - ondergrens.Volume) / (bovengrens.Volume - ondergrens.Volume);
+                                                    Fractie = (VoorzieningVolume - ondergrens.Volume) / (bovengrens.Volume - ondergrens.Volume);
                                                 }
                                                 else
                                                 {
-                                                    VoorzieningTotaalVolume = 0;
+                                                    Fractie = 0;
                                                 }
-                                                double watVolume = ondergrens.Hoogte + (bovengrens.Hoogte - ondergrens.Hoogte) * VoorzieningTotaalVolume;
+                                                double watVolume = ondergrens.Hoogte + (bovengrens.Hoogte - ondergrens.Hoogte) * Fractie;
 
                                                 // The water height in metres from the table, as a
                                                 // share of the full height in millimetres. For
@@ -397,7 +397,7 @@ namespace RalsaTec
                                             else
                                             {
                                                 double VoorzieningVermogen = 0;
-                                                double Oppervlakte = 0;
+                                                double VochtBerging = 0;
                                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault() != null)
                                                 {
                                                     double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out VoorzieningsBreedte);
@@ -408,7 +408,7 @@ namespace RalsaTec
                                                 }
                                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault() != null)
                                                 {
-                                                    double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Oppervlakte);
+                                                    double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out VochtBerging);
                                                 }
                                                 // Without a height relation the fill is (moisture +
                                                 // system storage) divided by the capacity, where the
@@ -417,7 +417,7 @@ namespace RalsaTec
                                                 // over 100 m² gives 6 m³. If the capacity is 0 the
                                                 // result is infinite or NaN; infinity is then
                                                 // clamped to 1 below, but NaN is not.
-                                                watHoogte = (VoorzieningResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Double.Value + VoorzieningResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value) / (((VoorzieningVermogen + Oppervlakte) / 1000) * VoorzieningsBreedte);
+                                                watHoogte = (VoorzieningResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Double.Value + VoorzieningResultaat.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value) / (((VoorzieningVermogen + VochtBerging) / 1000) * VoorzieningsBreedte);
                                             }
                                             // Results can go past the modelled capacity, so the
                                             // drawn share is capped at 1. Nothing caps it from
@@ -453,7 +453,7 @@ namespace RalsaTec
                                                         // vocht_brg, in millimetres, times the area. The
                                                         // area VoorzieningsBreedte comes from the main
                                                         // facility, not from the substrate.
-                                                        VullingsPercentageSubstraat = VoorzieningResultaat2.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Double.Value / ((double)(VoorzieningTotaleHoogte2 / 1000) * VoorzieningsBreedte);
+                                                        VullingsPercentageSubstraat = VoorzieningResultaat2.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Double.Value / ((VoorzieningTotaleHoogte2 / 1000) * VoorzieningsBreedte);
                                                         if (VullingsPercentageSubstraat > 1)
                                                         {
                                                             VullingsPercentageSubstraat = 1;
@@ -479,22 +479,22 @@ namespace RalsaTec
                                                     if (Grondverbetering.Onderdeel.HoogteRelatie)
                                                     {
                                                         // wateroppervlak voor vullingsgraad
-                                                        double MaaiveldOppervlakte = 0;
-                                                        double WaterOppervlakte = 1;
+                                                        double ElementNiveau = 0;
+                                                        double Porositeit = 1;
                                                         if (Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault() != null)
                                                         {
-                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out MaaiveldOppervlakte);
+                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out ElementNiveau);
                                                         }
                                                         if (Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault() != null)
                                                         {
-                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out WaterOppervlakte);
+                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Porositeit);
                                                         }
                                                         // Same interpolation as above, now on the soil
                                                         // improvement table. Here the full height is elm_niv
                                                         // plus elm_hoo, where elm_hoo comes from the main
                                                         // facility.
-                                                        double VoorzieningVolume2 = VoorzieningResultaat2.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / WaterOppervlakte;
-                                                        double VoorzieningTotaalVolume2 = 0;
+                                                        double VoorzieningVolume2 = VoorzieningResultaat2.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / Porositeit;
+                                                        double Fractie2 = 0;
                                                         double VoorzieningTotaleHoogte = 0;
 
                                                         if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault() != null)
@@ -517,35 +517,35 @@ namespace RalsaTec
                                                         // interpoleren
                                                         if (!bovengrens.Volume.Equals(ondergrens.Volume))
                                                         {
-                                                            VoorzieningTotaalVolume2 = (VoorzieningVolume2 - ondergrens.Volume) / (bovengrens.Volume - ondergrens.Volume);
+                                                            Fractie2 = (VoorzieningVolume2 - ondergrens.Volume) / (bovengrens.Volume - ondergrens.Volume);
                                                         }
                                                         else
                                                         {
-                                                            VoorzieningTotaalVolume2 = 0;
+                                                            Fractie2 = 0;
                                                         }
 
-                                                        double watVolume = ondergrens.Hoogte + (bovengrens.Hoogte - ondergrens.Hoogte) * VoorzieningTotaalVolume2;
+                                                        double watVolume = ondergrens.Hoogte + (bovengrens.Hoogte - ondergrens.Hoogte) * Fractie2;
 
-                                                        VullingsPercentageWos = (watVolume * 1000) / (MaaiveldOppervlakte + VoorzieningTotaleHoogte);
+                                                        VullingsPercentageWos = (watVolume * 1000) / (ElementNiveau + VoorzieningTotaleHoogte);
                                                     }
                                                     // geen HRL, maaiveldberging en oppervlak staan los van elkaar
                                                     else
                                                     {
-                                                        double MaaiveldOppervlakte = 0;
-                                                        double WaterOppervlakte = 1;
+                                                        double ElementNiveau = 0;
+                                                        double Porositeit = 1;
                                                         if (Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault() != null)
                                                         {
-                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out MaaiveldOppervlakte);
+                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out ElementNiveau);
                                                         }
                                                         if (Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault() != null)
                                                         {
-                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out WaterOppervlakte);
+                                                            double.TryParse(Grondverbetering.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_por")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Porositeit);
                                                         }
                                                         // Without a height relation the fill is system
                                                         // storage divided by (elm_niv in mm × area ×
                                                         // porosity). For example, 0.5 m × 100 m² × 0.3 gives
                                                         // 15 m³.
-                                                        VullingsPercentageWos = VoorzieningResultaat2.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / ((MaaiveldOppervlakte / 1000) * VoorzieningsBreedte * WaterOppervlakte);
+                                                        VullingsPercentageWos = VoorzieningResultaat2.TijdVerloop[ViewModel.Input.ResultaatInstellingen.Tijdstip].Resultaten.Where(Parameter => Parameter.Naam.Equals("Vrz.brg_sys")).FirstOrDefault().Double.Value / ((ElementNiveau / 1000) * VoorzieningsBreedte * Porositeit);
                                                     }
                                                     if (VullingsPercentageWos > 1)
                                                     {
@@ -592,7 +592,7 @@ namespace RalsaTec
                                                 // where the lst overlay is drawn. For example, with
                                                 // a lowest level of 0.4, a band of 1200 mm and an
                                                 // overflow level of 1.0, it gives 600 mm.
-                                                double watHoogte2 = (ZondsteGrens + HoogsteSOB / 1000 - VoorzieningsSob) * 1000;
+                                                double watHoogte2 = (LaagsteGrens + HoogsteSOB / 1000 - VoorzieningsSob) * 1000;
 
                                                 // lst_aan set to false means the band is shown. The
                                                 // same rule with the KoppelingMogelijk fallback is
@@ -692,15 +692,15 @@ namespace RalsaTec
                                                     SobMeterScala = (OndergrondAsRelatief + MaaiveldAsRelatief) * ActualHeight;
                                                     if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault() != null && Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault() != null)
                                                     {
-                                                        double wos_brg;
+                                                        double vocht_brg;
                                                         double brg_bak;
-                                                        double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out wos_brg);
+                                                        double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out vocht_brg);
                                                         double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out brg_bak);
                                                         // Roof water height is (vocht_brg + brg_bak) over
                                                         // the largest roof storage, times the roof band.
                                                         // With 40 mm out of a maximum of 80 and a 100 px
                                                         // roof band, that gives 50 px.
-                                                        double PixelPerParameterBergingTotaal = (wos_brg + brg_bak) / HoogsteGrens;
+                                                        double PixelPerParameterBergingTotaal = (vocht_brg + brg_bak) / HoogsteGrens;
                                                         WaterMeterScala = PixelPerParameterBergingTotaal * DakAsRelatief * ActualHeight;
                                                     }
                                                     // Vulling
@@ -717,9 +717,9 @@ namespace RalsaTec
                                                         //berging vulling
                                                         if (Substraat.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault() != null)
                                                         {
-                                                            double wos_brg;
-                                                            double.TryParse(Substraat.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out wos_brg);
-                                                            double PixelPerParameterBergingTotaal = (wos_brg) / HoogsteGrens;
+                                                            double vocht_brg;
+                                                            double.TryParse(Substraat.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out vocht_brg);
+                                                            double PixelPerParameterBergingTotaal = (vocht_brg) / HoogsteGrens;
                                                             VakOverHeidLeegte = PixelPerParameterBergingTotaal * DakAsRelatief * ActualHeight;
                                                         }
 
@@ -757,25 +757,24 @@ namespace RalsaTec
                                                     // 10 px, which matches the "+ 10" on the Bottom
                                                     // offsets. For example, level 0.7 with lowest 0.4
                                                     // over a 1200 mm range fills a quarter of that band.
-                                                    SobMeterScala = OndergrondAsRelatief * ActualHeight + ((VoorzieningsPeil - ZondsteGrens) * 1000) / HoogsteSOB * (MaaiveldAsRelatief * ActualHeight - 10);
+                                                    SobMeterScala = OndergrondAsRelatief * ActualHeight + ((VoorzieningsPeil - LaagsteGrens) * 1000) / HoogsteSOB * (MaaiveldAsRelatief * ActualHeight - 10);
 
                                                     if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault() != null)
                                                     {
-                                                        double elm_por;
-                                                        double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out elm_por);
+                                                        double elm_hoo;
+                                                        double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out elm_hoo);
                                                         // The quarter scale of elm_hoo matches the "/ 4"
-                                                        // used in the first pass. This code reads elm_hoo
-                                                        // into a local named elm_por.
-                                                        double PixelPerParameterBergingTotaal = (elm_por / 4) / HoogsteSOB;
+                                                        // used in the first pass.
+                                                        double PixelPerParameterBergingTotaal = (elm_hoo / 4) / HoogsteSOB;
                                                         WaterMeterScala = PixelPerParameterBergingTotaal * (MaaiveldAsRelatief * ActualHeight - 10);
                                                     }
                                                     else if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault() != null && Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault() != null)
                                                     {
-                                                        double wos_brg;
+                                                        double vocht_brg;
                                                         double brg_bak;
-                                                        double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out wos_brg);
+                                                        double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out vocht_brg);
                                                         double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out brg_bak);
-                                                        double PixelPerParameterBergingTotaal = (wos_brg + brg_bak) / HoogsteSOB;
+                                                        double PixelPerParameterBergingTotaal = (vocht_brg + brg_bak) / HoogsteSOB;
                                                         WaterMeterScala = PixelPerParameterBergingTotaal * (MaaiveldAsRelatief * ActualHeight - 10);
                                                     }
                                                     if (ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Groep.Equals(VoorzieningGroep)).FirstOrDefault().Onderdeel.GrondverbeteringMogelijk)
@@ -996,7 +995,7 @@ namespace RalsaTec
                                                         // The lst band runs from the overflow level to the
                                                         // top of the surface band, as a share of that band.
                                                         // It is stacked above the brg_wos layer.
-                                                        double buizeVerliesTotaal = ((ZondsteGrens + HoogsteSOB / 1000 - wos_brg) * 1000) / HoogsteSOB;
+                                                        double buizeVerliesTotaal = ((LaagsteGrens + HoogsteSOB / 1000 - wos_brg) * 1000) / HoogsteSOB;
                                                         double PixelPerParameterBergingTotaalLater = buizeVerliesTotaal * (MaaiveldAsRelatief * ActualHeight - 10);
                                                         Rectangle lat = new Rectangle()
                                                         {

@@ -17,7 +17,7 @@ namespace RalsaTec
 
         private void GebeurtenissenOpenen(object sender, MouseButtonEventArgs e)
         {
-            if (ResultaatNummer.Equals((int)0))
+            if (ResultaatNummer.Equals(0))
             {
                 if (RalsaTec.MainWindow.Window.GebeurtenissenWindows.Where(Parameter => Parameter.VoorzieningGroepIndex.Equals(VoorzieningGroepIndex) && Parameter.VoorzieningIndex.Equals(VoorzieningIndex)).FirstOrDefault() != null)
                 {
