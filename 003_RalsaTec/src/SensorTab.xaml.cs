@@ -371,10 +371,10 @@ namespace RalsaTec
                                     // The top of the scale is at least the highest reference level
                                     // of any sensor in the location, so the datum stays in view
                                     // even when water stays well below it.
-                                    foreach (Sensor Sensors in Meetpunt.Sensoren)
+                                    foreach (Sensor Sensor in Meetpunt.Sensoren)
                                     {
                                         double result = 0;
-                                        double.TryParse(Sensors.ReferentieNiveau?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out result);
+                                        double.TryParse(Sensor.ReferentieNiveau?.Replace(',', '.'), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out result);
                                         if (result > GrafiekHoogste)
                                         {
                                             GrafiekHoogste = result;
@@ -407,9 +407,9 @@ namespace RalsaTec
 
                             //opsplitsen van meetreeksen tot segmenten
                             ObservableCollection<Segment> MeetreeksSegmenten = new ObservableCollection<Segment>();
-                            foreach (Meetpunt Meetpunten in this.ViewModel.Static.Instellingen.LocatieSelectie.Meetpunten)
+                            foreach (Meetpunt Meetpunt in this.ViewModel.Static.Instellingen.LocatieSelectie.Meetpunten)
                             {
-                                foreach (Segment Segment in Meetpunten.Segmenten)
+                                foreach (Segment Segment in Meetpunt.Segmenten)
                                 {
                                     MeetreeksSegmenten.Add(Segment);
                                 }

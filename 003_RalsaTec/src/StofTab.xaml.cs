@@ -585,23 +585,23 @@ namespace RalsaTec
                 int ParameterLed = ViewModel.Input.FonteinParameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int.Value;
                 double.TryParse(Blootstelling.Afstand, NumberStyles.Any, CultureInfo.InvariantCulture, out double FonteinAfstand);
                 double.TryParse(ViewModel.Input.FonteinParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double HoogteSpraywater);
-                int Fontein = 0;
+                int EpsilonIngaand = 0;
                 if (ParameterLed.Equals(0))
                 {
-                    Fontein = 3;
+                    EpsilonIngaand = 3;
                 }
                 else if (ParameterLed.Equals(2))
                 {
-                    Fontein = 7;
+                    EpsilonIngaand = 7;
                 }
                 else
                 {
-                    Fontein = 5;
+                    EpsilonIngaand = 5;
                 }
                 // A distance below the spray height times the factor counts as swallowing.
                 // Example: elm_hoo 2 and led 0 give a 6 m boundary, so an exposure at 4 m shows
                 // "inslikken" and one at 6 m shows "inademen".
-                if (FonteinAfstand < HoogteSpraywater * Fontein)
+                if (FonteinAfstand < HoogteSpraywater * EpsilonIngaand)
                 {
                     BlootstellingTypeLabel.Content = "inslikken";
                 }
@@ -1044,20 +1044,20 @@ namespace RalsaTec
 
                                 // The canvas sits directly in the ScrollViewer, so the base width
                                 // comes from the viewport, not the canvas itself.
-                                ScrollViewer Pakje = ActieveCanvas.Parent as ScrollViewer;
+                                ScrollViewer ScrollViewer = ActieveCanvas.Parent as ScrollViewer;
                                 if (AantalJaar > 10)
                                 {
                                     // AantalJaar / 10 is integer division, so the canvas widens in
                                     // whole viewport steps. Example: 25 years gives factor 2, and
                                     // a 1025 px viewport gives 1000 * 2 + 25 = 2025. Anything from
                                     // 11 to 19 years keeps factor 1.
-                                    ActieveCanvas.Width = ((Pakje.ActualWidth - 25) * (AantalJaar / 10)) + 25;
-                                    ActualWidth = ((Pakje.ActualWidth - 25) * (AantalJaar / 10)) + 25;
+                                    ActieveCanvas.Width = ((ScrollViewer.ActualWidth - 25) * (AantalJaar / 10)) + 25;
+                                    ActualWidth = ((ScrollViewer.ActualWidth - 25) * (AantalJaar / 10)) + 25;
                                 }
                                 else
                                 {
-                                    ActieveCanvas.Width = Pakje.ActualWidth;
-                                    ActualWidth = Pakje.ActualWidth;
+                                    ActieveCanvas.Width = ScrollViewer.ActualWidth;
+                                    ActualWidth = ScrollViewer.ActualWidth;
                                 }
                                 // The 25 px on the left holds the exponent labels and is also the
                                 // graph's Canvas.Left. The 37.5 px taken from the height leaves
@@ -1249,7 +1249,7 @@ namespace RalsaTec
                     if (!BlootstellingIndex.Equals(-1))
                     {
                         int ParameterLed = ViewModel.Input.FonteinParameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int.Value;
-                        double.TryParse(ViewModel.Input.Blootstellingen[BlootstellingIndex].Afstand, NumberStyles.Any, CultureInfo.InvariantCulture, out double Fontein);
+                        double.TryParse(ViewModel.Input.Blootstellingen[BlootstellingIndex].Afstand, NumberStyles.Any, CultureInfo.InvariantCulture, out double FonteinAfstand);
                         double.TryParse(ViewModel.Input.FonteinParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double HoogteSpraywater);
                         // EpsilonIngaand uses the same factor (led 0 → 3, 2 → 7, any other → 5) as
                         // the inslikken/inademen label in the summary and the map circle radius,
@@ -1350,7 +1350,7 @@ namespace RalsaTec
                                 // A distance below the spray height times EpsilonIngaand uses the
                                 // swallow rate, and anything else the inhalation rate. Example:
                                 // elm_hoo 2 with led 0 puts the boundary at 6 m.
-                                if (Fontein < HoogteSpraywater * EpsilonIngaand)
+                                if (FonteinAfstand < HoogteSpraywater * EpsilonIngaand)
                                 {
                                     #region Inslikken
                                     WaterVolume = Grens.Waarde / ViewModel.Input.Blootstellingen[BlootstellingIndex].Inslikken * 1E6;
@@ -1364,7 +1364,7 @@ namespace RalsaTec
                                     // stores it on the exposure, so every redraw overwrites the
                                     // value it held. Example: Duur 60 at a distance equal to that
                                     // product gives 1.2E-10 * 60 * 1E6 * e⁰ = 7.2E-3.
-                                    ViewModel.Input.Blootstellingen[BlootstellingIndex].Inademen = 1.2E-10 * ViewModel.Input.Blootstellingen[BlootstellingIndex].Duur * 1E6 * Math.Exp(-0.05 * (Fontein - (HoogteSpraywater * EpsilonUitgaand)));
+                                    ViewModel.Input.Blootstellingen[BlootstellingIndex].Inademen = 1.2E-10 * ViewModel.Input.Blootstellingen[BlootstellingIndex].Duur * 1E6 * Math.Exp(-0.05 * (FonteinAfstand - (HoogteSpraywater * EpsilonUitgaand)));
                                     WaterVolume = Grens.Waarde / ViewModel.Input.Blootstellingen[BlootstellingIndex].Inademen * 1E6;
                                     #endregion
                                 }
@@ -1373,7 +1373,7 @@ namespace RalsaTec
                                 *     Vandaar de minimale waarde hier zetten op BeginReferentieHoogte, zodat alle getallen kleiner dan dat een uitkomst geven van 0.
                                 *   - Formule voor de concentratieberekening is afgeleid uit ConcentratieGrafiek.Tekenen 
                                 */
-                                double WaterConcentratie = Math.Log10((double)WaterVolume / 1000000 * 100); //naar de kve op 100ml water in plaats van kve op 1m3 water
+                                double WaterConcentratie = Math.Log10(WaterVolume / 1000000 * 100); //naar de kve op 100ml water in plaats van kve op 1m3 water
                                 // Maps the log concentration onto 0..1 of the plot height between
                                 // the two reference exponents. Example: Waarde 1 and Inslikken
                                 // 0.01 give WaterVolume 1E8, which is 1E4 per 100 ml, log 4, and
@@ -1855,18 +1855,18 @@ namespace RalsaTec
                         #region Cirkel tekenen
                         int ParameterLed = ViewModel.Input.FonteinParameters.Where(Parameter => Parameter.Naam.Equals("led")).FirstOrDefault().Int.Value;
                         double.TryParse(ViewModel.Input.FonteinParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double HoogteSpraywater);
-                        int Fontein = 0;
+                        int EpsilonIngaand = 0;
                         if (ParameterLed.Equals(0))
                         {
-                            Fontein = 3;
+                            EpsilonIngaand = 3;
                         }
                         else if (ParameterLed.Equals(2))
                         {
-                            Fontein = 7;
+                            EpsilonIngaand = 7;
                         }
                         else
                         {
-                            Fontein = 5;
+                            EpsilonIngaand = 5;
                         }
 
                         LocationCollection Polygon = new LocationCollection();
@@ -1882,7 +1882,7 @@ namespace RalsaTec
                         {
                             // The radius is the same spray height times 3, 5 or 7 boundary that
                             // separates swallowing from inhaling in the summary.
-                            Polygon.Add(BerekenCirkelPunt(new Location { Latitude = CenterLatitude, Longitude = CenterLongitude }, (HoogteSpraywater * Fontein), i));
+                            Polygon.Add(BerekenCirkelPunt(new Location { Latitude = CenterLatitude, Longitude = CenterLongitude }, (HoogteSpraywater * EpsilonIngaand), i));
                         }
                         SolidColorBrush FillColor = new SolidColorBrush(Colors.Red) { Opacity = 0.25 };
                         MapPolygon PlanPolygon = new MapPolygon
@@ -1924,14 +1924,14 @@ namespace RalsaTec
             // Renders at 96 dpi so one pixel equals one device-independent unit, and sizes are
             // truncated to whole pixels. Measure and Arrange at the canvas's own size place it at
             // the origin, so the image isn't shifted by its position in the layout.
-            RenderTargetBitmap MijnCanvas = new RenderTargetBitmap((int)Canvas.ActualWidth, (int)Canvas.ActualHeight, 96, 96, PixelFormats.Default);
+            RenderTargetBitmap Bitmap = new RenderTargetBitmap((int)Canvas.ActualWidth, (int)Canvas.ActualHeight, 96, 96, PixelFormats.Default);
             Canvas.Measure(new Size((int)Canvas.ActualWidth, (int)Canvas.ActualHeight));
             Canvas.Arrange(new Rect(new Size((int)Canvas.ActualWidth, (int)Canvas.ActualHeight)));
 
-            MijnCanvas.Render(Canvas);
+            Bitmap.Render(Canvas);
 
             PngBitmapEncoder PNGImage = new PngBitmapEncoder();
-            PNGImage.Frames.Add(BitmapFrame.Create(MijnCanvas));
+            PNGImage.Frames.Add(BitmapFrame.Create(Bitmap));
             using (FileStream fileStream = System.IO.File.Create(Pad))
             {
                 PNGImage.Save(fileStream);
@@ -1978,15 +1978,15 @@ namespace RalsaTec
             // Circumference of the parallel at the centre's latitude. At 52° it is about 24.6E6 m,
             // so 10 m east is about 0.00015° of longitude, while 10 m north is about 0.00009° of
             // latitude.
-            double LengteEquator = 2 * Math.PI * Math.Cos((Midden.Latitude / 180) * Math.PI) * Radius;
+            double OmtrekBreedtecirkel = 2 * Math.PI * Math.Cos((Midden.Latitude / 180) * Math.PI) * Radius;
             double upwardCircumferencePosition = Omtrek / 360 * Midden.Latitude;
-            double rightwardCircumferencePosition = LengteEquator / 360 * Midden.Longitude;
+            double rightwardCircumferencePosition = OmtrekBreedtecirkel / 360 * Midden.Longitude;
 
             double upwardDistance = upwardCircumferencePosition + (Math.Sin(HeadingRadians) * Straal);
             double rightwardDistance = rightwardCircumferencePosition + (Math.Cos(HeadingRadians) * Straal);
 
-            Cirkelpunt.Latitude = (double)upwardDistance / (Omtrek / 360);
-            Cirkelpunt.Longitude = (double)rightwardDistance / (LengteEquator / 360);
+            Cirkelpunt.Latitude = upwardDistance / (Omtrek / 360);
+            Cirkelpunt.Longitude = rightwardDistance / (OmtrekBreedtecirkel / 360);
 
             return Cirkelpunt;
         }

@@ -477,8 +477,6 @@ namespace RalsaTec
                         {
                             MaskerUpToDate[GrafiekControl.SelectedIndex] = true;
 
-                            int Tijdstip = ViewModel.Input.ResultaatInstellingen.Tijdstip;
-
                             if (ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen != null)
                             {
                                 if (ViewModel.Input.ResultatenCollectie[ResultaatNummer].Voorzieningen.Count > 0)

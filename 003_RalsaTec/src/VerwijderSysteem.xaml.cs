@@ -42,7 +42,7 @@ namespace RalsaTec
 
         private void Verwijderen(object sender, RoutedEventArgs e)
         {
-            ViewModel VievModel = (ViewModel)DataContext;
+            ViewModel ViewModel = (ViewModel)DataContext;
 
             bool Succes = true;
 

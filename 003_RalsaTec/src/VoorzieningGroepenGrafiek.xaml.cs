@@ -106,23 +106,18 @@ namespace RalsaTec
                             // adding to them.
                             grafiek.Children.Clear();
 
-                            // hoogte takes ActualWidth and breedte takes ActualHeight. The rest of
-                            // the method uses them that way: hoogte for horizontal widths, breedte
-                            // for bar heights.
-                            double hoogte = ScrollViewer.ActualWidth;
-                            double breedte = ScrollViewer.ActualHeight;
+                            double breedte = ScrollViewer.ActualWidth;
+                            double hoogte = ScrollViewer.ActualHeight;
 
                             // Before layout the viewport has zero size. The canvas is then left
                             // empty until the next SizeChanged.
-                            if (hoogte > 0 && breedte > 0)
+                            if (breedte > 0 && hoogte > 0)
                             {
-                                int resultatnummer = ViewModel.Input.ResultaatInstellingen.Tijdstip;
                                 double linker = 0;
 
                                 double debiet = 0,
                                        maximum = 0,
                                        maximumcumulatief = 0,
-                                       balansmaximum = 0,
                                        breedtegrafieken = 0,
                                        hoogtegrafieken = 0;
 
@@ -497,10 +492,10 @@ namespace RalsaTec
                                             }
                                         }
 
-                                        // hoogte is the horizontal extent. Each bar gets an equal
+                                        // breedte is the horizontal extent. Each bar gets an equal
                                         // share of it after 5 px gaps between neighbours. Example:
                                         // 500 px and 4 groups give (500 − 3·5)/4 = 121.25.
-                                        breedtegrafieken = (hoogte - (VoorzieningGroepenResultaten.Count - 1)*5)/
+                                        breedtegrafieken = (breedte - (VoorzieningGroepenResultaten.Count - 1)*5)/
                                                            VoorzieningGroepenResultaten.Count;
 
                                         // Bars never get narrower than 30 px. The canvas then
@@ -606,9 +601,9 @@ namespace RalsaTec
                                                             // The height comes from the running total, not from
                                                             // this parameter alone, and it is scaled to the bar
                                                             // area above the 25 px label row. Example: values 2
-                                                            // and 3, maximum 10, breedte 325 give heights
+                                                            // and 3, maximum 10, hoogte 325 give heights
                                                             // (2/10)·300 = 60 and (5/10)·300 = 150.
-                                                            hoogtegrafieken = (debiet/maximum)*(breedte - 25);
+                                                            hoogtegrafieken = (debiet/maximum)*(hoogte - 25);
 
                                                             String message = string.Empty;
 
@@ -729,12 +724,12 @@ namespace RalsaTec
                                     else
                                     {
                                         // A result set with no groups shows this text filling the
-                                        // whole viewport, width hoogte and height breedte.
+                                        // whole viewport, width breedte and height hoogte.
                                         Label unavailable = new Label()
                                         {
                                             Content = "geen resultaten beschikbaar",
-                                            Height = breedte,
-                                            Width = hoogte,
+                                            Height = hoogte,
+                                            Width = breedte,
                                             HorizontalContentAlignment = HorizontalAlignment.Center,
                                             VerticalContentAlignment = VerticalAlignment.Center,
                                             FontStyle = FontStyles.Italic

@@ -212,7 +212,7 @@ namespace RalsaTec
                                     
                                         // For tool type 2, the afv_opp of every facility, active
                                         // or not, is added to the surface total.
-                                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(Rekentool.Soort.Grondgebruik))
                                         {
                                             foreach (Voorziening OVoorziening in ViewModel.Input.Voorzieningen)
                                             {
@@ -268,21 +268,21 @@ namespace RalsaTec
                                             foreach (OpStraatGebeurtenis OpStraatGebeurtenis
                                                 in WaterOpStraatGebeurtenissen.Take(ViewModel.Static.GrafiekInstellingen.ReeksAantal))
                                             {
-                                                StackPanel LockerTip = new StackPanel();
-                                                LockerTip.Orientation = Orientation.Vertical;
+                                                StackPanel TipStackPanel = new StackPanel();
+                                                TipStackPanel.Orientation = Orientation.Vertical;
                                                 TextBlock TextBlock;
                                                 TextBlock = new TextBlock();
                                                 TextBlock.FontWeight = FontWeights.SemiBold;
                                                 TextBlock.Text = "#" + OpStraatGebeurtenis.N_frq.ToString() + " (" + OpStraatGebeurtenis.N_dat.ToString() + ")";
-                                                LockerTip.Children.Add(TextBlock);
+                                                TipStackPanel.Children.Add(TextBlock);
                                                 TextBlock = new TextBlock();
                                                 TextBlock.Text = "op straat: " + Math.Round(OpStraatGebeurtenis.N_wos, 2, MidpointRounding.AwayFromZero).ToString() + " m³ in " + OpStraatGebeurtenis.N_dnt.ToString() + " minuten";
-                                                LockerTip.Children.Add(TextBlock);
+                                                TipStackPanel.Children.Add(TextBlock);
                                                 TextBlock = new TextBlock();
                                                 TextBlock.Text = "overlast: " + Math.Round(OpStraatGebeurtenis.N_lst, 2, MidpointRounding.AwayFromZero).ToString() + " m³ in " + OpStraatGebeurtenis.N_dnt.ToString() + " minuten";
-                                                LockerTip.Children.Add(TextBlock);
+                                                TipStackPanel.Children.Add(TextBlock);
                                                 Rectangle OpStraat = new Rectangle() {
-                                                    ToolTip = LockerTip,
+                                                    ToolTip = TipStackPanel,
                                                     Width = BarWidth,
                                                     Height = (OpStraatGebeurtenis.N_wos / ReeksVolumeHerberekend) * (GrafiekHeight / 2),
                                                     VerticalAlignment = VerticalAlignment.Bottom,
@@ -305,7 +305,7 @@ namespace RalsaTec
                                                 // visible. Swapping the two Add calls hides the
                                                 // green bar.
                                                 Rectangle Overlast = new Rectangle() {
-                                                    ToolTip = LockerTip,
+                                                    ToolTip = TipStackPanel,
                                                     Width = BarWidth,
                                                     Height = (OpStraatGebeurtenis.N_wos + OpStraatGebeurtenis.N_lst) / ReeksVolumeHerberekend * (GrafiekHeight / 2),
                                                     VerticalAlignment = VerticalAlignment.Bottom,

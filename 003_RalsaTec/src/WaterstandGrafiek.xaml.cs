@@ -831,13 +831,13 @@ namespace RalsaTec
                                                 // the plotted lines, applied to this method's canvas
                                                 // width.
                                                 PointCollection tijdlijn_points = new PointCollection() { new Point() { X = (double)(ViewModel.Input.ResultaatInstellingen.Tijdstip) / (double)(InfiltratieVoorzieningResultaat.TijdVerloop.Count - 1) * ActualGraphWidth, Y = 0 }, new Point() { X = (double)(ViewModel.Input.ResultaatInstellingen.Tijdstip) / (double)(InfiltratieVoorzieningResultaat.TijdVerloop.Count - 1) * ActualGraphWidth, Y = ActualGraphHeight } };
-                                                Polyline t = new Polyline() { Name = "TijdLijn", Points = tijdlijn_points, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Bottom, Stroke = Brushes.Black, StrokeThickness = 1, StrokeDashArray = { 4, 4 } };
+                                                Polyline TijdLijn = new Polyline() { Name = "TijdLijn", Points = tijdlijn_points, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Bottom, Stroke = Brushes.Black, StrokeThickness = 1, StrokeDashArray = { 4, 4 } };
                                                 // The cursor is anchored to the bottom instead of
                                                 // using Canvas.SetTop(58). Its height is
                                                 // ActualHeight - 58, so it covers the same band.
-                                                Canvas.SetBottom(t, 0);
-                                                RenderOptions.SetEdgeMode(t, EdgeMode.Aliased);
-                                                Grafiek.Children.Add(t);
+                                                Canvas.SetBottom(TijdLijn, 0);
+                                                RenderOptions.SetEdgeMode(TijdLijn, EdgeMode.Aliased);
+                                                Grafiek.Children.Add(TijdLijn);
                                             }
 
                                             #region Maakveld

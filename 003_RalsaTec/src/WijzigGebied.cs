@@ -111,10 +111,10 @@ namespace RalsaTec
             // changes SelectedItems while the loop runs.
             List<VoorzieningGroep> Selecteditemen = VoorzieningGroepenTabel.SelectedItems.Cast<VoorzieningGroep>().ToList();
 
-            foreach (var Voorzieningieninvulling in Selecteditemen)
+            foreach (var VoorzieningGroep in Selecteditemen)
             {
-                VoorzieningGroepen.Remove(Voorzieningieninvulling);
-                Gebied.Groepen.Add(Voorzieningieninvulling);
+                VoorzieningGroepen.Remove(VoorzieningGroep);
+                Gebied.Groepen.Add(VoorzieningGroep);
                 // Keeps the area's groups in the order of Model.Input.VoorzieningGroepen; a group
                 // missing from that list gets index -1 and sorts first.
                 Gebied.Groepen = new ObservableCollection<VoorzieningGroep>(Gebied.Groepen.OrderBy(Model.Input.VoorzieningGroepen.IndexOf));
@@ -125,11 +125,11 @@ namespace RalsaTec
             ViewModel Model = (ViewModel)DataContext;
             List<VoorzieningGroep> Selecteditemen = GebiedVoorzieningGroepenTabel.SelectedItems.Cast<VoorzieningGroep>().ToList();
 
-            foreach (var Voorzieningieninvulling in Selecteditemen)
+            foreach (var VoorzieningGroep in Selecteditemen)
             {
-                Gebied.Groepen.Remove(Voorzieningieninvulling);
+                Gebied.Groepen.Remove(VoorzieningGroep);
                 Gebied.Groepen = new ObservableCollection<VoorzieningGroep>(Gebied.Groepen);
-                VoorzieningGroepen.Add(Voorzieningieninvulling);
+                VoorzieningGroepen.Add(VoorzieningGroep);
                 // Assigning through the property raises PropertyChanged, so the left grid rebinds
                 // to the re-sorted list in master order.
                 VoorzieningGroepen = new ObservableCollection<VoorzieningGroep>(VoorzieningGroepen.OrderBy(Model.Input.VoorzieningGroepen.IndexOf));

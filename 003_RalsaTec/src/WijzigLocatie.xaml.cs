@@ -40,33 +40,33 @@ namespace RalsaTec
 
         private void Wijzigen(object sender, RoutedEventArgs e)
         {
-            ViewModel Static = (ViewModel)DataContext;
+            ViewModel ViewModel = (ViewModel)DataContext;
 
             if (!string.IsNullOrEmpty(Locatie.Naam) && Locatie.Naam.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0)
             {
                 string Directory = string.Empty;
 
-                string Directory2 = string.Empty;
+                string GroepDirectory = string.Empty;
 
                 bool Succes = true;
 
                 // The group at index 0 keeps its locations directly in the experiments folder;
                 // every other group gets a subfolder named after the group.
-                if (Static.Static.LocatieGroepen.IndexOf(Locatie.Groep).Equals(0))
+                if (ViewModel.Static.LocatieGroepen.IndexOf(Locatie.Groep).Equals(0))
                 {
-                    Directory = System.IO.Path.Combine(Static.Static.Instellingen.ProevenDirectory, Locatie.Naam);
+                    Directory = System.IO.Path.Combine(ViewModel.Static.Instellingen.ProevenDirectory, Locatie.Naam);
                 }
                 else
                 {
-                    Directory2 = System.IO.Path.Combine(Static.Static.Instellingen.ProevenDirectory, Locatie.Groep.Naam);
-                    Directory = System.IO.Path.Combine(Directory2, Locatie.Naam);
+                    GroepDirectory = System.IO.Path.Combine(ViewModel.Static.Instellingen.ProevenDirectory, Locatie.Groep.Naam);
+                    Directory = System.IO.Path.Combine(GroepDirectory, Locatie.Naam);
                 }
 
                 try
                 {
                     // The final folder name must not be blacklisted, and a slash is refused
                     // because Path.Combine would otherwise build a nested folder from it.
-                    if (!Static.Static.ZwarteLijst.Contains(new DirectoryInfo(Directory).Name) && !Locatie.Naam.Contains("/"))
+                    if (!ViewModel.Static.ZwarteLijst.Contains(new DirectoryInfo(Directory).Name) && !Locatie.Naam.Contains("/"))
                     {
                         // An existing folder is only a conflict when it is not the location's own
                         // folder; the case-insensitive compare lets a rename that only changes
@@ -116,7 +116,7 @@ namespace RalsaTec
                                     // Calculation tool and type are stored as list indices, so
                                     // reordering those lists changes what existing files point to;
                                     // a missing entry writes -1.
-                                    writer.WriteElementString("rekentool", Static.Static.Rekentools.IndexOf(Locatie.Rekentool).ToString());
+                                    writer.WriteElementString("rekentool", ViewModel.Static.Rekentools.IndexOf(Locatie.Rekentool).ToString());
                                     writer.WriteElementString("type", Locatie.Rekentool.Typen.IndexOf(Locatie.Type).ToString());
 
                                     writer.WriteStartElement("coordinaten");

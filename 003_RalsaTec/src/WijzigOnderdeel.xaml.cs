@@ -351,7 +351,7 @@ namespace RalsaTec
                                         // in its list at the moment the rows are built. If either
                                         // list is reordered afterwards, the binding reads the
                                         // wrong parameter until SoortWijzigen runs again.
-                                        Binding Multibinding = new Binding()
+                                        Binding VormBinding = new Binding()
                                         {
                                             Source = this,
                                             Path = new PropertyPath("Variant.BeginWaarden[" + Variant.BeginWaarden.IndexOf(SysteemOnderdeel) + "].SysteemOnderdeelParameters[" + Index + "].BeginWaarde"),
@@ -362,15 +362,15 @@ namespace RalsaTec
 
                                         if (SysteemOnderdeelParameter.Code.Equals("elm_tal"))
                                         {
-                                            Multibinding.Converter = new TrapeziumConverter();
+                                            VormBinding.Converter = new TrapeziumConverter();
                                         }
                                         else if (SysteemOnderdeelParameter.Code.Equals("elm_hoo") || SysteemOnderdeelParameter.Code.Equals("elm_bre"))
                                         {
-                                            Multibinding.Converter = new IntBoolInverseConverter();
+                                            VormBinding.Converter = new IntBoolInverseConverter();
                                         }
                                         else if (SysteemOnderdeelParameter.Code.Equals("elm_dia") || SysteemOnderdeelParameter.Code.Equals("elm_bod"))
                                         {
-                                            Multibinding.Converter = new IntBoolConverter();
+                                            VormBinding.Converter = new IntBoolConverter();
                                         }
 
                                         // The same Binding object feeds both MultiBindings and,
@@ -378,14 +378,14 @@ namespace RalsaTec
                                         // converter chosen above runs first on the shape value.
                                         // multibind then turns the result into a row height and
                                         // multibind2 into a visibility.
-                                        multibind.Bindings.Add(Multibinding);
-                                        multibind2.Bindings.Add(Multibinding);
+                                        multibind.Bindings.Add(VormBinding);
+                                        multibind2.Bindings.Add(VormBinding);
 
                                         // elm_tal keeps its row and is only enabled or disabled by
                                         // the shape. The other four codes are shown or hidden.
                                         if (SysteemOnderdeelParameter.Code.Equals("elm_tal"))
                                         {
-                                            waardeTextBox.SetBinding(IsEnabledProperty, Multibinding);
+                                            waardeTextBox.SetBinding(IsEnabledProperty, VormBinding);
                                         }
                                         else
                                         {

@@ -36,10 +36,10 @@ namespace RalsaTec
             var _textboxs = OppervlakGegevens.Children.OfType<TextBox>();
             foreach (var textboxitem in _textboxs)
             {
-                var bindingGroup = textboxitem.GetBindingExpression(TextBox.TextProperty);
+                var bindingExpression = textboxitem.GetBindingExpression(TextBox.TextProperty);
                 // One text box with a validation error is enough to refuse the whole edit, so the
                 // loop stops at the first one.
-                if (bindingGroup.HasValidationError)
+                if (bindingExpression.HasValidationError)
                 {
                     IsValid = false;
                     break;

@@ -61,12 +61,12 @@ namespace RalsaTec
                     {
                         // A description that parses as a number is rejected; only non-numeric
                         // names are accepted for a new facility.
-                        if (!double.TryParse(this.Voorziening.Omschrijving, NumberStyles.Any, CultureInfo.InvariantCulture, out double RefOpp))
+                        if (!double.TryParse(this.Voorziening.Omschrijving, NumberStyles.Any, CultureInfo.InvariantCulture, out _))
                         {
                             // The result of TryParse is discarded: if "ref_opp" is not a number,
                             // the area becomes 0 and the divisions below yield Infinity or NaN,
                             // which are stored as text.
-                            _ = double.TryParse(this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double BrgOpp);
+                            _ = double.TryParse(this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ref_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double RefOpp);
                             double InhBak = 0;
                             // "brg_bak" is only recalculated when "inh_bak" is visible; otherwise
                             // its stored value is left unchanged.
@@ -75,7 +75,7 @@ namespace RalsaTec
                                 _ = double.TryParse(this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("inh_bak")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out InhBak);
                                 // Storage per area, scaled by 1000. Example: inh_bak 50 over
                                 // ref_opp 200 gives 0.25 * 1000 = 250.
-                                this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double = ((InhBak / BrgOpp) * 1000.0).ToString(CultureInfo.InvariantCulture);
+                                this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double = ((InhBak / RefOpp) * 1000.0).ToString(CultureInfo.InvariantCulture);
                             }
                             // "deb_led" is only recalculated when "wat_vra" is visible. InhBak is
                             // reused here to hold the "wat_vra" value.
@@ -85,7 +85,7 @@ namespace RalsaTec
                                 // Divide by 1000, divide by the area, multiply by 1000, then
                                 // divide by 24. Example: wat_vra 4800 over ref_opp 200 gives 4.8 /
                                 // 200 * 1000 / 24 = 1.
-                                this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("deb_led")).FirstOrDefault().Double = (((InhBak / 1000.0) / BrgOpp) * 1000.0 / 24.0).ToString(CultureInfo.InvariantCulture);
+                                this.Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("deb_led")).FirstOrDefault().Double = (((InhBak / 1000.0) / RefOpp) * 1000.0 / 24.0).ToString(CultureInfo.InvariantCulture);
                             }
 
                             // The entry at the index passed to the constructor is replaced, not

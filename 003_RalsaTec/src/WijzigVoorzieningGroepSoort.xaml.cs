@@ -181,9 +181,9 @@ namespace RalsaTec
                     { // Doorloop alle records
                         foreach (var OnderdeelParameter in SysteemOnderdeel.SysteemOnderdeelParameters) // Doorloop alle records
                         { // Doorloop alle records
-                            var Skip = true; // Variabele
+                            var Zichtbaar = true; // Variabele
 
-                            // If the type has no components or none with this description, Skip
+                            // If the type has no components or none with this description, Zichtbaar
                             // stays true and every parameter counts. A matched component that is
                             // not added counts none of its parameters. Otherwise the matching
                             // parameter's Default decides, and a parameter without a match still
@@ -196,17 +196,17 @@ namespace RalsaTec
                                     { // Controle
                                         if (this.SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault() is not null) // Controle
                                         { // Controle
-                                            Skip = this.SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault().Default; // Bepaal parameters
+                                            Zichtbaar = this.SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault().Default; // Bepaal parameters
                                         } // Controle
                                     } // Controle
                                     else // Controle overig
                                     { // Controle overig
-                                        Skip = false;
+                                        Zichtbaar = false;
                                     } // Controle overig
                                 } // Controle
                             } // Controle
 
-                            if (Skip) // Controle
+                            if (Zichtbaar) // Controle
                             { // Controle
                                 I++; // Variabele
 
@@ -223,9 +223,9 @@ namespace RalsaTec
                                             // TryParse leaves 0 when the text does not parse, so
                                             // an unreadable starting value is handled the same as
                                             // 0.
-                                            int.TryParse(OnderdeelParameter.BeginWaarde, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var script); // Script
+                                            int.TryParse(OnderdeelParameter.BeginWaarde, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var Vorm); // Script
 
-                                            if (script.Equals(0)) // Controle
+                                            if (Vorm.Equals(0)) // Controle
                                             { // Controle
                                                 I--; // Variabele
                                             } // Controle
@@ -241,9 +241,9 @@ namespace RalsaTec
                                     } // Controle
                                     else // Controle overig
                                     { // Controle overig
-                                        int.TryParse(OnderdeelParameter.BeginWaarde, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var script); // Script
+                                        int.TryParse(OnderdeelParameter.BeginWaarde, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var Vorm); // Script
 
-                                        if (script.Equals(0)) // Controle
+                                        if (Vorm.Equals(0)) // Controle
                                         { // Controle
                                             I--; // Variabele
                                         } // Controle
@@ -293,7 +293,7 @@ namespace RalsaTec
 
                             foreach (var OnderdeelParameter in SysteemOnderdeel.SysteemOnderdeelParameters) // Doorloop alle records
                             { // Doorloop alle records
-                                var Skip = true; // Variabele
+                                var Zichtbaar = true; // Variabele
 
                                 // Toevoegen was already checked for this component, so only
                                 // Default decides here, as in the counting pass.
@@ -303,12 +303,12 @@ namespace RalsaTec
                                     { // Controle
                                         if (this.SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault() is not null) // Controle
                                         { // Controle
-                                            Skip = this.SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault().Default; // Bepaal parameters
+                                            Zichtbaar = this.SysteemOnderdeelSoort.SysteemOnderdelen.Where(Parameter => Parameter.Omschrijving.Equals(SysteemOnderdeel.Omschrijving)).FirstOrDefault().SysteemOnderdeelParameters.Where(SubParameter => SubParameter.Code.Equals(OnderdeelParameter.Code)).FirstOrDefault().Default; // Bepaal parameters
                                         } // Controle
                                     } // Controle
                                 } // Controle
 
-                                if (Skip) // Controle
+                                if (Zichtbaar) // Controle
                                 { // Controle
                                     var Rij = new System.Windows.Controls.RowDefinition() { Height = new System.Windows.GridLength(35) }; // Rij
 
@@ -373,9 +373,9 @@ namespace RalsaTec
 
                                             var MultiBindingBool = new System.Windows.Data.MultiBinding() { UpdateSourceTrigger = System.Windows.Data.UpdateSourceTrigger.PropertyChanged, Mode = System.Windows.Data.BindingMode.TwoWay, Converter = new BoolStringVisibilityConverter() }; // Variabele
 
-                                            var I_1 = this.SysteemOnderdeelVariant.BeginWaarden[K].SysteemOnderdeelParameters.IndexOf(this.SysteemOnderdeelVariant.BeginWaarden[K].SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals("elm_vrm")).FirstOrDefault()); // Variabele
+                                            var VormIndex = this.SysteemOnderdeelVariant.BeginWaarden[K].SysteemOnderdeelParameters.IndexOf(this.SysteemOnderdeelVariant.BeginWaarden[K].SysteemOnderdeelParameters.Where(Parameter => Parameter.Code.Equals("elm_vrm")).FirstOrDefault()); // Variabele
 
-                                            var BeginWaarde = new System.Windows.Data.Binding() { Source = this, Path = new System.Windows.PropertyPath("SysteemOnderdeelVariant.BeginWaarden[" + K + "].SysteemOnderdeelParameters[" + I_1 + "].BeginWaarde"), ValidatesOnExceptions = true, UpdateSourceTrigger = System.Windows.Data.UpdateSourceTrigger.PropertyChanged, Mode = System.Windows.Data.BindingMode.TwoWay }; // Startwaarde
+                                            var BeginWaarde = new System.Windows.Data.Binding() { Source = this, Path = new System.Windows.PropertyPath("SysteemOnderdeelVariant.BeginWaarden[" + K + "].SysteemOnderdeelParameters[" + VormIndex + "].BeginWaarde"), ValidatesOnExceptions = true, UpdateSourceTrigger = System.Windows.Data.UpdateSourceTrigger.PropertyChanged, Mode = System.Windows.Data.BindingMode.TwoWay }; // Startwaarde
 
                                             if (OnderdeelParameter.Code.Equals("elm_tal")) // Controle
                                             { // Controle

@@ -33,7 +33,7 @@ namespace RalsaTec {
         }
 
         public async Task<MessageDialogResult> ShowMessage(string title, string message, MessageDialogStyle dialogStyle) {
-            MahApps.Metro.Controls.MetroWindow window = (MahApps.Metro.Controls.MetroWindow)this;
+            MahApps.Metro.Controls.MetroWindow window = this;
             window.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;
             return await DialogManager.ShowMessageAsync(window, title, message, dialogStyle, window.MetroDialogOptions);
         }
