@@ -163,7 +163,7 @@ namespace RalsaTec
                                       InputParameter.Naam.Equals("drl2_aan") ||
                                       InputParameter.Naam.Equals("drl_klep_aan") ||
                                       InputParameter.Naam.Equals("drl2_klep_aan") ||
-                                      InputParameter.Naam.Equals("lst_aan")) && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                      InputParameter.Naam.Equals("lst_aan")) && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                     {
                                         Plattegrond.BestemmingenTekenen();
                                         DoorsnedenBestemmingenTekenen();
@@ -270,7 +270,7 @@ namespace RalsaTec
                                         // "straat". InputWaarde is still 0 here, so the result is
                                         // the plain sum, for example 120 + 80 = 200.
                                         Voorziening riool = ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Omschrijving.Equals("riool")).FirstOrDefault();
-                                        if (riool != null && !ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                        if (riool != null && !ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                         {
                                             if (!riool.Onderdeel.VastOppervlak)
                                             {
@@ -419,7 +419,7 @@ namespace RalsaTec
                                     // tool, for levels, storage values, and for element height or
                                     // level on ground-level groups (Niveau 0). A threshold height
                                     // redraws only the destinations.
-                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2)) //INFILTRATIE REKENTOOL
+                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik)) //INFILTRATIE REKENTOOL
                                     {
                                         if (InputParameter.Naam.Equals("mvd_niv") ||
                                             InputParameter.Naam.Equals("bod_niv") ||

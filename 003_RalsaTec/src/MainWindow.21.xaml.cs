@@ -151,7 +151,7 @@ namespace RalsaTec
                 // show at the next draw.
                 if (SimulatieActief == true)
                 {
-                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                     {
                         this.Plattegrond.PlattegrondKleurenAanpassen();
                         DoorsnedenTekenen(sender, e);

@@ -36,7 +36,7 @@ namespace RalsaTec
             // The list is always replaced, so it ends up empty when the active tool is not type 2
             // or no file matches.
             ViewModel.Input.Relaties = new ObservableCollection<Relatie>();
-            if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+            if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
             {
 
                 var info = new DirectoryInfo(ViewModel.Static.Instellingen.ActieveSimulatie.Pad);
@@ -295,7 +295,7 @@ namespace RalsaTec
 
             if (SimulatieActief)
             {
-                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                 {
                     DoorsnedenTekenen(sender, e);
                     if (WaterbalansControl.SelectedItem is TabItem waterbalans_item)

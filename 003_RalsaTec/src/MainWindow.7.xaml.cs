@@ -538,7 +538,7 @@ namespace RalsaTec
 
                     // SimulatieOpenen sets Plattegrond to null, so for type 2 tools it must be
                     // assigned again during loading before it is shown here.
-                    if (this.ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                    if (this.ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                     {
                         this.Plattegrond.Show();
 

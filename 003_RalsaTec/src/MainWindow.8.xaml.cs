@@ -88,7 +88,7 @@ namespace RalsaTec
                 }
 
                 //Plattegrond initialiseren.
-                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                 {
                     Dispatcher.Invoke(new Action(() =>
                     {
@@ -211,7 +211,7 @@ namespace RalsaTec
                             double AfkoppelPercentage = 0;
 
                             //XML: gemaaktkeuzes
-                            if (!ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                            if (!ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                             {
                                 Dispatcher.Invoke(new Action(() =>
                                 {
@@ -566,12 +566,12 @@ namespace RalsaTec
                                 // oppervlak " check. "onverhard oppervlak" contains "verhard
                                 // oppervlak", so reversing the two checks would leave a stray "on"
                                 // in the name.
-                                if (VoorzieningOmschrijving.Contains("onverhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                if (VoorzieningOmschrijving.Contains("onverhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                 {
                                     VoorzieningOmschrijving = VoorzieningOmschrijving.Replace("onverhard oppervlak ", "");
                                 }
 
-                                if (VoorzieningOmschrijving.Contains("verhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                if (VoorzieningOmschrijving.Contains("verhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                 {
                                     VoorzieningOmschrijving = VoorzieningOmschrijving.Replace("verhard oppervlak ", "");
                                 }
@@ -591,7 +591,7 @@ namespace RalsaTec
 
                                 // Only type 2 files carry a group attribute. For other types the
                                 // group stays empty, and matching below is by name alone.
-                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                 {
                                     try
                                     {
@@ -610,7 +610,7 @@ namespace RalsaTec
                                 {
                                 }
 
-                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                 {
                                     // In type 2, facilities of group D whose name contains
                                     // "voorziening", and all facilities of group S, are matched as
@@ -677,7 +677,7 @@ namespace RalsaTec
                                                 // level: bod_niv = mvd_niv − brg_bak / 1000.
                                                 // Example: mvd_niv 2.5 and brg_bak 300 give bod_niv
                                                 // 2.2.
-                                                if (VoorzieningParameter.Name.Equals("brg_bak") && Build < 2 && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                                if (VoorzieningParameter.Name.Equals("brg_bak") && Build < 2 && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                                 {
                                                     if (ViewModel.Input.Voorzieningen[VoorzieningIndex].Groep.Groep.Code.Equals("S") && ViewModel.Input.Voorzieningen[VoorzieningIndex].Groep.Soort.Code.Equals("b"))
                                                     {
@@ -851,7 +851,7 @@ namespace RalsaTec
                                                                         }
                                                                     }
                                                                 }
-                                                                else if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2) && ViewModel.Input.Voorzieningen[VoorzieningIndex].Groep.Groep.Code.Equals("S"))
+                                                                else if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik) && ViewModel.Input.Voorzieningen[VoorzieningIndex].Groep.Groep.Code.Equals("S"))
                                                                 {
                                                                     if (VoorzieningParameter.Name.Equals("led"))
                                                                     {
@@ -1456,7 +1456,7 @@ namespace RalsaTec
                         }
 
                         //XML: plattegrond
-                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                         {
                             try
                             {

@@ -311,7 +311,7 @@ namespace RalsaTec
                         // Land use, areas and the grid plan are only written for calculation tool
                         // type 2. For other types these sections are missing from the file
                         // altogether.
-                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                         {
                             xml.WriteStartElement("grondgebruiken");
 

@@ -365,8 +365,8 @@ namespace RalsaTec
                                     if (VoorzieningOmschrijving.Equals("infiltratie cunet") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(1)) { VoorzieningOmschrijving = "voorziening cunet"; }
                                     // Type 2 strips the surface prefix. "onverhard" is handled
                                     // first because "verhard oppervlak" is also contained in it.
-                                    if (VoorzieningOmschrijving.Contains("onverhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2)) { VoorzieningOmschrijving = VoorzieningOmschrijving.Replace("onverhard oppervlak ",""); }
-                                    if (VoorzieningOmschrijving.Contains("verhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2)) { VoorzieningOmschrijving = VoorzieningOmschrijving.Replace("verhard oppervlak ",""); }
+                                    if (VoorzieningOmschrijving.Contains("onverhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik)) { VoorzieningOmschrijving = VoorzieningOmschrijving.Replace("onverhard oppervlak ",""); }
+                                    if (VoorzieningOmschrijving.Contains("verhard oppervlak") && ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik)) { VoorzieningOmschrijving = VoorzieningOmschrijving.Replace("verhard oppervlak ",""); }
 
                                     if (VoorzieningOmschrijving.Equals("voorziening element") && ViewModel.Static.Instellingen.ActieveRekentool.Proeven) { VoorzieningOmschrijving = "element";  }
                                     if (VoorzieningOmschrijving.Equals("voorziening cunet") && ViewModel.Static.Instellingen.ActieveRekentool.Proeven) { VoorzieningOmschrijving = "cunet"; }
@@ -384,7 +384,7 @@ namespace RalsaTec
                                     // default pair, so it falls back to index 0.
                                     if (GebiedenList.Contains(VoorzieningNummer))
                                     {
-                                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                        if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                         {
                                             // In type 2 the facility is matched by both
                                             // description and group. That lets the same
@@ -675,7 +675,7 @@ namespace RalsaTec
                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault() != null) { double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BergingBovenBak); }
                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault() != null) { double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BergingWaterOpStraat); }
                                 
-                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                 {
                                     if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault() != null && Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null)
                                     {
@@ -782,7 +782,7 @@ namespace RalsaTec
                                                 {
                                                     double BergingWaterOpStraatInclusiefMaaiveld = 0;
 
-                                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                                     {
                                                         BergingWaterOpStraatInclusiefMaaiveld = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null ? BergingWaterOpStraat : (BergingWaterOpStraat - BemalingsNiveau) * 1000;
                                                     }
@@ -869,7 +869,7 @@ namespace RalsaTec
                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault() != null) { double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_bak")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BergingBovenBak); }
                                 if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault() != null) { double.TryParse(Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out BergingWaterOpStraat); }
                                 
-                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                 {
                                     if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("brg_wos")).FirstOrDefault() != null && Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null)
                                     {
@@ -940,7 +940,7 @@ namespace RalsaTec
                                                 {
                                                     double BergingWaterOpStraatInclusiefMaaiveld = 0;
 
-                                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+                                                    if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
                                                     {
                                                         BergingWaterOpStraatInclusiefMaaiveld = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault() != null ? BergingWaterOpStraat : (BergingWaterOpStraat - BemalingsNiveau) * 1000;
                                                     }

@@ -15,7 +15,7 @@ namespace RalsaTec
     /// </summary>
     private void PutDimensiesBerekenen(Voorziening Voorziening)
     {
-      if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(2))
+      if (ViewModel.Static.Instellingen.ActieveRekentool.Type.Equals(RalsaTec.Rekentool.Soort.Grondgebruik))
       {
         if (Voorziening.Groep.Groep.Code.Equals("S") && Voorziening.Groep.Soort.Code.Equals("b"))
         {
