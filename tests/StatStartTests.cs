@@ -122,7 +122,8 @@ namespace Tests
             dag1[5] = dag1[6] = 20;
             string map = Map("c.xml", 2023, 1,
                 new[] { Uren(0), Uren(0) },
-                new[] { dag1, Uren(0) });
+                new[] { dag1, Uren(0) },
+                new[] { Uren(0), Uren(20) });
             double[,] grens = new double[10, 6];
             grens[0, 0] = 10;
 
@@ -133,9 +134,13 @@ namespace Tests
             Assert.Empty(uur.SelectNodes(string.Format(pad, "001")).Cast<XmlNode>());
             XmlNode[] geb = uur.SelectNodes(string.Format(pad, "002")).Cast<XmlNode>().ToArray();
             Assert.Equal(2, geb.Length);
-            Assert.Equal(new[] { "00", "50", "50" }, new[] { "G_time", "G_M1dT", "G_M2dT" }.Select(a => geb[0].Attributes[a].Value));
+            // Three hours above the threshold last three hours, net and gross.
+            Assert.Equal(new[] { "00", "000003", "000003", "50", "50" }, new[] { "G_time", "G_dnt", "G_dbr", "G_M1dT", "G_M2dT" }.Select(a => geb[0].Attributes[a].Value));
             // The second event starts after two quiet hours, and its peaks hold only its own hours.
             Assert.Equal(new[] { "05", "00002", "20", "20" }, new[] { "G_time", "G_top", "G_M1dT", "G_M2dT" }.Select(a => geb[1].Attributes[a].Value));
+            // A daily mean above the threshold on the last day is an event too.
+            XmlNode dag = Lees(Path.Combine(map, "RT_s_ECO_dag.xml")).SelectSingleNode(string.Format(pad, "003"));
+            Assert.Equal("20230102", dag.Attributes["G_dat"].Value);
         }
     }
 }

@@ -1121,8 +1121,8 @@ namespace DalveNex
                                             geb.Geb_Time = Convert.ToInt32(h);
 
                                             a = 0;
-                                            ln = 1;
-                                            normd_ = 1;
+                                            ln = 0;
+                                            normd_ = 0;
                                             geebd = false;
                                             first = false;
 
@@ -1294,7 +1294,7 @@ namespace DalveNex
                                 // Sized with the same +10 slack as the hourly Xs, for the window
                                 // sums past dagtot.
                                 double[] Xs = new double[k + 10];
-                                for (int i = 0; i < k; i++)
+                                for (int i = 0; i <= k; i++)
                                 {
                                     b = 0;
                                     maand = date_month[i];
