@@ -23,6 +23,7 @@ namespace RalsaTec
         {
             // Laat toe om te kijken welke project elke simulatie heeft.
             var ProjectSelectie = ProjectenBoom.SelectedItem as TreeViewItem;
+            if (ProjectSelectie == null) return;
 
             // Met het mapnaam aan de variabelen gegeven, kunnen we de mappaden opstellen.
             var ProjectGroepPad = string.Empty;

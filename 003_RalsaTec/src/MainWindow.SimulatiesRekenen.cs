@@ -552,9 +552,9 @@ namespace RalsaTec
 									}
 								}
 							}
-
-							InloopItem.TypeOppervlak = TypeOppervlak;
 						}
+
+						InloopItem.TypeOppervlak = TypeOppervlak;
 					}
 					else
 					{

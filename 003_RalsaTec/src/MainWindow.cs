@@ -641,6 +641,7 @@ namespace RalsaTec
         private void SimulatieVerwijderen(object sender, RoutedEventArgs e)
         {
             TreeViewItem SelectedItem = ProjectenBoom.SelectedItem as TreeViewItem;
+            if (SelectedItem == null) return;
             string ProjectPad = string.Empty;
 
             if (SelectedItem.Parent.Equals(ProjectenBoom))

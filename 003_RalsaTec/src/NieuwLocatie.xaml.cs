@@ -162,6 +162,10 @@ namespace RalsaTec
                 { 
                     ShowMessage("FOUT", "Locatienaam te lang.", MessageDialogStyle.Affirmative).ConfigureAwait(false);
                 }
+                catch (Exception Fout) when (Fout is IOException || Fout is UnauthorizedAccessException)
+                {
+                    ShowMessage("FOUT", Fout.Message, MessageDialogStyle.Affirmative).ConfigureAwait(false);
+                }
             }
             else
             {

@@ -23,7 +23,7 @@ namespace RalsaTec
         {
             ViewModel ViewModel = (ViewModel)this.DataContext;
 
-            if (!string.IsNullOrEmpty(this.Project.Naam))
+            if (!string.IsNullOrEmpty(this.Project.Naam) && this.Project.Naam.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
             {
                 string NieuwProject = string.Empty;
                 string NieuweGroep = string.Empty;
@@ -97,6 +97,10 @@ namespace RalsaTec
                 catch (PathTooLongException)
                 {
                     this.ShowMessage("FOUT", "Projectnaam te lang.", MessageDialogStyle.Affirmative).ConfigureAwait(false);
+                }
+                catch (Exception Fout) when (Fout is IOException || Fout is UnauthorizedAccessException)
+                {
+                    this.ShowMessage("FOUT", Fout.Message, MessageDialogStyle.Affirmative).ConfigureAwait(false);
                 }
             }
             else { this.ShowMessage("FOUT", "Ongeldige projectnaam", MessageDialogStyle.Affirmative).ConfigureAwait(false); }
