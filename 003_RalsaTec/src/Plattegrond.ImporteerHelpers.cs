@@ -49,10 +49,9 @@ namespace RalsaTec
 					if (!string.IsNullOrWhiteSpace(Parameter.Result))
 					{
 						double n;
-						// TryParse leaves n at 0 when the text cannot be read as a number. The
-						// invariant culture means only a dot is accepted as the decimal separator,
-						// so "24,5" gives 0.
-						double.TryParse(Parameter.Result, NumberStyles.Any, CultureInfo.InvariantCulture, out n);
+						// TryParse leaves n at 0 when the text cannot be read as a number. A
+						// decimal comma is read as a dot, so "24,5" gives 24.5.
+						double.TryParse(Parameter.Result.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out n);
 						ViewModel.Input.Plattegrond.RasterLengte = n;
 						// Only a positive grid length starts the import, so 0, negative and
 						// unreadable input all stop here.

@@ -70,8 +70,8 @@ namespace RalsaTec
                         string bovengrondsSoort = bovengrondsCode[1].ToString();
                         // The description sits 37 columns to the right of the code cell in the
                         // same row. For example, kolom 0 reads column 39 (AM) next to the code in
-                        // column 2 (B).
-                        string bovengrondsOmschrijving = BovengrondsSheet.Cells[rij + 2, kolom + 2 + 37].Value2.ToString();
+                        // column 2 (B). An empty description cell reads as "".
+                        string bovengrondsOmschrijving = Convert.ToString((object)BovengrondsSheet.Cells[rij + 2, kolom + 2 + 37].Value2);
 
                         // Groups are keyed by description, not by code. Every cell with the same
                         // description joins one group, and only its first cell's code decides
@@ -120,7 +120,7 @@ namespace RalsaTec
 
                         string ondergrondsGroep = ondergrondsCode[0].ToString();
                         string ondergrondsSoort = ondergrondsCode[1].ToString();
-                        string ondergrondsOmschrijving = OndergrondsSheet.Cells[rij + 2, kolom + 2 + 37].Value2.ToString();
+                        string ondergrondsOmschrijving = Convert.ToString((object)OndergrondsSheet.Cells[rij + 2, kolom + 2 + 37].Value2);
 
                         // The lookup runs over the same list as the above-ground pass. An
                         // underground description that matches an above-ground one is added to

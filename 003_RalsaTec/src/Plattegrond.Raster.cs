@@ -266,7 +266,7 @@ namespace RalsaTec
                     double WaardeDouble;
                     // If the text does not parse, WaardeDouble is 0 and 0 is written. Empty text
                     // is not rejected here.
-                    double.TryParse(Parameter.Result, NumberStyles.Any, CultureInfo.InvariantCulture, out WaardeDouble);
+                    double.TryParse(Parameter.Result.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out WaardeDouble);
 
                     foreach (VoorzieningGroep Groep in ViewModel.Input.Plattegrond.Selectie)
                     {
@@ -296,7 +296,7 @@ namespace RalsaTec
                 if (Parameter.Result != null)
                 {
                     double WaardeDouble;
-                    double.TryParse(Parameter.Result, NumberStyles.Any, CultureInfo.InvariantCulture, out WaardeDouble);
+                    double.TryParse(Parameter.Result.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out WaardeDouble);
 
                     foreach (VoorzieningGroep Groep in ViewModel.Input.Plattegrond.Selectie)
                     {
@@ -332,7 +332,7 @@ namespace RalsaTec
                 if (!string.IsNullOrWhiteSpace(Parameter.Result))
                 {
                     double WaardeDouble;
-                    double.TryParse(Parameter.Result, NumberStyles.Any, CultureInfo.InvariantCulture, out WaardeDouble);
+                    double.TryParse(Parameter.Result.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out WaardeDouble);
 
                     // The parsed value is stored even when it is 0 or negative, but surfaces and
                     // sizes are only recalculated for positive lengths.
@@ -342,8 +342,9 @@ namespace RalsaTec
                     {
                         foreach (VoorzieningGroep Groep in ViewModel.Input.VoorzieningGroepen)
                         {
-                            // Only groups whose first cell is on level 0 get derived sizes.
-                            if (Groep.Rechthoeken[0].Niveau.Equals(0))
+                            // Only groups whose first cell is on level 0 get derived sizes; a
+                            // group whose cells a smaller grid removed has none.
+                            if (Groep.Rechthoeken.Count > 0 && Groep.Rechthoeken[0].Niveau.Equals(0))
                             {
                                 List<int> Rijen = new List<int>();
                                 List<int> Kolommen = new List<int>();

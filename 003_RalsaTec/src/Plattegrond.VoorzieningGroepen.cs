@@ -504,7 +504,7 @@ namespace RalsaTec
                         if (Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault() != null)
                         {
                             int? Vergelijking = Voorziening.Parameters.Where(Parameter => Parameter.Naam.Equals("ovl")).FirstOrDefault().Int;
-                            if (Vergelijking.Equals(ViewModel.Input.Voorzieningen.IndexOf(ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Groep.Equals(Groep)).FirstOrDefault())))
+                            if (Vergelijking.Equals(ViewModel.Input.Voorzieningen.IndexOf(ViewModel.Input.Voorzieningen.Where(Parameter => Parameter.Groep.Equals(ViewModel.Input.Plattegrond.Selectie[0])).FirstOrDefault())))
                             {
                                 OverloopLengteBerekenen(Voorziening);
                             }
@@ -591,11 +591,15 @@ namespace RalsaTec
                 ViewModel.Input.Voorzieningen.RemoveAt(VoorzieningIndex);
                 ViewModel.Input.VoorzieningGegevens.RemoveAt(VoorzieningIndex);
                 // Surfaces refer to a facility by its index. The index is taken before removal and
-                // matches the removed facility.
+                // matches the removed facility; surfaces of the facilities after it move down one.
                 var CurrentVoorzieningOppervlaken = new ObservableCollection<Oppervlak>(ViewModel.Input.Oppervlakken.Where(Parameter => Parameter.Voorziening.Equals(VoorzieningIndex)));
                 foreach (var Oppervlak in CurrentVoorzieningOppervlaken)
                 {
                     ViewModel.Input.Oppervlakken.Remove(Oppervlak);
+                }
+                foreach (var Oppervlak in ViewModel.Input.Oppervlakken.Where(Parameter => Parameter.Voorziening > VoorzieningIndex))
+                {
+                    Oppervlak.Voorziening -= 1;
                 }
                 // Each parameter named here holds a facility index. Those indices must be
                 // rewritten after a removal.

@@ -83,16 +83,16 @@ namespace RalsaTec
                                 int KolomOorsprong = ViewModel.Input.Plattegrond.AantalKolommen;
                                 foreach (VoorzieningGroep Selectie in ViewModel.Input.Plattegrond.Selectie)
 								{
-									// The column minimum is only updated when a group's row
-									// minimum is at or above the current row origin. The column
-									// minimum counts only cells on the active level.
+									// The row and column origins are the minima over all
+									// groups, each on its own. The column minimum counts only
+									// cells on the active level.
 									if(Selectie.Rechthoeken.Min(n => n.Rij) <= RijOorsprong)
 									{
 										RijOorsprong = Selectie.Rechthoeken.Min(n => n.Rij);
-										if(Selectie.Rechthoeken.Where(n => n.Niveau == Niveau).Min(n => n.Kolom) <= KolomOorsprong)
-										{
-											KolomOorsprong = Selectie.Rechthoeken.Where(n => n.Niveau == Niveau).Min(n => n.Kolom);
-										}
+									}
+									if(Selectie.Rechthoeken.Where(n => n.Niveau == Niveau).Min(n => n.Kolom) <= KolomOorsprong)
+									{
+										KolomOorsprong = Selectie.Rechthoeken.Where(n => n.Niveau == Niveau).Min(n => n.Kolom);
 									}
 								}
                                 // Offset example: the selection's origin is row 2, column 3 and
@@ -250,16 +250,15 @@ namespace RalsaTec
                                                         }
                                                         else
                                                         {
-                                                            // Any other link is followed to its target. It is
-                                                            // then re-pointed to the first equipment of the
-                                                            // first group whose Alpha equals the target group's
-                                                            // Alpha, and if no group matches, the index is
-                                                            // copied unchanged.
+                                                            // Any other link is followed to its target. A target
+                                                            // in a copied group is re-pointed to the equipment of
+                                                            // the same type in that group's copy; any other
+                                                            // target keeps its index.
                                                             Voorziening Bestemming = this.ViewModel.Input.Voorzieningen[Para.Int.Value];
-                                                            if (this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Alpha.Equals(Bestemming.Groep.Alpha)).FirstOrDefault() != null)
+                                                            if (SelectieOud.Contains(Bestemming.Groep))
                                                             {
-                                                                VoorzieningGroep BestemmingGroep = this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Alpha.Equals(Bestemming.Groep.Alpha)).FirstOrDefault();
-                                                                NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = this.ViewModel.Input.Voorzieningen.IndexOf(this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(BestemmingGroep)).FirstOrDefault());
+                                                                VoorzieningGroep BestemmingGroep = this.ViewModel.Input.VoorzieningGroepen.Where(n => n.Omschrijving.Equals(Bestemming.Groep.Omschrijving + " kopie")).FirstOrDefault();
+                                                                NieuweVoorziening.Parameters.Where(n => n.Naam == Para.Naam).FirstOrDefault().Int = this.ViewModel.Input.Voorzieningen.IndexOf(this.ViewModel.Input.Voorzieningen.Where(n => n.Groep.Equals(BestemmingGroep) && n.VoorzieningType == Bestemming.VoorzieningType).FirstOrDefault());
                                                             }
                                                             else
                                                             {
