@@ -303,15 +303,12 @@ namespace RalsaTec
                             DateTime start;
                             if (StartMeetwaarde != null)
                             {
-                                double tempTotalMinutesSum = 0.0;
-                                foreach (Meetwaarde tempMeetwaarde in Meetwaarden.Where(m => m.Datum > StartMeetwaarde.Datum))
-                                {
-                                    tempTotalMinutesSum += (tempMeetwaarde.Datum - StartMeetwaarde.Datum).TotalMinutes;
-                                }
-                                // When there is an "S" reading, the time is its date plus the
-                                // average minutes of all later readings. This does not depend on
-                                // the level, so all three times match and TimeDelta is zero.
-                                start = StartMeetwaarde.Datum.AddMinutes(tempTotalMinutesSum / Meetwaarden.Where(p => p.Datum > StartMeetwaarde.Datum).Count());
+                                // When there is an "S" reading, the time is when the falling
+                                // level passes Waterstand: interpolated between the first later
+                                // reading at or below it and the reading before that one.
+                                Meetwaarde MeetwaardeOnder = Meetwaarden.Where(m => m.Datum > StartMeetwaarde.Datum && m.WaterstandNAP <= Waterstand).FirstOrDefault();
+                                Meetwaarde MeetwaardeBoven = Meetwaarden[Meetwaarden.IndexOf(MeetwaardeOnder) - 1];
+                                start = MeetwaardeBoven.Datum.AddMinutes((MeetwaardeBoven.WaterstandNAP - Waterstand) / (MeetwaardeBoven.WaterstandNAP - MeetwaardeOnder.WaterstandNAP) * (MeetwaardeOnder.Datum - MeetwaardeBoven.Datum).TotalMinutes);
                             }
                             else
                             {
@@ -361,12 +358,9 @@ namespace RalsaTec
                             DateTime start2;
                             if (StartMeetwaarde2 != null)
                             {
-                                double TotalMinutesSum = 0.0;
-                                foreach (Meetwaarde tempMeetwaarde in Meetwaarden.Where(m => m.Datum > StartMeetwaarde2.Datum))
-                                {
-                                    TotalMinutesSum += (tempMeetwaarde.Datum - StartMeetwaarde2.Datum).TotalMinutes;
-                                }
-                                start2 = StartMeetwaarde2.Datum.AddMinutes(TotalMinutesSum / Meetwaarden.Where(p => p.Datum > StartMeetwaarde2.Datum).Count());
+                                Meetwaarde MeetwaardeOnder = Meetwaarden.Where(m => m.Datum > StartMeetwaarde2.Datum && m.WaterstandNAP <= Waterstand).FirstOrDefault();
+                                Meetwaarde MeetwaardeBoven = Meetwaarden[Meetwaarden.IndexOf(MeetwaardeOnder) - 1];
+                                start2 = MeetwaardeBoven.Datum.AddMinutes((MeetwaardeBoven.WaterstandNAP - Waterstand) / (MeetwaardeBoven.WaterstandNAP - MeetwaardeOnder.WaterstandNAP) * (MeetwaardeOnder.Datum - MeetwaardeBoven.Datum).TotalMinutes);
                             }
                             else
                             {
@@ -409,12 +403,9 @@ namespace RalsaTec
                             DateTime start3;
                             if (StartMeetwaarde3 != null)
                             {
-                                double TotalMinutesSum = 0.0;
-                                foreach (Meetwaarde tempMeetwaarde in Meetwaarden.Where(m => m.Datum > StartMeetwaarde3.Datum))
-                                {
-                                    TotalMinutesSum += (tempMeetwaarde.Datum - StartMeetwaarde3.Datum).TotalMinutes;
-                                }
-                                start3 = StartMeetwaarde3.Datum.AddMinutes(TotalMinutesSum / Meetwaarden.Where(p => p.Datum > StartMeetwaarde3.Datum).Count());
+                                Meetwaarde MeetwaardeOnder = Meetwaarden.Where(m => m.Datum > StartMeetwaarde3.Datum && m.WaterstandNAP <= Waterstand).FirstOrDefault();
+                                Meetwaarde MeetwaardeBoven = Meetwaarden[Meetwaarden.IndexOf(MeetwaardeOnder) - 1];
+                                start3 = MeetwaardeBoven.Datum.AddMinutes((MeetwaardeBoven.WaterstandNAP - Waterstand) / (MeetwaardeBoven.WaterstandNAP - MeetwaardeOnder.WaterstandNAP) * (MeetwaardeOnder.Datum - MeetwaardeBoven.Datum).TotalMinutes);
                             }
                             else
                             {
@@ -454,8 +445,14 @@ namespace RalsaTec
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception Fout)
             {
+                // While a measuring field or a pit is still unchosen the table stays empty
+                // quietly; a failure with both chosen is shown.
+                if (InvoerWaarden.MeetvakCbx.SelectedItem != null && InvoerWaarden.InspectieputCbx.SelectedItem != null)
+                {
+                    var Dummy = MainWindow.ShowMessage("K-WAARDEN BEREKENEN", "De K-waarden konden niet berekend worden: " + Fout.Message, MessageDialogStyle.Affirmative).ConfigureAwait(false);
+                }
             }
 
             // Pairs are re-sorted by ascending level so each row can be compared with its lower

@@ -65,8 +65,8 @@ namespace RalsaTec
 
             ObservableCollection<Meetwaarde> Meetwaarden = new ObservableCollection<Meetwaarde>();
 
-            // Without an active measuring point nothing is written. The hidden Excel instance
-            // started above is then left unquit.
+            // Without an active measuring point nothing is written, and the hidden Excel instance
+            // started above is closed.
             if (Meetpunt != null)
             {
                 // With no active discharges, every reading from the simulation start up to start
@@ -83,13 +83,14 @@ namespace RalsaTec
                         if (Lozing.Data.Count > 0)
                         {
                             DateTime EindDatum;
-                            if (ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(Lozing) + 1 < ViewModel.Static.Instellingen.ActieveProject.Lozingen.Count)
+                            Lozing VolgendeLozing = ViewModel.Static.Instellingen.ActieveProject.Lozingen.Skip(ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(Lozing) + 1).Where(_Lozing => _Lozing.IsVerwijderd.Equals(false) && _Lozing.Data.Count > 0).FirstOrDefault();
+                            if (VolgendeLozing != null)
                             {
                                 // A discharge's window ends one minute before the first data point
-                                // of the next discharge in the list. The last discharge runs until
-                                // the end of the simulation. The next entry is taken by list
-                                // position and can be a deleted discharge.
-                                EindDatum = ViewModel.Static.Instellingen.ActieveProject.Lozingen[ViewModel.Static.Instellingen.ActieveProject.Lozingen.IndexOf(Lozing) + 1].Data.FirstOrDefault().Datum.AddMinutes(-1);
+                                // of the next discharge in the list that is not deleted and has
+                                // data. The last such discharge runs until the end of the
+                                // simulation.
+                                EindDatum = VolgendeLozing.Data.FirstOrDefault().Datum.AddMinutes(-1);
                             }
                             else
                             {
@@ -217,10 +218,14 @@ namespace RalsaTec
 
                 // Above the highest row there is no upper neighbour, so the last row is used as
                 // both ends. Fractie then becomes 0 and the top row's values are returned
-                // unchanged. Below the lowest row, OnderRelatie stays null.
+                // unchanged. Below the lowest row, the first row is used the same way.
                 if(BovenRelatie == null && BuisNiveauHoog + (BuisMaat / 1000) >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
                 {
                     BovenRelatie = Voorziening.HoogteRelaties.LastOrDefault();
+                }
+                if (OnderRelatie == null && BuisNiveauHoog + (BuisMaat / 1000) <= Voorziening.HoogteRelaties.FirstOrDefault().HoogteNAP)
+                {
+                    OnderRelatie = Voorziening.HoogteRelaties.FirstOrDefault();
                 }
 
                 // This guard keeps the interpolation from dividing by zero when both neighbours
@@ -253,6 +258,10 @@ namespace RalsaTec
                 if (BovenRelatie == null && BuisNiveauLaag >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
                 {
                     BovenRelatie = Voorziening.HoogteRelaties.LastOrDefault();
+                }
+                if (OnderRelatie == null && BuisNiveauLaag <= Voorziening.HoogteRelaties.FirstOrDefault().HoogteNAP)
+                {
+                    OnderRelatie = Voorziening.HoogteRelaties.FirstOrDefault();
                 }
 
                 if (BovenRelatie.HoogteNAP.Equals(OnderRelatie.HoogteNAP) == false)
@@ -294,6 +303,10 @@ namespace RalsaTec
                     if (BovenRelatie == null && Meetwaarde.WaterstandNAP >= Voorziening.HoogteRelaties.LastOrDefault().HoogteNAP)
                     {
                         BovenRelatie = Voorziening.HoogteRelaties.LastOrDefault();
+                    }
+                    if (OnderRelatie == null && Meetwaarde.WaterstandNAP <= Voorziening.HoogteRelaties.FirstOrDefault().HoogteNAP)
+                    {
+                        OnderRelatie = Voorziening.HoogteRelaties.FirstOrDefault();
                     }
 
                     if (BovenRelatie.HoogteNAP.Equals(OnderRelatie.HoogteNAP) == false)
@@ -384,6 +397,13 @@ namespace RalsaTec
                 GC.WaitForPendingFinalizers();
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
+            }
+            else
+            {
+                wb.Close();
+                Marshal.ReleaseComObject(wb);
+                excel.Quit();
+                Marshal.ReleaseComObject(excel);
             }
         }
 
